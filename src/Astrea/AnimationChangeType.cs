@@ -1,0 +1,13 @@
+namespace Astrea
+{
+    /// <summary>
+    /// What plays after a forced animation ends.
+    /// </summary>
+    public enum AnimationChangeType
+    {
+        ReturnToPrevious,
+        StayInTheNewAnimationNotLooping,
+        StayInTheNewAnimationLooping,
+        ReturnToIdleAnimation
+    }
+}

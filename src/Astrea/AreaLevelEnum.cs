@@ -1,0 +1,16 @@
+namespace Astrea
+{
+    /// <summary>
+    /// Area stage kinds.
+    /// </summary>
+    public enum AreaLevelEnum
+    {
+        FIRST, 
+        SECOND,
+        THIRD,
+        BOSS,
+        LOCATION,
+        FIXEDLOCATION,
+        SHUFFLE
+    }
+}

@@ -1,0 +1,12 @@
+namespace Astrea
+{
+    /// <summary>
+    /// Where gained dice go.
+    /// </summary>
+    public enum BagEnum
+    {
+        DicePool,
+        DrawPool,
+        Discard
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Astrea {
+	[CreateAssetMenu(fileName = "BattleActionNoTargetAmountOmenLogic", menuName = "Data/Battle/Omens System/Omen Logic/BattleActionNoTargetAmount Omen Logic")]
+	public class BattleActionNoTargetAmountOmenLogic : OmenLogic {
+		/// <summary>
+		/// Ignores the target; only the amount and source are passed.
+		/// </summary>
+		public override void ActivateOmen(Astrea.BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false) {
+			battleAction.CastAmount(actionValue, source);
+		}
+	}
+}

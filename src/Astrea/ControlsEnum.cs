@@ -1,0 +1,11 @@
+namespace Astrea
+{
+    /// <summary>
+    /// The active input kind.
+    /// </summary>
+    public enum ControlsEnum
+    {
+        Mouse,
+        JoystickOrKeyboard
+    }
+}

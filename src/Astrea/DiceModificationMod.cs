@@ -1,0 +1,185 @@
+using GalreNia;
+using GalreNia.Events;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Astrea
+{
+    /// <summary>
+    /// A mod part that replaces the faces of an existing die, or creates a new die when DieName
+    /// matches no existing die.
+    /// </summary>
+    [CreateAssetMenu(fileName = "DiceModificationMod", menuName = "Mods/DiceModificationMod")]
+    public class DiceModificationMod : ModBaseJson<DiceModificationMod.DiceModificationModInfo, DiceModificationMod.DiceModification>
+    {
+        public struct DiceFaceMod
+        {
+            public string[] ActionName;
+            public string[] ActionNumber;
+        }
+
+        public class DiceModification
+        {
+            public string DieName;
+            public string DieTier;
+            public string Character;
+            public List<DiceFaceMod> DieFaces;
+        }
+        public class DiceModificationModInfo
+        {
+            public string SetId;
+            public DiceModification DiceModification;
+        }
+
+        [Header("Assets")]
+        [SerializeField] AllDicesList allDicesList;
+        [SerializeField] VoidEvent OnDiceModificationModLoaded;
+        [SerializeField] BattleActions.BattleActionsList battleActionsList;
+        [SerializeField] CharactersList charactersList;
+        [SerializeField] DiceTiersList diceTiersList;
+        [SerializeField] DicesRewardsListsList dicesRewardsListsList;
+        [SerializeField] AllPlayerDicesList allPlayerDiceList;
+
+        const string diceModificationsFolder = @"\DiceModifications";
+
+        public override string GetPartModFolder()
+        {
+            return diceModificationsFolder;
+        }
+        /// <summary>
+        /// Mod dice are cleared from the reward lists before mods are loaded, so a reload does not
+        /// add them twice.
+        /// </summary>
+        public override void InitializeAwake()
+        {
+            dicesRewardsListsList.ClearDiceTierDiceListsMods();
+        }
+
+        protected override List<DiceModificationModInfo> GetModInfoList(List<DiceModificationModInfo> modInfoList, DiceModification deserializedObject, string modId)
+        {
+            DiceModificationModInfo tarotModInfo = new DiceModificationModInfo();
+            tarotModInfo.SetId = modId;
+            tarotModInfo.DiceModification = deserializedObject;
+            if (tarotModInfo.DiceModification != null && tarotModInfo.DiceModification.DieFaces != null)
+            {
+                modInfoList.Add(tarotModInfo);
+            }
+            return modInfoList; 
+        }
+
+        protected override bool LoadModInfoFromMod(List<DiceModificationModInfo> modInfoList, string publishedId)
+        {
+            bool hasLoadedModInfo = false;
+            var newPDiceList = new List<PlayerDice>();
+            var newCDiceList = new List<CompanionDice>();
+            for (int indexModInfo = 0; indexModInfo < modInfoList.Count; indexModInfo++)
+            {
+                var diceModification = modInfoList[indexModInfo].DiceModification;
+                // An existing die is found by DieName plus "die". A match only gets new faces. Its
+                // tier and character from the file are ignored.
+                var dice = allDicesList.GetDice(diceModification.DieName + "die");
+                if (dice != null)
+                {
+                    SetDiceFacesModded(dice, diceModification);
+                }
+                else
+                {
+                    // Any failure while building a new die, such as an unknown tier or a null
+                    // character, drops only that die. It still counts towards hasLoadedModInfo.
+                    try
+                    {       
+                        var diceTier = diceTiersList.GetDiceTier(diceModification.DieTier);
+
+                        var diceCharacter = diceModification.Character;
+                        // The lower-case check means "Neutral", "NEUTRAL" and similar all map to
+                        // the "Any" character.
+                        if (diceCharacter.ToLower() == "neutral")
+                        {
+                            diceCharacter = "Any";
+                        }
+                        var ch = charactersList.GetCharacter(diceCharacter);
+                         
+                        // Sentinel tiers produce companion dice, which go into allDicesList. All
+                        // other tiers produce player dice, which go into the player list and the
+                        // reward pools.
+                        if (diceTier.Sentinel)
+                        {
+                            var dice2 = new CompanionDice();
+                            SetDice(dice2, diceModification);
+                            dice2.Character = ch;
+                            newCDiceList.Add(dice2);
+                        }
+                        else
+                        {
+                            var dice2 = new PlayerDice();
+                            SetDice(dice2, diceModification);
+                            dice2.Character = ch;
+                            dice2.SetCompendiumItemState(CompendiumItemState.Discovered);
+                            newPDiceList.Add(dice2);
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+                hasLoadedModInfo = true;
+            }
+
+            if (newPDiceList.Count > 0)
+            {
+                allPlayerDiceList.DiceMods.AddRange(newPDiceList);
+                dicesRewardsListsList.PopulateDiceTierDiceListsMods(newPDiceList);
+            }
+
+            if (newCDiceList.Count > 0)
+            {
+                allDicesList.DiceMods.AddRange(newCDiceList);
+            }
+           
+            return hasLoadedModInfo;
+        }
+
+        void SetDice(Dice dice, DiceModification diceModification)
+        {
+            dice.DiceTier = diceTiersList.GetDiceTier(diceModification.DieTier);
+            // Any "+" is removed from the name before the tier adds its stars. The asset name is
+            // that text with spaces removed and "Die" appended.
+            string diceName = dice.DiceTier.GetDiceNameWithStars(diceModification.DieName.Replace("+", ""));
+            dice.name = diceName.Replace(" ", "") + "Die";
+            dice.DiceName = diceName;
+            dice.Mod = true;
+            SetDiceFacesModded(dice, diceModification);
+        }
+
+        void SetDiceFacesModded(Dice diceScriptable, DiceModification diceModification)
+        {
+            // There are always exactly 6 faces. A file with fewer than 6 DieFaces throws here.
+            diceScriptable.DiceFacesModded = new DiceFace[6];
+            for (int indexDiceFace = 0; indexDiceFace < diceScriptable.DiceFacesModded.Length; indexDiceFace++)
+            {
+                var diceFace = diceModification.DieFaces[indexDiceFace];
+                // With one action name the face has one action. Otherwise only the first two
+                // entries are used, and ActionNumber needs at least as many entries.
+                if (diceFace.ActionName.Length == 1)
+                {
+                    diceScriptable.DiceFacesModded[indexDiceFace] =
+                        new DiceFace(diceFace.ActionName[0], GetActionValueParsed(diceFace.ActionNumber[0]), battleActionsList.GetBattleAction(diceFace.ActionName[0]));
+                }
+                else
+                {
+                    diceScriptable.DiceFacesModded[indexDiceFace] =
+                        new DiceFace(diceFace.ActionName[0], GetActionValueParsed(diceFace.ActionNumber[0]), battleActionsList.GetBattleAction(diceFace.ActionName[0]),
+                            GetActionValueParsed(diceFace.ActionNumber[1]), battleActionsList.GetBattleAction(diceFace.ActionName[1]));
+                }
+            }
+        }
+
+        protected override void ModIsLoaded()
+        {
+            InvokeAlternatives.InvokeAfterMultipleFrames(ReferenceSingleton<GalreNia.CoroutineHandler>.Instance, 6, () => {
+                OnDiceModificationModLoaded.Raise();
+
+            });
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Astrea
+{
+    /// <summary>
+    /// Whether purify or corrupt goes direct.
+    /// </summary>
+    public enum DirectPurifyCorruptEnum
+    {
+        Normal,
+        DirectPurify,
+        DirectCorrupt
+    }
+}

@@ -1,0 +1,10 @@
+namespace Astrea
+{
+    /// <summary>
+    /// Event rarity tiers.
+    /// </summary>
+    public enum EventRarityEnum
+    {
+        BATTLE, HARDBATTLE, COMMON, RARE
+    }
+}

@@ -1,0 +1,11 @@
+namespace Astrea
+{
+    /// <summary>
+    /// Feedback side.
+    /// </summary>
+    public enum FeedbackDirectionEnum
+    {
+        LEFT,
+        RIGHT
+    }
+}

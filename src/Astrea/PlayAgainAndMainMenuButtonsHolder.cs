@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace Astrea
+{
+    /// <summary>
+    /// Gives the input system the two end-of-run buttons, in this order.
+    /// </summary>
+    public class PlayAgainAndMainMenuButtonsHolder : MonoBehaviour
+    {
+        [Header("References")]
+        [SerializeField] ZoomableInstance tryAgainButton;
+        [SerializeField] ZoomableInstance mainMenuButton;
+
+        public ZoomableInstance[] GetAllZoomableInstances()
+        {
+            return new ZoomableInstance[] { tryAgainButton, mainMenuButton };
+        }
+    }
+}

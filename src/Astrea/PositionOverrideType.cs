@@ -1,0 +1,10 @@
+namespace Astrea
+{
+    /// <summary>
+    /// Position override sides.
+    /// </summary>
+    public enum PositionOverrideType
+    {
+        BOTTOM, RIGHT, LEFT
+    }
+}

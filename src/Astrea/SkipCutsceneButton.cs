@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Astrea
+{
+    public class SkipCutsceneButton : MonoBehaviour
+    {
+        [Header("Components")]
+        [SerializeField]
+        private RectTransform rectTransform;
+
+        private void Start()
+        {
+            // Rebuilt at start and again on every language change, because translated text changes
+            // the button's size.
+            LayoutRebuilder.ForceRebuildLayoutImmediate(rectTransform);
+
+            ReferenceSingleton<LocalizationManager>.Instance.OnLanguageChanged += () => 
+            {
+                LayoutRebuilder.ForceRebuildLayoutImmediate(rectTransform);
+            };
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Astrea
+{
+    /// <summary>
+    /// Visual effect kinds.
+    /// </summary>
+    public enum VisualEffectType
+    {
+        Blink,
+        Purify,
+        Corrupt
+    }
+}

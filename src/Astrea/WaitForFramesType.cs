@@ -1,0 +1,12 @@
+namespace Astrea
+{
+    /// <summary>
+    /// Frames to wait before a state change.
+    /// </summary>
+    public enum WaitForFramesType
+    {
+        NoFrame,
+        ThreeFrames,
+        WaitToUpdateCorruptionFrames
+    }
+}

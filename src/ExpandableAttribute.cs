@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the field without having to expand it.
+/// </summary>
+public class ExpandableAttribute : PropertyAttribute
+{
+}
