@@ -1,0 +1,109 @@
+// The player's hands: the typed commands of the start program (click, press, key, wait, screen, quit).
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Start
+{
+    public static class Commands
+    {
+        // Runs one command, then frames until nothing is pending. False ends the program.
+        public static bool Execute(string line, TextWriter output)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return true;
+            string argument = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "quit":
+                    return false;
+                case "click":
+                    GameObject target = Find(argument);
+                    if (target == null) output.WriteLine($"no active object named '{argument}'");
+                    else Click(target);
+                    break;
+                case "press":
+                    Rewired.ReInput.Press(argument);
+                    break;
+                case "key":
+                    if (Enum.TryParse(argument, true, out KeyCode key)) Input.Press(key);
+                    else output.WriteLine($"unknown key '{argument}'");
+                    break;
+                case "wait":
+                    EngineHost.RunSeconds(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+                    break;
+                case "screen":
+                    output.Write(Screen());
+                    return true;
+                default:
+                    output.WriteLine($"unknown command '{words[0]}' (click, press, key, wait, screen, quit)");
+                    return true;
+            }
+            EngineHost.RunUntilIdle();
+            return !EngineHost.QuitRequested;
+        }
+
+        // An active object by name, or by path "Parent/Child"; the last one made wins a tie.
+        public static GameObject Find(string nameOrPath)
+        {
+            return EngineHost.AllGameObjects(false).LastOrDefault(o => o.activeInHierarchy && (o.name == nameOrPath || PathOf(o).EndsWith("/" + nameOrPath)));
+        }
+
+        // A pointer click as the EventSystem sends it, or OnMouseDown/Up on a world object.
+        public static void Click(GameObject target)
+        {
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            bool handled = target.GetComponents<Component>().Any(c => c is IPointerClickHandler || c is IPointerDownHandler || c is IPointerUpHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+            if (!handled)
+            {
+                target.SendMessage("OnMouseDown");
+                target.SendMessage("OnMouseUp");
+                target.SendMessage("OnMouseUpAsButton");
+            }
+        }
+
+        // The active objects of the scene, indented by depth, with their texts and values.
+        public static string Screen()
+        {
+            StringBuilder text = new StringBuilder();
+            foreach (GameObject root in EngineHost.AllGameObjects(false).Where(o => o.transform.parent == null && o.activeInHierarchy))
+            {
+                Describe(root.transform, 0, text);
+            }
+            return text.ToString();
+        }
+
+        static void Describe(Transform node, int depth, StringBuilder text)
+        {
+            if (!node.gameObject.activeInHierarchy) return;
+            text.Append(' ', depth * 2).Append(node.name);
+            TMP_Text label = node.GetComponent<TMP_Text>();
+            if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) text.Append(" \"").Append(label.text.Replace("\n", " ")).Append('"');
+            Selectable selectable = node.GetComponent<Selectable>();
+            if (selectable != null && !selectable.interactable) text.Append(" [disabled]");
+            Toggle toggle = node.GetComponent<Toggle>();
+            if (toggle != null) text.Append(toggle.isOn ? " [on]" : " [off]");
+            Slider slider = node.GetComponent<Slider>();
+            if (slider != null) text.Append(" [").Append(slider.value).Append(']');
+            TMP_Dropdown dropdown = node.GetComponent<TMP_Dropdown>();
+            if (dropdown != null && dropdown.options.Count > 0) text.Append(" [").Append(dropdown.options[Mathf.Clamp(dropdown.value, 0, dropdown.options.Count - 1)].text).Append(']');
+            text.AppendLine();
+            for (int i = 0; i < node.childCount; i++) Describe(node.GetChild(i), depth + 1, text);
+        }
+
+        static string PathOf(GameObject o)
+        {
+            string path = o.name;
+            for (Transform t = o.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+            return "/" + path;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.ScriptableObject: data objects created with CreateInstance (Awake/OnEnable run).
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Engine.AwakeScriptable(so);
+            return so;
+        }
+        public static ScriptableObject CreateInstance(string className) =>
+            Engine.FindType(className) is Type t ? CreateInstance(t) : null;
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public void SetDirty() { }
+    }
+}

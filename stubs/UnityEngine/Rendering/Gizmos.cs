@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.Gizmos: editor drawing, no-ops.
+namespace UnityEngine
+{
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawRay(Vector3 from, Vector3 direction) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+    }
+}
