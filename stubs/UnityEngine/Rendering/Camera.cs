@@ -15,12 +15,7 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = Color.black;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
         public int scaledPixelWidth => Screen.width;

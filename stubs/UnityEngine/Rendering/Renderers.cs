@@ -26,7 +26,6 @@ namespace UnityEngine
             set { shared = value; ownsMaterial = true; }
         }
 
-        public bool HasPropertyBlock() => block != null && !block.isEmpty;
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
             if (properties == null) { block = null; return; }
