@@ -77,6 +77,7 @@ namespace UnityEngine
                 foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (rt != null && GetComponent(rt) == null) AddComponent(rt);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            UnitySerializer.FillDefaults(c);
             c.Attach(this);
             components.Add(c);
             Engine.ComponentAdded(c);

@@ -56,6 +56,7 @@ namespace UnityEngine
                 return null;
             }
             var so = (ScriptableObject)UnitySerializer.CreateInstance(type);
+            UnitySerializer.FillDefaults(so);
             so.name = Path.GetFileName(path);
             cache[path] = so;
             try

@@ -8,6 +8,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            UnitySerializer.FillDefaults(so);
             Engine.AwakeScriptable(so);
             return so;
         }

@@ -76,6 +76,21 @@ namespace UnityEngine
             return Activator.CreateInstance(t, true);
         }
 
+        // As Unity's serializer does for a new component or asset: every serialized field of a
+        // serializable type gets a value (empty string, empty list or array, a new nested object).
+        internal static void FillDefaults(object obj, int depth = 0)
+        {
+            if (depth > 7) return;
+            foreach (var f in UnityFields(obj.GetType()))
+            {
+                var ft = f.FieldType;
+                if (f.GetValue(obj) != null || typeof(Object).IsAssignableFrom(ft) || ft.IsValueType || f.IsDefined(typeof(SerializeReference), true)) continue;
+                object v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : CreateInstance(ft);
+                f.SetValue(obj, v);
+                if (!(v is string) && !(v is IList)) FillDefaults(v, depth + 1);
+            }
+        }
+
         internal static Object CloneStandalone(Object original)
         {
             var copy = (Object)CreateInstance(original.GetType());
