@@ -102,7 +102,7 @@ public class AchievementsList : ScriptableObject
     /// When forPercentage is true, achievements flagged as not counting towards progression are
     /// skipped.
     /// </summary>
-    public int GetAchievementsUnlockedAmount(bool forPercentage)
+    public int GetAchievementsUnlockedAmount(bool forPercentage = false)
     {
         int counter = 0;
         
@@ -135,7 +135,7 @@ public class AchievementsList : ScriptableObject
     /// Must use the same forPercentage filter as GetAchievementsUnlockedAmount for their ratio to
     /// make sense.
     /// </summary>
-    public int GetTotalAchievementsAmount(bool forPercentage)
+    public int GetTotalAchievementsAmount(bool forPercentage = false)
     {
         int counter = 0;
 

@@ -5,7 +5,7 @@ using UnityEngine;
 public class RiskyWithDissolveLifeDiceRewardForgeModifier : DiceRewardForgeModifier
 {
     [SerializeField] DiceTier riskyDiceTier;
-    [SerializeField] BattleActions.LoseHeartAction dissolveLifeAction;
+    [SerializeField] Astrea.BattleActions.LoseHeartAction dissolveLifeAction;
 
     public override Dice GetModifiedDice(Dice dice)
     {

@@ -1432,7 +1432,7 @@ public class SaveSystem : ScriptableObject
     }
 
     
-    public void SaveDiscoveredBlessings(bool saveAndStoreCache)
+    public void SaveDiscoveredBlessings(bool saveAndStoreCache = true)
     {
         SaveKey(discoveredBlessingsSaveString, omensListsList.DiscoveredBlessings, saveAndStoreCache);
     }

@@ -15,12 +15,12 @@ public class TestDiceRolling : MonoBehaviour
     [SerializeField] private GameObject diceInstancePrefab;
 
     [SerializeField] private Dice diceSO;
-    [SerializeField] private Variables.TransformReference dice3DSpawnPosition;
+    [SerializeField] private GalreNia.Variables.TransformReference dice3DSpawnPosition;
 
     [SerializeField] private ActionInstanceData actionInstanceData;
 
-    [SerializeField] private Variables.FloatReference zGravityFloatReference;
-    [SerializeField] private Variables.FloatReference timeToIncreaseGravityFloatReference;
+    [SerializeField] private GalreNia.Variables.FloatReference zGravityFloatReference;
+    [SerializeField] private GalreNia.Variables.FloatReference timeToIncreaseGravityFloatReference;
 
     [SerializeField] private int rollingCountLimit = 500;
 

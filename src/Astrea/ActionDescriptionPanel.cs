@@ -72,7 +72,7 @@ public class ActionDescriptionPanel : MonoBehaviour
 		// The panel is reparented before it is positioned, because the screen point is only
 		// meaningful on the tooltip canvas.
 		transform.SetParent(tooltipCanvas.Value.transform);
-		if (cameraEnum == CameraEnum.Main)
+		if (cameraEnum == CameraEnum.MainCamera)
         {
 			cameraToUseAsReferenceToPosition = mainCameraReference.value;
         }
@@ -178,7 +178,7 @@ public class ActionDescriptionPanel : MonoBehaviour
 		actionDescriptionInstanceExtraTags.gameObject.SetActive(false);
 	}
 
-	public void InitializeOmenInstance(OmenData omenData, bool upAlignment, bool downAlignmentWithoutVerticalPadding, OmenInstance omenInstance = null)
+	public void InitializeOmenInstance(OmenData omenData, bool upAlignment = true, bool downAlignmentWithoutVerticalPadding = false, OmenInstance omenInstance = null)
 	{
         SetAlignment(upAlignment, downAlignmentWithoutVerticalPadding: downAlignmentWithoutVerticalPadding);
         InitializeOmenData(omenData, upAlignment, omenInstance);

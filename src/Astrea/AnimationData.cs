@@ -27,7 +27,7 @@ namespace Astrea
         public bool corruptedAnimal = false;
 
         [ShowIf(nameof(corruptedAnimal))]
-        public AnimalPurifiedAnimation AnimalPurifiedAnimation = null;
+        public AnimalPurifiedAnimation AnimalPurifiedAnimation;
 
         [SerializeField, ShowIf(nameof(corruptedAnimal))]
         private bool enableAfterVanishAnimationLogic = false;

@@ -11,7 +11,7 @@ namespace Astrea
 		public override void Initialize(int effectAmount, GameObject effectOwner, GameObject source)
 		{
 			// Only a player-owned current action marks the rebound as just applied.
-			if (ReferenceSingleton<BattleHandler>.Instance.CurrentActionInstance.DiceOwnerEnum == DiceOwner.Player)
+			if (ReferenceSingleton<BattleHandler>.Instance.CurrentActionInstance.DiceOwnerEnum == DiceOwnerEnum.PLAYER)
 			{
 				astralReboundJustApplied = true;
 			}

@@ -11,7 +11,7 @@ namespace Astrea {
 		[SerializeField]
 		private CurrentCompanions currentCompanions;
 
-		public override void ActivateOmen(Astrea.BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false) {
+		public override void ActivateOmen(Astrea.BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false) {
 			// Works on a copy so adding the player does not change the shared companion list.
 			List<GameObject> targets = currentCompanions.ActiveCompanions.Duplicate();
 			targets.Add(ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject);

@@ -11,7 +11,7 @@ namespace Astrea {
 		/// <summary>
 		/// Passes the shared companion list itself, so the area cast gets the live list.
 		/// </summary>
-		public override void ActivateOmen(Astrea.BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false) {
+		public override void ActivateOmen(Astrea.BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false) {
 			List<GameObject> targets = currentCompanions.ActiveCompanions;
 			battleAction.AreaCastTargetAmount(targets, actionValue, source);
 		}

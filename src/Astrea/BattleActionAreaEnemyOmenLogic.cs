@@ -21,7 +21,7 @@ namespace Astrea {
 			return currentCorruptedAnimals.activeCorruptedAnimals;
 		}
 
-		public override void ActivateOmen(Astrea.BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false) {
+		public override void ActivateOmen(Astrea.BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false) {
 			List<GameObject> targets = GetTargets();
 			if (directPurifyCorruptEnum == DirectPurifyCorruptEnum.DirectPurify) {
 				for (int i = 0; i < targets.Count; i++) {

@@ -14,7 +14,7 @@ namespace Astrea {
 		/// Applies to all active units; the direct purify here ignores the modifier enum and
 		/// playSFX.
 		/// </summary>
-		public override void ActivateOmen(Astrea.BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false) {
+		public override void ActivateOmen(Astrea.BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false) {
 			List<GameObject> targets = currentActiveUnits.GetCurrentActiveUnits();
 			if (directPurifyCorruptEnum == DirectPurifyCorruptEnum.DirectPurify) {
 				for (int i = 0; i < targets.Count; i++) {

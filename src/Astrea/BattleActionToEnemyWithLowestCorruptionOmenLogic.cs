@@ -16,7 +16,7 @@ namespace Astrea
         [SerializeField]
         private bool directPurify;
 
-        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             // No corrupted animals means no target, so the effect does nothing.
             if (currentCorruptedAnimals.activeCorruptedAnimals.Count == 0)

@@ -17,7 +17,7 @@ namespace Astrea
 
         [SerializeField]
         private DirectPurifyCorruptEnum directPurifyCorruptEnum;
-        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             // A direct purify always uses the NONE modifier and no sound, whatever the caller
             // passed.

@@ -16,7 +16,7 @@ namespace Astrea
         [SerializeField]
         private DirectPurifyCorruptEnum directPurifyCorruptEnum;
 
-        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             GameObject targetToApplyOmen = null;
             // The filter works on a copy so that the shared companion list is not changed.

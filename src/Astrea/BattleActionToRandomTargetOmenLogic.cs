@@ -11,7 +11,7 @@ namespace Astrea
         [Header("Units")]
         [SerializeField]
         private CurrentActiveUnits currentActiveUnits;
-        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override void ActivateOmen(BattleActions.BattleAction battleAction, int actionValue, GameObject target = null, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             GameObject randomTarget = null;
             // The unit list is not checked for being empty, and defeated units are not filtered

@@ -40,7 +40,7 @@ namespace Astrea
             // behaviour.
             InvokeAlternatives.InvokeAfterMultipleFrames(ReferenceSingleton<CoroutineHandler>.Instance, 5, (UnityAction)(() =>
             {
-                playerDiceHolder.UpdateDrawDicesAmount();
+                playerDiceHolder.UpdateDrawDicesAmount(0);
             }));
         }
     }

@@ -29,7 +29,7 @@ namespace Astrea
                 if (lightShieldActiveAmount > 0)
                 {
                     omenInstance.EnqueueOmenFeedbackAndPlay();
-                    OmenLogic.ActivateOmen(BattleAction, lightShieldActiveAmount * ActionValue, isBeam: true);
+                    OmenLogic.ActivateOmen(BattleAction, lightShieldActiveAmount * ActionValue, playSFX: true);
                 }
             };
         }

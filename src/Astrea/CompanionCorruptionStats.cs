@@ -67,7 +67,7 @@ namespace Astrea
             companionCorruptionGauge.UpdateMaxCorruption(currentCorruption, (int)maxCorruption);
         }
 
-        public override int Purify(int amount, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override int Purify(int amount, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             amount = base.Purify(amount, source, corruptionPurifyModifierEnum, playSFX);
 
@@ -81,7 +81,7 @@ namespace Astrea
             return amount;
         }
 
-        public override int Corrupt(int amount, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override int Corrupt(int amount, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             var effects = unitEffects as CompanionEffects;
 

@@ -159,7 +159,7 @@ namespace Astrea
                 for (int i = 0; i < startingEffects.Count; i++)
                 {
                     StartingEffect startingEffect = startingEffects[i];
-                    AddEffect(startingEffect.Effect, startingEffect.EffectAmount, feedback: false, true);
+                    AddEffect(startingEffect.Effect, startingEffect.EffectAmount, effectFeedback: false, true);
                 }
                 InvokeAlternatives.InvokeAfterFrame(ReferenceSingleton<CoroutineHandler>.Instance, () =>
                 {
@@ -249,7 +249,7 @@ namespace Astrea
             companionAbility.RestoreDiceToDefaultState();
 
             var unitsDiceActivation = GetComponent<UnitsDiceActivation>();
-            if (IsEffectActiveAndDecreaseEffect(companionEffectsList.OptimizeEffect))
+            if (IsEffectActiveAndDecreaseEffect(companionEffectsList.OptimizeEffect, 1))
             {
                 unitsDiceActivation.TurnPurifiesIntoNewAction(companionEffectsList.OptimizeEffect);
                 effectsActive.Add(true);
@@ -317,7 +317,7 @@ namespace Astrea
         }
         public int IsBoostLinkEffectActiveGetAmount()
         {
-            return IsEffectActiveGetAmount(companionEffectsList.BoostLinkEffect, increaseEndOfRound: false);
+            return IsEffectActiveGetAmount(companionEffectsList.BoostLinkEffect, activateFeedback: false);
         }
         public int IsBoostLinkEffectActiveGetCorruptionIncreaseAmount()
         {
@@ -386,7 +386,7 @@ namespace Astrea
                     {
                         return companionEffectsList.DischargeEffect.IncreaseCorruptionReceivedFixedAmount;
                     }
-                    return IsEffectActiveGetAmount(companionEffectsList.DischargeEffect, increaseEndOfRound: false);
+                    return IsEffectActiveGetAmount(companionEffectsList.DischargeEffect, activateFeedback: false);
                 }
             }
             return 0;

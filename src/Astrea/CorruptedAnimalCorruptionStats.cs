@@ -201,7 +201,7 @@ namespace Astrea
             return Purify(amount, source, CorruptionPurifyModifierEnum.NONE, playSFX);
         }
 
-        public override int Purify(int amount, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override int Purify(int amount, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             var corruptedAnimalUnitEffects = (CorruptedAnimalEffects)unitEffects;
 
@@ -325,7 +325,7 @@ namespace Astrea
             }
         }
 
-        public override int Corrupt(int amount, GameObject source, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
+        public override int Corrupt(int amount, GameObject source = null, CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE, bool playSFX = false)
         {
             amount = miscOmensHandler.OnEnemyCorruptedDecimatorSkullModifier(amount);
             return base.Corrupt(amount, source, corruptionPurifyModifierEnum, playSFX);

@@ -82,7 +82,7 @@ namespace Astrea
         public float CurrentCorruption => currentCorruption;
         public float MaxCorruption => maxCorruption;
 
-        public virtual int Purify(int amount, GameObject source,
+        public virtual int Purify(int amount, GameObject source = null,
             CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE,
             bool playSFX = false)
         {
@@ -330,7 +330,7 @@ namespace Astrea
             }
         }
 
-        public virtual int Corrupt(int amount, GameObject source,
+        public virtual int Corrupt(int amount, GameObject source = null,
             CorruptionPurifyModifierEnum corruptionPurifyModifierEnum = CorruptionPurifyModifierEnum.NONE,
             bool playSFX = false)
         {

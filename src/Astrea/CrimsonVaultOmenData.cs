@@ -1,6 +1,5 @@
 namespace Astrea
 {
-    using GalreNia.SaveSystem;
     using UnityEngine;
 
     [CreateAssetMenu(fileName = "CrimsonVaultOmenData", menuName = "Data/Battle/Omens System/Omen Data/Event/CrimsonVaultOmenData")]

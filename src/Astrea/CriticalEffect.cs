@@ -165,9 +165,7 @@ namespace Astrea
                 extraAmount = playerEffects.IsEffectActiveGetAmount(criticalMultiplierEffect);
                 if (CriticalMultiplierConfuseAction)
                 {
-                    // With autoDisable set, reading this amount may also remove the confuse
-                    // stacks, so this getter is not free of side effects while the flag is set.
-                    extraAmount += playerEffects.IsEffectActiveGetAmount(criticalMultiplierConfuseEffect, autoDisable: true);
+                    extraAmount += playerEffects.IsEffectActiveGetAmount(criticalMultiplierConfuseEffect, activateFeedback: true);
                 }
             }
 

@@ -9,6 +9,7 @@ using UnityEngine.Localization;
 using UnityEngine.Localization.SmartFormat;
 using UnityEngine.Serialization;
 using NaughtyAttributes;
+using Rune = Astrea.BattleActions.Rune;
 
 namespace Astrea
 {

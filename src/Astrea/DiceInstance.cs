@@ -9,7 +9,6 @@ using Astrea.GameStates;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Event = GalreNia.Events.Event;
 
 namespace Astrea
 {
@@ -270,7 +269,7 @@ namespace Astrea
             ReferenceSingleton<PlayerDiceManager>.Instance.UpdateDiceInHandPosition();
         }
 
-        public bool CheckPointAndClickDraggableStates(GameState gameStateToCheck, bool playCantUseActionFeedback)
+        public bool CheckPointAndClickDraggableStates(GameState gameStateToCheck, bool playCantUseActionFeedback = false)
         {
             if (!CanDrag(gameStateToCheck))
             {

@@ -325,7 +325,7 @@ namespace Astrea
         /// together: first searched in the current character pool, then in the any-character pool
         /// if nothing matches. Dice already Discovered are skipped. Saves once, at the end.
         /// </summary>
-        public void DiceDiscovered(List<Dice> dice, bool dontGetOtherTiersDiscover)
+        public void DiceDiscovered(List<Dice> dice, bool dontGetOtherTiersDiscover = false)
         {
            
             if (gameController.IsDemo)

@@ -73,7 +73,7 @@ namespace Astrea
                 if (difficultyLevelData.IsIncreaseMaxCorruptionPercentage)
                 {
                     bool applyIncrease = false;
-                    if(difficultyLevelData.IncreaseMaxCorruptionTypeEnum == IncreaseMaxCorruptionTypeEnum.ALL)
+                    if(difficultyLevelData.IncreaseMaxCorruptionTypeEnum == IncreaseMaxCorruptionTypeEnum.EVERYENEMY)
                     {
                         applyIncrease = true;
                     }
@@ -136,7 +136,7 @@ namespace Astrea
                             // The amount is chosen by node type first. Normal battles and events
                             // share one value, and hard battles use another. Only other nodes fall
                             // through to the animal's role.
-                            if(mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLE || mapHandler.CurrentNodeData.NodeEnum == NodeEnum.EVENT)
+                            if(mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLENORMAL || mapHandler.CurrentNodeData.NodeEnum == NodeEnum.EVENT)
                             {
                                 startingEffectAmount = difficultyLevelData.NormalEnemyEffectAmount;
                             }

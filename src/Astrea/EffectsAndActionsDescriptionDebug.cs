@@ -24,7 +24,7 @@ namespace Astrea
 				// Effects with no sprite are skipped, since the list only shows icons.
 				if (effectsList.effectsList[i].EffectSprite != null)
 				{
-					ReferenceSingleton<PoolHandler>.Instance.GetObject(effectInstancePrefab.name, effectsHolder).GetComponent<EffectInstance>().Initialize(effectsList.effectsList[i], 5, null, null);
+					ReferenceSingleton<PoolHandler>.Instance.GetObject(effectInstancePrefab.name, effectsHolder).GetComponent<EffectInstance>().Initialize(effectsList.effectsList[i], 5, null, null, false, false, false);
 				}
 			}
 

@@ -33,5 +33,15 @@ namespace Astrea
         /// unlockables effects in the collection gallery.
         /// </summary>
         public static int UNLOCKABLES_VALUE = -1;
+
+        /// <summary>
+        /// No stacks of an effect.
+        /// </summary>
+        public static int ZERO = 0;
+
+        /// <summary>
+        /// Marks an effect as activated in the lists of activated effects.
+        /// </summary>
+        public static bool ACTIVATED = true;
     }
 }

@@ -19,7 +19,7 @@ namespace Astrea
                 // Infinite purify passes through unchanged; any other amount is halved, rounding
                 // up. Example: 7 gives 4.
                 int amountHealed = amount == EffectsValues.INFINITY_PURIFY ? amount : Mathf.CeilToInt(amount / 2.0f);
-                bossGameObject.GetComponent<CorruptionStats>().Purify(amountHealed, null, amount == EffectsValues.INFINITY_PURIFY ? CorruptionPurifyModifierEnum.INFINITY : CorruptionPurifyModifierEnum.NONE, true);
+                bossGameObject.GetComponent<CorruptionStats>().Purify(amountHealed, null, amount == EffectsValues.INFINITY_PURIFY ? CorruptionPurifyModifierEnum.ELDRITCHCONNECTIONINFINITY : CorruptionPurifyModifierEnum.NONE, true);
             }
 
             return amount;

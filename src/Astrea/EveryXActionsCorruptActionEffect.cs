@@ -81,7 +81,7 @@ namespace Astrea
             ActionInstance lateAction = ReferenceSingleton<BattleHandler>.Instance.LateCurrentActionInstance;
             // Only actions made by all players advance the countdown; a null late action is also
             // counted.
-            if (lateAction != null && lateAction.DiceOwnerEnum != DiceUsageEnum.ALL_PLAYERS)
+            if (lateAction != null && lateAction.DiceOwnerEnum == DiceOwnerEnum.ENEMY)
             {
                 return effectAmount;
             }
@@ -109,7 +109,7 @@ namespace Astrea
                 }
 
                 // Corruption is forced in anomaly mode and modifiable otherwise.
-                omenLogic.ActivateOmen(null, corruptAmount, null, effectOwner, anomalyLevel ? CorruptionPurifyModifierEnum.FORCE_CORRUPTION : CorruptionPurifyModifierEnum.NORMAL);
+                omenLogic.ActivateOmen(null, corruptAmount, null, effectOwner, anomalyLevel ? CorruptionPurifyModifierEnum.ANOMALY : CorruptionPurifyModifierEnum.NONE);
             }
             else
             {

@@ -13,7 +13,7 @@ namespace Astrea
 
         public override string GetEffectDescription(int amount, GameObject effectOwner = null)
         {
-            string effectDescription = localizationManager.GetLocalizedThenDecreaseEffect(effect);
+            string effectDescription = localizationManager.GetLocalizedThenDecreaseEffect(effect, 1);
             string serenityEffectDescription = "";
 
             // The serenity text is lowercased and its last character dropped so that it reads as a

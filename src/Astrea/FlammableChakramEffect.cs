@@ -1,3 +1,4 @@
+using Astrea.BattleActions;
 using UnityEngine.Localization.SmartFormat;
 
 namespace Astrea

@@ -64,14 +64,14 @@ namespace Astrea
             SpawnVFXOnPlayerPosition(3);
             // The owner is corrupted by a fixed amount set in the asset, independent of the effect
             // amount.
-            effectOwner.GetComponent<PlayerCorruptionStats>().Corrupt(corruptAmount, null, CorruptionPurifyModifierEnum.FORCEFULSTREAM, skipFeedback: !vfxEnabled);
+            effectOwner.GetComponent<PlayerCorruptionStats>().Corrupt(corruptAmount, null, CorruptionPurifyModifierEnum.FORCEFULSTREAM, playSFX: !vfxEnabled);
             for (int i = 0; i < currentCorruptedAnimals.activeCorruptedAnimals.Count; i++)
             {
                 GameObject corruptedAnimal = currentCorruptedAnimals.activeCorruptedAnimals[i];
                 int waveAmount = corruptedAnimal.GetComponent<UnitEffects>().IsEffectActiveGetAmount(waveEffect);
                 // Each animal's Wave amount adds half, rounded down: amount 5 with Wave 3 purifies
                 // 5 + 1 = 6.
-                corruptedAnimal.GetComponent<CorruptedAnimalCorruptionStats>().Purify(effectAmount + Mathf.FloorToInt((float)waveAmount / 2), skipFeedback: !vfxEnabled);
+                corruptedAnimal.GetComponent<CorruptedAnimalCorruptionStats>().Purify(effectAmount + Mathf.FloorToInt((float)waveAmount / 2), playSFX: !vfxEnabled);
             }
 
             yield return new WaitForSeconds(vfxEnabled ? 0.8f: 0.6f);

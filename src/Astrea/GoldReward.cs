@@ -59,7 +59,7 @@ namespace Astrea
 		public override void GetReward()
 		{
 			Debug.Log("-----------GET GOLD REWARD------------");
-			CoroutineHandler.Instance.Run(GetGoldCoroutine());
+			GalreNia.CoroutineHandler.Instance.Run(GetGoldCoroutine());
 		}
 
 		private IEnumerator GetGoldCoroutine()
@@ -68,7 +68,7 @@ namespace Astrea
 			if (gettingGoldOnMap)
 			{
 				playerData.ModifyGold(goldAmount);
-				saveSystem.SaveGold();
+				saveSystem.SaveGold(true);
 			}
 			else
 			{

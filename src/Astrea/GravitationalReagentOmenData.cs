@@ -36,9 +36,9 @@ namespace Astrea
                 {
                     // BattleAction is cast to DrawAction here, so the asset must be assigned a
                     // draw action.
-                    if (((DrawAction)BattleAction).CheckConditionToBeCasted()) 
+                    if (((DrawAction)BattleAction).CheckConditionToBeCasted(false, DiceOwnerEnum.PLAYER)) 
                     {
-                        ((DrawAction)BattleAction).CastAmount(ActionValue);
+                        ((DrawAction)BattleAction).CastAmount(ActionValue, null);
                         // The karma drawback is applied only when the draw was cast, after the
                         // draw.
                         karmaOmenLogic.ActivateOmen(karmaAction, karmaAmount, null, null);

@@ -35,7 +35,7 @@ namespace Astrea
         public override int ActivateEffect(int effectAmount, GameObject effectOwner)
         {
             UnitEffects unitEffects = effectOwner.GetComponent<UnitEffects>();
-            unitEffects.IsEffectActiveGetAmountAndDecreaseEffect(this);
+            unitEffects.IsEffectActiveGetAmountAndDecreaseEffect(this, 1);
             // Runs on every activation, not only on the last one.
             RemoveAllPurifySensitive(effectOwner);
             // effectAmount is the value before the decrease, so 1 means this activation used the

@@ -1649,7 +1649,7 @@ namespace Astrea
         }
 
         #region Dice Preview Joystick Input
-        public void InitializeDicePreviewJoystickInput(bool check, DicePreview dicePreview, bool diceReward, 
+        public void InitializeDicePreviewJoystickInput(bool check, DicePreview dicePreview, bool diceReward = false, 
             Func<DiceFaceInstance2D, bool> confirmButtonUpAction = null, bool hasDoubleConfirm = false, UnitEffectsJoystickInput unitEffectsJoystickInput = null,
             Button hideButton = null, Button unhideButton = null)
         {
@@ -2100,7 +2100,7 @@ namespace Astrea
             highlightCursorCanvas.MoveToNextZoomableInstance(zoomableInstance);
         }
 
-        public void FadeHighlight(ZoomableInstance zoomableInstance)
+        public void FadeHighlight(ZoomableInstance zoomableInstance = null)
         {
             highlightCursorCanvas.FadeHighlight(zoomableInstance);
         }

@@ -629,7 +629,7 @@ namespace Astrea
         /// The third slot is filled with a full then-decrease phrase built from the effect and
         /// amount, always using the non-player wording.
         /// </summary>
-        public string GetLocalizedConditionActivationThenDecreaseFormatFormatted(string firstArgument, string secondArgument, Effect effect, int decreaseAmount)
+        public string GetLocalizedConditionActivationThenDecreaseFormatFormatted(string firstArgument, string secondArgument, Effect effect, int decreaseAmount = 1)
         {
             return Smart.Format(GetLocalizedString(conditionActivationThenDecreaseFormatID), 
                 firstArgument, secondArgument, GetLocalizedThenDecreaseEffect(effect, decreaseAmount));
@@ -782,7 +782,7 @@ namespace Astrea
         /// removes ". {0}" only when tagName is false. All other cases strip " {0}", then "{0} ",
         /// then any bare "{0}", so no stray space is left behind.
         /// </summary>
-        public string GetLocalizedUnforgeableTagName(bool tagName)
+        public string GetLocalizedUnforgeableTagName(bool tagName = true)
         {
             string toReturn = GetLocalizedUnforgeable();
             if (LanguagesIndexes.IsCurrentLanguageGerman())

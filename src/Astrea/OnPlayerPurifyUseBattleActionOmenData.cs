@@ -50,7 +50,7 @@ namespace Astrea
             else if( playerPurifyOmenType == PlayerPurifyOmenType.SENTINEL ) {
                 purifyOmensHandler.OnPlayerDealPurifyOnSentinelsOmenActions.Add( omenAction );
             }
-            else if( playerPurifyOmenType == PlayerPurifyOmenType.ANY ) {
+            else if( playerPurifyOmenType == PlayerPurifyOmenType.ANYTARGET ) {
                 purifyOmensHandler.OnPlayerDealPurifyOmenActions.Add( omenAction );
             }
 
@@ -79,7 +79,7 @@ namespace Astrea
             else if( playerPurifyOmenType == PlayerPurifyOmenType.SENTINEL ) {
                 purifyOmensHandler.OnPlayerDealPurifyOnSentinelsOmenActions.Remove( omenAction );
             }
-            else if( playerPurifyOmenType == PlayerPurifyOmenType.ANY ) {
+            else if( playerPurifyOmenType == PlayerPurifyOmenType.ANYTARGET ) {
                 purifyOmensHandler.OnPlayerDealPurifyOmenActions.Remove( omenAction );
             }
 
@@ -99,7 +99,7 @@ namespace Astrea
             else if( playerPurifyOmenType == PlayerPurifyOmenType.SENTINEL ) {
                 purifyText = everyPurifyOnSentinelChantTextID;
             }
-            else if( playerPurifyOmenType == PlayerPurifyOmenType.ANY ) {
+            else if( playerPurifyOmenType == PlayerPurifyOmenType.ANYTARGET ) {
                 purifyText = everyPurifyChantTextID;
             }
 

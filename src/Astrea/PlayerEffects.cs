@@ -420,14 +420,14 @@ namespace Astrea
         #endregion
 
         #region Research
-        public int IsPlayerResearchGetAmount(bool activateFeedback)
+        public int IsPlayerResearchGetAmount(bool activateFeedback = true)
         {
             return IsEffectActiveGetAmount(playerEffectsList.ResearchEffect, activateFeedback);
         }
         #endregion
 
         #region Brilliance
-        public int IsPlayerBrillianceGetAmount(bool activateFeedback)
+        public int IsPlayerBrillianceGetAmount(bool activateFeedback = true)
         {
             return IsEffectActiveGetAmount(playerEffectsList.BrillianceEffect, activateFeedback);
         }
@@ -472,7 +472,7 @@ namespace Astrea
         /// Without any critical stacks the purify amount comes back unchanged; otherwise the
         /// critical effect computes the new amount from the stacks.
         /// </summary>
-        public int IsPlayerCriticalCheckCritical(int purifyAmount, bool fierceSquall,bool sentPur,GameObject source = null)
+        public int IsPlayerCriticalCheckCritical(int purifyAmount, bool fierceSquall = false,bool sentPur = false,GameObject source = null)
         {
             int criticalAmount = IsEffectActiveGetAmount(playerEffectsList.CriticalEffect,false);
 

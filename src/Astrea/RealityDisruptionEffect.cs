@@ -53,7 +53,7 @@ namespace Astrea
 					{
 						vfx = GetVFX(
 							GetVFXOwnerPosition(effectOwner),
-							spawnTime: 0f);
+							storeDelay: 0f);
 						vfx.GetComponent<ParticleEmissionController>().SetActive(true);
 					}
 				});

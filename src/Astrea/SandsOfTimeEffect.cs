@@ -1,4 +1,5 @@
 using System;
+using Action = System.Action;
 using Astrea.BattleActions;
 using Astrea.GameStates;
 using DG.Tweening;

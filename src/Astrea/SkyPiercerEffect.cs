@@ -35,7 +35,7 @@ namespace Astrea
 
         public override string GetEffectDescription(int amount, GameObject effectOwner = null)
         {
-            return Smart.Format(GetLocalizedDescription(), localizationManager.GetLocalizedWhereXTimes(purifyAction.GetActionDescription(amount).RemoveLast(), amount == EffectsValues.NO_VALUE)) + AppendedDescription();
+            return Smart.Format(GetLocalizedDescription(), localizationManager.GetLocalizedWhereXTimes(purifyAction.GetActionDescription(amount).RemoveLast(), amount == EffectsValues.NO_VALUE, "", true)) + AppendedDescription();
         }
 
         protected override string AppendedDescription()

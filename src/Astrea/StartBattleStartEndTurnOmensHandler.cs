@@ -221,7 +221,7 @@ namespace Astrea {
 		//Start Turn Methods
 
 		//End Turn Methods
-		public IEnumerator ActivateEndOfTurnOmenActions(Action discardDiceAction) {
+		public IEnumerator ActivateEndOfTurnOmenActions(Action discardDiceAction = null) {
 			for (int i = 0; i < EndOfTurnOmenCheckActivateActions.Count; i++) {
 				EndOfTurnOmenCheckActivateActions[i]();
 			}

@@ -115,8 +115,7 @@ namespace Astrea
 
                         for (int j = 0; j < targets.Count; j++)
                         {
-                            // autoCritical is off because the critical was already applied above.
-                            targets[j].GetComponent<CorruptionStats>().Purify(finalPurifyAmount, autoCritical:false);
+                            targets[j].GetComponent<CorruptionStats>().Purify(finalPurifyAmount);
                             
                             if (IsSecondVFXEnabled())
                             {

@@ -28,7 +28,7 @@ namespace Astrea
         public Turn CurrentTurn => currentTurn;
         public  bool AmbushBattle => ambushBattle;
 
-        public void InitializeBattle(bool ambushBattle)
+        public void InitializeBattle(bool ambushBattle = false)
         {
             this.ambushBattle = ambushBattle;
         }

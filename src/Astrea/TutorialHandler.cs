@@ -305,7 +305,7 @@ namespace Astrea {
 
 		public void OnPlayerLoseAllHeartsOnTutorial() {
 			bellKeeperUnitDialogue.Initialize(bellKeeperDialogueTutorialPlayerLoseGame);
-			bellKeeperUnitDialogue.HasDialogueTypeShowDialogueBoxRandomDialogue();
+			bellKeeperUnitDialogue.HasDialogueTypeShowDialogueBoxRandomDialogue(DialogueTypeEnum.DIALOGUE);
 		}
 
 		// This usage of skipPlayerStartTurn and area is for the sake of modification in the first battle

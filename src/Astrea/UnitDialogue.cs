@@ -150,8 +150,8 @@ namespace Astrea
             if (showThenHide)
             {
                 // Only the start-of-battle line is delayed; a hold-open line with showThenHide
-                // false is shown at once even for START_BATTLE.
-                if (dialogueTypeEnum is DialogueTypeEnum.START_BATTLE)
+                // false is shown at once even for STARTOFBATTLE.
+                if (dialogueTypeEnum is DialogueTypeEnum.STARTOFBATTLE)
                 {
                     this.Invoke(startOfBattleDialogueDelay, () => ShowDialogueBoxThenHide(localizedDialogue, warningDialogueBox));
                     return;

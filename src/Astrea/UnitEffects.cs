@@ -585,7 +585,7 @@ namespace Astrea
             return null;
         }
 
-        public bool IsEffectActive(Effect effect, bool activateFeedback = true, bool enqueueFeedback = true)
+        public bool IsEffectActive(Effect effect, bool activateFeedback = true, bool appendOnList = true)
         {
             for (int i = 0; i < activeEffectsList.Count; i++)
             {
@@ -593,7 +593,7 @@ namespace Astrea
                 {
                     if (activateFeedback)
                     {
-                        if (enqueueFeedback)
+                        if (appendOnList)
                         {
                             unitFeedbackHandler.EnqueueEffectFeedbackAndPlay(effect, 0);
                         }

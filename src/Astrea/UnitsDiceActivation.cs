@@ -510,7 +510,7 @@ namespace Astrea
             }
         }
 
-        public IEnumerator ActivationAnimation(Action activateDiceAction)
+        public IEnumerator ActivationAnimation(Action activateDiceAction = null)
         {
             // 100000 on every axis marks an idle position not yet captured; the first run records
             // the skeleton's real position, and Initialize sets this marker again so the next

@@ -61,7 +61,7 @@ namespace Astrea
 					ReferenceSingleton<GameStateManager>.Instance.SetActionsQueueState();
 				}
 			}
-			unitEffects.IsEffectActiveAndDecreaseEffect(this, 1, appendOnList: false);
+			unitEffects.IsEffectActiveAndDecreaseEffect(this, 1, removeOnZero: false);
 			
 			// One tick remains: blink to warn the player.
 			if (resultAmount == 1)

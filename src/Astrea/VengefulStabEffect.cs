@@ -113,7 +113,7 @@ namespace Astrea
 						vengefulStabSFXDelay, () => { PlayEffectActivationSFX(); });
 				}
 
-				AnimationType animationType = vengefulStab ? AnimationType.SkillStrike : AnimationType.Strike;
+				AnimationType animationType = vengefulStab ? AnimationType.Skill : AnimationType.Attack;
 
 				if (basic)
 				{

@@ -357,7 +357,7 @@ namespace Astrea
         public void EndOfTheRunSaving()
         {
             //Remove run seed save
-            saveSystem.DeleteRunSeedSave();
+            saveSystem.DeleteRunSeedSave(true);
 
             if (!gameController.IsDemo)
             {
@@ -377,10 +377,10 @@ namespace Astrea
             SendEndOfTheRunAnalytics(victory, runScoreXP, characterBeforeScoreLevel, characterLevel);
 
             if (!playerData.DisableSentinelDiceTutorialRunWarning && currentCompanions.RuntimeCompanions.Count > 0)
-                saveSystem.SaveSentinelTutorialWarningPlayed();
+                saveSystem.SaveSentinelTutorialWarningPlayed(true);
 
             if (playerData.SentinelShopTutorialShowed)
-                saveSystem.SavePassedTroughSentinelShopFirstTime();
+                saveSystem.SavePassedTroughSentinelShopFirstTime(true);
 
             playerProgressionData.SetFirstTimePlayedDemo();
 

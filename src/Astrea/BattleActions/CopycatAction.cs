@@ -45,7 +45,7 @@ namespace Astrea.BattleActions
         {
             // Enters the rerolling state before copying; the copy and roll wait one frame so the
             // state change takes effect first.
-            ReferenceSingleton<GameStateManager>.Instance.SetState(ReferenceSingleton<GameStateManager>.Instance.RerollingDiceState, hideUnhideTheOriginalText: false, waitForOtherAnimations: false);
+            ReferenceSingleton<GameStateManager>.Instance.SetState(ReferenceSingleton<GameStateManager>.Instance.RerollingDiceState, false, false);
 
             GalreNia.InvokeAlternatives.InvokeAfterFrame(GalreNia.CoroutineHandler.Instance, () =>
             {

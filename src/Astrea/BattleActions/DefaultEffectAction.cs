@@ -82,7 +82,7 @@ namespace Astrea.BattleActions
         {
             CastTargetAmount(target, EffectsValues.NO_VALUE, source);
         }
-        public override void CastTargetAmount(GameObject target, int amount, GameObject source)
+        public override void CastTargetAmount(GameObject target, int amount, GameObject source = null)
         {
             TryEnterNoInteractionState();
 

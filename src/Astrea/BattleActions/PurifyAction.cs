@@ -31,7 +31,7 @@ namespace Astrea.BattleActions
             // The first target is always purified. Only a random purify with the Apian Lamp omen
             // active also hits the battle handler's second random target, with the same unmodified
             // amount, so the modifiers run a second time.
-            SingleTargetCast(target, purifyAmount, source, randomPurify ? CorruptionPurifyModifierEnum.RANDOMPURIFY : CorruptionPurifyModifierEnum.NONE);
+            SingleTargetCast(target, purifyAmount, source, randomPurify ? CorruptionPurifyModifierEnum.RANDOMPURIFYRANDOMCONFUSE : CorruptionPurifyModifierEnum.NONE);
             if (!randomPurify || !austraOmensHandler.ApianLampOmenDataActive)
             {
                 return;

@@ -48,7 +48,7 @@ namespace Astrea.BattleActions
             if (!isCompanionBroken)
             {
                 CompanionEffects targetCompanionEffects = target.GetComponent<CompanionEffects>();
-                targetCompanionEffects.ActivateAreaPurifyCorruptOnBreakEffects();
+                targetCompanionEffects.ActivateAreaPurifyCorruptOnBreakEffects(true);
             }
             
             // The swap is queued so that it runs after earlier queued actions and after the VFX

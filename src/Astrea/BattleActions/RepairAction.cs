@@ -141,7 +141,7 @@ namespace Astrea.BattleActions
                         initializer.TurnOnBoosted();
                     }
                     
-                    initializer.Spawn3DDice();
+                    initializer.Spawn3DDice(null);
                     
                     var diceInstancesFromCompanion = initializer.GetDiceInstancesToRoll(false);
                     

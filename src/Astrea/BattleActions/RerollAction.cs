@@ -150,7 +150,7 @@ namespace Astrea.BattleActions
             ReferenceSingleton<GameStateManager>.Instance.DrawDiceState.SetRerollTriggered(false);
         }
 
-        public void ExternalCast(List<DiceInstance> diceInstances, RollDiceActionType rollDiceActionType, GameObject source)
+        public void ExternalCast(List<DiceInstance> diceInstances, RollDiceActionType rollDiceActionType, GameObject source = null)
         {
             // Reset comes before adding dice so dice from an earlier cast are not mixed into this
             // one.

@@ -62,11 +62,11 @@ namespace Astrea.BattleActions
                     playerEffectsList.SandsOfTimeEffect.SandsOfTimeTriggered == false &&
                     BattleHandler.Instance.JustDiscardedDice != null)
                 {
-                    // Kept so the same die can be put back later; setify false adjusts the count
-                    // without merging entries.
+                    // Kept so the same die can be put back later; the count is adjusted without
+                    // updating the pool text.
                     voidSeekDice = BattleHandler.Instance.JustDiscardedDice;
                     if (poolToChooseFrom.HasDice(voidSeekDice))
-                        poolToChooseFrom.DecreaseDiceAmount(voidSeekDice, setify: false);
+                        poolToChooseFrom.DecreaseDiceAmount(voidSeekDice, 1, updateDicePoolText: false);
                 }
             }
         }
@@ -78,7 +78,7 @@ namespace Astrea.BattleActions
         {
             if (drawFromDiscard && voidSeekDice != null)
             {
-                poolToChooseFrom.IncreaseDiceAmount(voidSeekDice, setify: false);
+                poolToChooseFrom.IncreaseDiceAmount(voidSeekDice, 1, updateDicePoolText: false);
                 voidSeekDice = null;
             }
         }
@@ -88,11 +88,11 @@ namespace Astrea.BattleActions
             // Restore first, so the pool count is correct before the chosen die is taken out.
             ReturnToPoolLastPlayedDiceIfVoidSeek();
 
-            poolToChooseFrom.DecreaseDiceAmount(dice, setify: true);
+            poolToChooseFrom.DecreaseDiceAmount(dice, 1, updateDicePoolText: true);
 
-            // fromDiscard must match drawFromDiscard or the die would be drawn from the wrong
+            // The discard flag must match drawFromDiscard or the die would be drawn from the wrong
             // pile.
-            drawDicesState.DrawSpecificDice(new System.Collections.Generic.List<Dice> { dice }, fromDiscard: drawFromDiscard);
+            drawDicesState.DrawSpecificDice(new System.Collections.Generic.List<Dice> { dice }, drawFromDiscard: drawFromDiscard);
 
             OnHideSearchDiceOnPoolCanvas.Raise();
         }

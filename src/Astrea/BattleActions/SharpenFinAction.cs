@@ -19,7 +19,7 @@ namespace Astrea.BattleActions
         [SerializeField] private SharpenFinEffect sharpenFinEffect = default;
         [SerializeField] private int sharpenFinAmountToTrigger = default;
         [SerializeField] private int effectAmount = default;
-        [SerializeField] private Variables.GameObjectReference playerGameObjectReference = default;
+        [SerializeField] private GalreNia.Variables.GameObjectReference playerGameObjectReference = default;
 
         public PurifyAction PurifyAction { get => purifyAction; }
         public DefaultEffectAction EmpowerAction { get => empowerAction; }

@@ -97,7 +97,7 @@ namespace Astrea.BattleActions
             // half the max, e.g. 50 max gives 25, using integer division.
             corruptedAnimalCorruptionStats.SetInfinityCorruption(false);
             int startingSourceCorruption = GetAstreaOneStartingMaxCorruption();
-            corruptedAnimalCorruptionStats.ModifyMaxCorruption(startingSourceCorruption / 2, startingSourceCorruption);
+            corruptedAnimalCorruptionStats.ModifyMaxCorruption(startingSourceCorruption / 2, startingSourceCorruption, 0.5f);
             int endingDifficultyIndex = astreaLevel.GetDifficultyLevelModifyEnemiesHighestIndex();
             int sourceMaxOverCorruption = astreaOneCorruptedAnimalData.GetMaxOverCorruption(endingDifficultyIndex);
             // The omen bonus adds to the over-corruption cap before the cap is applied.

@@ -1,4 +1,5 @@
 using System;
+using GalreNia;
 using Astrea.Timers;
 using Astrea.RunModifiers;
 using Astrea.BattleActions;

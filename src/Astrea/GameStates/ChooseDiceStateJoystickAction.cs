@@ -10,7 +10,7 @@ using GalreNia.Variables;
 
 using DG.Tweening;
 
-using GameList = System.Collections.Generic.List<ZoomableInstance>;
+using GameList = System.Collections.Generic.List<Astrea.ZoomableInstance>;
 
 namespace Astrea.GameStates {
     /// <summary>

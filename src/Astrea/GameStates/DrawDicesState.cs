@@ -603,7 +603,7 @@ namespace Astrea.GameStates
 
                 // When a reroll is in progress and was not started by either blessing, the reroll
                 // action receives the stop instead of this state's counter.
-                Action diceStoppedAction = () =>
+                System.Action diceStoppedAction = () =>
                 {
                     if (rerollTriggered && !orreryBlessingTriggered && !sagesCardBlessingTriggered)
                     {

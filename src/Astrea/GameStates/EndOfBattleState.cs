@@ -190,7 +190,7 @@ namespace Astrea.GameStates
         {
             // Scores only battle nodes, plus event nodes that turned into an ambush battle; any
             // other node type adds nothing.
-            if (mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLE || mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLEHARD ||
+            if (mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLENORMAL || mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLEHARD ||
                     mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLEBOSS || mapHandler.CurrentNodeData.NodeEnum == NodeEnum.BATTLECORRUPTEDORACLE ||
                     (mapHandler.CurrentNodeData.NodeEnum == NodeEnum.EVENT && ReferenceSingleton<TurnManager>.Instance.AmbushBattle))
             {

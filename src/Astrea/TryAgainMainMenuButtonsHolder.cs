@@ -5,7 +5,7 @@ namespace Astrea
     /// <summary>
     /// Gives the input system the two end-of-run buttons, in this order.
     /// </summary>
-    public class PlayAgainAndMainMenuButtonsHolder : MonoBehaviour
+    public class TryAgainMainMenuButtonsHolder : MonoBehaviour
     {
         [Header("References")]
         [SerializeField] ZoomableInstance tryAgainButton;

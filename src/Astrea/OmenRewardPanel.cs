@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using GalreNia.Variables;
+using UnityEngine;
+
+namespace Astrea
+{
+    /// <summary>
+    /// The star blessing choice: shows the rolled blessings, closes once one is chosen or the
+    /// reward is skipped, and then hands the game back to the end of battle state. The panel
+    /// destroys itself when it closes, so the next reward rolls afresh.
+    /// </summary>
+    public class OmenRewardPanel : MonoBehaviour
+    {
+        [Header("Components")]
+        [SerializeField] private FadeCanvasGroup fadeCanvasGroup;
+        [SerializeField] private OmenRewardInstance[] omenRewardInstances;
+        [SerializeField] private GameObject skipButton;
+
+        [Header("References")]
+        [SerializeField] private GameObjectReference omenRewardPanelReference;
+
+        [Header("Animation")]
+        [SerializeField] private float delayToGoToEndOfBattleState = 0.25f;
+
+        private bool closing;
+
+        public OmenRewardInstance[] OmenRewardInstances => omenRewardInstances;
+        public GameObject SkipButton => skipButton;
+
+        public void OnOmenRewardsGenerated(List<OmenData> omenDatas)
+        {
+            closing = false;
+
+            for (int i = 0; i < omenRewardInstances.Length; i++)
+            {
+                bool active = i < omenDatas.Count;
+                omenRewardInstances[i].gameObject.SetActive(active);
+                if (active)
+                {
+                    omenRewardInstances[i].Initialize(omenDatas[i]);
+                }
+            }
+
+            if (skipButton)
+            {
+                skipButton.SetActive(true);
+            }
+
+            fadeCanvasGroup.Fade(true);
+            ReferenceSingleton<InputManager>.Instance.InitializeBlessingRewardJoystickInput(this);
+        }
+
+        /// <summary>
+        /// Raised after the blessings for a reward that cannot be skipped.
+        /// </summary>
+        public void OnNonSkippableOmen()
+        {
+            if (skipButton)
+            {
+                skipButton.SetActive(false);
+            }
+        }
+
+        public void OnOmenRewardChosen(OmenData omenData)
+        {
+            ClosePanel();
+        }
+
+        public void OnSkipRewardButtonPressed()
+        {
+            ClosePanel();
+        }
+
+        private void ClosePanel()
+        {
+            if (closing)
+            {
+                return;
+            }
+            closing = true;
+
+            fadeCanvasGroup.Fade(false, () =>
+            {
+                omenRewardPanelReference.value = null;
+                Destroy(gameObject);
+
+                InvokeAlternatives.Invoke(ReferenceSingleton<GalreNia.CoroutineHandler>.Instance, delayToGoToEndOfBattleState, () =>
+                {
+                    ReferenceSingleton<GameStateManager>.Instance.SetEndOfBattleStateWithQueueLockFalse();
+                });
+            });
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Astrea
+{
+    /// <summary>
+    /// Base of a reward or shop card the player selects with a press and then confirms with the
+    /// panel's confirm button. Only one card is selected at a time; the selected one has its
+    /// outline lit.
+    /// </summary>
+    public abstract class RewardButton : MonoBehaviour, IPointerDownHandler
+    {
+        [Header("Reward Button")]
+        [SerializeField] protected Image outlineImage;
+        [SerializeField] private float selectedOutlineBrightness = 1f;
+
+        protected bool selected;
+
+        public bool Selected => selected;
+
+        /// <summary>
+        /// Selects this card and clears every other selected card.
+        /// </summary>
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            RewardButton[] rewardButtons = FindObjectsOfType<RewardButton>();
+            for (int i = 0; i < rewardButtons.Length; i++)
+            {
+                if (rewardButtons[i] != this && rewardButtons[i].selected)
+                {
+                    rewardButtons[i].selected = false;
+                    rewardButtons[i].SetOutlineBrightness(0f);
+                }
+            }
+
+            selected = true;
+            SetOutlineBrightness(selectedOutlineBrightness);
+        }
+
+        /// <summary>
+        /// Runs on every card when the confirm button is pressed; each card checks selected itself.
+        /// </summary>
+        public abstract void OnConfirmRewardButtonPressed();
+
+        public void SetOutlineBrightness(float brightness)
+        {
+            if (outlineImage)
+            {
+                outlineImage.SetAlpha(brightness);
+            }
+        }
+    }
+}

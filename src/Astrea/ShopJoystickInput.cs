@@ -1,0 +1,62 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Astrea
+{
+    /// <summary>
+    /// Shop driver: the items, the shuffle and the leave button of the shop panel. Buying keeps the
+    /// shop's input on; the leave button is the skip target of cancel and turns it off.
+    /// </summary>
+    public abstract class ShopJoystickInput : PanelRewardJoystickInput
+    {
+        protected ShopPanel shopPanel;
+
+        protected void InitializeShop(ShopPanel shopPanel)
+        {
+            this.shopPanel = shopPanel;
+
+            InitializePanel(shopPanel);
+        }
+
+        /// <summary>
+        /// Called when the shop gets the input back from a panel it opened.
+        /// </summary>
+        public void EnableShopJoystickInput()
+        {
+            if (zoomableInstances.Count == 0) return;
+
+            DefaultInitialize();
+        }
+
+        protected override bool IsShuffleButtonActive()
+        {
+            return shopPanel.ShuffleShopItemInstance && shopPanel.ShuffleShopItemInstance.IsShopItemInstanceActive;
+        }
+
+        protected override int GetSkipOrLeaveButtonIndex()
+        {
+            return zoomableInstances.IndexOf(shopPanel.LeaveButtonZoomableInstance);
+        }
+
+        protected override void ConfirmButtonInput()
+        {
+            ZoomableInstance zoomableInstance = GetCurrentZoomableInstance();
+
+            if (zoomableInstance == shopPanel.LeaveButtonZoomableInstance)
+            {
+                NonRewardButtonsConfirmButtonPressed();
+                return;
+            }
+
+            RewardButton rewardButton = zoomableInstance.GetComponentInChildren<RewardButton>();
+            if (rewardButton)
+            {
+                rewardButton.OnConfirmRewardButtonPressed();
+            }
+            else if (zoomableInstance.GetComponent<Button>() != null)
+            {
+                NonRewardButtonsConfirmButtonPressed(true);
+            }
+        }
+    }
+}

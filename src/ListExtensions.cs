@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using Random = UnityEngine.Random;
+
+/// <summary>
+/// List and array helpers. Every random pick reads the seeded UnityEngine.Random, so a run that
+/// starts from the same seed repeats the same picks.
+/// </summary>
+public static class ListExtensions
+{
+    #region Random
+
+    /// <summary>
+    /// One random element, left in the list; default (null) when the list is empty. The flag is
+    /// accepted from the callers that pass it: picks are always seeded.
+    /// </summary>
+    public static T PickRandom<T>(this List<T> list, bool useSeededRandom = false)
+    {
+        if (list.Count == 0)
+        {
+            return default;
+        }
+
+        return list[Random.Range(0, list.Count)];
+    }
+
+    /// <summary>
+    /// Up to amount different elements (by position) in random order, left in the list. Fewer
+    /// are returned when the list is shorter.
+    /// </summary>
+    public static List<T> PickRandom<T>(this List<T> list, int amount, bool useSeededRandom = false)
+    {
+        return PopRandom(Duplicate(list), amount, useSeededRandom);
+    }
+
+    /// <summary>
+    /// Removes one random element and returns it; default (null) when the list is empty.
+    /// </summary>
+    public static T PopRandom<T>(this List<T> list, bool useSeededRandom = false)
+    {
+        if (list.Count == 0)
+        {
+            return default;
+        }
+
+        int index = Random.Range(0, list.Count);
+        T item = list[index];
+        list.RemoveAt(index);
+        return item;
+    }
+
+    /// <summary>
+    /// Removes up to amount random elements and returns them in the order drawn. Fewer are
+    /// returned when the list runs out.
+    /// </summary>
+    public static List<T> PopRandom<T>(this List<T> list, int amount, bool useSeededRandom = false)
+    {
+        List<T> output = new List<T>();
+
+        for (int i = 0; i < amount && list.Count > 0; i++)
+        {
+            output.Add(PopRandom(list, useSeededRandom));
+        }
+
+        return output;
+    }
+
+    /// <summary>
+    /// Shuffles the list or array in place.
+    /// </summary>
+    public static void Shuffle<T>(this IList<T> list, bool useSeededRandom = false)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = Random.Range(0, i + 1);
+            T temp = list[i];
+            list[i] = list[j];
+            list[j] = temp;
+        }
+    }
+
+    #endregion
+
+    /// <summary>
+    /// A new list with the same elements; the elements themselves are shared.
+    /// </summary>
+    public static List<T> Duplicate<T>(this List<T> list)
+    {
+        return new List<T>(list);
+    }
+
+    /// <summary>
+    /// Removes the first element and returns it. An empty list throws.
+    /// </summary>
+    public static T PopFirst<T>(this List<T> list)
+    {
+        T item = list[0];
+        list.RemoveAt(0);
+        return item;
+    }
+
+    /// <summary>
+    /// The first element. An empty list or array throws.
+    /// </summary>
+    public static T First<T>(this IList<T> list)
+    {
+        return list[0];
+    }
+
+    /// <summary>
+    /// The last element. An empty list or array throws.
+    /// </summary>
+    public static T Last<T>(this IList<T> list)
+    {
+        return list[list.Count - 1];
+    }
+
+    /// <summary>
+    /// Adds the item unless the list already contains it.
+    /// </summary>
+    public static void AddIfNotAlreadyOnList<T>(this List<T> list, T item)
+    {
+        if (!list.Contains(item))
+        {
+            list.Add(item);
+        }
+    }
+
+    /// <summary>
+    /// Runs the action on every element, in order.
+    /// </summary>
+    public static void InteractThroughItems<T>(this IList<T> list, Action<T> action)
+    {
+        for (int i = 0; i < list.Count; i++)
+        {
+            action(list[i]);
+        }
+    }
+
+    /// <summary>
+    /// Removes null entries, including Unity objects that have been destroyed.
+    /// </summary>
+    public static void RemoveNullObjects<T>(this List<T> list)
+    {
+        list.RemoveAll(item => item == null || (item is UnityEngine.Object unityObject && unityObject == null));
+    }
+
+    /// <summary>
+    /// Swaps the elements at the two indexes.
+    /// </summary>
+    public static void SwitchPlaces<T>(this List<T> list, int firstIndex, int secondIndex)
+    {
+        T temp = list[firstIndex];
+        list[firstIndex] = list[secondIndex];
+        list[secondIndex] = temp;
+    }
+}
