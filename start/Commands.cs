@@ -1,8 +1,12 @@
-// The player's hands: the typed commands of the start program (click, press, key, wait, screen, quit).
+// The player's hands: the typed commands of the start program (click, press, key, wait, screen, quit),
+// and the inspector's [Button] methods (inspect).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using NaughtyAttributes;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -31,8 +35,15 @@ namespace Start
                     Rewired.ReInput.Press(argument);
                     break;
                 case "key":
-                    if (Enum.TryParse(argument, true, out KeyCode key)) Input.Press(key);
-                    else output.WriteLine($"unknown key '{argument}'");
+                    // Keys held together, modifiers first: "LeftControl+LeftShift+F4".
+                    foreach (string name in argument.Split('+'))
+                    {
+                        if (Enum.TryParse(name, true, out KeyCode key)) Input.Press(key);
+                        else output.WriteLine($"unknown key '{name}'");
+                    }
+                    break;
+                case "inspect":
+                    Inspect(argument, output);
                     break;
                 case "wait":
                     EngineHost.RunSeconds(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
@@ -41,11 +52,34 @@ namespace Start
                     output.Write(Screen());
                     return true;
                 default:
-                    output.WriteLine($"unknown command '{words[0]}' (click, press, key, wait, screen, quit)");
+                    output.WriteLine($"unknown command '{words[0]}' (click, press, key, inspect, wait, screen, quit)");
                     return true;
             }
             EngineHost.RunUntilIdle();
             return !EngineHost.QuitRequested;
+        }
+
+        // The inspector's part: "inspect <object or asset>.<Method>" runs a NaughtyAttributes [Button]
+        // method of a scene object's component, or of a data asset (by name or path under data/).
+        static void Inspect(string argument, TextWriter output)
+        {
+            int dot = argument.LastIndexOf('.');
+            string targetName = dot > 0 ? argument.Substring(0, dot) : argument, methodName = argument.Substring(dot + 1);
+            GameObject sceneObject = EngineHost.AllGameObjects(true).LastOrDefault(o => o.name == targetName || PathOf(o).EndsWith("/" + targetName));
+            IEnumerable<object> targets = sceneObject != null ? sceneObject.GetComponents<Component>()
+                : SceneKit.AssetPaths(typeof(ScriptableObject)).Where(p => p == targetName || Path.GetFileName(p) == targetName).Select(p => (object)Resources.Load(p, typeof(ScriptableObject)));
+            foreach (object target in targets)
+            {
+                for (Type type = target.GetType(); type != null; type = type.BaseType)
+                {
+                    MethodInfo method = type.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                    if (method == null || !method.IsDefined(typeof(ButtonAttribute))) continue;
+                    try { method.Invoke(target, null); }
+                    catch (TargetInvocationException ex) { output.WriteLine($"{argument}: {ex.InnerException.GetType().Name}: {ex.InnerException.Message}"); }
+                    return;
+                }
+            }
+            output.WriteLine($"no [Button] method '{argument}'");
         }
 
         // An active object by name, or by path "Parent/Child"; the last one made wins a tie.

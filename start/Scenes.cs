@@ -1,6 +1,7 @@
 // The scene builders: what the scene files would hold, made in code. Each builder creates the
 // GameObjects and components that the game's code of that scene looks up, and sets their
 // serialized fields (data assets through Resources.Load), as a scene file would.
+using Astrea;
 using UnityEngine.SceneManagement;
 
 namespace Start
@@ -9,18 +10,10 @@ namespace Start
     {
         public static void RegisterAll()
         {
-            SceneManager.RegisterScene(0, "Boot", BuildBoot);
-            SceneManager.RegisterScene(1, "IntroCutscene", BuildIntro);
-            SceneManager.RegisterScene(2, "MainMenu", BuildMainMenu);
-            SceneManager.RegisterScene(3, "Battle", BuildBattle);
+            SceneManager.RegisterScene(0, "Boot", BootScene.Build);
+            SceneManager.RegisterScene(GameScenesUtils.INTRO_CUTSCENE, "IntroCutscene", IntroScene.Build);
+            SceneManager.RegisterScene(GameScenesUtils.MAIN_MENU, "MainMenu", MainMenuScene.Build);
+            SceneManager.RegisterScene(GameScenesUtils.BATTLE_SCENE, "Battle", BattleScene.Build);
         }
-
-        static void BuildBoot() { }
-
-        static void BuildIntro() { }
-
-        static void BuildMainMenu() { }
-
-        static void BuildBattle() { }
     }
 }

@@ -98,6 +98,8 @@ namespace UnityEngine
 
         internal void Advance()
         {
+            // A coroutine that has just waited out its seconds counts as young again for IsIdle.
+            if (wait == Wait.Seconds || stack.Count > 0 && stack.Peek() is WaitForSecondsRealtime) startTime = Engine.unscaledTime;
             wait = Wait.None;
             while (!done)
             {

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Debug: log lines go to standard error only when ASTREA_LOG=1; Application.logMessageReceived is raised either way.
+// isDebugBuild is true when the start program runs as a development build (ASTREA_DEBUG_BUILD=1).
 using System;
 
 namespace UnityEngine
@@ -7,7 +8,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => false;
+        public static bool isDebugBuild => Environment.GetEnvironmentVariable("ASTREA_DEBUG_BUILD") == "1";
         public static bool developerConsoleVisible { get; set; }
 
         internal static void Write(LogType type, object message, string stackTrace = "")

@@ -109,6 +109,8 @@ namespace UnityEngine
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             var t = v.GetType();
+            // A listener calling a method of an object inside the copied tree calls the copy's, as an inspector-wired one does.
+            if (v is Delegate d && d.Target is Object target && map.TryGetValue(target, out var mapped)) return Delegate.CreateDelegate(t, mapped, d.Method);
             if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate || depth > 10) return v;
             if (v is Array a)
             {

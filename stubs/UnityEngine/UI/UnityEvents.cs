@@ -10,7 +10,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-    // Listeners stand in for the inspector-wired ones too, so Instantiate's copy keeps them (same delegates, targets not remapped).
+    // Listeners stand in for the inspector-wired ones too, so Instantiate's copy keeps them (a method of an object inside the copied tree is remapped to the copy's).
     [Serializable]
     public abstract class UnityEventBase
     {

@@ -1,0 +1,10 @@
+// The battle scene's tutorial and dialogue (issue 21).
+namespace Start
+{
+    public static class TutorialPart
+    {
+        public static void Build()
+        {
+        }
+    }
+}

@@ -1,0 +1,118 @@
+// Pieces the scene builders share: labels read from the string table, buttons with their onClick
+// listeners, GameEvent listeners wired to their responses, and the input objects every scene holds.
+using Astrea;
+using GalreNia;
+using GalreNia.Events;
+using GalreNia.Variables;
+using Rewired.Integration.UnityUI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.Localization.Settings;
+using UnityEngine.UI;
+
+namespace Start
+{
+    public static class SceneParts
+    {
+        // The string table LocalizationManager loads; the scenes' fixed labels read it too, as
+        // their localized-string components would.
+        public const string StringTable = "Battle";
+
+        public static string Text(string key) => LocalizationSettings.StringDatabase.GetLocalizedString(StringTable, key);
+
+        public static TextMeshProUGUI Label(string name, Transform parent, string key, bool active = true)
+        {
+            TextMeshProUGUI label = Rect(name, parent, active).gameObject.AddComponent<TextMeshProUGUI>();
+            label.text = Text(key);
+            return label;
+        }
+
+        public static Button MakeButton(string name, Transform parent, string key, params UnityAction[] onClick)
+        {
+            Button button = Rect(name, parent).gameObject.AddComponent<Button>();
+            if (key != null) button.Add<TextMeshProUGUI>().text = Text(key);
+            foreach (UnityAction action in onClick) button.onClick.AddListener(action);
+            return button;
+        }
+
+        public static RectTransform Rect(string name, Transform parent = null, bool active = true)
+        {
+            return SceneKit.Make(name, parent, active).AddComponent<RectTransform>();
+        }
+
+        // A GameEvent listener on owner, its response calling the given methods.
+        public static VoidListener OnVoid(GameObject owner, string eventPath, params UnityAction[] responses)
+        {
+            VoidListener listener = owner.AddComponent<VoidListener>();
+            listener.Set("_GameEvent", SceneKit.Asset<VoidEvent>(eventPath));
+            UnityVoidEvent unityEvent = (UnityVoidEvent)SceneKit.Get(listener, "_UnityEventResponse");
+            foreach (UnityAction response in responses) unityEvent.AddListener(_ => response());
+            return listener;
+        }
+
+        public static BoolListener OnBool(GameObject owner, string eventPath, UnityAction<bool> response)
+        {
+            BoolListener listener = owner.AddComponent<BoolListener>();
+            listener.Set("_GameEvent", SceneKit.Asset<BoolEvent>(eventPath));
+            ((UnityBoolEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(response);
+            return listener;
+        }
+
+        public static IntListener OnInt(GameObject owner, string eventPath, UnityAction<int> response)
+        {
+            IntListener listener = owner.AddComponent<IntListener>();
+            listener.Set("_GameEvent", SceneKit.Asset<IntEvent>(eventPath));
+            ((UnityIntEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(response);
+            return listener;
+        }
+
+        public static GameController GameController => SceneKit.Asset<GameController>("Handlers/GameController");
+        public static SaveSystem SaveSystem => SceneKit.Asset<SaveSystem>("Save/SaveSystem");
+        public static BoolReference IsJoystickBeingUsed => SceneKit.Asset<BoolReference>("Variables/IsJoystickBeingUsed");
+
+        // What each scene holds for input and shared lookups: the data-asset holder, the
+        // coroutine runner, the EventSystem with Rewired's input module, the joystick highlight
+        // and the InputManager. Made first so their Awake runs before the scene's own objects.
+        public static InputManager MakeSceneSystems()
+        {
+            SceneKit.Make<AssetsReference>("AssetsReference")
+                .Set("gameController", GameController)
+                .Set("playerData", SceneKit.Asset<PlayerData>("Player/PlayerData"));
+            SceneKit.Make<CoroutineHandler>("CoroutineHandler");
+            SceneKit.Make<EventSystem>("EventSystem").Add<RewiredStandaloneInputModule>();
+
+            HighlightCursorCanvas highlightCursorCanvas = Rect("HighlightCursorCanvas").gameObject.AddComponent<HighlightCursorCanvas>();
+            RectTransform highlight = Rect("Highlight", highlightCursorCanvas.transform);
+            CanvasGroup highlightCanvasGroup = highlight.gameObject.AddComponent<CanvasGroup>();
+            highlightCanvasGroup.alpha = 0f;
+            highlightCursorCanvas
+                .Set("canvas", highlightCursorCanvas.gameObject.AddComponent<Canvas>())
+                .Set("highlightRectTransform", highlight)
+                .Set("highlightCanvasGroup", highlightCanvasGroup)
+                .Set("mainCameraReference", SceneKit.Asset<CameraReference>("Variables/MainCameraReference"));
+
+            return SceneKit.Make<InputManager>("InputManager")
+                .Set("saveSystem", SaveSystem)
+                .Set("isPaused", SceneKit.Asset<BoolReference>("Variables/IsPaused"))
+                .Set("isJoystickBeingUsedBoolReference", IsJoystickBeingUsed)
+                .Set("OnInputChangedToMouseToggleObjects", SceneKit.Asset<BoolEvent>("Events/OnInputChangedToMouseToggleObjects"))
+                .Set("OnEscapePress", SceneKit.Asset<VoidEvent>("Events/OnEscapePress"))
+                .Set("OnUpdateGlyphs", SceneKit.Asset<VoidEvent>("Events/OnUpdateGlyphs"))
+                .Set("OnOptionsButtonPressedAlternative", SceneKit.Asset<VoidEvent>("Events/OnOptionsButtonPressedAlternative"))
+                .Set("highlightCursorCanvas", highlightCursorCanvas)
+                .Set("playerData", SceneKit.Asset<PlayerData>("Player/PlayerData"));
+        }
+
+        // A hoverable entry (ZoomableInstance or a subclass) that is also a button.
+        public static T Zoomable<T>(string name, Transform parent, string key, params UnityAction[] onClick) where T : ZoomableInstance
+        {
+            Button button = MakeButton(name, parent, key, onClick);
+            return button.Add<T>()
+                .Set("zoomDurationReference", SceneKit.Asset<FloatReference>("Variables/ZoomDurationReference"))
+                .Set("zoomCurveReference", SceneKit.Asset<AnimationCurveReference>("Variables/ZoomCurveReference"))
+                .Set("zoomScale", 1.1f);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using Start;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Game.Tests
+{
+    // Starts the program as `dotnet run --project start` does, and types the player's commands.
+    public static class TestGame
+    {
+        public static string NewDataPath() => Directory.CreateTempSubdirectory("astrea-test").FullName;
+
+        // The start program's scenes and first scene, with the given save folder (a new one if none).
+        public static string Start(string dataPath = null)
+        {
+            dataPath ??= NewDataPath();
+            Environment.SetEnvironmentVariable("ASTREA_DATA_PATH", dataPath);
+            EngineHost.Reset();
+            Scenes.RegisterAll();
+            SceneManager.LoadScene(0);
+            EngineHost.RunUntilIdle();
+            return dataPath;
+        }
+
+        public static void Type(params string[] commands)
+        {
+            foreach (string command in commands) Commands.Execute(command, TextWriter.Null);
+        }
+
+        public static int SceneIndex => SceneManager.GetActiveScene().buildIndex;
+    }
+}
