@@ -18,6 +18,7 @@ namespace Start
             TutorialPart.Build();
             DicePoolPart.Build();
             DebugPart.Build();
+            StatsPart.Build();
             SceneKit.Wire();
         }
     }

@@ -1,4 +1,4 @@
-// The player's hands: the typed commands of the start program (click, press, key, wait, screen, quit),
+// The player's hands: the typed commands of the start program (click, hover, press, key, wait, screen, quit),
 // and the inspector's [Button] methods (inspect).
 using System;
 using System.Collections.Generic;
@@ -31,6 +31,11 @@ namespace Start
                     if (target == null) output.WriteLine($"no active object named '{argument}'");
                     else Click(target);
                     break;
+                case "hover":
+                    GameObject hovered = Find(argument);
+                    if (hovered == null) output.WriteLine($"no active object named '{argument}'");
+                    else Hover(hovered);
+                    break;
                 case "press":
                     Rewired.ReInput.Press(argument);
                     break;
@@ -52,7 +57,7 @@ namespace Start
                     output.Write(Screen());
                     return true;
                 default:
-                    output.WriteLine($"unknown command '{words[0]}' (click, press, key, inspect, wait, screen, quit)");
+                    output.WriteLine($"unknown command '{words[0]}' (click, hover, press, key, inspect, wait, screen, quit)");
                     return true;
             }
             EngineHost.RunUntilIdle();
@@ -82,26 +87,64 @@ namespace Start
             output.WriteLine($"no [Button] method '{argument}'");
         }
 
-        // An active object by name, or by path "Parent/Child"; the last one made wins a tie.
+        // An active object by name, or by path "Parent/Child"; the last one made wins a tie, and
+        // "Name#2" takes the second one made. Else the button or toggle whose label shows that text
+        // (instances of one prefab share a name).
         public static GameObject Find(string nameOrPath)
         {
-            return EngineHost.AllGameObjects(false).LastOrDefault(o => o.activeInHierarchy && (o.name == nameOrPath || PathOf(o).EndsWith("/" + nameOrPath)));
+            int hash = nameOrPath.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1), out int nth))
+            {
+                string name = nameOrPath.Substring(0, hash);
+                return EngineHost.AllGameObjects(false).Where(o => o.activeInHierarchy && (o.name == name || PathOf(o).EndsWith("/" + name))).ElementAtOrDefault(nth - 1);
+            }
+            return EngineHost.AllGameObjects(false).LastOrDefault(o => o.activeInHierarchy && (o.name == nameOrPath || PathOf(o).EndsWith("/" + nameOrPath)))
+                ?? EngineHost.AllGameObjects(false).LastOrDefault(o => o.GetComponent<TMP_Text>() != null && o.GetComponent<TMP_Text>().text == nameOrPath && o.GetComponentInParent<Selectable>() != null)?.GetComponentInParent<Selectable>().gameObject;
         }
 
-        // A pointer click as the EventSystem sends it, or OnMouseDown/Up on a world object.
+        // A pointer click as the EventSystem sends it, or a mouse click on a world object.
         public static void Click(GameObject target)
         {
             PointerEventData data = new PointerEventData(EventSystem.current);
+            Leave(target);
             bool handled = target.GetComponents<Component>().Any(c => c is IPointerClickHandler || c is IPointerDownHandler || c is IPointerUpHandler);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
             if (!handled)
             {
+                // A world object: the pointer goes over it (where the main camera shows it, and the
+                // object the UI ray-cast finds) and the left button clicks there.
+                EventSystem.PointerTarget = target;
+                if (Camera.main != null) Input.SetMousePosition(Camera.main.WorldToScreenPoint(target.transform.position));
+                Input.PressMouse(0);
                 target.SendMessage("OnMouseDown");
                 target.SendMessage("OnMouseUp");
                 target.SendMessage("OnMouseUpAsButton");
             }
+        }
+
+        static GameObject hoveredObject;
+
+        // The pointer moves onto the object: pointer enter, or OnMouseEnter/OnMouseOver on a world
+        // object; the object it was over gets pointer exit / OnMouseExit.
+        public static void Hover(GameObject target)
+        {
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            Leave(target);
+            hoveredObject = target;
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
+            target.SendMessage("OnMouseEnter");
+            target.SendMessage("OnMouseOver");
+        }
+
+        // The pointer leaves the object it was over for another (a click elsewhere moves it too).
+        static void Leave(GameObject next)
+        {
+            if (hoveredObject == null || hoveredObject == next) return;
+            ExecuteEvents.Execute(hoveredObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
+            hoveredObject.SendMessage("OnMouseExit");
+            hoveredObject = null;
         }
 
         // The active objects of the scene, indented by depth, with their texts and values.
@@ -120,9 +163,14 @@ namespace Start
             if (!node.gameObject.activeInHierarchy) return;
             text.Append(' ', depth * 2).Append(node.name);
             TMP_Text label = node.GetComponent<TMP_Text>();
-            if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) text.Append(" \"").Append(label.text.Replace("\n", " ")).Append('"');
+            // A world-space text is seen only from the front: turned towards the camera, which
+            // looks along +Z (as a die's faces are, of which only the top one shows).
+            bool seen = !(label is TextMeshPro) || Vector3.Dot(node.forward, Vector3.forward) > 0.5f;
+            if (label != null && label.enabled && seen && !string.IsNullOrEmpty(label.text)) text.Append(" \"").Append(label.text.Replace("\n", " ")).Append('"');
             Selectable selectable = node.GetComponent<Selectable>();
             if (selectable != null && !selectable.interactable) text.Append(" [disabled]");
+            Image image = node.GetComponent<Image>();
+            if (image != null && image.enabled && image.sprite != null) text.Append(" [").Append(image.sprite.name).Append(']');
             Toggle toggle = node.GetComponent<Toggle>();
             if (toggle != null) text.Append(toggle.isOn ? " [on]" : " [off]");
             Slider slider = node.GetComponent<Slider>();

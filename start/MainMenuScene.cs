@@ -49,6 +49,7 @@ namespace Start
             GameObject settingsPanel = Panel("SettingsPanel", root, mainMenu.OnExitSettingsButtonPressed);
             GameObject patchNotesPanel = Panel("PatchNotesPanel", root, mainMenu.OnExitPatchNotes);
             GameObject statisticsPanel = Panel("StatisticsPanel", root, mainMenu.OnCloseGameStats);
+            StatisticsScreen.Build(statisticsPanel);
             GameObject compendiumPanel = Panel("CompendiumPanel", root, mainMenu.OnCompendiumBackButtonPressed);
             compendiumPanel.AddComponent<CanvasGroup>();
             GameObject creditsPanel = Panel("CreditsPanel", root, mainMenu.OnCreditsBackButtonPressed);
@@ -57,7 +58,6 @@ namespace Start
             // character selection itself.
             RectTransform characterSelection = SceneParts.Rect("CharacterSelection", root, false);
             RectTransform planets = SceneParts.Rect("Planets", characterSelection);
-            SceneParts.Zoomable<MouseOverButtons>("CharacterSlot", planets, null).Add<ChooseCharacterButton>();
             RectTransform lorePanel = SceneParts.Rect("CharacterLorePanel", characterSelection, false);
             ZoomableInstance play = SceneParts.Zoomable<ZoomableInstance>("Play", lorePanel, null);
             ZoomableInstance virtues = SetButton("Virtues", lorePanel);
@@ -67,6 +67,7 @@ namespace Start
             Button backLore = SceneParts.MakeButton("BackLore", lorePanel, "MainMenu_Back", () => lorePanel.gameObject.SetActive(false));
             Button backCharacterSelection = SceneParts.MakeButton("Back", characterSelection, "MainMenu_Back",
                 () => characterSelection.gameObject.SetActive(false), mainMenu.OnClosingCharacterSelectScreenAnimationEnded);
+            CharacterSelection.Build(characterSelection, planets, lorePanel, play, backLore, mainMenu, virtues, starterDiceSets, blessingsSets, sentinelsSets);
             GameObject mouseInputBlocker = SceneKit.Make("MouseInputBlocker", root, false);
 
             GameObject newGame = Item("NewGame", menu, cursor, 0, "MainMenu_NewGame",
@@ -74,9 +75,11 @@ namespace Start
             GameObject continueGame = Item("Continue", menu, cursor, 1, "MainMenu_Continue", gameController.ContinueGame);
             continueGame.SetActive(false);
             GameObject settings = Item("Settings", menu, cursor, 2, "MainMenu_Settings", Open(settingsPanel), mainMenu.OnEnterSettingsButtonPressed);
+            SettingsScreen.Build(settingsPanel, settings.GetComponent<Button>());
             GameObject patchNotes = Item("PatchNotes", menu, cursor, 3, "MainMenu_PatchNotes", Open(patchNotesPanel), mainMenu.OnEnterPatchNotes);
             GameObject statistics = Item("Statistics", menu, cursor, 4, "MainMenu_Statistics", Open(statisticsPanel), mainMenu.OnGameStatsButtonPressed);
             GameObject compendium = Item("Compendium", menu, cursor, 5, "MainMenu_Compendium", Open(compendiumPanel), mainMenu.OnCompendiumButtonPressed);
+            CompendiumScreen.Build(compendiumPanel, compendium);
             GameObject quit = Item("Quit", menu, cursor, 6, "MainMenu_Quit", Application.Quit);
             // Credits sits beside the list, outside the gamepad's title navigation.
             GameObject credits = Item("Credits", menu, cursor, 6, "MainMenu_Credits", Open(creditsPanel), mainMenu.OnInitializeCredits);
@@ -124,6 +127,7 @@ namespace Start
             UnityEventInstance continueSetup = SceneKit.Make<UnityEventInstance>("ContinueSetup").Set("invokeOnStart", true);
             ((UnityEvent)SceneKit.Get(continueSetup, "Event")).AddListener(gameController.SetupContinueButton);
 
+            DebugMenu.Build();
             SceneKit.Wire();
         }
 

@@ -82,6 +82,14 @@ namespace Start
         public static void Wire()
         {
             List<Component> all = EngineHost.AllGameObjects(true).SelectMany(g => g.GetComponents<Component>()).ToList();
+            Wire(all);
+        }
+
+        // The same for a prefab, as its prefab file would: component fields from its own tree.
+        public static void WirePrefab(GameObject prefab) => Wire(prefab.GetComponentsInChildren<Component>(true).ToList());
+
+        static void Wire(List<Component> all)
+        {
             foreach (Component component in all)
             {
                 if (component.GetType().Assembly != typeof(Scenes).Assembly && component.GetType().Namespace?.StartsWith("UnityEngine") == true) continue;

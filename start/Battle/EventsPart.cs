@@ -1,10 +1,207 @@
-// The battle scene's map events and shrines (issue 16).
+// The battle scene's map events and shrines (issue 16): the events panel prefab that the button
+// events open (EventsPanel with its EventButtons), the shrine prop prefab of the shrine rewards
+// (ShrineProp), the handler prefabs of Meissa's battle and of the corrupted chest, and the joystick
+// drivers of those choices. The prefabs are set on the data assets that name them, as their fields
+// would hold in the editor.
+using System.Collections.Generic;
+using System.Linq;
+using Astrea;
+using GalreNia.Events;
+using GalreNia.Variables;
+using Spine.Unity;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Void = GalreNia.Events.Void;
+
 namespace Start
 {
     public static class EventsPart
     {
+        // Enough choice buttons for the events of the data.
+        const int ChoiceButtons = 4;
+
         public static void Build()
         {
+            // The joystick drivers InputManager hands the choices to (SceneKit.Wire sets its fields).
+            Transform joystickInputs = SceneKit.Make("EventsJoystickInput").transform;
+            SceneKit.Make<EventJoystickInput>("EventJoystickInput", joystickInputs);
+            SceneKit.Make<ShrineJoystickInput>("ShrineJoystickInput", joystickInputs);
+            SceneKit.Make<MeissaBattleHandlerJoystickInput>("MeissaBattleHandlerJoystickInput", joystickInputs);
+            SceneKit.Make<CorruptedChestBattleHandlerJoystickInput>("CorruptedChestBattleHandlerJoystickInput", joystickInputs);
+
+            GameObject eventsPanel = EventsPanelPrefab();
+            GameObject meissaBattleHandler = MeissaBattleHandlerPrefab();
+            GameObject corruptedChestBattleHandler = CorruptedChestBattleHandlerPrefab();
+            foreach (CustomEventSetup customEventSetup in SceneKit.Asset<CustomEventSetupsList>("MapEvents/CustomEventSetupsList").CustomEventSetups)
+            {
+                if (customEventSetup is ButtonCustomEventSetup) customEventSetup.Set("eventsPanelPrefab", eventsPanel);
+                if (customEventSetup is MeissaBattleCustomEventSetup) customEventSetup.Set("meissaBattleHandler", meissaBattleHandler);
+                if (customEventSetup is CorruptedChestBattleCustomEventSetup) customEventSetup.Set("corruptedChestBattleHandler", corruptedChestBattleHandler);
+            }
+
+            // The shrine rewards show their prop from the pool.
+            GameObject shrine = ShrinePropPrefab();
+            Object.FindObjectOfType<PoolHandler>(true).AddPool(shrine);
+            foreach (string path in SceneKit.AssetPaths(typeof(ShrineClearingReward)))
+            {
+                SceneKit.Asset<ShrineClearingReward>(path).Set("rewardPropPrefab", shrine);
+            }
         }
+
+        // The events panel: the event's title, description and picture, and its choice buttons.
+        static GameObject EventsPanelPrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("EventsPanel");
+            root.AddComponent<RectTransform>();
+            root.AddComponent<Canvas>();
+            root.AddComponent<CanvasGroup>().alpha = 0f;
+            FadeCanvasGroup fade = root.AddComponent<FadeCanvasGroup>();
+            EventsPanel panel = root.AddComponent<EventsPanel>();
+
+            EventSpritesSkeleton picture = SceneParts.Rect("EventPicture", root.transform).gameObject.AddComponent<EventSpritesSkeleton>();
+            picture.Set("skeletonGraphic", picture.Add<SkeletonGraphic>());
+            TextMeshProUGUI title = SceneKit.Make<TextMeshProUGUI>("Title", root.transform);
+            TextMeshProUGUI description = SceneKit.Make<TextMeshProUGUI>("Description", root.transform);
+            RectTransform buttons = SceneParts.Rect("Choices", root.transform);
+            EventButton[] eventButtons = Enumerable.Range(1, ChoiceButtons).Select(i => Choice("Choice" + i, buttons)).ToArray();
+
+            panel.Set("fadeCanvasGroup", fade)
+                .Set("eventTitleText", title)
+                .Set("eventDescriptionText", description)
+                .Set("eventButtons", eventButtons)
+                .Set("buttonsCanvasGroup", buttons.gameObject.AddComponent<CanvasGroup>())
+                .Set("eventSpritesSkeleton", picture)
+                .Set("leaveEventButtonData", new EventButtonData { ButtonTextID = "Leave", EventAction = SceneKit.Asset<EventAction>("MapEvents/EventActions/LeaveEventShrineAction") });
+
+            // The scene's events the panel answers while it is shown.
+            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnAfterRewardFadeInCanvasAndUpdateEventsPanel").AddListener(panel.AfterRewardFadeIn);
+            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(panel.StoreOnEnteredMap);
+            Listen<BoolActionListener, UnityBoolActionEvent>(root, "Events/OnFadeEventsPanelWithAction").AddListener(panel.OnFadeEventsPanelWithAction);
+            Listen<BoolActionListener, UnityBoolActionEvent>(root, "Events/OnFadeEventsPanelWithActionIgnoreDisableRewardsAnimation").AddListener(panel.OnFadeEventsPanelWithAction);
+            return root;
+        }
+
+        // A choice: its text, its result line under it, and the purple background of a transition.
+        static EventButton Choice(string name, Transform parent)
+        {
+            Button button = SceneParts.Rect(name, parent).gameObject.AddComponent<Button>();
+            EventButton eventButton = button.Add<EventButton>()
+                .Set("button", button)
+                .Set("buttonText", SceneKit.Make<TextMeshProUGUI>("Text", button.transform))
+                .Set("resultText", SceneKit.Make<TextMeshProUGUI>("Result", button.transform))
+                .Set("backgroundPurpleForTransitionIgnoreParentGroups", SceneKit.Make("BackgroundPurple", button.transform, false));
+            button.Add<ZoomableInstance>()
+                .Set("zoomDurationReference", SceneKit.Asset<FloatReference>("Variables/ZoomDurationReference"))
+                .Set("zoomCurveReference", SceneKit.Asset<AnimationCurveReference>("Variables/ZoomCurveReference"))
+                .Set("zoomScale", 1.1f);
+            button.onClick.AddListener(eventButton.EventButtonPressed);
+            return eventButton;
+        }
+
+        // The shrine: a prayer line over the player with the shrine's choices in it.
+        static GameObject ShrinePropPrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("ShrineProp");
+            ShrineProp shrine = root.AddComponent<ShrineProp>();
+            DialogueBox dialogueBox = DialogueBoxOf(root.transform, out Transform holder);
+            RectTransform buttons = SceneParts.Rect("Choices", holder);
+            shrine.Set("eventButtons", Enumerable.Range(1, ChoiceButtons).Select(i => Choice("Choice" + i, buttons)).ToArray())
+                .Set("dialogueBox", dialogueBox)
+                .Set("delayToShowDialogueBox", 0.5f)
+                .Set("shrineProp", true)
+                .Set("delayToPlayShrineSFXLoopSFXEventInstance", 0.5f)
+                .Set("playerGameObjectReference", SceneKit.Asset<GameObjectReference>("Variables/PlayerGameObjectReference"))
+                .Set("OnHideHeartIcon", SceneKit.Asset<VoidEvent>("Events/OnHideHeartIcon"))
+                .Set("OnPlayShrineBGM", SceneKit.Asset<VoidEvent>("Events/OnPlayShrineBGM"));
+            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(shrine.GoToMap);
+            return root;
+        }
+
+        // Meissa's event: the player's help-or-leave choice in a dialogue box, the purified
+        // Antiquarian shown after the battle, and the dialogue input the cutscene blocks with.
+        static GameObject MeissaBattleHandlerPrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("MeissaBattleHandler");
+            MeissaBattleHandler handler = root.AddComponent<MeissaBattleHandler>();
+            DialogueBox dialogueBox = DialogueBoxOf(root.transform, out Transform holder);
+            RectTransform buttons = SceneParts.Rect("Choices", holder);
+            Button help = SceneParts.MakeButton("HelpMeissa", buttons, "MeissaBattle_Help", handler.HelpMeissaButtonPressed);
+            Button leave = SceneParts.MakeButton("Leave", buttons, "MeissaBattle_Leave", handler.LeaveButtonPressed);
+            EventButton[] eventButtons = new[] { help, leave }.Select(b => b.Add<EventButton>().Set("button", b).Set("buttonText", b.GetComponent<TextMeshProUGUI>())).ToArray();
+            foreach (EventButton eventButton in eventButtons)
+            {
+                eventButton.Add<ZoomableInstance>()
+                    .Set("zoomDurationReference", SceneKit.Asset<FloatReference>("Variables/ZoomDurationReference"))
+                    .Set("zoomCurveReference", SceneKit.Asset<AnimationCurveReference>("Variables/ZoomCurveReference"))
+                    .Set("zoomScale", 1.1f);
+            }
+
+            GameObject purifiedAntiquarian = SceneKit.Make("PurifiedAntiquarian", root.transform, false);
+            purifiedAntiquarian.AddComponent<SkeletonAnimation>();
+            Canvas dialogueInputCanvas = SceneParts.Rect("DialogueInput", root.transform).gameObject.AddComponent<Canvas>();
+            Button dialogueInput = dialogueInputCanvas.Add<Button>();
+            DialogueHandler dialogueHandler = root.AddComponent<DialogueHandler>();
+            dialogueInput.onClick.AddListener(dialogueHandler.OnDialogueInputPressed);
+
+            handler.Set("dialogueBox", dialogueBox)
+                .Set("eventButtons", eventButtons)
+                .Set("purifiedAntiquarianGameObject", purifiedAntiquarian)
+                .Set("dialogueHandler", dialogueHandler)
+                .Set("dialogueInputCanvas", dialogueInputCanvas);
+            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(handler.EnteredMap);
+            SceneKit.WirePrefab(root);
+            return root;
+        }
+
+        // The corrupted chest: the open-or-leave choice over the closed chest.
+        static GameObject CorruptedChestBattleHandlerPrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("CorruptedChestBattleHandler");
+            root.AddComponent<RectTransform>();
+            CorruptedChestBattleHandler handler = root.AddComponent<CorruptedChestBattleHandler>();
+            Button open = SceneParts.MakeButton("OpenChest", root.transform, "CorruptedChest_Open", handler.OpenChestButtonPressed);
+            Button leave = SceneParts.MakeButton("Leave", root.transform, "CorruptedChest_Leave", handler.LeaveButtonPressed);
+            EventButton[] eventButtons = new[] { open, leave }.Select(b => b.Add<EventButton>().Set("button", b).Set("buttonText", b.GetComponent<TextMeshProUGUI>())).ToArray();
+            handler.Set("eventButtons", eventButtons);
+            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(handler.EnteredMap);
+            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnCorruptedChestPurified").AddListener(handler.ChestPurified);
+            SceneKit.WirePrefab(root);
+            return root;
+        }
+
+        // A dialogue box over a unit: its frames and the typed line.
+        static DialogueBox DialogueBoxOf(Transform parent, out Transform holder)
+        {
+            GameObject box = SceneParts.Rect("DialogueBox", parent, false).gameObject;
+            holder = SceneParts.Rect("Holder", box.transform);
+            Transform frame = SceneParts.Rect("Frame", holder);
+            TextMeshProUGUI line = SceneKit.Make<TextMeshProUGUI>("Line", holder);
+            return box.AddComponent<DialogueBox>()
+                .Set("dialogueBoxHolder", holder)
+                .Set("frameTransform", frame)
+                .Set("defaultFrame", SceneKit.Make("DefaultFrame", frame))
+                .Set("warningFrame", SceneKit.Make("WarningFrame", frame, false))
+                .Set("dialogueText", line)
+                .Set("textAnimatorPlayer", line.Add<Febucci.UI.TextAnimatorPlayer>());
+        }
+
+        // A GameEvent listener of a prefab. Its responses are methods of the prefab's own
+        // components (the extension methods below, bound to them), so an instance calls its own.
+        static R Listen<L, R>(GameObject owner, string eventPath) where L : Component where R : class
+        {
+            L listener = owner.AddComponent<L>();
+            listener.Set("_GameEvent", SceneKit.Asset<ScriptableObject>(eventPath));
+            return (R)SceneKit.Get(listener, "_UnityEventResponse");
+        }
+
+        // The responses a scene wires to a listener's void event: the component's method, without
+        // the event's empty argument.
+        static void AfterRewardFadeIn(this EventsPanel panel, Void _) => panel.OnAfterRewardFadeInCanvasAndUpdateEventsPanel();
+        static void StoreOnEnteredMap(this EventsPanel panel, Void _) => panel.StoreWhenEnteredMap();
+        static void GoToMap(this ShrineProp shrine, Void _) => shrine.OnGoToMap();
+        static void EnteredMap(this MeissaBattleHandler handler, Void _) => handler.OnEnteredMap();
+        static void EnteredMap(this CorruptedChestBattleHandler handler, Void _) => handler.OnEnteredMap();
+        static void ChestPurified(this CorruptedChestBattleHandler handler, Void _) => handler.OnCorruptedChestPurified();
     }
 }

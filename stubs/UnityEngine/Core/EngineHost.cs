@@ -23,7 +23,7 @@ namespace UnityEngine
         {
             get
             {
-                if (Engine.invokes.Count > 0 || SceneManager.HasPendingLoad) return false;
+                if (Engine.invokes.Count > 0 || SceneManager.HasPendingLoad || Input.HasPendingPress || Engine.StartPending) return false;
                 foreach (var c in Engine.coroutines)
                     if (!c.done && (c.WaitingOnSeconds || Engine.unscaledTime - c.startTime < 10.0)) return false;
                 foreach (var f in PendingSources.ToArray())
@@ -61,6 +61,7 @@ namespace UnityEngine
             PlayerPrefs.ResetMemory();
             Application.ResetPaths();
             Input.ResetState();
+            Localization.Settings.LocalizationSettings.ResetState();
         }
     }
 
@@ -124,6 +125,8 @@ namespace UnityEngine
         }
 
         static bool Live(MonoBehaviour mb) => !mb.destroyed && mb.enabledNotified;
+        // A behaviour enabled since the last frame still waits for its Start.
+        internal static bool StartPending => behaviours.Any(mb => Live(mb) && !mb.started);
 
         internal static void ComponentAdded(Component c)
         {

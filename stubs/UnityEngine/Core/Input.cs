@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input and KeyCode: keys and mouse buttons pressed by the start program or tests (Press/PressMouse), read back per frame.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -35,6 +36,8 @@ namespace UnityEngine
         public static void PressMouse(int button) => mouse[button] = NextFrame;
         public static void SetMousePosition(Vector3 p) => mousePosition = p;
         internal static void ResetState() { pressed.Clear(); mouse.Clear(); mousePosition = Vector3.zero; }
+        // A press whose release frame has not been run yet.
+        internal static bool HasPendingPress => mouse.Values.Any(f => f + 1 >= Time.frameCount) || pressed.Values.Any(f => f + 1 >= Time.frameCount);
 
         static bool Down<T>(Dictionary<T, int> d, T k) => d.TryGetValue(k, out var f) && f == Time.frameCount;
         static bool Up<T>(Dictionary<T, int> d, T k) => d.TryGetValue(k, out var f) && f + 1 == Time.frameCount;

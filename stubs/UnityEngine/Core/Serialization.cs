@@ -111,6 +111,15 @@ namespace UnityEngine
             var t = v.GetType();
             // A listener calling a method of an object inside the copied tree calls the copy's, as an inspector-wired one does.
             if (v is Delegate d && d.Target is Object target && map.TryGetValue(target, out var mapped)) return Delegate.CreateDelegate(t, mapped, d.Method);
+            // A listener written as a lambda (the builders' stand-in for a wired call) gets a copy of
+            // its captured values, those inside the copied tree remapped the same way.
+            if (v is Delegate c && c.Target != null && c.Target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false) && depth <= 10)
+            {
+                var closure = RuntimeHelpers.GetUninitializedObject(c.Target.GetType());
+                foreach (var f in c.Target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    f.SetValue(closure, f.GetValue(c.Target) is Object || f.GetValue(c.Target) is Delegate ? CopyValue(f.GetValue(c.Target), map, depth + 1) : f.GetValue(c.Target));
+                return Delegate.CreateDelegate(t, closure, c.Method);
+            }
             if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate || depth > 10) return v;
             if (v is Array a)
             {

@@ -29,12 +29,17 @@ namespace UnityEngine.Localization.Settings
                 SelectedLocaleChanged?.Invoke(value);
             }
         }
+
+        // Reset destroys the locale assets, so the locales are made anew and "en" is selected again.
+        internal static void ResetState() { selected = null; AvailableLocales.Clear(); }
     }
 
     // Locales are the codes found in the string table file names (<table>.<code>.csv), "en" at least.
     public class LocalesProvider
     {
         List<Locale> locales;
+
+        internal void Clear() => locales = null;
 
         public List<Locale> Locales
         {

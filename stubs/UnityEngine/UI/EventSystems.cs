@@ -171,10 +171,16 @@ namespace UnityEngine.EventSystems
             finally { alreadySelecting = false; }
         }
 
-        // No pointer hits anything here: the stand-in has no screen to ray-cast against.
+        // There is no screen to ray-cast against: the UI ray-cast finds the object the start
+        // program's click put the pointer over (stand-in only), while it is active.
+        public static GameObject PointerTarget { get; set; }
         public bool IsPointerOverGameObject() => false;
         public bool IsPointerOverGameObject(int pointerId) => false;
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            if (PointerTarget != null && PointerTarget.activeInHierarchy) raycastResults.Add(new RaycastResult { gameObject = PointerTarget });
+        }
     }
 
     public enum EventTriggerType

@@ -1,0 +1,49 @@
+using System.Linq;
+using Astrea;
+using GalreNia.Variables;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 15: a forge offer bought in the run's forge charges its price and forges its face on
+    // the die the player picks; an offer above the gold can't be bought.
+    public class ShopTests
+    {
+        [Fact]
+        public void TheForgeSellsAFaceForItsPriceAndRefusesOneAboveTheGold()
+        {
+            TestGame.Start();
+            TestGame.Type("click Yes", "click Skip");
+            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
+            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
+
+            // The forge of the third area (the run moved on as after each area's boss), pressed on
+            // the map with 150 gold to spend.
+            MapHandler mapHandler = Resources.Load<MapHandler>("Map/MapHandler");
+            mapHandler.ResetMapToNewArea();
+            mapHandler.ResetMapToNewArea();
+            int level = mapHandler.Map.MapLevels.FindIndex(l => l.NodeDatas.Any(n => n.Reward == "ForgeShopReward"));
+            int node = mapHandler.Map.MapLevels[level].NodeDatas.FindIndex(n => n.Reward == "ForgeShopReward");
+            PlayerData playerData = Resources.Load<PlayerData>("Player/PlayerData");
+            playerData.CurrentGold = 150;
+            mapHandler.NodePressed(node, level);
+            EngineHost.RunUntilIdle();
+
+            // An offer of 200 is refused: the shopkeeper shows no Buy.
+            TestGame.Type("click ForgeOffer1");
+            Assert.Null(Commands.Find("Buy"));
+
+            // The offer of 100, forged on the first face of the last die shown.
+            TestGame.Type("click ForgeOffer5", "click Buy", "click ForgeFace1", "click ConfirmForge");
+            Assert.Equal(50, playerData.CurrentGold);
+            DiceFace offered = Resources.Load<ForgeDiceRewardReference>("Variables/ForgeDiceRewardReference").Value.DiceFace;
+            PlayerDiceInventoryData pool = Resources.Load<PlayerDiceInventoryData>("Player/DicePool");
+            Assert.Equal(5, pool.GetDicesAmount());
+            DiceFace forged = pool.InventoryItems.Select(item => item.dice.GetDiceFaces(false)[0]).Single(face => face.KeepChanges);
+            Assert.Equal(offered.BattleAction, forged.BattleAction);
+            Assert.Equal(offered.ActionValue, forged.ActionValue);
+        }
+    }
+}
