@@ -13,12 +13,12 @@ namespace Start
             RewardsPart.Build();
             ShopsPart.Build();
             EventsPart.Build();
-            EndRunPart.Build();
             PausePart.Build();
             TutorialPart.Build();
             DicePoolPart.Build();
             DebugPart.Build();
             StatsPart.Build();
+            EndRunPart.Build();
             SceneKit.Wire();
         }
     }

@@ -3,7 +3,6 @@
 // character with its Anomaly and Astrea difficulty levels, and Play, which starts a new run.
 using System.Collections.Generic;
 using Astrea;
-using GalreNia;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;

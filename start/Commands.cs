@@ -171,6 +171,9 @@ namespace Start
             if (selectable != null && !selectable.interactable) text.Append(" [disabled]");
             Image image = node.GetComponent<Image>();
             if (image != null && image.enabled && image.sprite != null) text.Append(" [").Append(image.sprite.name).Append(']');
+            // A world sprite (a die face's icon), likewise seen only from the front.
+            SpriteRenderer sprite = node.GetComponent<SpriteRenderer>();
+            if (sprite != null && sprite.enabled && sprite.sprite != null && Vector3.Dot(node.forward, Vector3.forward) > 0.5f) text.Append(" [").Append(sprite.sprite.name).Append(']');
             Toggle toggle = node.GetComponent<Toggle>();
             if (toggle != null) text.Append(toggle.isOn ? " [on]" : " [off]");
             Slider slider = node.GetComponent<Slider>();

@@ -27,8 +27,8 @@ namespace Start
             DiceCards.MakeTooltipSystems(pool);
 
             DiceCanvas dice = BuildDice(root, pool);
-            BlessingsCanvas blessings = BuildBlessings(root, pool);
-            SentinelsCanvas sentinels = BuildSentinels(root, pool);
+            BlessingsCanvas blessings = BuildBlessings(root);
+            SentinelsCanvas sentinels = BuildSentinels(root);
 
             // The panel's own canvas; the blessings and sentinels tabs are put away once filled,
             // leaving the dice tab open.
@@ -137,7 +137,7 @@ namespace Start
             return item;
         }
 
-        static BlessingsCanvas BuildBlessings(Transform root, PoolHandler pool)
+        static BlessingsCanvas BuildBlessings(Transform root)
         {
             RectTransform tab = SceneParts.Rect("BlessingsCanvas", root);
 
@@ -162,7 +162,7 @@ namespace Start
                 .Set("omensListsList", SceneKit.Asset<OmensListsList>("Lists/OmensListsList"));
         }
 
-        static SentinelsCanvas BuildSentinels(Transform root, PoolHandler pool)
+        static SentinelsCanvas BuildSentinels(Transform root)
         {
             RectTransform tab = SceneParts.Rect("SentinelsCanvas", root);
             TextMeshProUGUI title = SceneKit.Make<TextMeshProUGUI>("Title", tab);

@@ -6,6 +6,7 @@
 // The three canvases are filled once, when the panel first opens (its Start), as the game fills
 // them once per main-menu load.
 using System.Collections.Generic;
+using System.Linq;
 using Astrea;
 using GalreNia.Events;
 using GalreNia.Variables;
@@ -79,7 +80,7 @@ namespace Start
 
             RectTransform tab = SceneParts.Rect("StatisticsCanvas", root);
             return tab.gameObject.AddComponent<CanvasStatistics>()
-                .Set("characterStatistics", new[] { SceneKit.Asset<CharacterStatistics>("Statistics/OverallStatistics"), SceneKit.Asset<CharacterStatistics>("Statistics/MoonieStatistics") })
+                .Set("characterStatistics", new[] { "Overall", "Moonie", "Cellarius", "Orion" }.Select(panel => SceneKit.Asset<CharacterStatistics>("Statistics/" + panel + "Statistics")).ToArray())
                 .Set("panelPrefab", panelStatistics)
                 .Set("content", SceneParts.Rect("Content", tab))
                 .Set("scrollbar", SceneKit.Make<Scrollbar>("Scrollbar", tab))
@@ -112,6 +113,7 @@ namespace Start
             panelPrefab.AddComponent<AchievementsPanelInfo>()
                 .Set("achievementInstancePrefab", instance)
                 .Set("titleTMP", SceneKit.Make<TextMeshProUGUI>("Title", panelPrefab.transform))
+                .Set("hiddenCharacter", SceneKit.Asset<Character>("Characters/Orion"))
                 .Set("content", SceneParts.Rect("Achievements", panelPrefab.transform));
 
             pool.AddPool(instancePrefab);

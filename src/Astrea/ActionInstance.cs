@@ -219,6 +219,9 @@ namespace Astrea
             actionFaceImage.raycastTarget = true;
             afterGoBackToOriginalPositionAction?.Invoke();
             StoreTrail();
+            // Back in place after a cancel (the cancel button blocks input meanwhile): the player
+            // chooses again.
+            ReferenceSingleton<GameStateManager>.Instance.TryEnterChooseActionState(WaitForFramesType.NoFrame);
         }
 
         /// <summary>

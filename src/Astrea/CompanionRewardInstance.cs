@@ -181,6 +181,9 @@ namespace Astrea
 
         public void UpgradeCompanion()
         {
+            // The player's sentinel goes up a level, with that level's starting effects.
+            runtimeCompanion.SetCompanionLevel(runtimeCompanion.CompanionLevel + 1);
+            runtimeCompanion.UpdateStartingEffectsCompanionUpgraded(runtimeCompanion.CompanionLevel);
             SetSentinelPicked(true);
             ToggleGameObjectToHideWhenBought(false);
             StoreDice3DSpawned();
@@ -211,9 +214,11 @@ namespace Astrea
 
         public int GetMaxLevel()
         {
+            // Before the card shows a sentinel (the sentinel shop asks before its first upgrade
+            // view), the highest level a sentinel has: levels 0 to 4.
             if (runtimeCompanion == null)
             {
-                return 0;
+                return 4;
             }
 
             return runtimeCompanion.CompanionData.GetCompanionLevels().Length - 1;

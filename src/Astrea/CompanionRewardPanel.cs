@@ -43,6 +43,9 @@ namespace Astrea
                 }
             }
 
+            // The reward state holds while the panel is open; closing it re-enters the end of
+            // battle state for the next reward.
+            ReferenceSingleton<GameStateManager>.Instance.SetPlayerRewardStateState();
             fadeCanvasGroup.Fade(true);
             ReferenceSingleton<InputManager>.Instance.InitializeCompanionRewardJoystickInput(this);
         }

@@ -199,6 +199,11 @@ namespace Astrea
         /// </summary>
         public void OnReceiveFatalDamage(bool minionDefeatedByBossDefeat)
         {
+            if (enableUnitsMiscData && unitsMiscData.EnableOnReceiveFatalDamageVoidEvent)
+            {
+                unitsMiscData.OnReceiveFatalDamage.Raise();
+            }
+
             if (minionDefeatedByBossDefeat)
             {
                 StartCoroutine(VanishCoroutine());

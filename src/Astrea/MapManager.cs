@@ -43,8 +43,13 @@ namespace Astrea
             }
         }
 
+        /// <summary>
+        /// Back on the map after a battle: a won boss ends the area, so the next area's map is
+        /// made before the map shows.
+        /// </summary>
         public void OnEnteredMap()
         {
+            if (!mapHandler.IsStartingNewArea && mapHandler.BossBattle) mapHandler.ResetMapToNewArea();
             ShowMap();
         }
 

@@ -46,6 +46,9 @@ namespace Astrea
                 skipButton.SetActive(true);
             }
 
+            // The reward state holds while the panel is open; closing it re-enters the end of
+            // battle state for the next reward.
+            ReferenceSingleton<GameStateManager>.Instance.SetPlayerRewardStateState();
             fadeCanvasGroup.Fade(true);
             ReferenceSingleton<InputManager>.Instance.InitializeBlessingRewardJoystickInput(this);
         }

@@ -20,11 +20,12 @@ namespace Astrea
         public bool Selected => selected;
 
         /// <summary>
-        /// Selects this card and clears every other selected card.
+        /// Selects this card and clears every other selected card, hidden ones too (a card of the
+        /// sentinel shop's other view would otherwise be bought again by the next confirm).
         /// </summary>
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            RewardButton[] rewardButtons = FindObjectsOfType<RewardButton>();
+            RewardButton[] rewardButtons = FindObjectsOfType<RewardButton>(true);
             for (int i = 0; i < rewardButtons.Length; i++)
             {
                 if (rewardButtons[i] != this && rewardButtons[i].selected)

@@ -2,7 +2,7 @@
 // assets, TurnManager with the turn assets), BattleHandler and the dice handlers, the player and
 // the enemies, the pooled prefabs (3D dice, enemies, feedbacks), the dice holders and the battle
 // HUD (end turn, cast and cancel buttons, virtues panel with the corruption gauge, hearts,
-// sentinels, blessings).
+// sentinels, blessings), and Orion's astrarium with its orbs.
 using System.Collections.Generic;
 using System.Linq;
 using Astrea;
@@ -15,6 +15,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using OrionAstrarium = Astrea.Orion.OrionAstrarium.OrionAstrarium;
 
 namespace Start
 {
@@ -46,6 +47,23 @@ namespace Start
             dice3D = Pooled(DicePrefab());
             GameObject enemy = EnemyPrefab();
             State<DrawDicesState>("DrawDicesState").Set("diceInstance3DPrefab", dice3D);
+            // The icons (their art, named by what they show) of each action, on the dice faces and
+            // virtues, of each effect a unit holds, and of each blessing.
+            foreach (string path in SceneKit.AssetPaths(typeof(BaseBattleActionData)))
+            {
+                BaseBattleActionData data = SceneKit.Asset<BaseBattleActionData>(path);
+                if (data.ActionSprite == null) data.ActionSprite = Icon(data.ActionID);
+            }
+            foreach (string path in SceneKit.AssetPaths(typeof(Effect)))
+            {
+                Effect effect = SceneKit.Asset<Effect>(path);
+                if (effect.EffectSprite == null) effect.EffectSprite = Icon(effect.name.Replace("Effect", ""));
+            }
+            foreach (string path in SceneKit.AssetPaths(typeof(OmenData)))
+            {
+                OmenData omen = SceneKit.Asset<OmenData>(path);
+                if (omen.OmenSprite == null) omen.OmenSprite = Icon(omen.OmenID);
+            }
             State<EndOfBattleState>("EndOfBattleState").Set("battleVictoryPrefab", Pooled(VictoryPanelPrefab()));
 
             SceneKit.Make<SFXHandler>("SFXHandler");
@@ -108,10 +126,14 @@ namespace Start
             InputManager inputManager = Object.FindObjectOfType<InputManager>(true);
             inputManager
                 .Set("mouseHoldTimeInSeconds", 0.1f)
+                .Set("noTargetSelectionCastStateMouseRange", 1f)
+                .Set("chooseDiceActionInstanceReference", SceneKit.Asset<ActionInstanceReference>("Variables/ActionInstanceReference"))
                 .Set("runesPanelReference", SceneKit.Asset<GameObjectReference>("Variables/RunesPanelGameObjectReference"));
 
-            // The player, and the enemies the battle populates on the enemy positions.
+            // The player (with Orion's orbs when he plays), and the enemies the battle populates on
+            // the enemy positions.
             Player();
+            Astrarium();
             Transform enemies = SceneKit.Make("Enemies").transform;
             SceneKit.Make<CorruptedAnimalsPopulator>("CorruptedAnimalsPopulator", enemies)
                 .Set("corruptedAnimalPrefab", enemy)
@@ -133,7 +155,7 @@ namespace Start
             player.AddComponent<AssignGameObject>().gameObjectReference = SceneKit.Asset<GameObjectReference>("Variables/PlayerGameObjectReference");
             player.AddComponent<PlayerCorruptionStats>();
             player.AddComponent<PlayerEffects>()
-                .Set("effectsHolder", SceneKit.Make("Effects", player.transform).transform)
+                .Set("effectsHolder", EffectsHolder(player.transform))
                 .Set("runesPanelReference", SceneKit.Asset<GameObjectReference>("Variables/RunesPanelGameObjectReference"));
             player.AddComponent<UnitEffectsJoystickInput>();
             player.AddComponent<PlayerSpriteControl>().Set("lightSprite", Light(player.transform));
@@ -148,6 +170,67 @@ namespace Start
             SceneParts.OnVoid(player, "Events/OnPlayerCompletelyCorruptedAnimation", sprite.OnPlayerCompletelyCorruptedAnimation);
             SceneParts.OnVoid(player, "Events/OnLoseHeartPrevented", sprite.OnLoseHeartPrevented);
             player.SetActive(true);
+        }
+
+        // Orion's astrarium, his character's starting prefab (set up over the player when the
+        // battle starts): four orbs on a ring, the active one at the front right; Conjure casts
+        // it, Move Orbs turns the ring (each orb cast as it comes to the front), and the active
+        // orb acts at the start and end of the player's turn. Hovered, an orb describes itself.
+        static void Astrarium()
+        {
+            GameObject root = EngineHost.CreatePrefab("Astrarium");
+            root.AddComponent<OrionUnitDetailJoystickInput>();
+            GameObject ring = SceneKit.Make("OrionAstrarium", root.transform);
+            Transform center = SceneKit.Make("Center", ring.transform).transform;
+            center.localPosition = new Vector3(0f, 3f, 0f);
+            string[] orbNames = { "CosmicOrb", "DevotionOrb", "KarmicOrb", "HaloOrb" };
+            StarAbilityInstance[] orbs = orbNames.Select(name =>
+            {
+                GameObject orb = SceneKit.Make(name, ring.transform);
+                Image star = SceneKit.Make<Image>("Star", orb.transform);
+                star.material = new Material((Shader)null) { name = "Orb" };
+                return DiceCards.Zoomable<StarAbilityInstance>(orb, true)
+                    .Set("starImage", star)
+                    .Set("defaultVFXPrefab", Vfx("OrbVFX"))
+                    .Set("blinkDuration", 0.2f)
+                    .Set("blinkCurve", Linear())
+                    .Set("punchScaleAmount", 0.2f)
+                    .Set("punchDuration", 0.2f);
+            }).ToArray();
+            GameObject runicCircle = Prefab<SpriteRenderer>("OrionRunicCircle").gameObject;
+            OrionAstrarium astrarium = ring.AddComponent<OrionAstrarium>()
+                .Set("starAbilities", orbNames.Select(name => SceneKit.Asset<StarAbility>("Battle/Orion/" + name)).ToList())
+                .Set("starAbilityMovementDuration", 0.3f)
+                .Set("starAbilityMovementCurve", Linear())
+                .Set("starAbilityOnBackScale", 0.7f)
+                .Set("starAbilityOnBackDepth", 0.5f)
+                .Set("starAbilityOnFrontScale", 1f)
+                .Set("starAbilityOnFrontDepth", -0.5f)
+                // The ring's slots clockwise from the active one (0 is straight up): front right,
+                // back right, back left, front left.
+                .Set("startAbilityAngles", new[] { 135, 45, -45, -135 })
+                .Set("centerTransform", center)
+                .Set("radiusX", 2f)
+                .Set("radiusY", 1f)
+                .Set("starAbilityInstances", orbs)
+                .Set("starAbilityReference", SceneKit.Asset<StarAbilityReference>("Battle/Orion/ActiveStarAbilityReference"))
+                .Set("playerDiceHolder", SceneKit.Asset<PlayerDiceHolder>("Battle/PlayerDiceHolder"))
+                .Set("orionOmensHandler", SceneKit.Asset<OrionOmensHandler>("Battle/Omens/OrionOmensHandler"))
+                .Set("mapHandler", SceneKit.Asset<MapHandler>("Map/MapHandler"))
+                .Set("currentCorruptedAnimals", SceneKit.Asset<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals"))
+                .Set("orionRunicCirclePrefab", runicCircle)
+                .Set("orionUnitDetailJoystickInput", root.GetComponent<OrionUnitDetailJoystickInput>())
+                .Set("theworldgoesroundAchievementData", SceneKit.Asset<AchievementData>("Achievements/TheWorldGoesRound"))
+                .Set("activeStarIndexIntReference", SceneKit.Asset<IntReference>("Variables/ActiveStarIndexIntReference"));
+            SceneParts.OnInt(ring, "Events/OnActivateStarAbility", astrarium.OnActivateStarAbility);
+            SceneParts.OnInt(ring, "Events/OnMoveOrbs", astrarium.OnMoveOrbs);
+            SceneParts.OnVoid(ring, "Events/OnInitializeOrionOrbs", astrarium.OnInitializeOrionOrbs);
+            SceneParts.OnVoid(ring, "Events/OnStartPlayerTurn", astrarium.OnStartPlayerTurn);
+            SceneParts.OnVoid(ring, "Events/OnEndPlayerTurn", astrarium.OnEndPlayerTurn);
+            SceneKit.WirePrefab(root);
+            Character orion = SceneKit.Asset<Character>("Characters/Orion");
+            orion.EnableStartingPrefab = true;
+            orion.StartingPrefab = root;
         }
 
         // The sentinels' slots beside the player; the run's sentinels are spawned there when the
@@ -195,6 +278,58 @@ namespace Start
 
             Virtues(hud);
             Hearts(hud);
+            Blessings(hud);
+            ChooseDiceSlots(hud);
+        }
+
+        // The slots of an action that takes dice (the virtue's reroll): shown while it is cast,
+        // a die clicked goes to a slot, Cast confirms and Cancel sends everything back.
+        static void ChooseDiceSlots(Transform hud)
+        {
+            ActionInstanceReference castAction = SceneKit.Asset<ActionInstanceReference>("Variables/ActionInstanceReference");
+            RectTransform panel = SceneParts.Rect("ChooseDiceSlots", hud);
+            Canvas canvas = panel.gameObject.AddComponent<Canvas>();
+            canvas.enabled = false;
+            GameObject castCancel = SceneKit.Make("CastCancel", panel);
+            Button cast = SceneParts.MakeButton("Cast", castCancel.transform, "Battle_Cast");
+            cast.interactable = false;
+            CastButton castButton = cast.Add<CastButton>()
+                .Set("button", cast)
+                .Set("chooseDiceSlotCanvas", canvas)
+                .Set("actionInstanceReference", castAction)
+                .Set("diceTargetCastState", State<DiceTargetCastState>("DiceTargetCastState"));
+            cast.onClick.AddListener(castButton.CastButtonPressed);
+            Button cancel = SceneParts.MakeButton("Cancel", castCancel.transform, "Battle_Cancel");
+            CancelActionButton cancelButton = cancel.Add<CancelActionButton>()
+                .Set("chooseDiceSlotCanvas", canvas)
+                .Set("actionInstanceReference", castAction);
+            cancel.onClick.AddListener(cancelButton.CancelActionButtonPressed);
+            DiceTargetCastSpacePanel slots = panel.gameObject.AddComponent<DiceTargetCastSpacePanel>()
+                .Set("diceTargetCastSpacePrefab", Pooled(DiceSlotPrefab()))
+                .Set("actionInstanceReference", castAction)
+                .Set("holder", SceneParts.Rect("Slots", panel))
+                .Set("castCancelButton", castCancel);
+            SceneParts.OnVoid(panel.gameObject, "Events/OnChooseDiceState", slots.OnStartDiceTargetCastState);
+            SceneParts.OnVoid(panel.gameObject, "Events/OnShowChooseDiceSlotCanvas", () => canvas.enabled = true);
+            SceneParts.OnBool(panel.gameObject, "Events/OnToggleCastButton", castButton.OnToggleCastButton);
+            SceneParts.OnVoid(panel.gameObject, "Events/OnCancelDiceTargetCastSpaceInstance", castButton.OnCancelDiceTargetCastSpaceInstance);
+            SceneParts.OnVoid(panel.gameObject, "Events/OnCastActionButtonPressedJoystick", castButton.OnCastActionButtonPressedJoystick);
+            SceneParts.OnVoid(panel.gameObject, "Events/OnCancelActionButtonPressedJoystick", cancelButton.OnCancelActionButtonPressedJoystick);
+        }
+
+        // The blessings the player holds, each registering with the omen handlers it acts
+        // through when the scene starts.
+        static void Blessings(Transform hud)
+        {
+            RectTransform panel = SceneParts.Rect("Blessings", hud);
+            OmensPanel omensPanel = panel.gameObject.AddComponent<OmensPanel>()
+                .Set("resettableOmensHandlers", SceneKit.AssetPaths(typeof(OmensHandler)).Where(p => p.StartsWith("Battle/Omens/")).Select(p => SceneKit.Asset<OmensHandler>(p)).ToArray())
+                .Set("omenInstancePrefab", Pooled(BlessingPrefab()))
+                .Set("flexibleGridLayout", panel.gameObject.AddComponent<FlexibleGridLayout>());
+            SceneParts.OnVoid(panel.gameObject, "Events/OnInitializeOmensPanel", omensPanel.OnInitializeOmensPanel);
+            SceneParts.OnVoid(panel.gameObject, "Events/OnEndOfBattleInitialize", omensPanel.OnEndOfBattleInitialize);
+            OnBlessing(panel.gameObject, "Events/OnOmenRewardChosen", omensPanel.OnOmenRewardChosen);
+            OnBlessing(panel.gameObject, "Events/OnOmenRewardChosenEvent", omensPanel.OnOmenRewardChosenEvent);
         }
 
         // The virtues panel: the player's corruption gauge (with its level shown on a slider, as
@@ -361,6 +496,7 @@ namespace Start
             // Hovered, a die shows its rolled face's description.
             DiceInstance diceInstance = DiceCards.Zoomable<DiceInstance>(root, true)
                 .Set("destroyDieVFXPrefab", Vfx("DestroyDieVFX"))
+                .Set("chooseDiceActionInstanceReference", SceneKit.Asset<ActionInstanceReference>("Variables/ActionInstanceReference"))
                 .Set("actionFaceImage", faceImage)
                 .Set("endDragAnimCurve", Linear());
             root.AddComponent<Rigidbody>();
@@ -460,7 +596,7 @@ namespace Start
             GameObject root = EngineHost.CreatePrefab("CorruptedAnimal");
             root.AddComponent<CorruptedAnimalInitializer>();
             root.AddComponent<CorruptedAnimalCorruptionStats>();
-            root.AddComponent<CorruptedAnimalEffects>().Set("effectsHolder", SceneKit.Make("Effects", root.transform).transform);
+            root.AddComponent<CorruptedAnimalEffects>().Set("effectsHolder", EffectsHolder(root.transform));
             root.AddComponent<UnitEffectsJoystickInput>();
             root.AddComponent<CorruptedAnimalSpriteControl>().Set("lightSprite", Light(root.transform));
             root.AddComponent<UnitFeedbackHandler>();
@@ -514,13 +650,14 @@ namespace Start
         {
             GameObject root = EngineHost.CreatePrefab("Sentinel");
             root.AddComponent<CompanionInitializer>()
+                .Set("companionSFXData", SceneKit.Asset<CompanionSFXData>("Battle/CompanionSFXData"))
                 .Set("faintedCompanionTarget", SceneKit.Make("Broken", root.transform, false));
             root.AddComponent<CompanionCorruptionStats>()
                 .Set("aliveCompanion", SceneKit.Make("Alive", root.transform))
                 .Set("faintedCompanion", root.transform.Find("Broken").gameObject)
                 .Set("companionForBattle", true);
             root.AddComponent<CompanionEffects>()
-                .Set("effectsHolder", SceneKit.Make("Effects", root.transform).transform)
+                .Set("effectsHolder", EffectsHolder(root.transform))
                 .Set("companionForBattle", true);
             root.AddComponent<UnitEffectsJoystickInput>();
             root.AddComponent<CompanionSpriteControl>().Set("lightSprite", Light(root.transform));
@@ -529,6 +666,7 @@ namespace Start
             root.AddComponent<CompanionAbility>()
                 .Set("diceInstance3DPrefab", dice3D)
                 .Set("diceOwnerEnum", DiceOwnerEnum.COMPANION)
+                .Set("sentinelUsingDiceVFX", Vfx("SentinelUsingDiceVFX"))
                 .Set("oneDiceSpawnTransform", SceneKit.Make("OneDice", root.transform).transform)
                 .Set("basicDiceSpawnTransform", SceneKit.Make("BasicDice", root.transform).transform)
                 .Set("boostDiceSpawnTransform", SceneKit.Make("BoostDice", root.transform).transform);
@@ -581,6 +719,43 @@ namespace Start
                 .Set("targetEnum", SceneKit.Asset<TargetEnum>("Battle/Targets/" + targetEnum))
                 .Set("targetHighlight", SceneKit.Make("Highlight", target.transform, false));
             target.AddComponent<TargetUnitZoomableInstance>();
+        }
+
+        // A slot a chosen die is put on.
+        static GameObject DiceSlotPrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("DiceSlot");
+            root.AddComponent<RectTransform>();
+            DiceTargetCastSpaceInstance slot = root.AddComponent<DiceTargetCastSpaceInstance>()
+                .Set("dicePlacementImage", root.AddComponent<Image>())
+                .Set("actionInstanceReference", SceneKit.Asset<ActionInstanceReference>("Variables/ActionInstanceReference"));
+            SceneParts.OnVoid(root, "Events/OnStoreDiceTargetCastSpaceInstance", slot.OnStoreDiceTargetCastSpaceInstance);
+            SceneParts.OnVoid(root, "Events/OnCancelDiceTargetCastSpaceInstance", slot.OnCancelDiceTargetCastSpaceInstance);
+            SceneKit.WirePrefab(root);
+            return root;
+        }
+
+        // A held blessing: its icon, glow and counter; hovered, its description.
+        static GameObject BlessingPrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("Blessing");
+            root.AddComponent<RectTransform>();
+            DiceCards.Zoomable<OmenInstance>(root, true)
+                .Set("omenImage", root.AddComponent<Image>())
+                .Set("omenGlowImage", SceneKit.Make<Image>("Glow", root.transform))
+                .Set("omenCounterText", SceneKit.Make<TextMeshProUGUI>("Counter", root.transform))
+                .Set("omenImageDOTween", root.AddComponent<DG.Tweening.DOTweenAnimation>())
+                .Set("backgroundImageDOTween", SceneKit.Make<DG.Tweening.DOTweenAnimation>("Background", root.transform));
+            SceneKit.WirePrefab(root);
+            return root;
+        }
+
+        // Where a unit's effects line up, a grid the effects resize as they add up.
+        static Transform EffectsHolder(Transform unit)
+        {
+            RectTransform holder = SceneParts.Rect("Effects", unit);
+            holder.gameObject.AddComponent<GridLayoutGroup>();
+            return holder;
         }
 
         // The light under a unit, with its own material (its text tweens when the unit falls).
@@ -636,15 +811,18 @@ namespace Start
             return root;
         }
 
-        // The name of an effect flashing over a unit when it acts.
+        // The effect flashing over a unit when it gains, uses or loses it.
         static GameObject EffectFeedbackPrefab()
         {
             GameObject root = EngineHost.CreatePrefab("EffectFeedback");
             root.AddComponent<RectTransform>();
-            root.AddComponent<EffectFeedback>()
+            root.AddComponent<CanvasGroup>();
+            root.AddComponent<OmenEffectFeedback>()
                 .Set("effectImage", root.AddComponent<Image>())
                 .Set("feedbackText", SceneKit.Make<TextMeshProUGUI>("Text", root.transform))
+                .Set("zoomCurve", Linear())
                 .Set("fadeCurve", Linear())
+                .Set("zoomDuration", 0.2f)
                 .Set("delayToFade", 0.3f)
                 .Set("fadeDuration", 0.2f)
                 .Set("delayToStore", 0.6f);
@@ -692,6 +870,13 @@ namespace Start
 
         static T Prefab<T>(string name) where T : Component => EngineHost.CreatePrefab(name).AddComponent<T>();
 
+        static Sprite Icon(string name)
+        {
+            Sprite sprite = Sprite.Create(null, new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
         // ---- Helpers ----
 
         static T State<T>(string name) where T : GameState => SceneKit.Asset<T>("Battle/States/" + name);
@@ -710,6 +895,12 @@ namespace Start
         {
             pooled.Add(prefab);
             return prefab;
+        }
+
+        static void OnBlessing(GameObject owner, string eventPath, UnityAction<OmenData> response)
+        {
+            OmenDataListener listener = owner.AddComponent<OmenDataListener>().Set("_GameEvent", SceneKit.Asset<OmenDataEvent>(eventPath));
+            ((UnityOmenDataEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(response);
         }
 
         static void OnDice(GameObject owner, string eventPath, UnityAction<Dice> response)

@@ -77,13 +77,12 @@ namespace Start
             GameObject prefab = EngineHost.CreatePrefab("OmenInstanceDebug");
             prefab.AddComponent<RectTransform>();
             Button button = prefab.AddComponent<Button>();
-            OmenInstance omenInstance = prefab.AddComponent<OmenInstance>()
-                .Set("omenImage", SceneKit.Make<Image>("Icon", prefab.transform))
+            OmenInstance omenInstance = DiceCards.Zoomable<OmenInstance>(prefab, true)
+                .Set("omenImage", prefab.AddComponent<Image>())
                 .Set("omenGlowImage", SceneKit.Make<Image>("Glow", prefab.transform))
                 .Set("omenCounterText", SceneKit.Make<TextMeshProUGUI>("Counter", prefab.transform))
-                .Set("zoomDurationReference", SceneKit.Asset<FloatReference>("Variables/ZoomDurationReference"))
-                .Set("zoomCurveReference", SceneKit.Asset<AnimationCurveReference>("Variables/ZoomCurveReference"))
-                .Set("zoomScale", 1.1f);
+                .Set("omenImageDOTween", prefab.AddComponent<DG.Tweening.DOTweenAnimation>())
+                .Set("backgroundImageDOTween", SceneKit.Make<DG.Tweening.DOTweenAnimation>("Background", prefab.transform));
             OmenInstanceDebug omenInstanceDebug = prefab.AddComponent<OmenInstanceDebug>()
                 .Set("playerCurrentOmens", playerCurrentOmens)
                 .Set("OnOmenRewardChosen", onChosen)

@@ -1,10 +1,186 @@
-// The battle scene's end of a run: defeat, victory, score and XP (issue 18).
+// The battle scene's end of a run (issue 18): the panel of a lost run (PlayerLoseVictoryPanel),
+// whose continue button opens the score panel (VictoryDefeatScorePanel): the run's score lines and
+// XP (ScoreXPPanel), the character's XP gauge (CharacterXPGaugePanel), one level-up at a time
+// (LevelUpPanel and its button), the unlocks (UnlockablesPanel: a character, or new Anomaly/Astrea
+// levels), the end-of-run saving, then Try Again / Main Menu (TryAgainMainMenuButtonsHolder).
+using Astrea;
+using GalreNia;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
 namespace Start
 {
     public static class EndRunPart
     {
         public static void Build()
         {
+            // The hearts hand the lost run to this panel (PlayerHearts instantiates it at the end
+            // of the death state).
+            PlayerHearts hearts = Object.FindObjectOfType<PlayerHearts>(true);
+            if (hearts != null) hearts.Set("playerLosePanelPrefab", PlayerLosePanelPrefab());
+        }
+
+        // The end-of-run panel, lost or won: its continue button opens the score panel.
+        static GameObject PlayerLosePanelPrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("PlayerLosePanel");
+            root.AddComponent<RectTransform>();
+            root.AddComponent<CanvasGroup>();
+            PlayerLoseVictoryPanel panel = root.AddComponent<PlayerLoseVictoryPanel>();
+            SceneParts.Label("Defeat", root.transform, "Battle_Defeat");
+            panel
+                .Set("fadeCanvasGroup", root.AddComponent<FadeCanvasGroup>())
+                .Set("continueButton", SceneParts.MakeButton("Continue", root.transform, "Battle_Continue", panel.ContinueButtonPressed).gameObject)
+                .Set("victoryDefeatScorePanel", ScorePanel(root.transform))
+                .Set("gameController", SceneParts.GameController);
+            SceneKit.WirePrefab(root);
+            return root;
+        }
+
+        static VictoryDefeatScorePanel ScorePanel(Transform parent)
+        {
+            RectTransform rect = SceneParts.Rect("ScorePanel", parent, false);
+            rect.gameObject.AddComponent<CanvasGroup>();
+            VictoryDefeatScorePanel scorePanel = rect.gameObject.AddComponent<VictoryDefeatScorePanel>();
+
+            Button levelUp = SceneParts.MakeButton("LevelUpButton", rect, "EndRun_LevelUp", scorePanel.LevelUpButtonPressed);
+            Button difficultyContinue = SceneParts.MakeButton("DifficultyContinue", rect, "Battle_Continue", scorePanel.DifficultyLevelContinueButtonPressed);
+            Button unlockContinue = SceneParts.MakeButton("UnlockContinue", rect, "Battle_Continue", scorePanel.AfterMoonieScoreXPAnimationContinueButtonPressed);
+            foreach (Button button in new[] { levelUp, difficultyContinue, unlockContinue })
+            {
+                button.Add<CanvasGroup>();
+                button.Add<FadeCanvasGroup>();
+                button.gameObject.SetActive(false);
+            }
+
+            scorePanel
+                .Set("playerScoreXPData", SceneKit.Asset<PlayerScoreXPData>("Player/PlayerScoreXPData"))
+                .Set("playerData", SceneKit.Asset<PlayerData>("Player/PlayerData"))
+                .Set("moonie", SceneKit.Asset<Character>("Characters/Moonie"))
+                .Set("cellarius", SceneKit.Asset<Character>("Characters/Cellarius"))
+                .Set("orion", SceneKit.Asset<Character>("Characters/Orion"))
+                .Set("saveSystem", SceneParts.SaveSystem)
+                .Set("playerProgressionData", SceneKit.Asset<PlayerProgressionData>("Player/PlayerProgressionData"))
+                .Set("gameController", SceneParts.GameController)
+                .Set("mapHandler", SceneKit.Asset<MapHandler>("Map/MapHandler"))
+                .Set("anomalyLevel", SceneKit.Asset<DifficultyLevel>("DifficultyLevels/AnomalyLevel"))
+                .Set("astreaLevel", SceneKit.Asset<DifficultyLevel>("DifficultyLevels/AstreaLevel"))
+                .Set("currentCompanions", SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions"))
+                .Set("fadeCanvasGroup", rect.gameObject.AddComponent<FadeCanvasGroup>())
+                .Set("levelUpButton", levelUp.gameObject)
+                .Set("difficultyLevelContinueButton", difficultyContinue.gameObject)
+                .Set("afterMoonieScoreXPAnimationContinueButton", unlockContinue.gameObject)
+                .Set("scoreXPPanel", ScoreXP(rect))
+                .Set("characterXPGaugePanel", XPGauge(rect, scorePanel))
+                .Set("levelUpPanel", LevelUp(rect))
+                .Set("unlockablesPanel", Unlockables(rect, scorePanel))
+                .Set("tryAgainMainMenuButtonsHolder", TryAgainMainMenu(rect))
+                .Set("victoryDefeatAnalytics", Analytics(rect))
+                .Set("sixSidedMasteryAchievementData", SceneKit.Asset<AchievementData>("Achievements/SixSidedMasteryAchievementData"));
+            // The run's statistics are the scene's (StatsPart).
+            scorePanel.Set("saveRunStatsComponent", Object.FindObjectOfType<SaveRunStatsComponent>(true));
+            return scorePanel;
+        }
+
+        // The run's score: a line per kind of feat (made from the line prefab) and the total XP.
+        static ScoreXPPanel ScoreXP(Transform parent)
+        {
+            RectTransform rect = SceneParts.Rect("Score", parent);
+            GameObject line = EngineHost.CreatePrefab("ScoreLine");
+            line.AddComponent<RectTransform>();
+            SceneKit.Make<TextMeshProUGUI>("Name", line.transform);
+            SceneKit.Make<TextMeshProUGUI>("XP", line.transform);
+            SceneParts.Label("ScoreTitle", rect, "EndRun_Score");
+            return rect.gameObject.AddComponent<ScoreXPPanel>()
+                .Set("playerScoreXPData", SceneKit.Asset<PlayerScoreXPData>("Player/PlayerScoreXPData"))
+                .Set("scoreXPItemsParent", SceneParts.Rect("Lines", rect))
+                .Set("scoreXPItemPrefab", line)
+                .Set("runScoreXPText", SceneKit.Make<TextMeshProUGUI>("RunXP", rect));
+        }
+
+        // The character's level and XP gauge; the end of its zoom hands back to the score panel.
+        static CharacterXPGaugePanel XPGauge(Transform parent, VictoryDefeatScorePanel scorePanel)
+        {
+            RectTransform rect = SceneParts.Rect("XPGauge", parent);
+            SceneParts.Label("LevelTitle", rect, "EndRun_Level");
+            CharacterXPGaugePanel gauge = rect.gameObject.AddComponent<CharacterXPGaugePanel>()
+                .Set("levelText", SceneKit.Make<TextMeshProUGUI>("Level", rect))
+                .Set("xpText", SceneKit.Make<TextMeshProUGUI>("XP", rect))
+                .Set("gaugeFillImage", SceneKit.Make<Image>("Gauge", rect));
+            ((UnityEngine.Events.UnityEvent)SceneKit.Get(gauge, "onGaugeZoomOutAnimationEnded")).AddListener(scorePanel.GaugeZoomOutAnimationEnded);
+            return gauge;
+        }
+
+        static LevelUpPanel LevelUp(Transform parent)
+        {
+            RectTransform rect = SceneParts.Rect("LevelUp", parent, false);
+            rect.gameObject.AddComponent<CanvasGroup>();
+            return rect.gameObject.AddComponent<LevelUpPanel>()
+                .Set("fadeCanvasGroup", rect.gameObject.AddComponent<FadeCanvasGroup>())
+                .Set("levelUpText", SceneKit.Make<TextMeshProUGUI>("LevelUpText", rect));
+        }
+
+        // A character or the difficulty levels unlocked; its continue button goes on to the next
+        // step of the score panel (the character unlock check, then the buttons).
+        static UnlockablesPanel Unlockables(Transform parent, VictoryDefeatScorePanel scorePanel)
+        {
+            RectTransform rect = SceneParts.Rect("Unlockables", parent, false);
+            rect.gameObject.AddComponent<CanvasGroup>();
+            UnlockablesPanel unlockables = rect.gameObject.AddComponent<UnlockablesPanel>();
+            RectTransform character = SceneParts.Rect("CharacterUnlocked", rect, false);
+            unlockables
+                .Set("fadeCanvasGroup", rect.gameObject.AddComponent<FadeCanvasGroup>())
+                .Set("characterUnlockedGameObject", character.gameObject)
+                .Set("characterAvatarImage", SceneKit.Make<Image>("Avatar", character))
+                .Set("characterUnlockedText", SceneKit.Make<TextMeshProUGUI>("Text", character))
+                .Set("anomalyLevelPanelUnlockables", DifficultyUnlocked("AnomalyLevelUnlocked", rect, "DifficultyLevels/AnomalyLevel"))
+                .Set("astreaLevelPanelUnlockables", DifficultyUnlocked("AstreaLevelUnlocked", rect, "DifficultyLevels/AstreaLevel"));
+            SceneParts.MakeButton("UnlockablesContinue", rect, "Battle_Continue", unlockables.ContinueButtonPressed);
+            // After a difficulty unlock the character unlock follows; after a character unlock,
+            // the buttons.
+            ((UnityEngine.Events.UnityEvent)SceneKit.Get(unlockables, "onContinueButtonPressed")).AddListener(() =>
+            {
+                if (unlockables.transform.Find("CharacterUnlocked").gameObject.activeSelf) scorePanel.AfterScoreXPAndCharacterUnlockedAnimationShowButtonsAndResetStartRun();
+                else scorePanel.ScoreAndXPAnimationsEndedCheckCharacterUnlocked();
+            });
+            return unlockables;
+        }
+
+        static DifficultyLevelIconAndLevelPanelUnlockables DifficultyUnlocked(string name, Transform parent, string difficultyLevel)
+        {
+            RectTransform rect = SceneParts.Rect(name, parent, false);
+            return rect.gameObject.AddComponent<DifficultyLevelIconAndLevelPanelUnlockables>()
+                .Set("playerData", SceneKit.Asset<PlayerData>("Player/PlayerData"))
+                .Set("unlockedItemText", SceneKit.Make<TextMeshProUGUI>("Text", rect))
+                .Set("zoomableIcon", SceneParts.Zoomable<ZoomableInstance>("Icon", rect, null))
+                .Set("difficultyLevelIcon", SceneKit.Make<Image>("IconImage", rect))
+                .Set("difficultyLevel", SceneKit.Asset<DifficultyLevel>(difficultyLevel));
+        }
+
+        // Try Again (a new run with the same character) and Main Menu.
+        static GameObject TryAgainMainMenu(Transform parent)
+        {
+            RectTransform rect = SceneParts.Rect("TryAgainMainMenu", parent, false);
+            GameController gameController = SceneParts.GameController;
+            rect.gameObject.AddComponent<TryAgainMainMenuButtonsHolder>()
+                .Set("tryAgainButton", SceneParts.Zoomable<ZoomableInstance>("TryAgain", rect, "EndRun_TryAgain", gameController.TryAgain))
+                .Set("mainMenuButton", SceneParts.Zoomable<ZoomableInstance>("MainMenu", rect, "EndRun_MainMenu", gameController.GoToMainMenu));
+            return rect.gameObject;
+        }
+
+        static VictoryDefeatAnalytics Analytics(Transform parent)
+        {
+            return SceneKit.Make<VictoryDefeatAnalytics>("VictoryDefeatAnalytics", parent)
+                .Set("gameController", SceneParts.GameController)
+                .Set("playerData", SceneKit.Asset<PlayerData>("Player/PlayerData"))
+                .Set("playerRunData", SceneKit.Asset<PlayerRunData>("Player/PlayerRunData"))
+                .Set("mapHandler", SceneKit.Asset<MapHandler>("Map/MapHandler"))
+                .Set("dicePool", SceneKit.Asset<PlayerDiceInventoryData>("Player/DicePool"))
+                .Set("playerCurrentOmens", SceneKit.Asset<PlayerCurrentOmens>("Player/PlayerCurrentOmens"))
+                .Set("currentCompanions", SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions"))
+                .Set("playerProgressionData", SceneKit.Asset<PlayerProgressionData>("Player/PlayerProgressionData"))
+                .Set("totalPlaytime", SceneKit.Asset<TimerStatistics>("Statistics/TotalPlaytime"));
         }
     }
 }

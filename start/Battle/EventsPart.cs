@@ -3,7 +3,6 @@
 // (ShrineProp), the handler prefabs of Meissa's battle and of the corrupted chest, and the joystick
 // drivers of those choices. The prefabs are set on the data assets that name them, as their fields
 // would hold in the editor.
-using System.Collections.Generic;
 using System.Linq;
 using Astrea;
 using GalreNia.Events;
@@ -40,12 +39,24 @@ namespace Start
                 if (customEventSetup is CorruptedChestBattleCustomEventSetup) customEventSetup.Set("corruptedChestBattleHandler", corruptedChestBattleHandler);
             }
 
-            // The shrine rewards show their prop from the pool.
+            // The particles of a heart recovered at an event.
+            SceneKit.Asset<GainHeartReward>("MapEvents/Rewards/EventGainHeartReward")
+                .Set("recoverHeartParticlesPrefab", EngineHost.CreatePrefab("RecoverHeartParticles").AddComponent<ParticleSystem>().gameObject);
+
+            // The HUD answers the rewards of a choice: a heart gained or sacrificed, a blessing given
+            // by an event (the panel comes back once the blessing is in).
+            PlayerHearts playerHearts = Object.FindObjectOfType<PlayerHearts>(true);
+            SceneParts.OnVoid(playerHearts.gameObject, "Events/OnPlayerGainHeart", playerHearts.OnPlayerGainHeart);
+            SceneParts.OnVoid(playerHearts.gameObject, "Events/OnPlayerSacrificeHeart", playerHearts.OnPlayerSacrificeHeart);
+            OmensPanel omensPanel = Object.FindObjectOfType<OmensPanel>(true);
+            Listen<OmenDataListener, UnityOmenDataEvent>(omensPanel.gameObject, "Events/OnOmenRewardChosenEvent").AddListener(omensPanel.OnOmenRewardChosenEvent);
+
+            // The shrine rewards of the map show their prop from the pool.
             GameObject shrine = ShrinePropPrefab();
             Object.FindObjectOfType<PoolHandler>(true).AddPool(shrine);
-            foreach (string path in SceneKit.AssetPaths(typeof(ShrineClearingReward)))
+            foreach (ShrineClearingReward shrineClearingReward in SceneKit.Asset<ClearingRewardsList>("Rewards/ClearingRewardsList").ClearingRewards.OfType<ShrineClearingReward>())
             {
-                SceneKit.Asset<ShrineClearingReward>(path).Set("rewardPropPrefab", shrine);
+                shrineClearingReward.Set("rewardPropPrefab", shrine);
             }
         }
 

@@ -1,10 +1,175 @@
-// The battle scene's reward panels of a won battle (issue 14).
+// The battle scene's reward panels of a won battle (issue 14): the dice reward (three die cards and
+// Skip), the blessing reward (three blessings and Skip) and the sentinel reward (three sentinels
+// and Skip). Each reward asset instantiates its panel from the prefab set here, as the asset's
+// prefab field would hold it; a card clicked is picked (pointer down) and confirmed (its onClick).
+using System.Collections.Generic;
+using Astrea;
+using DG.Tweening;
+using GalreNia.Events;
+using GalreNia.Variables;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+using Void = GalreNia.Events.Void;
+
 namespace Start
 {
     public static class RewardsPart
     {
+        const int Cards = 3;
+
         public static void Build()
         {
+            PoolHandler pool = Object.FindObjectOfType<PoolHandler>(true);
+            pool.AddPool(DiceCards.Dice3DPrefab());
+
+            // Star shards (gold) gained burst where the HUD's shards show.
+            GameObject shardsVfx = EngineHost.CreatePrefab("GainStarShardsVFX");
+            shardsVfx.AddComponent<ParticleSystem>();
+            pool.AddPool(shardsVfx);
+            SceneKit.Asset<PlayerData>("Player/PlayerData").Set("gainStarShardsVFX", shardsVfx);
+            SceneKit.Make("StarShardsPosition").AddComponent<AssignTransform>().transformReference = SceneKit.Asset<TransformReference>("Variables/StarShardsTransformReference");
+
+            GameObject dicePanel = DiceRewardPanelPrefab();
+            foreach (string path in SceneKit.AssetPaths(typeof(DiceReward)))
+                SceneKit.Asset<DiceReward>(path).Set("diceRewardPanelPrefab", dicePanel);
+            // A blessing gained shows its effect over the HUD's blessings before it joins them.
+            OmensPanel omensPanel = Object.FindObjectOfType<OmensPanel>(true);
+            if (omensPanel != null && SceneKit.Get(omensPanel, "gainingBlessingVFX") as GameObject == null)
+                omensPanel.Set("gainingBlessingVFX", GainingBlessingVfxPrefab());
+            GameObject blessingPanel = OmenRewardPanelPrefab();
+            foreach (string path in SceneKit.AssetPaths(typeof(OmenReward)))
+                SceneKit.Asset<OmenReward>(path).Set("omenRewardPanelPrefab", blessingPanel);
         }
+
+        // ---- The dice reward: pick one die into the pool, or skip. ----
+
+        static GameObject DiceRewardPanelPrefab()
+        {
+            GameObject root = PanelRoot("DiceRewardPanel");
+            DiceRewardPanel panel = root.AddComponent<DiceRewardPanel>();
+            Transform cards = SceneParts.Rect("DiceRewards", root.transform);
+            DiceRewardInstance[] instances = new DiceRewardInstance[Cards];
+            for (int i = 0; i < Cards; i++)
+            {
+                Button card = SceneParts.MakeButton("DiceReward" + (i + 1), cards, null);
+                DicePreview preview = DiceCards.FillCard(SceneParts.Rect("Die", card.transform).gameObject, false);
+                instances[i] = card.Add<DiceRewardInstance>()
+                    .Set("outlineImage", SceneKit.Make<Image>("Outline", card.transform))
+                    .Set("dicePreview", preview)
+                    .Set("diceClicker", SceneKit.Make("DiceClicker", card.transform))
+                    .Set("OnDiceRewardChosen", SceneKit.Asset<DiceEvent>("Events/OnDiceRewardChosen"))
+                    .Set("gameObjectsToHideWhenBought", new GameObject[0]);
+                card.onClick.AddListener(instances[i].OnConfirmRewardButtonPressed);
+            }
+            SkipRewardButton skip = SkipButton(root.transform);
+            panel.Set("fadeCanvasGroup", root.GetComponent<FadeCanvasGroup>())
+                .Set("diceRewardInstances", instances)
+                .Set("skipRewardButton", skip)
+                .Set("playerAllDice", SceneKit.Asset<PlayerDiceInventoryData>("Player/DicePool"))
+                .Set("diceRewardPanelReference", SceneKit.Asset<GameObjectReference>("Variables/DiceRewardPanelReference"));
+
+            Listen<ListDiceListener, UnityListDiceEvent>(root, "Events/OnDiceRewardsGenerated").AddListener(panel.OnDiceRewardsGenerated);
+            Listen<DiceListener, UnityDiceEvent>(root, "Events/OnDiceRewardChosen").AddListener(panel.OnDiceRewardChosen);
+            UnityVoidEvent skipped = Listen<VoidListener, UnityVoidEvent>(root, "Events/OnSkipRewardButtonPressed");
+            skipped.AddListener(panel.Skip);
+            foreach (DiceRewardInstance instance in instances) skipped.AddListener(instance.Skip);
+            SceneKit.WirePrefab(root);
+            return root;
+        }
+
+        // ---- The blessing reward: pick one blessing, or skip. ----
+
+        static GameObject OmenRewardPanelPrefab()
+        {
+            GameObject root = PanelRoot("BlessingRewardPanel");
+            OmenRewardPanel panel = root.AddComponent<OmenRewardPanel>();
+            Transform cards = SceneParts.Rect("BlessingRewards", root.transform);
+            OmenRewardInstance[] instances = new OmenRewardInstance[Cards];
+            for (int i = 0; i < Cards; i++)
+            {
+                Button card = SceneParts.MakeButton("BlessingReward" + (i + 1), cards, null);
+                instances[i] = card.Add<OmenRewardInstance>()
+                    .Set("outlineImage", SceneKit.Make<Image>("Outline", card.transform))
+                    .Set("OnOmenRewardChosen", SceneKit.Asset<OmenDataEvent>("Events/OnOmenRewardChosen"))
+                    .Set("omenImage", SceneKit.Make<Image>("Blessing", card.transform))
+                    .Set("glowImage", SceneKit.Make<Image>("Glow", card.transform))
+                    .Set("omenClicker", SceneKit.Make("OmenClicker", card.transform, false))
+                    .Set("omenSlotArrow", SceneKit.Make("SlotArrow", card.transform).transform)
+                    .Set("dOTweenAnimations", new DOTweenAnimation[0])
+                    .Set("yoyoArrowDOTweenAnimation", card.Add<DOTweenAnimation>())
+                    .Set("gameObjectsToHideWhenBought", new GameObject[0]);
+                card.onClick.AddListener(instances[i].OnConfirmRewardButtonPressed);
+            }
+            SkipRewardButton skip = SkipButton(root.transform);
+            panel.Set("fadeCanvasGroup", root.GetComponent<FadeCanvasGroup>())
+                .Set("omenRewardInstances", instances)
+                .Set("skipButton", skip.gameObject)
+                .Set("omenRewardPanelReference", SceneKit.Asset<GameObjectReference>("Variables/OmenRewardPanelReference"));
+
+            Listen<ListOmenDataListener, UnityListOmenDataEvent>(root, "Events/OnOmenRewardsGenerated").AddListener(panel.OnOmenRewardsGenerated);
+            Listen<OmenDataListener, UnityOmenDataEvent>(root, "Events/OnOmenRewardChosen").AddListener(panel.OnOmenRewardChosen);
+            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnNonSkippableOmen").AddListener(panel.NonSkippable);
+            UnityVoidEvent skipped = Listen<VoidListener, UnityVoidEvent>(root, "Events/OnSkipRewardButtonPressed");
+            skipped.AddListener(panel.Skip);
+            foreach (OmenRewardInstance instance in instances) skipped.AddListener(instance.Skip);
+            SceneKit.WirePrefab(root);
+            return root;
+        }
+
+        static GameObject GainingBlessingVfxPrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("GainingBlessingVFX");
+            root.AddComponent<GainingBlessingVFX>()
+                .Set("blessingSpriteRenderer", SceneKit.Make<SpriteRenderer>("Blessing", root.transform))
+                .Set("starBlessingParticles", new GameObject[0])
+                .Set("blackHoleBlessingParticles", new GameObject[0])
+                .Set("eventBlessingParticles", new GameObject[0])
+                .Set("starBlessingTier", SceneKit.Asset<OmenTier>("Blessings/Tiers/Common"))
+                .Set("blackHoleTier", SceneKit.Asset<OmenTier>("Blessings/Tiers/Rare"));
+            return root;
+        }
+
+        // ---- Pieces ----
+
+        // A reward panel's root: its canvas (the reward gives it the camera) and its fade.
+        static GameObject PanelRoot(string name)
+        {
+            GameObject root = EngineHost.CreatePrefab(name);
+            root.AddComponent<RectTransform>();
+            root.AddComponent<Canvas>();
+            root.AddComponent<CanvasGroup>().alpha = 0f;
+            root.AddComponent<FadeCanvasGroup>();
+            return root;
+        }
+
+        static SkipRewardButton SkipButton(Transform parent)
+        {
+            Button button = SceneParts.MakeButton("SkipReward", parent, "Reward_Skip");
+            SkipRewardButton skip = button.Add<SkipRewardButton>()
+                .Set("button", button)
+                .Set("OnSkipRewardButtonPressed", SceneKit.Asset<VoidEvent>("Events/OnSkipRewardButtonPressed"));
+            button.onClick.AddListener(skip.SkipRewardButtonPressed);
+            return skip;
+        }
+
+        // A GameEvent listener on owner; its responses are methods of owner's own tree, so the
+        // panel's copy calls its own.
+        static R Listen<L, R>(GameObject owner, string eventPath) where L : Component where R : class
+        {
+            L listener = owner.AddComponent<L>();
+            listener.Set("_GameEvent", SceneKit.Asset<ScriptableObject>(eventPath));
+            return (R)SceneKit.Get(listener, "_UnityEventResponse");
+        }
+
+        // ---- The responses a scene wires, bound to the component so a copy calls its own. ----
+
+        static void Skip(this DiceRewardPanel panel, Void _) => panel.OnSkipRewardButtonPressed();
+        static void Skip(this DiceRewardInstance card, Void _) => card.OnSkipRewardButtonPressed();
+        static void Skip(this OmenRewardPanel panel, Void _) => panel.OnSkipRewardButtonPressed();
+        static void Skip(this OmenRewardInstance card, Void _) => card.OnSkipRewardButtonPressed();
+        static void NonSkippable(this OmenRewardPanel panel, Void _) => panel.OnNonSkippableOmen();
     }
 }

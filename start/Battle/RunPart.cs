@@ -11,7 +11,6 @@ using GalreNia.Variables;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace Start
 {
@@ -74,6 +73,10 @@ namespace Start
             // The pool's size, as the pool raises it.
             TextMeshProUGUI dicePool = SceneKit.Make<TextMeshProUGUI>("DicePool", info);
             OnString(dicePool.gameObject, "Events/OnDicePoolChange", value => dicePool.text = value);
+
+            // The run's star shards (gold), as PlayerData raises them.
+            TextMeshProUGUI gold = SceneKit.Make<TextMeshProUGUI>("Gold", info);
+            OnString(gold.gameObject, "Events/OnModifyGold", value => gold.text = value);
         }
 
         // The map: one row per level (the boss row first), a button per node; the nodes the
@@ -121,7 +124,7 @@ namespace Start
                 .Set("nodeRowPrefab", RowPrefab(playerData, gameController));
             SceneParts.OnBool(map.gameObject, "Events/OnToggleMap", mapManager.OnToggleMap);
             // Back on the map after a battle; after an area's boss the run goes on to the next area.
-            SceneParts.OnVoid(map.gameObject, "Events/OnEnteredMap", () => NextAreaAfterBoss(mapHandler), mapManager.OnEnteredMap);
+            SceneParts.OnVoid(map.gameObject, "Events/OnEnteredMap", mapManager.OnEnteredMap);
             SceneKit.Make<MapJoystickInput>("MapJoystickInput", map);
 
             // The area's scenery and its chapter label.
@@ -153,13 +156,6 @@ namespace Start
             SceneParts.OnVoid(chapter.gameObject, "Events/OnMapScrollTopBottomAnimationEnded", currentArea.OnMapScrollTopBottomAnimationEnded);
 
             MapButton(map);
-        }
-
-        // The map after a battle: the boss's node ends the area, and the map of the next one is
-        // made (MapHandler.ResetMapToNewArea) before it shows.
-        static void NextAreaAfterBoss(MapHandler mapHandler)
-        {
-            if (!mapHandler.IsStartingNewArea && mapHandler.BossBattle) mapHandler.ResetMapToNewArea();
         }
 
         // Opens and closes the map outside the map state, e.g. during a battle.

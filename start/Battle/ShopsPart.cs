@@ -27,8 +27,8 @@ namespace Start
         // Cards of each panel, as many as the panels' code fills.
         const int ForgeOffers = 5, EpicDice = 3, Blessings = 2, NewSentinels = 2, SentinelSlots = 2;
 
-        // Pool prefab names the game's code asks for.
-        static GameObject forgeDicePoolCanvas, forgeVFX;
+        // The effect a forged face plays, made once per build.
+        static GameObject forgeVFX;
 
         public static void Build()
         {
@@ -46,11 +46,17 @@ namespace Start
             forgeVFX.AddComponent<ParticleSystem>();
 
             // The forge's pool canvas: every forge reward (the shop's offers and the rewards') opens it.
-            forgeDicePoolCanvas = ForgeDicePoolCanvasPrefab(pool);
+            GameObject forgeDicePoolCanvas = ForgeDicePoolCanvasPrefab(pool);
             foreach (string path in SceneKit.AssetPaths(typeof(ForgeDiceReward)))
             {
                 SceneKit.Asset<ForgeDiceReward>(path).Set("forgeDiceRewardPanelPrefab", forgeDicePoolCanvas);
             }
+            GameObject poolCard = PoolDicePreviewPrefab();
+            pool.AddPool(poolCard);
+            DestroyDiceReward destroy = SceneKit.Asset<DestroyDiceReward>("Shops/DestroyDiceReward");
+            destroy.Set("destroyDicePoolCanvasPrefab", DicePoolCanvasPrefab("Destroy", poolCard, destroy.OnCancelDestroyDice, destroy.OnDiceConfirm));
+            DuplicateDiceReward duplicate = SceneKit.Asset<DuplicateDiceReward>("Shops/DuplicateDiceReward");
+            duplicate.Set("duplicateDicePoolCanvasPrefab", DicePoolCanvasPrefab("Duplicate", poolCard, duplicate.OnCancelDuplicateDice, duplicate.OnDiceConfirm));
 
             GameObject props = ScenarioPropsPrefab();
             pool.AddPool(props);
@@ -68,10 +74,19 @@ namespace Start
                     .Set("shopScenarioPropsPrefab", props);
             }
 
-            // A blessing bought in the epic shop joins the blessings panel of the HUD.
+            // The feedback canvas is published for the sentinel shop's tutorial, which raises it over
+            // the HUD while it runs.
+            GameObject feedbackCanvas = GameObject.Find("PurifyCorruptFeedbackCanvasTransformReference") ?? SceneKit.Make("PurifyCorruptFeedbackCanvas");
+            feedbackCanvas.AddComponent<AssignCanvas>()
+                .Set("canvasReference", SceneKit.Asset<CanvasReference>("Variables/PurifyCorruptFeedbackCanvasReference"))
+                .Set("canvas", feedbackCanvas.GetComponent<Canvas>() ?? feedbackCanvas.AddComponent<Canvas>());
+
+            // A blessing bought in the epic shop joins the blessings panel of the HUD, which fades the
+            // shop out while the blessing's effect plays.
             OmensPanel omensPanel = Object.FindObjectOfType<OmensPanel>(true);
             if (omensPanel != null)
             {
+                omensPanel.Set("OnFadeEpicShopCanvas", SceneKit.Asset<BoolEvent>("Events/OnFadeEpicShopCanvas"));
                 Listen<OmenDataListener, UnityOmenDataEvent>(omensPanel.gameObject, "Events/OnOmenRewardChosenShop").AddListener(omensPanel.OnOmenRewardChosenShop);
             }
         }
@@ -395,7 +410,7 @@ namespace Start
                 .Set("showDiceID", "Shop_ShowDice")
                 .Set("showSentinelID", "Shop_ShowSentinels")
                 .Set("button", showDiceButton)
-                .Set("buttonText", showDice.Add<TextMeshProUGUI>())
+                .Set("buttonText", SceneParts.Label("Label", showDice.transform, "Shop_ShowDice"))
                 .Set("buttonIconImage", SceneKit.Make<Image>("Icon", showDice.transform))
                 .Set("mouseOverButtons", showDice)
                 .Set("OnShowSentinelsEvent", SceneKit.Asset<BoolEvent>("Events/OnShowSentinels"));
@@ -403,7 +418,7 @@ namespace Start
             SwitchBetweenSentinelUpgradeAndNewSentinelButton upgradeOrNew = switchUpgrade.Add<SwitchBetweenSentinelUpgradeAndNewSentinelButton>()
                 .Set("newSentinelID", "Shop_NewSentinels")
                 .Set("sentinelUpgradeID", "Shop_SentinelUpgrades")
-                .Set("buttonText", switchUpgrade.Add<TextMeshProUGUI>())
+                .Set("buttonText", SceneParts.Label("Label", switchUpgrade.transform, "Shop_SentinelUpgrades"))
                 .Set("buttonIconImage", SceneKit.Make<Image>("Icon", switchUpgrade.transform))
                 .Set("mouseOverButtons", switchUpgrade)
                 .Set("shuffleSentinelButton", shuffle.shopItemInstance.gameObject);
@@ -640,6 +655,87 @@ namespace Start
             return root;
         }
 
+        // ---- The pools of the destroy and duplicate items ----
+
+        // The player's dice pool to pick the die to destroy (or duplicate) from: a card per die,
+        // six a page, Back (nothing bought), and the confirm canvas of the picked die, whose
+        // confirm hands the die to the reward.
+        static GameObject DicePoolCanvasPrefab(string kind, GameObject cardPrefab, UnityAction onBack, UnityAction<Dice> onConfirm)
+        {
+            GameObject root = EngineHost.CreatePrefab(kind + "DicePoolCanvas");
+            root.AddComponent<RectTransform>();
+            root.AddComponent<Canvas>();
+            root.AddComponent<CanvasGroup>().alpha = 0f;
+            root.AddComponent<FadeCanvasGroup>();
+            GameObject panelObject = SceneParts.Rect(kind + "DicePanel", root.transform).gameObject;
+            Transform holders = SceneParts.Rect("DicePreviewHolders", panelObject.transform);
+            for (int i = 0; i < 6; i++)
+            {
+                SceneKit.Make("Holder" + (i + 1), holders).transform.localPosition = new Vector3(i * 300f, 0f, 0f);
+            }
+            RectTransform tierAmount = SceneParts.Rect("DiceTierAmount", panelObject.transform);
+            tierAmount.gameObject.AddComponent<DiceTierAmountPanel>()
+                .Set("poolDiceTierAmountHolderRectTransform", tierAmount)
+                .Set("diceTiers", new DiceTier[0])
+                .Set("diceTierAmountInstances", new DiceTierAmountInstance[0]);
+
+            DicePoolPanel panel = panelObject.AddComponent<DicePoolPanel>();
+            Button previous = SceneParts.MakeButton("Previous", panelObject.transform, "DicePool_Previous", panel.GoToPreviousPage);
+            Button nextPage = SceneParts.MakeButton("Next", panelObject.transform, "DicePool_Next", panel.GoToNextPage);
+            Button back = SceneParts.MakeButton("Back", panelObject.transform, "DicePool_Back", onBack);
+            panel.Set("dicePreviewAmount", 6)
+                .Set("enableConfirmCanvasPrefab", true)
+                .Set("confirmCanvasPrefab", ConfirmDiceCanvasPrefab(kind, onConfirm))
+                .Set("enableConfirmCanvasBackgroundSprite", true)
+                .Set("canGoBack", true)
+                .Set("dicePreviewPrefab", cardPrefab)
+                .Set("dicePreviewHolders", holders)
+                .Set("poolNameText", SceneKit.Make<TextMeshProUGUI>("PoolName", panelObject.transform))
+                .Set("previousButton", previous.gameObject)
+                .Set("backButton", back)
+                .Set("nextButton", nextPage.gameObject)
+                .Set("pageCounterText", SceneKit.Make<TextMeshProUGUI>("Page", panelObject.transform))
+                .Set("actionDescriptionActionOwnerReference", SceneKit.Asset<GameObjectReference>("Variables/ActionDescriptionActionOwnerReference"))
+                .Set("dicePreviews", new DicePreview[0])
+                .Set("zoomableDicePreviews", new ZoomableDicePreview[0]);
+
+            Listen<PlayerDiceInventoryDataListener, UnityPlayerDiceInventoryDataEvent>(root, "Events/OnShow" + kind + "DiceOnPoolCanvas").AddListener(panel.OnShowPoolCanvas);
+            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnHide" + kind + "DiceOnPoolCanvas").AddListener(panel.HideAllDicePanel);
+            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEscapePress").AddListener(panel.EscapePress);
+            return root;
+        }
+
+        // The picked die shown big, Confirm and Cancel.
+        static GameObject ConfirmDiceCanvasPrefab(string kind, UnityAction<Dice> onConfirm)
+        {
+            GameObject root = EngineHost.CreatePrefab("Confirm" + kind + "DiceCanvas");
+            root.AddComponent<RectTransform>();
+            root.AddComponent<Canvas>();
+            root.AddComponent<CanvasGroup>().alpha = 0f;
+            FadeCanvasGroup fade = root.AddComponent<FadeCanvasGroup>();
+            ConfirmDiceCanvas confirm = root.AddComponent<ConfirmDiceCanvas>();
+            GameObject die = SceneParts.Rect("Die", root.transform).gameObject;
+            DieCard<DicePreviewConfirmDice>(die, false);
+            SceneParts.MakeButton("Confirm" + kind, root.transform, "Shop_Confirm" + kind, confirm.ConfirmButton);
+            SceneParts.MakeButton("Cancel" + kind, root.transform, "Shop_Cancel" + kind, confirm.CancelButton);
+            confirm.Set("fadeCanvasGroup", fade)
+                .Set("dicePreviewConfirmDice", die.GetComponent<DicePreviewConfirmDice>())
+                .Set("backgroundImage", root.AddComponent<Image>())
+                .Set("OnDiceConfirm", SceneKit.Asset<DiceEvent>("Events/On" + kind + "DiceConfirm"));
+            Listen<DiceListener, UnityDiceEvent>(root, "Events/On" + kind + "DiceConfirm").AddListener(onConfirm);
+            return root;
+        }
+
+        // A die's card of those pools.
+        static GameObject PoolDicePreviewPrefab()
+        {
+            GameObject card = EngineHost.CreatePrefab("PoolDicePreview");
+            card.AddComponent<RectTransform>();
+            DieCard<DicePreview>(card, false);
+            DiceCards.Zoomable<ZoomableDicePreview>(card);
+            return card;
+        }
+
         // ---- Pieces ----
 
         // A 2D face (DiceFaceInstance2D or a subclass) on owner: one action's icon and value, or
@@ -668,7 +764,9 @@ namespace Start
 
         // A die's card (DicePreview) on owner: name, tier, its six faces (the forge's pool takes
         // faces that choose the face to change) and the spot its 3D die shows at.
-        static DicePreview DieCard(GameObject owner, bool forge)
+        static DicePreview DieCard(GameObject owner, bool forge) => DieCard<DicePreview>(owner, forge);
+
+        static T DieCard<T>(GameObject owner, bool forge) where T : DicePreview
         {
             Transform tier = SceneParts.Rect("Tier", owner.transform);
             Transform faces = SceneParts.Rect("Faces", owner.transform);
@@ -679,7 +777,7 @@ namespace Start
                 face.transform.localPosition = new Vector3(i * 100f, 0f, 0f);
                 faceInstances[i] = forge ? ForgeDiceFace(face) : Face<DiceFaceInstance2D>(face);
             }
-            return owner.AddComponent<DicePreview>()
+            return owner.AddComponent<T>()
                 .Set("nameText", SceneKit.Make<TextMeshProUGUI>("Name", owner.transform))
                 .Set("tierText", tier.gameObject.AddComponent<TextMeshProUGUI>())
                 .Set("diceTierImage", SceneKit.Make<Image>("TierIcon", tier))
@@ -710,9 +808,9 @@ namespace Start
         static void CloseShop(this ShopScenarioProps props, Void _) => props.OnCloseShopButtonPressed();
         static void StoreOnMap(this ShopScenarioProps props, bool mapShown) { if (mapShown) props.OnGoToMap(); }
         static void ForgeDiceReward(this ForgeDicePanel panel, Void _) => panel.OnForgeDiceReward();
-        static void HideAllDicePanel(this ForgeDicePanel panel, Void _) => panel.OnHideAllDicePanel();
+        static void HideAllDicePanel(this DicePoolPanel panel, Void _) => panel.OnHideAllDicePanel();
         static void CancelForge(this ForgeDicePanel panel, Void _) => panel.OnCancelForge();
-        static void EscapePress(this ForgeDicePanel panel, Void _) => panel.OnEscapePress();
+        static void EscapePress(this DicePoolPanel panel, Void _) => panel.OnEscapePress();
         static void HideForgeDicePoolCanvas(this DiceFaceInstance2DForge face, Void _) => face.OnHideForgeDicePoolCanvas();
         static void CancelForge(this DiceFaceInstance2DForge face, Void _) => face.OnCancelForge();
         static void Pressed(this SwitchBetweenSentinelUpgradeAndNewSentinelButton button) => button.SwitchBetweenDiceCompanionButtonPressed(false);

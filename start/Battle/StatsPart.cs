@@ -32,6 +32,12 @@ namespace Start
                     field.SetValue(saveRunStats, Resources.Load("Statistics/" + char.ToUpperInvariant(field.Name[0]) + field.Name.Substring(1), field.FieldType));
             }
 
+            // The run's time counts once the scene has loaded: on the map, or in the battle a
+            // continued run resumes.
+            GameStateManager gameStateManager = Object.FindObjectOfType<GameStateManager>(true);
+            SceneParts.OnVoid(gameStateManager.gameObject, "Events/OnStartMapState", () => gameStateManager.SetLoading(false));
+            SceneParts.OnVoid(gameStateManager.gameObject, "Events/OnBattleSceneInitializedOnBattle", () => gameStateManager.SetLoading(false));
+
             // The run timer in the HUD's upper right, faded in when the setting is on.
             RectTransform runTimer = SceneParts.Rect("RunTimer");
             runTimer.gameObject.AddComponent<CanvasGroup>().alpha = 0f;

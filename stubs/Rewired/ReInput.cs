@@ -148,6 +148,14 @@ namespace Rewired
         // Between frames the next frame has the current frame number; after this frame's Tick it is the one after.
         static int NextFrame => lastTickFrame == Frame ? Frame + 1 : Frame;
 
+        // Reset restarts the frame count, so no press of the run before may stay pending.
+        internal static void ResetState()
+        {
+            for (int i = 0; i < Actions.Count; i++) start[i] = end[i] = int.MinValue;
+            lastTickFrame = -1;
+            LastActive = null;
+        }
+
         internal static void Press(int id, float v)
         {
             start[id] = NextFrame;

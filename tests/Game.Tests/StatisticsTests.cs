@@ -1,8 +1,10 @@
 using System.Linq;
 using Astrea;
+using Astrea.BattleActions;
 using Start;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -12,10 +14,11 @@ namespace Game.Tests
     public class StatisticsTests
     {
         // Starts a run with Moonie on a new profile past the tutorial; returns its save folder.
-        static string StartARun()
+        static string StartARun(int seed = 1)
         {
             GameInitializer.ResetInitialize();
             string dataPath = TestGame.Start();
+            RandomUtilities.RNGSingleton = new System.Random(seed);
             TestGame.Type("click Yes", "click Skip");
             SceneParts.SaveSystem.SetPlayedTutorial();
             TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
@@ -23,14 +26,15 @@ namespace Game.Tests
             return dataPath;
         }
 
-        // Ends the run as a defeat, as the end of a run saves it (run statistics, then the save
-        // file), and goes back to the main menu's Statistics screen.
-        static void EndTheRunAndOpenStatistics()
+        // Loses the run's first battle by ending turns, goes through the end of the run (its
+        // saving) to the main menu, and opens the Statistics screen.
+        static void LoseTheRunAndOpenStatistics()
         {
-            Object.FindObjectOfType<SaveRunStatsComponent>().SaveRunStats(false, 120, false, 0);
-            SceneParts.SaveSystem.StoreCachedFile();
-            SceneParts.GameController.GoToMainMenu();
-            EngineHost.RunUntilIdle();
+            TestGame.Type("click Node_0_0");
+            for (int turn = 0; turn < 60 && GameObject.Find("PlayerLosePanel(Clone)") == null; turn++) TestGame.Type("click EndTurn");
+            TestGame.Type("wait 5", "click Continue", "wait 10", "click LevelUpButton", "wait 5", "click UnlockContinue", "wait 3",
+                "click UnlockablesContinue", "wait 3", "click MainMenu", "wait 5");
+            Assert.Equal(GameScenesUtils.MAIN_MENU, TestGame.SceneIndex);
             TestGame.Type("click Title", "click Statistics");
         }
 
@@ -48,7 +52,7 @@ namespace Game.Tests
         public void ADefeatCountsInTheCharactersAndTheOverallStatistics()
         {
             StartARun();
-            EndTheRunAndOpenStatistics();
+            LoseTheRunAndOpenStatistics();
 
             Assert.Equal("1", Value("Moonie_N", "TotalDeaths"));
             Assert.Equal("1", Value("OverallStats", "TotalDeaths"));
@@ -60,31 +64,41 @@ namespace Game.Tests
         {
             StartARun();
             int poolSize = SceneKit.Asset<PlayerDiceInventoryData>("Player/DicePool").GetDicesAmount();
-            EndTheRunAndOpenStatistics();
+            LoseTheRunAndOpenStatistics();
             TestGame.Type("click RunHistoryTab");
 
             Assert.Equal("GotCorrupted", Commands.Find("RunStatsCanvas/Run/Result").GetComponent<TMP_Text>().text);
-            Assert.Equal("120", Commands.Find("Run/Score/ScoreXP").GetComponent<TMP_Text>().text);
             DiceItem[] dice = Object.FindObjectsOfType<DiceItem>().Where(item => item.name == "RunDiceItem").ToArray();
             Assert.NotEmpty(dice);
             Assert.Equal(poolSize, dice.Sum(item => int.Parse(Text(item, "Name").Split('x')[0])));
         }
 
         [Fact]
-        public void AnAchievementMetInARunStaysUnlockedAfterARestart()
+        public void TheFirstBattleWonUnlocksAnAchievementThatStaysUnlockedAfterARestart()
         {
-            string dataPath = StartARun();
-            AchievementData shardSpender = SceneKit.Asset<AchievementData>("Achievements/ShardSpenderAchievementData");
-            SceneKit.Asset<PlayerData>("Player/PlayerData").ModifyGold(-shardSpender.AchievementVariableAmount);
-            Assert.True(shardSpender.IsUnlocked());
-            EndTheRunAndOpenStatistics();
+            string dataPath = StartARun(7);
+            TestGame.Type("click Node_0_0");
+            // The first battle, won by playing the hand's purify dice on the enemies.
+            CurrentCorruptedAnimals enemies = SceneKit.Asset<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals");
+            for (int turn = 0; turn < 5 && enemies.activeCorruptedAnimals.Count > 0; turn++)
+            {
+                foreach (DiceInstance die in ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().Where(d => d.ActionFace.BattleAction is PurifyAction).ToList())
+                {
+                    if (enemies.activeCorruptedAnimals.Count == 0) break;
+                    Commands.Click(die.gameObject);
+                    EngineHost.RunUntilIdle();
+                    TestGame.Type("click " + enemies.activeCorruptedAnimals[0].name + "/Target");
+                }
+                if (enemies.activeCorruptedAnimals.Count > 0) TestGame.Type("click EndTurn");
+            }
+            Assert.True(SceneKit.Asset<AchievementData>("Achievements/PurificationPioneerAchievementData").IsUnlocked());
 
             GameInitializer.ResetInitialize();
             TestGame.Start(dataPath);
             TestGame.Type("click Title", "click Statistics", "click AchievementsTab");
 
-            AchievementInstance row = Object.FindObjectsOfType<AchievementInstance>().Single(a => Text(a, "Name") == "ShardSpender_N");
-            Assert.Null(row.transform.Find("Icon").GetComponent<UnityEngine.UI.Image>().sprite);
+            AchievementInstance row = Object.FindObjectsOfType<AchievementInstance>().Single(a => Text(a, "Name") == "PurificationPioneer_N");
+            Assert.Null(row.transform.Find("Icon").GetComponent<Image>().sprite);
             Assert.StartsWith("1/", Commands.Find("AchievementsCanvas/Unlocked").GetComponent<TMP_Text>().text);
         }
     }

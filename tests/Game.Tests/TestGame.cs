@@ -17,6 +17,8 @@ namespace Game.Tests
             dataPath ??= NewDataPath();
             Environment.SetEnvironmentVariable("ASTREA_DATA_PATH", dataPath);
             EngineHost.Reset();
+            // A launch starts with the game not yet initialized (a static, kept between tests).
+            Astrea.GameInitializer.ResetInitialize();
             Scenes.RegisterAll();
             SceneManager.LoadScene(0);
             EngineHost.RunUntilIdle();

@@ -62,6 +62,7 @@ namespace UnityEngine
             Application.ResetPaths();
             Input.ResetState();
             Localization.Settings.LocalizationSettings.ResetState();
+            Rewired.InputState.ResetState();
         }
     }
 

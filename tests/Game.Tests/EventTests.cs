@@ -1,0 +1,41 @@
+using Astrea;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 16: an event node shows the event's choices; a disabled one does nothing, a taken one
+    // applies its rewards and the map comes back.
+    public class EventTests
+    {
+        [Fact]
+        public void TakingAnEventsChoiceAppliesItsRewardsAndGoesBackToTheMap()
+        {
+            TestGame.Start();
+            TestGame.Type("click Yes", "click Skip");
+            SceneParts.SaveSystem.SavePlayedTutorial(true);
+            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
+            PlayerData playerData = SceneKit.Asset<PlayerData>("Player/PlayerData");
+            Assert.Equal(playerData.CurrentPlayerMaxHearts, playerData.CurrentPlayerHearts);
+            int gold = playerData.CurrentGold;
+
+            // The first node of the map opens the Wandering Spirit, picked as the events debug list
+            // picks one.
+            MapHandler mapHandler = SceneKit.Asset<MapHandler>("Map/MapHandler");
+            mapHandler.SetEventDebug(SceneKit.Asset<CustomEventSetup>("MapEvents/WanderingSpiritButtonCustomEventSetup"));
+            TestGame.Type("click Node_0_0");
+            EventsPanel panel = Object.FindObjectOfType<EventsPanel>();
+            Assert.Equal(3, System.Array.FindAll(panel.EventButtons, b => b.gameObject.activeSelf).Length);
+
+            // Resting needs a heart missing: at full hearts the choice is off and does nothing.
+            TestGame.Type("click WanderingSpirit_Rest");
+            Assert.True(panel.EventButtons[1].IsInteractable);
+
+            TestGame.Type("click WanderingSpirit_Gift", "wait 3");
+            Assert.Equal(gold + 30, playerData.CurrentGold);
+            Assert.Equal(GameStateManager.Instance.MapState, GameStateManager.Instance.CurrentState);
+            Assert.False(panel.gameObject.activeSelf);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Linq;
+using Astrea;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 17: a run saved in a battle and continued after a restart is the same run, in that battle.
+    public class SaveContinueTests
+    {
+        [Fact]
+        public void ContinueAfterARestartResumesTheSavedRunInItsBattle()
+        {
+            string dataPath = TestGame.Start();
+            TestGame.Type("click Yes", "click Skip");
+            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
+            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play", "click Node_0_1");
+            PlayerData playerData = Resources.Load<PlayerData>("Player/PlayerData");
+            playerData.CurrentGold = 37;
+            playerData.CurrentPlayerHearts = 2;
+            Resources.Load<SaveSystem>("Save/SaveSystem").SaveDiceInventoryCompanionOmenPlayerRun();
+            string map = MapNames();
+            string pool = PoolNames();
+
+            TestGame.Start(dataPath);
+            TestGame.Type("click Title", "click Continue");
+
+            Assert.Equal(GameScenesUtils.BATTLE_SCENE, TestGame.SceneIndex);
+            MapHandler mapHandler = Resources.Load<MapHandler>("Map/MapHandler");
+            Assert.Equal(map, MapNames());
+            Assert.Equal(0, mapHandler.MapPlayerTracker.CurrentAreaLevelIndex);
+            Assert.Equal(1, mapHandler.MapPlayerTracker.CurrentNodeIndex);
+            Assert.Same(Resources.Load<BattleSetup>("BattleSceneSetups/BattleSetup"), mapHandler.CurrentBattleSceneSetup);
+            Assert.Equal(pool, PoolNames());
+            playerData = Resources.Load<PlayerData>("Player/PlayerData");
+            Assert.Equal(37, playerData.CurrentGold);
+            Assert.Equal(2, playerData.CurrentPlayerHearts);
+            Assert.Equal(2, Resources.Load<PlayerCurrentOmens>("Player/PlayerCurrentOmens").RuntimeOmens.Count);
+        }
+
+        static string MapNames() => string.Join(",", Resources.Load<MapHandler>("Map/MapHandler").Map.MapLevels.SelectMany(l => l.NodeDatas).Select(n => n.NodeEnum + n.BattlePackage + n.Event + n.Reward));
+
+        static string PoolNames() => string.Join(",", Resources.Load<PlayerDiceInventoryData>("Player/DicePool").InventoryItems.Select(i => i.dice.name + "x" + i.amount));
+    }
+}
