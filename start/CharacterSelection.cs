@@ -71,6 +71,7 @@ namespace Start
             // The set buttons stay off until a first run is played.
             Character cellarius = SceneKit.Asset<Character>("Characters/Cellarius");
             foreach (ZoomableInstance setButton in setButtons) setButton.Add<DisableButtonIfFirstTimePlayer>().Set("cellariusCharacter", cellarius);
+            ModSets.Build(characterSelection, mainMenu, setButtons[1]);
         }
 
         static CharacterAvatarSlot Slot(Character character, Transform planets, int index, RectTransform lorePanel, MainMenuPlatformSpecific mainMenu)

@@ -127,6 +127,7 @@ namespace Start
             UnityEventInstance continueSetup = SceneKit.Make<UnityEventInstance>("ContinueSetup").Set("invokeOnStart", true);
             ((UnityEvent)SceneKit.Get(continueSetup, "Event")).AddListener(gameController.SetupContinueButton);
 
+            Mods.Build(root);
             DebugMenu.Build();
             SceneKit.Wire();
         }

@@ -3,8 +3,7 @@
 // a grid of StatisticsInfo rows), the run history (CanvasRunStats with its filters, previous/next
 // and the run's path, blessings, sentinels and dice) and the achievements (CanvasAchievements, one
 // AchievementsPanelInfo per character and a neutral one, each a list of AchievementInstance rows).
-// The three canvases are filled once, when the panel first opens (its Start), as the game fills
-// them once per main-menu load.
+// The three canvases are filled once per main-menu load, as the game fills them.
 using System.Collections.Generic;
 using System.Linq;
 using Astrea;
@@ -43,13 +42,17 @@ namespace Start
             // A language change refreshes their texts.
             SceneParts.OnVoid(panel, "Events/OnLanguageChanged", statistics.OnLanguageChanged, runStats.OnLanguageChanged, achievements.OnLanguageChanged);
 
-            // Filled when the panel first opens; then the statistics tab is the one shown.
+            // Filled once the menu has started, as the game fills them once per main-menu load
+            // (the run history is loaded there, and the next ended run is added to it); the panel
+            // is put away again with the statistics tab the one shown.
             UnityEvent initialize = new UnityEvent();
+            initialize.AddListener(() => panel.SetActive(true));
             initialize.AddListener(statistics.OnInitializeGameStatsAndCompendium);
             initialize.AddListener(runStats.OnInitializeGameStatsAndCompendium);
             initialize.AddListener(achievements.OnInitializeGameStatsAndCompendium);
             initialize.AddListener(Show(tabs[0]));
-            panel.AddComponent<UnityEventInstance>().Set("Event", initialize).Set("invokeOnStart", true);
+            initialize.AddListener(() => panel.SetActive(false));
+            SceneKit.Make<UnityEventInstance>("GameStatsSetup").Set("Event", initialize).Set("invokeOnStart", true);
         }
 
         #region Statistics
@@ -146,8 +149,8 @@ namespace Start
             TMP_Dropdown character = Dropdown("Character", tab, runStats.OnFilterAndLoadFirstRunData);
             TMP_Dropdown winLose = Dropdown("WinLose", tab, runStats.OnFilterAndLoadFirstRunData);
             TMP_Dropdown difficulty = Dropdown("Difficulty", tab, runStats.OnFilterAndLoadFirstRunData);
-            FadeCanvasGroup previous = Fade(SceneParts.MakeButton("Previous", tab, "RunStats_Previous", runStats.PreviousRunButton));
-            FadeCanvasGroup next = Fade(SceneParts.MakeButton("Next", tab, "RunStats_Next", runStats.NextRunButton));
+            FadeCanvasGroup previous = Fade(SceneParts.MakeButton("PreviousRun", tab, "RunStats_Previous", runStats.PreviousRunButton));
+            FadeCanvasGroup next = Fade(SceneParts.MakeButton("NextRun", tab, "RunStats_Next", runStats.NextRunButton));
 
             // The run shown: who played it, how long, its result, score and levels.
             RectTransform info = SceneParts.Rect("Run", tab);
@@ -171,12 +174,10 @@ namespace Start
             GridLayoutGroup diceGrid = SceneKit.Make<GridLayoutGroup>("DiceGrid", dice);
             diceGrid.constraintCount = 4;
 
-            GameObject pathItem = Item<PathInstance>("RunPathItem", null);
-            GameObject blessingItem = Item<OmenInstance>("RunBlessingItem", null);
-            GameObject sentinelItem = Item<SentinelItem>("RunSentinelItem", "Name");
-            GameObject diceItem = Item<DiceItem>("RunDiceItem", "Name");
-            diceItem.AddComponent<Button>().onClick.AddListener(diceItem.GetComponent<DiceItem>().OnClick);
-            sentinelItem.AddComponent<Button>().onClick.AddListener(sentinelItem.GetComponent<SentinelItem>().OnClick);
+            GameObject pathItem = RunPathItem();
+            GameObject blessingItem = RunBlessingItem();
+            GameObject sentinelItem = RunSentinelItem();
+            GameObject diceItem = RunDiceItem();
             pool.AddPool(sentinelItem);
             pool.AddPool(diceItem);
 
@@ -274,32 +275,61 @@ namespace Start
             return line;
         }
 
-        // An item of the run: a hoverable entry with its icon and, for dice and sentinels, its name.
-        static GameObject Item<T>(string name, string label) where T : ZoomableInstance
+        // A node of the run's path: its icon; hovered, its name.
+        static GameObject RunPathItem()
         {
-            GameObject item = EngineHost.CreatePrefab(name);
+            GameObject item = EngineHost.CreatePrefab("RunPathItem");
+            item.AddComponent<RectTransform>();
+            DiceCards.Zoomable<PathInstance>(item, true).Set("pathImage", SceneKit.Make<Image>("Icon", item.transform));
+            return item;
+        }
+
+        // A blessing of the run: its icon; hovered, its description.
+        static GameObject RunBlessingItem()
+        {
+            GameObject item = EngineHost.CreatePrefab("RunBlessingItem");
             item.AddComponent<RectTransform>();
             Image icon = SceneKit.Make<Image>("Icon", item.transform);
-            T zoomable = item.AddComponent<T>()
-                .Set("zoomDurationReference", SceneKit.Asset<FloatReference>("Variables/ZoomDurationReference"))
-                .Set("zoomCurveReference", SceneKit.Asset<AnimationCurveReference>("Variables/ZoomCurveReference"))
-                .Set("zoomScale", 1.1f);
-            if (zoomable is PathInstance) zoomable.Set("pathImage", icon);
-            if (zoomable is OmenInstance) zoomable.Set("omenImage", icon).Set("omenGlowImage", SceneKit.Make<Image>("Glow", item.transform))
-                .Set("omenCounterText", SceneKit.Make<TextMeshProUGUI>("Counter", item.transform, false));
-            if (label == null) return item;
-            TextMeshProUGUI text = SceneKit.Make<TextMeshProUGUI>(label, item.transform);
-            GameObject locked = SceneKit.Make("LockedIcon", item.transform, false);
-            zoomable.Set("nameTMP", text).Set("lockedIcon", locked);
-            if (zoomable is DiceItem) zoomable.Set("forgedIcon", SceneKit.Make("ForgedIcon", item.transform, false))
-                .Set("OnSelectDiceItem", SceneKit.Asset<DiceItemEvent>("Events/OnSelectDiceItem"))
-                .Set("OnMouseOverDiceItem", SceneKit.Asset<DiceItemEvent>("Events/OnMouseOverDiceItem"))
-                .Set("OnMouseExitDiceItem", SceneKit.Asset<VoidEvent>("Events/OnMouseExitDiceItem"));
-            if (zoomable is SentinelItem) zoomable
+            DiceCards.Zoomable<OmenInstance>(item, true)
+                .Set("omenImage", icon)
+                .Set("omenGlowImage", SceneKit.Make<Image>("Glow", item.transform))
+                .Set("omenCounterText", SceneKit.Make<TextMeshProUGUI>("Counter", item.transform, false))
+                .Set("omenImageDOTween", icon.Add<DG.Tweening.DOTweenAnimation>())
+                .Set("backgroundImageDOTween", SceneKit.Make<DG.Tweening.DOTweenAnimation>("Background", item.transform));
+            return item;
+        }
+
+        // A sentinel of the run: its name and level; a click shows its card.
+        static GameObject RunSentinelItem()
+        {
+            GameObject item = EngineHost.CreatePrefab("RunSentinelItem");
+            item.AddComponent<RectTransform>();
+            Button button = item.AddComponent<Button>();
+            SentinelItem sentinel = DiceCards.Zoomable<SentinelItem>(item)
+                .Set("nameTMP", SceneKit.Make<TextMeshProUGUI>("Name", item.transform))
+                .Set("lockedIcon", SceneKit.Make("LockedIcon", item.transform, false))
                 .Set("OnSelectSentinelItem", SceneKit.Asset<SentinelItemEvent>("Events/OnSelectSentinelItem"))
                 .Set("onShowRuntimeCompanionPreview", SceneKit.Asset<RuntimeCompanionEvent>("Events/OnShowRuntimeCompanionPreview"))
                 .Set("OnMouseOverSentinelItem", SceneKit.Asset<SentinelItemEvent>("Events/OnMouseOverSentinelItem"))
                 .Set("OnMouseExitSentinelItem", SceneKit.Asset<VoidEvent>("Events/OnMouseExitSentinelItem"));
+            button.onClick.AddListener(sentinel.OnClick);
+            return item;
+        }
+
+        // A die of the run: its amount and name; a click shows its card.
+        static GameObject RunDiceItem()
+        {
+            GameObject item = EngineHost.CreatePrefab("RunDiceItem");
+            item.AddComponent<RectTransform>();
+            Button button = item.AddComponent<Button>();
+            DiceItem dice = DiceCards.Zoomable<DiceItem>(item)
+                .Set("nameTMP", SceneKit.Make<TextMeshProUGUI>("Name", item.transform))
+                .Set("lockedIcon", SceneKit.Make("LockedIcon", item.transform, false))
+                .Set("forgedIcon", SceneKit.Make("ForgedIcon", item.transform, false))
+                .Set("OnSelectDiceItem", SceneKit.Asset<DiceItemEvent>("Events/OnSelectDiceItem"))
+                .Set("OnMouseOverDiceItem", SceneKit.Asset<DiceItemEvent>("Events/OnMouseOverDiceItem"))
+                .Set("OnMouseExitDiceItem", SceneKit.Asset<VoidEvent>("Events/OnMouseExitDiceItem"));
+            button.onClick.AddListener(dice.OnClick);
             return item;
         }
 

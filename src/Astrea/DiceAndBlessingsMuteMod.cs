@@ -29,7 +29,7 @@ namespace  Astrea
 		[SerializeField] OmensListsList omensListsList;
 		[SerializeField] VoidEvent OnDiceModificationModLoaded;
 
-        const string diceAndBlessingsMuteFolder = @"\DiceAndBlessingsMute";
+        const string diceAndBlessingsMuteFolder = "/DiceAndBlessingsMute";
 
         public override string GetPartModFolder()
         {

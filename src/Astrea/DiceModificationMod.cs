@@ -40,7 +40,7 @@ namespace Astrea
         [SerializeField] DicesRewardsListsList dicesRewardsListsList;
         [SerializeField] AllPlayerDicesList allPlayerDiceList;
 
-        const string diceModificationsFolder = @"\DiceModifications";
+        const string diceModificationsFolder = "/DiceModifications";
 
         public override string GetPartModFolder()
         {

@@ -9,10 +9,10 @@ namespace Astrea
     public abstract class ModBase : ScriptableObject
     {
         /// <summary>
-        /// The leading backslash means paths are built by joining strings, so a mod path must not
+        /// The leading separator means paths are built by joining strings, so a mod path must not
         /// end in a separator.
         /// </summary>
-        public const string manifestjsonPartPath = @"\modmanifest.json";
+        public const string manifestjsonPartPath = "/modmanifest.json";
         protected ModCanvas modCanvas;
         protected bool isInitialized;
 

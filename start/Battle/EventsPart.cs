@@ -43,13 +43,10 @@ namespace Start
             SceneKit.Asset<GainHeartReward>("MapEvents/Rewards/EventGainHeartReward")
                 .Set("recoverHeartParticlesPrefab", EngineHost.CreatePrefab("RecoverHeartParticles").AddComponent<ParticleSystem>().gameObject);
 
-            // The HUD answers the rewards of a choice: a heart gained or sacrificed, a blessing given
-            // by an event (the panel comes back once the blessing is in).
+            // The hearts answer the rewards of a choice: a heart gained or sacrificed.
             PlayerHearts playerHearts = Object.FindObjectOfType<PlayerHearts>(true);
             SceneParts.OnVoid(playerHearts.gameObject, "Events/OnPlayerGainHeart", playerHearts.OnPlayerGainHeart);
             SceneParts.OnVoid(playerHearts.gameObject, "Events/OnPlayerSacrificeHeart", playerHearts.OnPlayerSacrificeHeart);
-            OmensPanel omensPanel = Object.FindObjectOfType<OmensPanel>(true);
-            Listen<OmenDataListener, UnityOmenDataEvent>(omensPanel.gameObject, "Events/OnOmenRewardChosenEvent").AddListener(omensPanel.OnOmenRewardChosenEvent);
 
             // The shrine rewards of the map show their prop from the pool.
             GameObject shrine = ShrinePropPrefab();

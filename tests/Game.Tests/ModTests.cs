@@ -1,0 +1,39 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Astrea;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 23: the mod folders under <save folder>/Mods are loaded when the main menu starts; a
+    // switched-off mod changes nothing.
+    public class ModTests
+    {
+        [Fact]
+        public void MainMenuLoadsTheModThatChangesMoonDieAndSkipsTheDisabledOne()
+        {
+            string dataPath = TestGame.NewDataPath();
+            foreach (string mod in Directory.GetDirectories(Path.Combine(Resources.DataRoot, "..", "tests", "Mods")))
+            {
+                foreach (string file in Directory.GetFiles(mod, "*", SearchOption.AllDirectories))
+                {
+                    string target = Path.Combine(dataPath, "Mods", Path.GetFileName(mod), Path.GetRelativePath(mod, file));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
+                }
+            }
+            File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.json"), "{\"DisabledMods\": \"QuietCompass\"}");
+            // A launch reads the mod files anew (a static, kept between tests).
+            typeof(ModCanvas).GetField("modFilesLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+
+            TestGame.Start(dataPath);
+            TestGame.Type("click Yes", "click Skip");
+
+            Dice moon = Resources.Load<Dice>("Dice/Player/MoonDie");
+            Assert.Equal(new[] { 4, 4, 5, 5, 6, 6 }, moon.GetDiceFaces().Select(face => face.ActionValue));
+            Assert.False(Resources.Load<OmenData>("Blessings/AncientCompassOmenData").MuteForMod);
+        }
+    }
+}
