@@ -48,7 +48,15 @@ namespace Start
             SceneParts.OnVoid(playerHearts.gameObject, "Events/OnPlayerGainHeart", playerHearts.OnPlayerGainHeart);
             SceneParts.OnVoid(playerHearts.gameObject, "Events/OnPlayerSacrificeHeart", playerHearts.OnPlayerSacrificeHeart);
 
-            // The shrine rewards of the map show their prop from the pool.
+            // The shrine rewards of the map show their prop from the pool. Its prayer line shows at
+            // the player's dialogue anchor (made here while the player has none).
+            UnitDialogue playerDialogue = Object.FindObjectOfType<PlayerCorruptionStats>(true).GetComponent<UnitDialogue>();
+            if (playerDialogue.DialogueBoxPosition == null)
+            {
+                Transform anchor = SceneKit.Make("DialogueBoxPosition", playerDialogue.transform).transform;
+                anchor.localPosition = new Vector3(0f, 2f, 0f);
+                playerDialogue.Set("dialogueBoxPosition", anchor);
+            }
             GameObject shrine = ShrinePropPrefab();
             Object.FindObjectOfType<PoolHandler>(true).AddPool(shrine);
             foreach (ShrineClearingReward shrineClearingReward in SceneKit.Asset<ClearingRewardsList>("Rewards/ClearingRewardsList").ClearingRewards.OfType<ShrineClearingReward>())

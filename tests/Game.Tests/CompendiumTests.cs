@@ -12,8 +12,6 @@ namespace Game.Tests
         [Fact]
         public void DieMetInARunShowsDiscoveredInTheCompendiumAfterARestart()
         {
-            // Each start is a new program: the boot's GameInitializer loads the saved discoveries.
-            GameInitializer.ResetInitialize();
             string dataPath = TestGame.Start();
             TestGame.Type("click Yes", "click Skip", "click Title", "click Compendium");
             Assert.Equal(CompendiumItemState.Undiscovered, CometItem().CompendiumItemState);
@@ -23,7 +21,6 @@ namespace Game.Tests
             PlayerDice comet = Resources.Load<PlayerDice>("Dice/Player/CometDie");
             Resources.Load<DicesRewardsListsList>("Lists/DicesRewardsListsList").DiceDiscovered(new List<Dice> { comet }, true);
 
-            GameInitializer.ResetInitialize();
             TestGame.Start(dataPath);
             TestGame.Type("click Title", "click Compendium");
             Assert.Equal(CompendiumItemState.Discovered, CometItem().CompendiumItemState);

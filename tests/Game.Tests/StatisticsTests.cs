@@ -16,7 +16,6 @@ namespace Game.Tests
         // Starts a run with Moonie on a new profile past the tutorial; returns its save folder.
         static string StartARun(int seed = 1)
         {
-            GameInitializer.ResetInitialize();
             string dataPath = TestGame.Start();
             RandomUtilities.RNGSingleton = new System.Random(seed);
             TestGame.Type("click Yes", "click Skip");
@@ -93,7 +92,6 @@ namespace Game.Tests
             }
             Assert.True(SceneKit.Asset<AchievementData>("Achievements/PurificationPioneerAchievementData").IsUnlocked());
 
-            GameInitializer.ResetInitialize();
             TestGame.Start(dataPath);
             TestGame.Type("click Title", "click Statistics", "click AchievementsTab");
 
