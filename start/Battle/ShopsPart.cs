@@ -54,9 +54,9 @@ namespace Start
             GameObject poolCard = PoolDicePreviewPrefab();
             pool.AddPool(poolCard);
             DestroyDiceReward destroy = SceneKit.Asset<DestroyDiceReward>("Shops/DestroyDiceReward");
-            destroy.Set("destroyDicePoolCanvasPrefab", DicePoolCanvasPrefab("Destroy", poolCard, destroy.OnCancelDestroyDice, destroy.OnDiceConfirm));
+            destroy.Set("dicePoolCanvasPrefab", DicePoolCanvasPrefab("Destroy", poolCard, destroy.OnCancelDicePick, destroy.OnDiceConfirm));
             DuplicateDiceReward duplicate = SceneKit.Asset<DuplicateDiceReward>("Shops/DuplicateDiceReward");
-            duplicate.Set("duplicateDicePoolCanvasPrefab", DicePoolCanvasPrefab("Duplicate", poolCard, duplicate.OnCancelDuplicateDice, duplicate.OnDiceConfirm));
+            duplicate.Set("dicePoolCanvasPrefab", DicePoolCanvasPrefab("Duplicate", poolCard, duplicate.OnCancelDicePick, duplicate.OnDiceConfirm));
 
             GameObject props = ScenarioPropsPrefab();
             pool.AddPool(props);
