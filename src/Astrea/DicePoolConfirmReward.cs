@@ -42,8 +42,14 @@ namespace Astrea
                 dicePoolCanvasGameObjectReference.value = ReferenceSingleton<PoolHandler>.Instance.GetObject(dicePoolCanvasPrefab.name);
                 dicePoolCanvasGameObjectReference.value.GetComponent<Canvas>().worldCamera = dicePreviewCameraReference.value;
             }
-            else if (!dicePoolCanvasGameObjectReference.value.activeInHierarchy)
+            else
             {
+                // The panel takes its confirm canvas from the pool when enabled, and the last
+                // confirm gave that canvas back: a canvas still out goes back first.
+                if (dicePoolCanvasGameObjectReference.value.activeInHierarchy)
+                {
+                    ReferenceSingleton<PoolHandler>.Instance.StoreObject(dicePoolCanvasGameObjectReference.value);
+                }
                 dicePoolCanvasGameObjectReference.value = ReferenceSingleton<PoolHandler>.Instance.GetObject(dicePoolCanvasPrefab.name);
             }
 

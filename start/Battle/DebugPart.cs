@@ -105,8 +105,8 @@ namespace Start
             if (omensPanel != null) chosen.AddListener(omensPanel.OnDebugOmenRewardChosen);
         }
 
-        // Every die of the current character and of any character, six cards a page. (Picking one
-        // calls OnDiceChosen, which no card of the game's code calls: the cards only show.)
+        // Every die of the current character and of any character, six cards a page; a clicked card
+        // puts its die in the bag.
         static void GainDice(RectTransform canvas)
         {
             PoolHandler pool = DiceCards.ScenePool();
@@ -120,7 +120,8 @@ namespace Start
             }
             GameObject cardPrefab = EngineHost.CreatePrefab("DebugDiceCard");
             cardPrefab.AddComponent<RectTransform>();
-            DiceCards.FillCard(cardPrefab, false);
+            DicePreview card = DiceCards.FillCard(cardPrefab, false);
+            card.Add<Button>().onClick.AddListener(card.GainDie);
             pool.AddPool(cardPrefab);
 
             Button previous = SceneParts.MakeButton("Previous", panel, null);
@@ -227,6 +228,9 @@ namespace Start
                 .SelectMany(pool => (List<GameObject>)SceneKit.Get(pool, "pooledPrefabs"))
                 .FirstOrDefault(prefab => prefab != null && prefab.GetComponentInChildren<DiceInstance>(true) != null);
         }
+
+        // A card of the gain-dice panel clicked: the panel takes its die.
+        static void GainDie(this DicePreview card) => card.GetComponentInParent<GainDiceDebugPanel>().OnDiceChosen(card.ShownDie());
 
         // A GameEvent listener on owner; its response is returned for the methods it calls.
         static R Listen<L, R>(GameObject owner, string eventPath) where L : Component where R : class

@@ -726,13 +726,14 @@ namespace Start
             return root;
         }
 
-        // A die's card of those pools.
+        // A die's card of those pools: clicked, it hands its die to the panel's confirm canvas.
         static GameObject PoolDicePreviewPrefab()
         {
             GameObject card = EngineHost.CreatePrefab("PoolDicePreview");
             card.AddComponent<RectTransform>();
-            DieCard<DicePreview>(card, false);
+            DicePreview preview = DieCard<DicePreview>(card, false);
             DiceCards.Zoomable<ZoomableDicePreview>(card);
+            card.AddComponent<Button>().onClick.AddListener(preview.ChooseDie);
             return card;
         }
 
@@ -820,6 +821,12 @@ namespace Start
 
         // The buying of a sentinel when both slots are taken goes on at once.
         static void BuySentinel(this SentinelShopPanel panel, Action buy) => buy();
+
+        // A pool card picked: the confirm canvas its panel took from the pool shows its die.
+        static void ChooseDie(this DicePreview card) => ((GameObject)SceneKit.Get(card.GetComponentInParent<DicePoolPanel>(), "confirmCanvas")).GetComponent<ConfirmDiceCanvas>().OnDiceChosen(card.ShownDie());
+
+        // The die a card shows: the one its faces were drawn from.
+        public static Dice ShownDie(this DicePreview card) => (Dice)SceneKit.Get(card.DiceFaceInstance2Ds[0], "dice");
 
         // The shopkeeper answers a picked card: the price line and Buy, or "not enough".
         static void ShowPriceLine(this ShopItemInstance item) => item.GetComponentInParent<ShopPanel>().GetComponentInChildren<DialogueAntiquarianShopUI>().OnShopItemInstanceRewardButtonPressed(item.gameObject);

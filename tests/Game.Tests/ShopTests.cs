@@ -8,28 +8,14 @@ using Xunit;
 namespace Game.Tests
 {
     // Issue 15: a forge offer bought in the run's forge charges its price and forges its face on
-    // the die the player picks; an offer above the gold can't be bought.
+    // the die the player picks; an offer above the gold can't be bought. The duplicate item copies
+    // the die picked in the pool, again at a second pick.
     public class ShopTests
     {
         [Fact]
         public void TheForgeSellsAFaceForItsPriceAndRefusesOneAboveTheGold()
         {
-            TestGame.Start();
-            TestGame.Type("click Yes", "click Skip");
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
-
-            // The forge of the third area (the run moved on as after each area's boss), pressed on
-            // the map with 150 gold to spend.
-            MapHandler mapHandler = Resources.Load<MapHandler>("Map/MapHandler");
-            mapHandler.ResetMapToNewArea();
-            mapHandler.ResetMapToNewArea();
-            int level = mapHandler.Map.MapLevels.FindIndex(l => l.NodeDatas.Any(n => n.Reward == "ForgeShopReward"));
-            int node = mapHandler.Map.MapLevels[level].NodeDatas.FindIndex(n => n.Reward == "ForgeShopReward");
-            PlayerData playerData = Resources.Load<PlayerData>("Player/PlayerData");
-            playerData.CurrentGold = 150;
-            mapHandler.NodePressed(node, level);
-            EngineHost.RunUntilIdle();
+            PlayerData playerData = AtTheForge();
 
             // An offer of 200 is refused: the shopkeeper shows no Buy.
             TestGame.Type("click ForgeOffer1");
@@ -44,6 +30,43 @@ namespace Game.Tests
             DiceFace forged = pool.InventoryItems.Select(item => item.dice.GetDiceFaces(false)[0]).Single(face => face.KeepChanges);
             Assert.Equal(offered.BattleAction, forged.BattleAction);
             Assert.Equal(offered.ActionValue, forged.ActionValue);
+        }
+
+        // The forge's duplicate: the clicked die's card, confirmed, gives one more of that die.
+        [Fact]
+        public void TheForgeDuplicatesTheDieClickedInThePool()
+        {
+            PlayerData playerData = AtTheForge();
+            TestGame.Type("click DuplicateDie", "click Buy", "click Crescent", "click ConfirmDuplicate");
+            Assert.Equal(70, playerData.CurrentGold);
+            PlayerDiceInventoryData pool = Resources.Load<PlayerDiceInventoryData>("Player/DicePool");
+            Assert.Equal(6, pool.GetDicesAmount());
+            Assert.Equal(3, pool.InventoryItems.Single(item => item.dice.name == "CrescentDie").amount);
+
+            // A second pick, as at a later forge, reopens the pool with its confirm.
+            Resources.Load<DuplicateDiceReward>("Shops/DuplicateDiceReward").GetReward(null);
+            TestGame.Type("click Crescent", "click ConfirmDuplicate");
+            Assert.Equal(4, pool.InventoryItems.Single(item => item.dice.name == "CrescentDie").amount);
+        }
+
+        // A new run's forge of the third area (the run moved on as after each area's boss), pressed
+        // on the map with 150 gold to spend.
+        static PlayerData AtTheForge()
+        {
+            TestGame.Start();
+            TestGame.Type("click Yes", "click Skip");
+            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
+            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
+            MapHandler mapHandler = Resources.Load<MapHandler>("Map/MapHandler");
+            mapHandler.ResetMapToNewArea();
+            mapHandler.ResetMapToNewArea();
+            int level = mapHandler.Map.MapLevels.FindIndex(l => l.NodeDatas.Any(n => n.Reward == "ForgeShopReward"));
+            int node = mapHandler.Map.MapLevels[level].NodeDatas.FindIndex(n => n.Reward == "ForgeShopReward");
+            PlayerData playerData = Resources.Load<PlayerData>("Player/PlayerData");
+            playerData.CurrentGold = 150;
+            mapHandler.NodePressed(node, level);
+            EngineHost.RunUntilIdle();
+            return playerData;
         }
     }
 }
