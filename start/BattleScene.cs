@@ -14,11 +14,12 @@ namespace Start
             ShopsPart.Build();
             EventsPart.Build();
             PausePart.Build();
-            TutorialPart.Build();
             DicePoolPart.Build();
+            TutorialPart.Build();
             DebugPart.Build();
             StatsPart.Build();
             EndRunPart.Build();
+            VictoryPart.Build();
             SceneKit.Wire();
         }
     }

@@ -1,4 +1,4 @@
-// The player's hands: the typed commands of the start program (click, hover, press, key, wait, screen, quit),
+// The player's hands: the typed commands of the start program (click, rightclick, hover, press, key, wait, screen, quit),
 // and the inspector's [Button] methods (inspect).
 using System;
 using System.Collections.Generic;
@@ -31,6 +31,11 @@ namespace Start
                     if (target == null) output.WriteLine($"no active object named '{argument}'");
                     else Click(target);
                     break;
+                case "rightclick":
+                    GameObject rightClicked = Find(argument);
+                    if (rightClicked == null) output.WriteLine($"no active object named '{argument}'");
+                    else RightClick(rightClicked);
+                    break;
                 case "hover":
                     GameObject hovered = Find(argument);
                     if (hovered == null) output.WriteLine($"no active object named '{argument}'");
@@ -57,7 +62,7 @@ namespace Start
                     output.Write(Screen());
                     return true;
                 default:
-                    output.WriteLine($"unknown command '{words[0]}' (click, hover, press, key, inspect, wait, screen, quit)");
+                    output.WriteLine($"unknown command '{words[0]}' (click, rightclick, hover, press, key, inspect, wait, screen, quit)");
                     return true;
             }
             EngineHost.RunUntilIdle();
@@ -122,6 +127,14 @@ namespace Start
                 target.SendMessage("OnMouseUp");
                 target.SendMessage("OnMouseUpAsButton");
             }
+        }
+
+        // The right button over the object (e.g. a die in hand, whose faces it previews).
+        public static void RightClick(GameObject target)
+        {
+            EventSystem.PointerTarget = target;
+            if (Camera.main != null) Input.SetMousePosition(Camera.main.WorldToScreenPoint(target.transform.position));
+            Input.PressMouse(1);
         }
 
         static GameObject hoveredObject;

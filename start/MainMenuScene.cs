@@ -77,7 +77,8 @@ namespace Start
             GameObject settings = Item("Settings", menu, cursor, 2, "MainMenu_Settings", Open(settingsPanel), mainMenu.OnEnterSettingsButtonPressed);
             SettingsScreen.Build(settingsPanel, settings.GetComponent<Button>());
             GameObject patchNotes = Item("PatchNotes", menu, cursor, 3, "MainMenu_PatchNotes", Open(patchNotesPanel), mainMenu.OnEnterPatchNotes);
-            GameObject statistics = Item("Statistics", menu, cursor, 4, "MainMenu_Statistics", Open(statisticsPanel), mainMenu.OnGameStatsButtonPressed);
+            GameObject statistics = Item("Statistics", menu, cursor, 4, "MainMenu_Statistics", Open(statisticsPanel), mainMenu.OnGameStatsButtonPressed,
+                statisticsPanel.GetComponent<BackButtonWithToggleBasedOnInputGameStats>().OnGameStatsButtonPressed);
             GameObject compendium = Item("Compendium", menu, cursor, 5, "MainMenu_Compendium", Open(compendiumPanel), mainMenu.OnCompendiumButtonPressed);
             CompendiumScreen.Build(compendiumPanel, compendium);
             GameObject quit = Item("Quit", menu, cursor, 6, "MainMenu_Quit", Application.Quit);

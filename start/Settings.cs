@@ -246,8 +246,13 @@ namespace Start
             Scrollbar scrollbar = SceneKit.Make<Scrollbar>("Scrollbar", mapper.transform);
             Button restoreDefaults = SceneParts.MakeButton("RestoreDefaults", mapper.transform, "Settings_RestoreDefaults");
             // The gamepad driver of the grid, which the InputManager hands the input to.
-            Object.FindObjectOfType<InputManager>().Set("controlMapperManagerJoystickInput", mapper.AddComponent<ControlMapperManagerJoystickInput>());
-            return mapper.AddComponent<ControlMapperManager>()
+            InputManager inputManager = Object.FindObjectOfType<InputManager>();
+            inputManager.Set("controlMapperManagerJoystickInput", mapper.AddComponent<ControlMapperManagerJoystickInput>());
+            ControlMapperManager manager = mapper.AddComponent<ControlMapperManager>();
+            ListeningWindow(mapper.GetComponent<ControlMapper>());
+            SceneParts.OnVoid(mapper, "Events/OnOpenWindowControlMapperManager", inputManager.OnOpenWindowControlMapperManager, manager.OnOpenWindowControlMapperManager);
+            SceneParts.OnVoid(mapper, "Events/OnCloseWindowControlMapperManager", inputManager.OnCloseWindowControlMapperManager, manager.OnCloseWindowControlMapperManager);
+            return manager
                 .Set("controlMapper", mapper.GetComponent<ControlMapper>())
                 .Set("mapCategoriesGroupTransform", categories)
                 .Set("scrollbar", scrollbar)
@@ -258,8 +263,26 @@ namespace Start
                 .Set("keyboardGlyphs", SceneKit.Asset<KeyboardGlyphs>("Input/KeyboardGlyphs"));
         }
 
+        // The window a clicked binding field opens while it waits for its key: the prompt, and Cancel
+        // (its first button, which the gamepad's cancel clicks too).
+        static void ListeningWindow(ControlMapper controlMapper)
+        {
+            GameObject window = EngineHost.CreatePrefab("ListeningWindow");
+            window.AddComponent<RectTransform>();
+            window.AddComponent<CanvasGroup>().alpha = 0f;
+            SceneParts.Label("Prompt", window.transform, "Settings_PressKey");
+            RectTransform content = SceneParts.Rect("Content", window.transform);
+            SceneParts.Zoomable<ZoomableInstance>("Cancel", content, "Settings_Cancel");
+            window.AddComponent<WindowControlMapperManager>()
+                .Set("contentTransform", content)
+                .Set("fadeCanvasGroup", window.AddComponent<FadeCanvasGroup>())
+                .Set("OnOpenWindowControlMapperManager", SceneKit.Asset<VoidEvent>("Events/OnOpenWindowControlMapperManager"))
+                .Set("OnCloseWindowControlMapperManager", SceneKit.Asset<VoidEvent>("Events/OnCloseWindowControlMapperManager"));
+            controlMapper.Set("listeningWindowPrefab", window).closeWindow = w => w.GetComponent<WindowControlMapperManager>().Destroy(() => Object.Destroy(w));
+        }
+
         // A binding field of the grid, showing the binding of its action element map (its key's
-        // name, which the stand-in's bindings don't have).
+        // name, which the control mapper writes).
         static void Field(string name, Transform row, int actionElementMapId)
         {
             ZoomableInstance field = SceneParts.Zoomable<ZoomableInstance>(name, row, null);

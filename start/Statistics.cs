@@ -34,10 +34,22 @@ namespace Start
             UnityAction Show(GameObject tab) => () => { foreach (GameObject t in tabs) t.SetActive(t == tab); };
             SceneParts.MakeButton("StatisticsTab", root, "Statistics_Tab",
                 statistics.StatisticsTabPressed, runStats.OtherTabPressed, achievements.OtherTabPressed, Show(tabs[0]));
+            // The run history, shown with a run in it, takes the gamepad's input: the axes walk the
+            // run's items, the shoulders go to the previous/next run, and cancel (or leaving the
+            // top) closes the screen. Escape closes it with the keyboard or mouse.
+            Button back = root.Find("Back").GetComponent<Button>();
+            GameObject run = runStats.transform.Find("Run").gameObject;
             SceneParts.MakeButton("RunHistoryTab", root, "RunStats_Tab",
-                statistics.OtherTabPressed, runStats.RunStatsTabPressed, achievements.OtherTabPressed, Show(tabs[1]));
+                statistics.OtherTabPressed, runStats.RunStatsTabPressed, achievements.OtherTabPressed, Show(tabs[1]), () =>
+                {
+                    if (run.activeSelf) ReferenceSingleton<InputManager>.Instance.InitializeRunstatsJoystickInput(runStats, back.onClick.Invoke);
+                });
             SceneParts.MakeButton("AchievementsTab", root, "Achievements_Tab",
                 statistics.OtherTabPressed, runStats.OtherTabPressed, achievements.AchievementsTabPressed, Show(tabs[2]));
+
+            BackButtonWithToggleBasedOnInputGameStats escape = panel.AddComponent<BackButtonWithToggleBasedOnInputGameStats>().Set("backButton", back);
+            back.onClick.AddListener(escape.OnCloseGameStats);
+            SceneParts.OnVoid(panel, "Events/OnEscapePress", escape.OnEscapePress);
 
             // A language change refreshes their texts.
             SceneParts.OnVoid(panel, "Events/OnLanguageChanged", statistics.OnLanguageChanged, runStats.OnLanguageChanged, achievements.OnLanguageChanged);
@@ -143,6 +155,15 @@ namespace Start
         {
             RectTransform tab = SceneParts.Rect("RunStatsCanvas", root);
             CanvasRunStats runStats = tab.gameObject.AddComponent<CanvasRunStats>();
+
+            // The gamepad drivers of the run history and of its two cards (the cards' faces are read
+            // by the shops' card drivers), idle until started; SceneKit.Wire sets their fields.
+            tab.gameObject.AddComponent<RunstatsJoystickInput>().enabled = false;
+            tab.gameObject.AddComponent<RunstatsCompanionPreviewJoystickInput>();
+            tab.gameObject.AddComponent<RunstatsDicePreviewJoystickInput>();
+            tab.gameObject.AddComponent<ShopRewardCompanionPreviewJoystickInput>();
+            tab.gameObject.AddComponent<ShopRewardDicePreviewJoystickInput>();
+            if (Object.FindObjectOfType<DicePreviewJoystickInput>(true) == null) SceneKit.Make<DicePreviewJoystickInput>("DicePreviewJoystickInput");
 
             // The filters: the run by date, and the character, result and difficulty shown.
             TMP_Dropdown date = Dropdown("Date", tab, runStats.LoadRunDataByDateIndex);
@@ -349,13 +370,16 @@ namespace Start
             RectTransform card = SceneParts.Rect("RunDicePreview", parent);
             card.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
             RunStatsDicePreviewCanvas preview = card.gameObject.AddComponent<RunStatsDicePreviewCanvas>();
+            DicePreview cardPreview = DiceCards.MakeCard(card, "Card", false);
+            DiceCards.Zoomable<ZoomableInstance>(cardPreview.gameObject);
             preview
-                .Set("dicePreview", DiceCards.MakeCard(card, "Card", false))
+                .Set("dicePreview", cardPreview)
                 .Set("fadeCanvasGroup", Fade(card))
                 .Set("previousButton", SceneParts.MakeButton("PreviousDie", card, "RunStats_Previous"))
                 .Set("nextButton", SceneParts.MakeButton("NextDie", card, "RunStats_Next"));
             DiceItemListener listener = card.gameObject.AddComponent<DiceItemListener>().Set("_GameEvent", SceneKit.Asset<DiceItemEvent>("Events/OnSelectDiceItem"));
             ((UnityDiceItemEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(preview.OnSelectDiceItem);
+            SceneParts.OnVoid(card.gameObject, "Events/OnHideDicePreview", preview.OnHideDicePreview);
             return preview;
         }
 
@@ -372,6 +396,7 @@ namespace Start
                 .Set("dicePreview", DiceCards.MakeCard(sentinel, "Die", false))
                 .Set("companionNameText", SceneKit.Make<TextMeshProUGUI>("Name", sentinel))
                 .Set("companionLevelText", SceneKit.Make<TextMeshProUGUI>("Level", sentinel));
+            DiceCards.Zoomable<ZoomableInstance>(sentinel.gameObject);
             SceneParts.OnBool(sentinel.gameObject, "Events/OnShowSentinels", show => companionReward.ToggleDiceAndCompanion(show, CompendiumItemState.Discovered));
             MouseOverButtons showDice = SceneParts.Zoomable<MouseOverButtons>("ShowDice", card, null);
             SwitchBetweenDiceCompanionButton switchButton = showDice.Add<SwitchBetweenDiceCompanionButton>()
@@ -392,6 +417,7 @@ namespace Start
                 .Set("nextButton", SceneParts.MakeButton("NextSentinel", card, "RunStats_Next"));
             SentinelItemListener listener = card.gameObject.AddComponent<SentinelItemListener>().Set("_GameEvent", SceneKit.Asset<SentinelItemEvent>("Events/OnSelectSentinelItem"));
             ((UnitySentinelItemEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(preview.OnSelectSentinelItem);
+            SceneParts.OnVoid(card.gameObject, "Events/OnHideCompanionPreview", preview.OnHideCompanionPreview);
             return preview;
         }
 

@@ -6,14 +6,17 @@ namespace Astrea
 {
     /// <summary>
     /// Drives the corrupted chest event: shows the closed chest and the open-or-leave choice;
-    /// opening it starts the battle against the chest, and winning that battle hands out the
-    /// chest's reward.
+    /// opening it starts the battle against the chest's corrupted animals, and winning that
+    /// battle opens the chest and hands out its reward.
     /// </summary>
     public class CorruptedChestBattleHandler : MonoBehaviour
     {
         [Header("Chest")]
         [SerializeField] private GameObject chestRewardPropPrefab;
         [SerializeField] private SkeletonDataAsset chestSkeletonDataAsset;
+
+        [Header("Enemies")]
+        [SerializeField] private BattleCorruptedAnimals corruptedChestBattleCorruptedAnimals;
 
         [Header("Choice")]
         [SerializeField] private EventButton[] eventButtons;
@@ -28,7 +31,6 @@ namespace Astrea
         [SerializeField] private VoidEvent OnPlayBattleBGM;
 
         private ChestRewardProp chestRewardProp;
-        private bool battleStarted;
 
         public EventButton[] EventButtons => eventButtons;
 
@@ -39,12 +41,10 @@ namespace Astrea
                 eventButtons[i].gameObject.SetActive(false);
             }
 
-            // The chest stays closed and frozen until the player chooses.
-            if (chestRewardPropPrefab)
-            {
-                chestRewardProp = ReferenceSingleton<PoolHandler>.Instance.GetObject(chestRewardPropPrefab.name).GetComponent<ChestRewardProp>();
-                chestRewardProp.InitializeChest(chestSkeletonDataAsset, false, true);
-            }
+            // The chest stays closed and frozen until the battle is won; left closed, it is
+            // stored when the map shows.
+            chestRewardProp = ReferenceSingleton<PoolHandler>.Instance.GetObject(chestRewardPropPrefab.name).GetComponent<ChestRewardProp>();
+            chestRewardProp.InitializeChest(chestSkeletonDataAsset, false, true);
 
             InvokeAlternatives.Invoke(this, delayToShowEventButtons, () =>
             {
@@ -68,20 +68,15 @@ namespace Astrea
         }
 
         /// <summary>
-        /// The chest was a corrupted animal: its battle starts.
+        /// The chest's corrupted animals attack: the battle starts with them instead of the node's
+        /// package.
         /// </summary>
         public void OpenChestButtonPressed()
         {
             EventButtonPressed();
-            battleStarted = true;
-
-            if (chestRewardProp)
-            {
-                ReferenceSingleton<PoolHandler>.Instance.StoreObject(chestRewardProp.gameObject);
-                chestRewardProp = null;
-            }
 
             OnPlayBattleBGM.Raise();
+            ReferenceSingleton<BattleHandler>.Instance.SetForcedCurrentBattleCorruptedAnimals(corruptedChestBattleCorruptedAnimals);
             ReferenceSingleton<BattleHandler>.Instance.InitializeBattle(false, true, false);
         }
 
@@ -100,29 +95,23 @@ namespace Astrea
         }
 
         /// <summary>
-        /// Raised when every enemy of the battle is purified.
+        /// Raised by the event's fake reward, which the end of the battle hands out first: the
+        /// chest opens (and goes back to the pool), then its reward is handed out.
         /// </summary>
         public void OnCorruptedChestPurified()
         {
-            if (!battleStarted)
+            chestRewardProp.SetAfterAnimationAction(() =>
             {
-                return;
-            }
-            battleStarted = false;
+                ReferenceSingleton<GameStateManager>.Instance.EndOfBattleState.EventBattleVictory = true;
 
-            ReferenceSingleton<GameStateManager>.Instance.EndOfBattleState.EventBattleVictory = true;
-
-            corruptedChestVictoryClearingReward.ResetRewardsCounter();
-            mapHandler.SetClearingReward(corruptedChestVictoryClearingReward, true);
+                corruptedChestVictoryClearingReward.ResetRewardsCounter();
+                mapHandler.SetClearingReward(corruptedChestVictoryClearingReward, true);
+            });
+            chestRewardProp.StartChestRewardCoroutine(false);
         }
 
         public void OnEnteredMap()
         {
-            if (chestRewardProp)
-            {
-                ReferenceSingleton<PoolHandler>.Instance.StoreObject(chestRewardProp.gameObject);
-            }
-
             Destroy(gameObject);
         }
     }

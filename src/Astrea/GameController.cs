@@ -262,6 +262,7 @@ namespace Astrea
                 currentBattleCorruptedAnimals.DebugBattle = false;
                 ReferenceSingleton<SFXHandler>.Instance.StopAllSFX();
                 ReferenceSingleton<InputManager>.Instance.SetPauseGame(false);
+                Time.timeScale = 1f;
                 BackgroundMusic.instance.OnStopCurrentBGM();
                 BackgroundMusic.instance.GameResume();
                 OnFadeTransitionLoadSceneAsync.Raise(nextScene);

@@ -8,7 +8,6 @@ namespace Astrea
         [Header("Meissa Battle Handler")]
         [SerializeField] GameObject meissaBattleHandler;
 
-        [SerializeField] MapHandler mapHandler;
         [SerializeField] ClearingReward meissaBattleFakeClearingReward;
         public override void SetupScene()
         {

@@ -444,6 +444,9 @@ namespace Start
                 .Set("transitionToAstreasGateFadeCanvasGroup", transition.gameObject.AddComponent<FadeCanvasGroup>());
             Pooled(holder);
             SceneParts.OnBool(root, "Events/OnFadeVictoryPanel", panel.OnFadeVictoryPanel);
+            // The pooled panel was faded out (and made non-interactable) when its rewards were
+            // collected: it fades back in when it shows the next victory.
+            SceneParts.OnVoid(root, "Events/OnPlayerVictory", () => panel.OnFadeVictoryPanel(true));
             SceneParts.OnVoid(root, "Events/OnEnteredMap", panel.OnGoToMap);
             SceneKit.WirePrefab(root);
             return root;
@@ -640,6 +643,11 @@ namespace Start
             SceneParts.OnVoid(root, "Events/OnEndInitializeBattleState", effects.OnEndInitializeBattleState);
             SceneParts.OnVoid(root, "Events/OnActionsOnQueueEnded", stats.OnActionsOnQueueEnded);
             SceneParts.OnVoid(root, "Events/OnEndCorruptPlayerState", stats.OnEndCorruptPlayerState);
+            // A purified enemy leaves the field when the map comes back: the unit, and its skeleton
+            // (an object of its own, spawned by its sprite control).
+            CorruptedAnimalSpriteControl sprite = root.GetComponent<CorruptedAnimalSpriteControl>();
+            SceneParts.OnVoid(root, "Events/OnStoreAllCorruptedAnimalsPurified", root.AddComponent<CorruptedAnimalSkeleton>().OnStoreAllCorruptedAnimalsPurified,
+                () => sprite.SkeletonTransform.gameObject.SetActive(false));
             SceneKit.WirePrefab(root);
             return root;
         }

@@ -2,11 +2,16 @@
 // whose continue button opens the score panel (VictoryDefeatScorePanel): the run's score lines and
 // XP (ScoreXPPanel), the character's XP gauge (CharacterXPGaugePanel), one level-up at a time
 // (LevelUpPanel and its button), the unlocks (UnlockablesPanel: a character, or new Anomaly/Astrea
-// levels), the end-of-run saving, then Try Again / Main Menu (TryAgainMainMenuButtonsHolder).
+// levels), the end-of-run saving, then Try Again / Main Menu (TryAgainMainMenuButtonsHolder). A run
+// won ends on the final victory panel (FinalVictoryPanel), the same score panel, then the credits.
 using Astrea;
+using Astrea.GameStates;
 using GalreNia;
+using GalreNia.Events;
+using GalreNia.Variables;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Start
@@ -18,27 +23,66 @@ namespace Start
             // The hearts hand the lost run to this panel (PlayerHearts instantiates it at the end
             // of the death state).
             PlayerHearts hearts = Object.FindObjectOfType<PlayerHearts>(true);
-            if (hearts != null) hearts.Set("playerLosePanelPrefab", PlayerLosePanelPrefab());
+            if (hearts != null) hearts.Set("playerLosePanelPrefab", PlayerLosePanelPrefab("PlayerLosePanel", null));
+            // A run won (the last boss, or Astrea's Gate): the final victory panel, whose score
+            // panel's Main Menu button rolls the credits first.
+            SceneKit.Asset<EndOfBattleState>("Battle/States/EndOfBattleState").Set("finalVictoryPanelPrefab", PlayerLosePanelPrefab("FinalVictoryPanel", Credits));
         }
 
         // The end-of-run panel, lost or won: its continue button opens the score panel.
-        static GameObject PlayerLosePanelPrefab()
+        static GameObject PlayerLosePanelPrefab(string name, System.Func<Transform, UnityAction> credits)
         {
-            GameObject root = EngineHost.CreatePrefab("PlayerLosePanel");
+            GameObject root = EngineHost.CreatePrefab(name);
             root.AddComponent<RectTransform>();
             root.AddComponent<CanvasGroup>();
             PlayerLoseVictoryPanel panel = root.AddComponent<PlayerLoseVictoryPanel>();
-            SceneParts.Label("Defeat", root.transform, "Battle_Defeat");
+            if (credits == null) SceneParts.Label("Defeat", root.transform, "Battle_Defeat");
+            else panel.Set("finalVictoryPanel", root.AddComponent<FinalVictoryPanel>()
+                .Set("finalVictoryText", SceneKit.Make<TextMeshProUGUI>("FinalVictory", root.transform))
+                .Set("allDicePool", SceneKit.Asset<PlayerDiceInventoryData>("Player/DicePool"))
+                .Set("epicDiceTier", SceneKit.Asset<DiceTier>("Dice/Tiers/Epic"))
+                .Set("starterDiceTier", SceneKit.Asset<DiceTier>("Dice/Tiers/Starter")));
             panel
                 .Set("fadeCanvasGroup", root.AddComponent<FadeCanvasGroup>())
                 .Set("continueButton", SceneParts.MakeButton("Continue", root.transform, "Battle_Continue", panel.ContinueButtonPressed).gameObject)
-                .Set("victoryDefeatScorePanel", ScorePanel(root.transform))
+                .Set("victoryDefeatScorePanel", ScorePanel(root.transform, credits == null ? SceneParts.GameController.GoToMainMenu : credits(root.transform)))
                 .Set("gameController", SceneParts.GameController);
             SceneKit.WirePrefab(root);
             return root;
         }
 
-        static VictoryDefeatScorePanel ScorePanel(Transform parent)
+        // The credits of the final cutscene (shown, then scrolled up); at their end, the main menu.
+        static UnityAction Credits(Transform parent)
+        {
+            RectTransform rect = SceneParts.Rect("Credits", parent, false);
+            rect.gameObject.AddComponent<CanvasGroup>();
+            Canvas canvas = rect.gameObject.AddComponent<Canvas>();
+            canvas.enabled = false;
+            RectTransform holder = SceneParts.Rect("CreditsHolder", rect);
+            SceneParts.Label("CreditsText", holder, "Credits_Text");
+            RectTransform infos = SceneParts.Rect("CreditsInfos", rect);
+            infos.gameObject.AddComponent<CanvasGroup>();
+            RectTransform logoPivot = SceneParts.Rect("LogoPivot", rect);
+            CreditsCanvas credits = rect.gameObject.AddComponent<CreditsCanvas>()
+                .Set("isFinalCutscene", true)
+                .Set("creditsCanvasfadeCanvasGroup", rect.gameObject.AddComponent<FadeCanvasGroup>())
+                .Set("creditsHolder", holder)
+                .Set("backgroundImage", rect.gameObject.AddComponent<Image>())
+                .Set("astreaLogoPivot", logoPivot)
+                .Set("astreaLogo", SceneParts.Rect("Logo", logoPivot))
+                .Set("creditsCanvasInfosfadeCanvasGroup", infos.gameObject.AddComponent<FadeCanvasGroup>())
+                .Set("resetTransform", holder)
+                .Set("backButtonGameObject", SceneKit.Make("Back", rect, false))
+                .Set("OnCreditsScrollingEnded", SceneKit.Asset<VoidEvent>("Events/OnCreditsScrollingEnded"));
+            SceneParts.OnVoid(rect.gameObject, "Events/OnCreditsScrollingEnded", SceneParts.GameController.GoToMainMenu);
+            return () =>
+            {
+                rect.gameObject.SetActive(true);
+                credits.InitializeFinalCutscene(SceneKit.Asset<CameraReference>("Variables/MainCameraReference").value);
+            };
+        }
+
+        static VictoryDefeatScorePanel ScorePanel(Transform parent, UnityAction mainMenu)
         {
             RectTransform rect = SceneParts.Rect("ScorePanel", parent, false);
             rect.gameObject.AddComponent<CanvasGroup>();
@@ -75,7 +119,7 @@ namespace Start
                 .Set("characterXPGaugePanel", XPGauge(rect, scorePanel))
                 .Set("levelUpPanel", LevelUp(rect))
                 .Set("unlockablesPanel", Unlockables(rect, scorePanel))
-                .Set("tryAgainMainMenuButtonsHolder", TryAgainMainMenu(rect))
+                .Set("tryAgainMainMenuButtonsHolder", TryAgainMainMenu(rect, mainMenu))
                 .Set("victoryDefeatAnalytics", Analytics(rect))
                 .Set("sixSidedMasteryAchievementData", SceneKit.Asset<AchievementData>("Achievements/SixSidedMasteryAchievementData"));
             // The run's statistics are the scene's (StatsPart).
@@ -159,13 +203,12 @@ namespace Start
         }
 
         // Try Again (a new run with the same character) and Main Menu.
-        static GameObject TryAgainMainMenu(Transform parent)
+        static GameObject TryAgainMainMenu(Transform parent, UnityAction mainMenu)
         {
             RectTransform rect = SceneParts.Rect("TryAgainMainMenu", parent, false);
-            GameController gameController = SceneParts.GameController;
             rect.gameObject.AddComponent<TryAgainMainMenuButtonsHolder>()
-                .Set("tryAgainButton", SceneParts.Zoomable<ZoomableInstance>("TryAgain", rect, "EndRun_TryAgain", gameController.TryAgain))
-                .Set("mainMenuButton", SceneParts.Zoomable<ZoomableInstance>("MainMenu", rect, "EndRun_MainMenu", gameController.GoToMainMenu));
+                .Set("tryAgainButton", SceneParts.Zoomable<ZoomableInstance>("TryAgain", rect, "EndRun_TryAgain", SceneParts.GameController.TryAgain))
+                .Set("mainMenuButton", SceneParts.Zoomable<ZoomableInstance>("MainMenu", rect, "EndRun_MainMenu", mainMenu));
             return rect.gameObject;
         }
 

@@ -10,6 +10,7 @@ using GalreNia.Variables;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Void = GalreNia.Events.Void;
 
@@ -57,6 +58,10 @@ namespace Start
                 anchor.localPosition = new Vector3(0f, 2f, 0f);
                 playerDialogue.Set("dialogueBoxPosition", anchor);
             }
+            // Meissa's battle brings its two enemies in onto the battle's enemy positions.
+            GameObject.Find("EnemyPosition1").AddComponent<AssignTransform>().Set("transformReference", SceneKit.Asset<TransformReference>("Variables/FirstEnemyTransformReference"));
+            GameObject.Find("EnemyPosition2").AddComponent<AssignTransform>().Set("transformReference", SceneKit.Asset<TransformReference>("Variables/SecondEnemyTransformReference"));
+
             GameObject shrine = ShrinePropPrefab();
             Object.FindObjectOfType<PoolHandler>(true).AddPool(shrine);
             foreach (ShrineClearingReward shrineClearingReward in SceneKit.Asset<ClearingRewardsList>("Rewards/ClearingRewardsList").ClearingRewards.OfType<ShrineClearingReward>())
@@ -134,8 +139,9 @@ namespace Start
             return root;
         }
 
-        // Meissa's event: the player's help-or-leave choice in a dialogue box, the purified
-        // Antiquarian shown after the battle, and the dialogue input the cutscene blocks with.
+        // Meissa's event: Meissa's lines around the battle, the player's help-or-leave choice in a
+        // dialogue box, the purified Antiquarian shown after the battle, and the dialogue input
+        // the cutscene blocks with.
         static GameObject MeissaBattleHandlerPrefab()
         {
             GameObject root = EngineHost.CreatePrefab("MeissaBattleHandler");
@@ -160,17 +166,34 @@ namespace Start
             DialogueHandler dialogueHandler = root.AddComponent<DialogueHandler>();
             dialogueInput.onClick.AddListener(dialogueHandler.OnDialogueInputPressed);
 
+            // Meissa speaks every sequence; each ends with the handler's next step.
+            GameObject meissa = SceneKit.Make("Meissa", root.transform);
+            meissa.AddComponent<UnitDialogue>()
+                .Set("enableDialogueBoxGameObject", true)
+                .Set("dialogueBoxGameObject", DialogueBoxOf(meissa.transform, out _));
+            meissa.AddComponent<SelfTransformUnitDialogueGetter>();
+            dialogueHandler.Set("dialogues", new[] { Lines(meissa, "MeissaBattle1", handler.FirstDialogueSequenceEnded), Lines(meissa, "MeissaBattle2", handler.SecondDialogueSequenceEnded) });
+
             handler.Set("dialogueBox", dialogueBox)
                 .Set("eventButtons", eventButtons)
                 .Set("purifiedAntiquarianGameObject", purifiedAntiquarian)
                 .Set("dialogueHandler", dialogueHandler)
-                .Set("dialogueInputCanvas", dialogueInputCanvas);
+                .Set("dialogueInputCanvas", dialogueInputCanvas)
+                .Set("currentBattle", SceneKit.Asset<BattleCorruptedAnimals>("Battle/CurrentBattleCorruptedAnimals"))
+                .Set("meissaBattleBattleCorruptedAnimals", SceneKit.Asset<BattleCorruptedAnimals>("BattlePackages/MeissaBattle"))
+                .Set("playerPurifiedMeissaVictoryDialogue", new[] { Lines(meissa, "MeissaBattlePlayerPurifiedMeissa", handler.ThirdDialogueSequenceEndedPlayerPurifiedMeissa) })
+                .Set("meissaOrSaiphPurifiedMeissaVictoryDialogue", new[] { Lines(meissa, "MeissaBattleMeissaOrSaiphPurifiedMeissa", handler.ThirdDialogueSequenceEndedPlayerNonPurifiedMeissa) })
+                .Set("playerLeaveDialogue", new[] { Lines(meissa, "MeissaBattlePlayerLeave", handler.ThirdDialogueSequenceEndedLeaveButton) });
             Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(handler.EnteredMap);
+            SceneParts.OnVoid(root, "Events/OnCorruptedAntiquarianPurified", handler.OnCorruptedAntiquarianPurified);
+            SceneParts.OnBool(root, "Events/OnMeissaPurifiedByPlayer", handler.OnMeissaPurifiedByPlayer);
+            SceneParts.OnVoid(root, "Events/OnMeissaBattleEnded", handler.OnMeissaBattleEnded);
             SceneKit.WirePrefab(root);
             return root;
         }
 
-        // The corrupted chest: the open-or-leave choice over the closed chest.
+        // The corrupted chest: the open-or-leave choice over the closed chest (a chest prop of the
+        // pool), the chest's corrupted animals and the chest's reward once they are purified.
         static GameObject CorruptedChestBattleHandlerPrefab()
         {
             GameObject root = EngineHost.CreatePrefab("CorruptedChestBattleHandler");
@@ -179,11 +202,45 @@ namespace Start
             Button open = SceneParts.MakeButton("OpenChest", root.transform, "CorruptedChest_Open", handler.OpenChestButtonPressed);
             Button leave = SceneParts.MakeButton("Leave", root.transform, "CorruptedChest_Leave", handler.LeaveButtonPressed);
             EventButton[] eventButtons = new[] { open, leave }.Select(b => b.Add<EventButton>().Set("button", b).Set("buttonText", b.GetComponent<TextMeshProUGUI>())).ToArray();
-            handler.Set("eventButtons", eventButtons);
+            GameObject chest = ChestPropPrefab();
+            Object.FindObjectOfType<PoolHandler>(true).AddPool(chest);
+            handler.Set("eventButtons", eventButtons)
+                .Set("chestRewardPropPrefab", chest)
+                .Set("corruptedChestBattleCorruptedAnimals", SceneKit.Asset<BattleCorruptedAnimals>("BattlePackages/CorruptedChest"))
+                .Set("corruptedChestVictoryClearingReward", SceneKit.Asset<ClearingReward>("Rewards/ChestReward"));
             Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(handler.EnteredMap);
             Listen<VoidListener, UnityVoidEvent>(root, "Events/OnCorruptedChestPurified").AddListener(handler.ChestPurified);
             SceneKit.WirePrefab(root);
             return root;
+        }
+
+        // A chest: its skeleton with the opening animation, where a normal and a golden chest
+        // stand, and its shadow. A chest left closed goes back to the pool when the map shows.
+        static GameObject ChestPropPrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("ChestRewardProp");
+            SkeletonAnimation skeleton = SceneKit.Make<SkeletonAnimation>("Chest", root.transform);
+            ChestRewardProp chest = root.AddComponent<ChestRewardProp>()
+                .Set("animationName", "Open")
+                .Set("skeletonAnimation", skeleton)
+                .Set("skeletonMeshRenderer", skeleton.Add<MeshRenderer>())
+                .Set("normalChestsPositioning", SceneKit.Make("NormalChestPosition", root.transform).transform)
+                .Set("goldenChestPositioning", SceneKit.Make("GoldenChestPosition", root.transform).transform)
+                .Set("shadow", SceneKit.Make("Shadow", root.transform));
+            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(chest.StoreOnEnteredMap);
+            return root;
+        }
+
+        // A speaker's lines (data/MapEvents/Dialogue) that end a sequence with the given step.
+        static Dialogue Lines(GameObject speaker, string dialogueData, UnityAction ended)
+        {
+            UnityEvent onEnded = new UnityEvent();
+            onEnded.AddListener(ended);
+            return new Dialogue()
+                .Set("unitDialogueGetter", speaker.GetComponent<UnitDialogueGetter>())
+                .Set("dialogueData", SceneKit.Asset<DialogueData>("MapEvents/Dialogue/" + dialogueData))
+                .Set("endOfDialogueSequence", true)
+                .Set("OnDialogueSequenceEnded", onEnded);
         }
 
         // A dialogue box over a unit: its frames and the typed line.
@@ -219,5 +276,6 @@ namespace Start
         static void EnteredMap(this MeissaBattleHandler handler, Void _) => handler.OnEnteredMap();
         static void EnteredMap(this CorruptedChestBattleHandler handler, Void _) => handler.OnEnteredMap();
         static void ChestPurified(this CorruptedChestBattleHandler handler, Void _) => handler.OnCorruptedChestPurified();
+        static void StoreOnEnteredMap(this ChestRewardProp chest, Void _) => chest.OnEnteredMap();
     }
 }

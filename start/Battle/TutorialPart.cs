@@ -1,7 +1,8 @@
 // The battle scene's tutorial and dialogue (issue 21): the tutorial setup's handler prefab (the
 // TutorialHandler with its DialogueHandler, the bell keeper who speaks its lines, the dialogue
 // input canvas the player clicks to move them on, the highlight and the purified antiquarian),
-// the single enemy's position, and the scene objects the handler looks up by name.
+// the single enemy's position, the scene objects the handler looks up by name, and the dice
+// preview card its dice-preview lesson opens (right click on a die in hand).
 using Astrea;
 using Astrea.BattleActions;
 using Astrea.GameStates;
@@ -41,6 +42,27 @@ namespace Start
             enemy.transform.Find("CorruptionGauge").SetParent(unitCanvas, false);
             enemy.transform.Find("OverCorruptionAction").SetParent(unitCanvas, false);
             unitCanvas.SetSiblingIndex(1);
+
+            // The draw pool and discard buttons, which the dice-preview lesson makes unclickable.
+            foreach ((string name, string reference) in new[] { ("DrawPool", "DiceBag"), ("DiscardPool", "DiscardPool") })
+            {
+                GameObject button = GameObject.Find(name);
+                button.AddComponent<Image>();
+                button.AddComponent<ZoomableInstance>();
+                button.AddComponent<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>($"Variables/{reference}ButtonZoomableInstanceReference"));
+            }
+
+            // The card a right-clicked die in hand shows (the dice-preview lesson).
+            RectTransform preview = SceneParts.Rect("DicePreviewCanvas");
+            preview.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            DicePreviewCanvas previewCanvas = preview.gameObject.AddComponent<DicePreviewCanvas>()
+                .Set("dicePreview", DiceCards.MakeCard(preview, "DicePreview", false))
+                .Set("fadeCanvasGroup", preview.gameObject.AddComponent<FadeCanvasGroup>())
+                .Set("OnHideDicePreviewEvent", SceneKit.Asset<VoidEvent>("Events/OnHideDicePreview"));
+            previewCanvas.GetComponentInChildren<DicePreview>().gameObject.SetActive(false);
+            DiceListener onShow = preview.gameObject.AddComponent<DiceListener>().Set("_GameEvent", SceneKit.Asset<DiceEvent>("Events/OnShowDicePreview"));
+            ((UnityDiceEvent)SceneKit.Get(onShow, "_UnityEventResponse")).AddListener(previewCanvas.OnShowDicePreview);
+            SceneParts.OnVoid(preview.gameObject, "Events/OnHideDicePreview", previewCanvas.OnHideDicePreview);
 
             SceneKit.Asset<TutorialSetup>("BattleSceneSetups/TutorialSetup").Set("tutorialHandlerPrefab", HandlerPrefab());
         }
@@ -109,6 +131,8 @@ namespace Start
                 .Set("playerRunData", SceneKit.Asset<PlayerRunData>("Player/PlayerRunData"))
                 .Set("playerTurnTutorial", SceneKit.Asset<PlayerTurnTutorial>("Battle/Turns/PlayerTurnTutorial"))
                 .Set("chooseActionTutorialDicePreviewState", SceneKit.Asset<GameState>("Battle/States/ChooseActionStateInspectOnly"))
+                .Set("diceBagButtonZoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/DiceBagButtonZoomableInstanceReference"))
+                .Set("discardButtonZoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/DiscardPoolButtonZoomableInstanceReference"))
                 .Set("OnShowThenHideDialogueCustomizedSaiph", SceneKit.Asset<StringEvent>("Events/OnShowThenHideDialogueCustomizedSaiph"))
                 .Set("OnHideAllDialogueBoxes", SceneKit.Asset<VoidEvent>("Events/OnHideAllDialogueBoxes"))
                 .Set("runesPanelGameObjectReference", SceneKit.Asset<GameObjectReference>("Variables/RunesPanelGameObjectReference"))
@@ -138,6 +162,7 @@ namespace Start
             // What the handler hears from the battle.
             SceneParts.OnVoid(root, "Events/OnPlayerTurnTutorialStartedSkipPlayerStartTurn", tutorial.OnPlayerTurnTutorialStartedSkipPlayerStartTurn);
             SceneParts.OnVoid(root, "Events/OnTutorialBattleEnded", tutorial.OnTutorialBattleEnded);
+            SceneParts.OnVoid(root, "Events/OnCorruptedAntiquarianPurified", tutorial.OnCorruptedAntiquarianPurified);
             SceneParts.OnVoid(root, "Events/OnPlayerLoseAllHeartsOnTutorial", tutorial.OnPlayerLoseAllHeartsOnTutorial);
             SceneParts.OnVoid(root, "Events/OnStartDrawTurn", tutorial.OnStartDrawTurn);
             SceneParts.OnVoid(root, "Events/OnHideDicePreview", tutorial.OnHideDicePreview);
@@ -193,7 +218,7 @@ namespace Start
             ((UnityVoidEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(_ => response());
         }
 
-        static void OnString(GameObject owner, string eventPath, UnityAction<string> response)
+        internal static void OnString(GameObject owner, string eventPath, UnityAction<string> response)
         {
             StringListener listener = owner.AddComponent<StringListener>().Set("_GameEvent", SceneKit.Asset<StringEvent>(eventPath));
             ((UnityStringEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(response);

@@ -1,6 +1,7 @@
-// Stand-in for Rewired's controllers and maps: a keyboard and a mouse (no joysticks), and default keyboard maps binding every action.
+// Stand-in for Rewired's controllers and maps: a keyboard and a mouse (no joysticks), and default keyboard maps binding every action to a key.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Rewired
 {
@@ -50,10 +51,13 @@ namespace Rewired
         public Pole axisContribution { get; }
         public string actionDescriptiveName { get; }
         public bool enabled { get; set; } = true;
+        internal KeyCode keyCode;
+        internal readonly KeyCode defaultKeyCode;
 
-        internal ActionElementMap(int id, InputAction action, Pole contribution)
+        internal ActionElementMap(int id, InputAction action, Pole contribution, KeyCode key)
         {
             this.id = id;
+            keyCode = defaultKeyCode = key;
             actionId = action.id;
             axisContribution = contribution;
             actionDescriptiveName = action.type == InputActionType.Axis
@@ -86,8 +90,19 @@ namespace Rewired
         public ActionElementMap GetElementMap(int elementMapId) => elements.Find(e => e.id == elementMapId);
         public ActionElementMap[] GetElementMaps() => elements.ToArray();
 
+        // The default keys: the arrows for the navigation axes (positive, negative), then one key an action in the order
+        // of RewiredConsts.Action, from UIChoose on.
+        static readonly KeyCode[] AxisKeys = { KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.DownArrow };
+        static readonly KeyCode[] ButtonKeys =
+        {
+            KeyCode.Return, KeyCode.Backspace, KeyCode.Space, KeyCode.I, KeyCode.P, KeyCode.Escape, KeyCode.Q, KeyCode.E,
+            KeyCode.Z, KeyCode.X, KeyCode.C, KeyCode.V, KeyCode.B, KeyCode.M, KeyCode.Tab,
+            KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Alpha3, KeyCode.Alpha4, KeyCode.Alpha5, KeyCode.Alpha6, KeyCode.Alpha7, KeyCode.Alpha8,
+            KeyCode.Keypad1, KeyCode.Keypad2, KeyCode.Keypad3, KeyCode.Keypad4, KeyCode.Keypad5, KeyCode.Keypad6, KeyCode.Keypad7,
+        };
+
         // Category 0 (keyboard or joystick) binds every action, each axis once per direction; category 1 (mouse) binds
-        // every action except the two navigation axes. Element map ids run on across the maps.
+        // every action except the two navigation axes, with the same keys. Element map ids run on across the maps.
         internal static List<ControllerMap> DefaultKeyboardMaps()
         {
             var maps = new List<ControllerMap>();
@@ -100,10 +115,10 @@ namespace Rewired
                     if (action.type == InputActionType.Axis)
                     {
                         if (category == 1) continue;
-                        map.elements.Add(new ActionElementMap(elementId++, action, Pole.Positive));
-                        map.elements.Add(new ActionElementMap(elementId++, action, Pole.Negative));
+                        map.elements.Add(new ActionElementMap(elementId++, action, Pole.Positive, AxisKeys[2 * action.id]));
+                        map.elements.Add(new ActionElementMap(elementId++, action, Pole.Negative, AxisKeys[2 * action.id + 1]));
                     }
-                    else map.elements.Add(new ActionElementMap(elementId++, action, Pole.Positive));
+                    else map.elements.Add(new ActionElementMap(elementId++, action, Pole.Positive, ButtonKeys[action.id - 2]));
                 }
                 maps.Add(map);
             }

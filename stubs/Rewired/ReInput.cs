@@ -1,6 +1,7 @@
-// Stand-in for Rewired's input core (ReInput, Player, actions): one player whose actions are driven by the stand-in-only ReInput.Press/SetAxis, frame by frame.
+// Stand-in for Rewired's input core (ReInput, Player, actions): one player whose actions are driven by the keys bound in its keyboard maps and by the stand-in-only ReInput.Press/SetAxis, frame by frame.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Rewired
@@ -41,11 +42,22 @@ namespace Rewired
         }
     }
 
-    // Bindings never change here (the control mapper only shows them), so there is nothing to store.
+    // Keeps the keyboard bindings in PlayerPrefs (element map id and key); Load puts back the saved ones, else the defaults.
+    // The bindings are loaded when the maps are first used after the start.
     public sealed class UserDataStore
     {
-        public void Save() { }
-        public void Load() { }
+        const string PrefsKey = "RewiredKeyboardBindings";
+
+        static IEnumerable<ActionElementMap> Bindings() => ReInput.players.GetPlayer(0).controllers.maps.Keyboard.SelectMany(m => m.GetElementMaps());
+
+        public void Save() => PlayerPrefs.SetString(PrefsKey, string.Join(",", Bindings().Select(e => e.id + ":" + (int)e.keyCode)));
+
+        public void Load()
+        {
+            var saved = PlayerPrefs.GetString(PrefsKey).Split(',', StringSplitOptions.RemoveEmptyEntries)
+                .Select(pair => pair.Split(':')).ToDictionary(pair => int.Parse(pair[0]), pair => (KeyCode)int.Parse(pair[1]));
+            foreach (var e in Bindings()) e.keyCode = saved.TryGetValue(e.id, out var key) ? key : e.defaultKeyCode;
+        }
     }
 
     public static class ReInput
@@ -101,6 +113,8 @@ namespace Rewired
         static readonly float[] value;
         static int lastTickFrame = -1;
         internal static Controller LastActive;
+        internal static bool BindingsLoaded;
+        internal static int KeyTakenFrame = -1;
 
         static InputState()
         {
@@ -154,6 +168,7 @@ namespace Rewired
             for (int i = 0; i < Actions.Count; i++) start[i] = end[i] = int.MinValue;
             lastTickFrame = -1;
             LastActive = null;
+            BindingsLoaded = false;
         }
 
         internal static void Press(int id, float v)
@@ -192,6 +207,12 @@ namespace Rewired
             lastTickFrame = Frame;
             var player = ReInput.players.Players[0];
             if (player.controllers.Mouse.GetAnyButton()) LastActive = player.controllers.Mouse;
+            // A key going down presses the actions bound to it in the enabled keyboard maps (unless the control mapper
+            // took it this frame as a new binding).
+            foreach (var map in player.controllers.maps.Keyboard)
+                if (map.enabled && KeyTakenFrame != Frame)
+                    foreach (var e in map.GetElementMaps())
+                        if (e.enabled && e.keyCode != KeyCode.None && Input.GetKeyDown(e.keyCode)) Press(e.actionId, e.axisContribution == Pole.Negative ? -1f : 1f);
             player.RaiseInputEvents();
         }
     }
@@ -254,7 +275,23 @@ namespace Rewired
 
             public sealed class MapHelper
             {
-                readonly List<ControllerMap> all = ControllerMap.DefaultKeyboardMaps();
+                readonly List<ControllerMap> maps = ControllerMap.DefaultKeyboardMaps();
+
+                List<ControllerMap> all
+                {
+                    get
+                    {
+                        if (!InputState.BindingsLoaded)
+                        {
+                            InputState.BindingsLoaded = true;
+                            ReInput.userDataStore.Load();
+                        }
+                        return maps;
+                    }
+                }
+
+                internal IEnumerable<ControllerMap> Keyboard => all.Where(m => m.controllerType == ControllerType.Keyboard);
+                internal ActionElementMap FindKeyboardElementMap(int id) => Keyboard.Select(m => m.GetElementMap(id)).FirstOrDefault(e => e != null);
 
                 public ControllerMap GetMap(ControllerType controllerType, int controllerId, int categoryId, int layoutId) =>
                     all.Find(m => m.controllerType == controllerType && m.controllerId == controllerId && m.categoryId == categoryId && m.layoutId == layoutId);

@@ -1,6 +1,9 @@
-// Stand-in for Rewired's Unity UI pieces: the standalone input module (UI navigation/submit/cancel from Rewired actions) and the Control Mapper screen, which keeps its state and draws nothing.
+// Stand-in for Rewired's Unity UI pieces: the standalone input module (UI navigation/submit/cancel from Rewired actions) and the Control Mapper screen, which rebinds keys and draws nothing.
+using System;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Rewired.Integration.UnityUI
 {
@@ -45,18 +48,86 @@ namespace Rewired.Integration.UnityUI
 
 namespace Rewired.UI.ControlMapper
 {
+    // The binding fields are the scene's InputFieldInfo objects under it (a Button, a text showing the key). Clicking one
+    // opens the listening window; the next key that goes down is bound to that field's action element map and the window
+    // closes (its first button closes it with no change).
     public class ControlMapper : MonoBehaviour
     {
+        // Stand-in only: the listening window's prefab, and how the scene closes a window (it is destroyed by default).
+        [SerializeField] GameObject listeningWindowPrefab;
+        public Action<GameObject> closeWindow = window => Destroy(window);
+
+        GameObject window;
+        ActionElementMap listening;
+        int listenFromFrame;
+        bool fieldsWired;
+
         public bool isOpen { get; private set; }
         public int currentPlayerId { get; private set; }
         public int currentKeyboardCategoryMapId { get; private set; }
         public int currentMapCategoryId { get; private set; }
 
-        public void Open() => isOpen = true;
+        public void Open()
+        {
+            isOpen = true;
+            if (!fieldsWired)
+            {
+                fieldsWired = true;
+                foreach (var field in GetComponentsInChildren<InputFieldInfo>(true))
+                {
+                    var info = field;
+                    field.GetComponent<Button>()?.onClick.AddListener(() => Listen(info.actionElementMapId));
+                }
+            }
+            ForceRefresh();
+        }
+
         public void SetCurrentPlayerId(int playerId) => currentPlayerId = playerId;
         public void SetCurrentKeyboardCategoryMap(int mapCategoryId) => currentKeyboardCategoryMapId = mapCategoryId;
         public void OnMapCategorySelected(int id, bool redraw) => currentMapCategoryId = id;
-        public void ForceRefresh() { }
+
+        // Each field shows the key of its action element map.
+        public void ForceRefresh()
+        {
+            foreach (var field in GetComponentsInChildren<InputFieldInfo>(true))
+            {
+                var text = field.GetComponent<TMP_Text>();
+                var map = ReInput.players.GetPlayer(0).controllers.maps.FindKeyboardElementMap(field.actionElementMapId);
+                if (text != null) text.text = map != null ? map.keyCode.ToString() : "";
+            }
+        }
+
+        void Listen(int elementMapId)
+        {
+            if (window != null || listeningWindowPrefab == null) return;
+            listening = ReInput.players.GetPlayer(0).controllers.maps.FindKeyboardElementMap(elementMapId);
+            if (listening == null) return;
+            listenFromFrame = Time.frameCount + 1;
+            window = Instantiate(listeningWindowPrefab, transform);
+            window.GetComponentInChildren<Button>(true)?.onClick.AddListener(CloseWindow);
+        }
+
+        void Update()
+        {
+            if (window == null || Time.frameCount < listenFromFrame) return;
+            foreach (KeyCode key in Enum.GetValues(typeof(KeyCode)))
+            {
+                if (key == KeyCode.None || !Input.GetKeyDown(key)) continue;
+                listening.keyCode = key;
+                InputState.KeyTakenFrame = Time.frameCount;
+                ForceRefresh();
+                CloseWindow();
+                return;
+            }
+        }
+
+        void CloseWindow()
+        {
+            if (window == null) return;
+            closeWindow(window);
+            window = null;
+            listening = null;
+        }
     }
 
     public class ButtonInfo : MonoBehaviour

@@ -1,12 +1,18 @@
+using System;
+using System.Linq;
 using Astrea;
+using Astrea.BattleActions;
+using Start;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
     // Issue 18: a run lost by ending turns shows its score, XP and level, saves the progression
-    // (XP, Cellarius unlocked by Moonie's first run) and Try Again starts a new run.
+    // (XP, Cellarius unlocked by Moonie's first run) and Try Again starts a new run. A run won
+    // through the last area's boss shows Astrea's Gate, the final victory, the score and the credits.
     public class EndRunTests
     {
         static string Text(string name) => GameObject.Find(name).GetComponent<TMP_Text>().text;
@@ -43,6 +49,57 @@ namespace Game.Tests
             Assert.Same(moonie, playerData.CurrentCharacter);
             Assert.Equal(3, playerData.CurrentPlayerHearts);
             Assert.NotNull(GameObject.Find("Node_0_0"));
+        }
+
+        [Fact]
+        public void ARunWonThroughTheLastBossShowsTheGateTheFinalVictoryScoreAndCredits()
+        {
+            Environment.SetEnvironmentVariable("ASTREA_DEBUG_BUILD", "1");
+            try
+            {
+                string dataPath = TestGame.Start();
+                RandomUtilities.RNGSingleton = new System.Random(7);
+                TestGame.Type("click Yes", "click Skip", "key LeftControl+LeftShift+F5", "click Title", "click NewGame", "click Moonie", "click Play");
+                // The run continued, the debug tools' battle list goes to the last area's boss.
+                TestGame.Start(dataPath);
+                TestGame.Type("click Title", "click Continue", "key LeftControl+LeftShift+F1", "click AllEnemiesOneHP", "click ChangeBattle");
+                BattleCorruptedAnimals boss = Resources.Load<BattleCorruptedAnimals>("BattlePackages/GroundZeroBoss");
+                Commands.Click(Object.FindObjectsOfType<BattlePackageDebugPanel>().Single(p => SceneKit.Get(p, "battleCorruptedAnimals") == boss).gameObject);
+                TestGame.Type("wait 3");
+
+                GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
+                for (int turn = 0; turn < 10 && gameStateManager.CurrentState != gameStateManager.EndOfBattleState; turn++)
+                {
+                    DiceInstance die = ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().FirstOrDefault(d => d.ActionFace.BattleAction is PurifyAction);
+                    GameObject enemy = Resources.Load<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals").activeCorruptedAnimals.FirstOrDefault(e => e != null && e.activeInHierarchy);
+                    if (die != null && enemy != null && gameStateManager.CurrentState == gameStateManager.ChooseActionState)
+                    {
+                        Commands.Click(die.gameObject);
+                        TestGame.Type("click " + enemy.name + "/Target");
+                    }
+                    if (gameStateManager.CurrentState == gameStateManager.ChooseActionState) TestGame.Type("click EndTurn");
+                }
+                Assert.Equal(2, Resources.Load<MapHandler>("Map/MapHandler").CurrentAreaIndex);
+
+                TestGame.Type("click BattleVictory/Continue");
+                Assert.NotNull(Object.FindObjectOfType<AstreasGate>());
+                TestGame.Type("click AstreasGate(Clone)/Continue");
+                Assert.Equal("AstreasHeartReached", Text("FinalVictory"));
+                int runXP = Resources.Load<PlayerScoreXPData>("Player/PlayerScoreXPData").GetRunScoreXP();
+
+                TestGame.Type("click FinalVictoryPanel(Clone)/Continue", "click DifficultyContinue", "click UnlockablesContinue", "click UnlockContinue", "click UnlockablesContinue");
+                Assert.Equal(runXP.ToString(), Text("RunXP"));
+                CharacterProgression moonie = Resources.Load<Character>("Characters/Moonie").CharacterProgression;
+                Assert.True(moonie.AstreaHeartReached);
+                Assert.Equal(runXP, moonie.CharacterXP);
+
+                TestGame.Type("click MainMenu");
+                Assert.NotNull(GameObject.Find("FinalVictoryPanel(Clone)/Credits/CreditsHolder"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ASTREA_DEBUG_BUILD", null);
+            }
         }
     }
 }

@@ -1,4 +1,6 @@
+using System.Linq;
 using Astrea;
+using Astrea.BattleActions;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -6,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     // Issue 16: an event node shows the event's choices; a disabled one does nothing, a taken one
-    // applies its rewards and the map comes back.
+    // applies its rewards and the map comes back. The corrupted chest's battle ends in its reward.
     public class EventTests
     {
         [Fact]
@@ -36,6 +38,42 @@ namespace Game.Tests
             Assert.Equal(gold + 30, playerData.CurrentGold);
             Assert.Equal(GameStateManager.Instance.MapState, GameStateManager.Instance.CurrentState);
             Assert.False(panel.gameObject.activeSelf);
+        }
+
+        // The corrupted chest: opening it starts a battle against its corrupted animal; won, the
+        // chest opens and its reward (a blessing) is handed out, then the map comes back.
+        [Fact]
+        public void TheCorruptedChestsBattleWonGivesTheChestsReward()
+        {
+            TestGame.Start();
+            TestGame.Type("click Yes", "click Skip");
+            SceneParts.SaveSystem.SavePlayedTutorial(true);
+            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
+            SceneKit.Asset<MapHandler>("Map/MapHandler").SetEventDebug(SceneKit.Asset<CustomEventSetup>("MapEvents/CorruptedChestBattleCustomEventSetup"));
+            TestGame.Type("click Node_0_0", "click OpenChest");
+
+            // Every purifying die of the hand on the chest's animal, turn after turn.
+            GameStateManager gameStateManager = GameStateManager.Instance;
+            CorruptionStats chest = SceneKit.Asset<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals").activeCorruptedAnimals.Single().GetComponent<CorruptionStats>();
+            Assert.Equal("CorruptedChest", chest.name);
+            for (int turn = 0; turn < 15 && chest.CurrentCorruption > 0; turn++)
+            {
+                foreach (DiceInstance die in ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().Where(d => d.ActionFace.BattleAction is PurifyAction).ToList())
+                {
+                    if (chest.CurrentCorruption == 0 || gameStateManager.CurrentState != gameStateManager.ChooseActionState) break;
+                    Commands.Click(die.gameObject);
+                    EngineHost.RunUntilIdle();
+                    TestGame.Type("click CorruptedChest/Target");
+                }
+                if (gameStateManager.CurrentState == gameStateManager.ChooseActionState) TestGame.Type("click EndTurn");
+            }
+
+            PlayerCurrentOmens blessings = SceneKit.Asset<PlayerCurrentOmens>("Player/PlayerCurrentOmens");
+            int before = blessings.RuntimeOmens.Count;
+            TestGame.Type("click BlessingReward1");
+            Assert.Equal(before + 1, blessings.RuntimeOmens.Count);
+            Assert.Same(gameStateManager.MapState, gameStateManager.CurrentState);
+            Assert.True(Object.FindObjectOfType<CorruptedChestBattleHandler>() == null);
         }
     }
 }

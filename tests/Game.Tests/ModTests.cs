@@ -24,7 +24,7 @@ namespace Game.Tests
                     File.Copy(file, target);
                 }
             }
-            File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.json"), "{\"DisabledMods\": \"QuietCompass\"}");
+            File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.json"), "{\"DisabledMods\": \"QuietFeather\"}");
             // A launch reads the mod files anew (a static, kept between tests).
             typeof(ModCanvas).GetField("modFilesLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 
@@ -33,7 +33,7 @@ namespace Game.Tests
 
             Dice moon = Resources.Load<Dice>("Dice/Player/MoonDie");
             Assert.Equal(new[] { 4, 4, 5, 5, 6, 6 }, moon.GetDiceFaces().Select(face => face.ActionValue));
-            Assert.False(Resources.Load<OmenData>("Blessings/AncientCompassOmenData").MuteForMod);
+            Assert.False(Resources.Load<OmenData>("Blessings/SilverFeatherOmenData").MuteForMod);
         }
     }
 }

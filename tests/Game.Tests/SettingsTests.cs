@@ -34,6 +34,39 @@ namespace Game.Tests
             Assert.Equal(LanguagesIndexes.FRENCH_INDEX, Find<TMP_Dropdown>("LanguageDropdown").value);
         }
 
+        [Fact]
+        public void ARemappedKeyIsKeptAfterARestart()
+        {
+            FreshProcess();
+            string dataPath = TestGame.Start();
+            // UIChoose (mouse controls) bound to K in the control mapper's listening window.
+            TestGame.Type("click Yes", "click Skip", "click Title", "click Settings", "click ControlsTab", "click UIChooseKey1", "key K", "click Apply");
+
+            FreshProcess();
+            TestGame.Start(dataPath);
+            TestGame.Type("click Title", "click Settings", "click ControlsTab");
+            Assert.Equal("K", Find<TMP_Text>("UIChooseKey1").text);
+            // K chooses now: the first press switches to the keyboard, the second opens New Game.
+            TestGame.Type("click Back", "key K", "key K");
+            Assert.True(Find<RectTransform>("CharacterSelection").gameObject.activeSelf);
+        }
+
+        // Pause stops the battle's input; Main Menu from pause keeps the run, and the continued
+        // battle runs again.
+        [Fact]
+        public void MainMenuFromPauseKeepsTheRunContinuable()
+        {
+            FreshProcess();
+            TestGame.Start();
+            TestGame.Type("click Yes", "click Skip");
+            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
+            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play", "click Node_0_0", "click Pause");
+            Assert.False(InputManager.Instance.IsBattleInputEnabled);
+
+            TestGame.Type("click MainMenu", "click Yes", "wait 3", "click Title", "click Continue", "wait 5");
+            Assert.True(Find<Button>("EndTurn").interactable);
+        }
+
         // What a new process starts with: the game's once-per-process flags and the screen.
         static void FreshProcess()
         {

@@ -70,6 +70,10 @@ namespace Game.Tests
             DiceItem[] dice = Object.FindObjectsOfType<DiceItem>().Where(item => item.name == "RunDiceItem").ToArray();
             Assert.NotEmpty(dice);
             Assert.Equal(poolSize, dice.Sum(item => int.Parse(Text(item, "Name").Split('x')[0])));
+
+            // The gamepad's cancel closes the screen.
+            TestGame.Type("press UICancel");
+            Assert.Null(Commands.Find("StatisticsPanel"));
         }
 
         [Fact]

@@ -10,37 +10,67 @@ using Xunit;
 namespace Game.Tests
 {
     // Issue 21: a first New Game goes to the tutorial; its dialogue moves on at the player's
-    // press and leads into its first scripted battle against the antiquarian.
+    // press, through its two scripted battles (the dice preview lesson in the first) to the run's
+    // map; the tutorial played is saved, so a second New Game goes straight to the map.
     public class TutorialTests
     {
         [Fact]
-        public void FirstNewGamePlaysTheTutorialDialogueIntoItsFirstBattle()
+        public void FirstNewGamePlaysTheTutorialToTheRunsMapAndASecondNewGameSkipsIt()
         {
-            TestGame.Start();
+            string dataPath = TestGame.Start();
             RandomUtilities.RNGSingleton = new System.Random(7);
             TestGame.Type("click Yes", "click Skip", "click Title", "click NewGame", "click Moonie", "click Play");
 
-            Assert.True(Resources.Load<MapHandler>("Map/MapHandler").IsTutorialSetup);
+            MapHandler mapHandler = Resources.Load<MapHandler>("Map/MapHandler");
+            Assert.True(mapHandler.IsTutorialSetup);
             TMP_Text line = Object.FindObjectOfType<TutorialHandler>().transform.Find("BellKeeper/DialogueBox/Holder/Line").GetComponent<TMP_Text>();
             Assert.Equal("Tutorial_01", line.text);
             TestGame.Type("click DialogueInput");
             Assert.Equal("Tutorial_01b", line.text);
 
+            // The player moves the lines on, plays the purify dice on the antiquarian and ends
+            // the turn, and opens a die's preview (right click) and closes it when asked to.
             GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
-            for (int i = 0; i < 20 && gameStateManager.CurrentState != gameStateManager.ChooseActionState; i++) TestGame.Type("click DialogueInput", "wait 1");
-            Assert.Same(gameStateManager.ChooseActionState, gameStateManager.CurrentState);
+            CurrentCorruptedAnimals enemies = Resources.Load<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals");
+            bool previewOpened = false;
+            // (The run's start loads the battle scene again, with a new GameStateManager.)
+            for (int i = 0; i < 60 && gameStateManager != null; i++)
+            {
+                if (gameStateManager.CurrentState == gameStateManager.ChooseActionStateInspectOnly && !previewOpened)
+                {
+                    previewOpened = true;
+                    Commands.RightClick(ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().First().gameObject);
+                    TestGame.Type("wait 0.1");
+                    Assert.NotNull(Commands.Find("DicePreview"));
+                    TestGame.Type("click DicePreview", "wait 1");
+                }
+                else if (gameStateManager.CurrentState == gameStateManager.ChooseActionState && Commands.Find("EndTurn") != null)
+                {
+                    foreach (DiceInstance die in ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().Where(d => d.ActionFace.BattleAction is PurifyAction).ToList())
+                    {
+                        if (enemies.activeCorruptedAnimals.Count == 0) break;
+                        Commands.Click(die.gameObject);
+                        EngineHost.RunUntilIdle();
+                        TestGame.Type("click CorruptedAntiquarian/Target");
+                    }
+                    if (enemies.activeCorruptedAnimals.Count > 0) TestGame.Type("click EndTurn", "wait 1");
+                }
+                else TestGame.Type("click DialogueInput", "wait 1");
+            }
+            gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
 
-            GameObject enemy = Resources.Load<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals").activeCorruptedAnimals.Single();
-            Assert.Equal("CorruptedAntiquarian", enemy.name);
-            CorruptionStats corruption = enemy.GetComponent<CorruptionStats>();
-            float before = corruption.CurrentCorruption;
-            DiceInstance die = ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().First(d => d.ActionFace.BattleAction is PurifyAction);
-            int value = die.ActionFace.ModifiedActionValue;
-            Commands.Click(die.gameObject);
-            EngineHost.RunUntilIdle();
-            TestGame.Type("click " + enemy.name + "/Target");
+            // The antiquarian purified in the second battle unlocks its achievement.
+            Assert.True(previewOpened);
+            Assert.True(Resources.Load<AchievementData>("Achievements/MeissasSaviorAchievementData").IsUnlocked());
+            Assert.Same(gameStateManager.MapState, gameStateManager.CurrentState);
+            Assert.True(Resources.Load<SaveSystem>("Save/SaveSystem").PlayerAlreadyPlayedTutorial());
 
-            Assert.Equal(before - value, corruption.CurrentCorruption);
+            // A second launch: New Game goes straight to the run's map.
+            TestGame.Start(dataPath);
+            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
+            gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
+            Assert.Null(Object.FindObjectOfType<TutorialHandler>());
+            Assert.Same(gameStateManager.MapState, gameStateManager.CurrentState);
         }
     }
 }
