@@ -10,6 +10,7 @@ namespace Start
             SceneParts.MakeSceneSystems();
             RunPart.Build();
             BattlePart.Build();
+            DialoguePart.Build();
             RewardsPart.Build();
             ShopsPart.Build();
             EventsPart.Build();

@@ -1,0 +1,31 @@
+using System.Linq;
+using Astrea;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 21: the units speak in bubbles in a run's first battle: the enemy its start-of-battle
+    // line, and the player a warning when End Turn is hovered with the sentinels' dice and the
+    // virtues unused.
+    public class DialogueTests
+    {
+        [Fact]
+        public void TheUnitsSpeakInBubblesInARunsFirstBattle()
+        {
+            TestGame.Start();
+            RandomUtilities.RNGSingleton = new System.Random(7);
+            TestGame.Type("click Yes", "click Skip");
+            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
+            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play", "click Node_0_0");
+            Assert.Equal("Wisp_StartOfBattle", BubbleLine());
+
+            TestGame.Type("hover EndTurn");
+            Assert.Equal("SentinelsDieNotUsedWarning\nVirtuesNotUsedWarning", BubbleLine());
+        }
+
+        // The line of the bubble shown last (back in the pool once it has hidden).
+        static string BubbleLine() => EngineHost.AllGameObjects(true).Single(o => o.name == "SpeechBubble").GetComponentInChildren<TMP_Text>(true).text;
+    }
+}
