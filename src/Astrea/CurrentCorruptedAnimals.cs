@@ -26,7 +26,8 @@ namespace Astrea
 		}
 
 		/// <summary>
-		/// Destroys every listed enemy with its skeleton, which lives on its own object.
+		/// Puts away every listed enemy with its skeleton, which lives on its own object. They are
+		/// deactivated, not destroyed: Astrea's phase change still animates the stored first phase.
 		/// </summary>
 		public void StoreAllCorruptedAnimals()
 		{
@@ -34,8 +35,8 @@ namespace Astrea
 			{
 				if (activeCorruptedAnimals[i] != null)
 				{
-					Destroy(activeCorruptedAnimals[i].GetComponent<SpriteControl>().SkeletonTransform.gameObject);
-					Destroy(activeCorruptedAnimals[i]);
+					activeCorruptedAnimals[i].GetComponent<SpriteControl>().SkeletonTransform.gameObject.SetActive(false);
+					activeCorruptedAnimals[i].SetActive(false);
 				}
 			}
 			activeCorruptedAnimals.Clear();
@@ -43,7 +44,9 @@ namespace Astrea
 
 		public bool IsAnyEnemyActive()
 		{
-			return activeCorruptedAnimals.Count > 0;
+			// Astrea's balls (infinity corruption) and a defeated Astrea that stays listed while it
+			// turns into a ball are not active.
+			return activeCorruptedAnimals.Exists(enemy => enemy != null && !enemy.GetComponent<CorruptedAnimalCorruptionStats>().IsDefeated() && !enemy.GetComponent<CorruptedAnimalCorruptionStats>().InfinityCorruption);
 		}
 
 		#region Corruption Source

@@ -165,9 +165,21 @@ namespace Start
                 .Set("levelUpText", SceneKit.Make<TextMeshProUGUI>("LevelUpText", rect));
         }
 
-        // A character or the difficulty levels unlocked; its continue button goes on to the next
-        // step of the score panel (the character unlock check, then the buttons).
+        // The score panel's unlocks: after a difficulty unlock the character unlock follows; after a
+        // character unlock, the buttons.
         static UnlockablesPanel Unlockables(Transform parent, VictoryDefeatScorePanel scorePanel)
+        {
+            UnlockablesPanel unlockables = Unlockables(parent);
+            ((UnityEngine.Events.UnityEvent)SceneKit.Get(unlockables, "onContinueButtonPressed")).AddListener(() =>
+            {
+                if (unlockables.transform.Find("CharacterUnlocked").gameObject.activeSelf) scorePanel.AfterScoreXPAndCharacterUnlockedAnimationShowButtonsAndResetStartRun();
+                else scorePanel.ScoreAndXPAnimationsEndedCheckCharacterUnlocked();
+            });
+            return unlockables;
+        }
+
+        // A character or the difficulty levels unlocked, and its continue button.
+        public static UnlockablesPanel Unlockables(Transform parent)
         {
             RectTransform rect = SceneParts.Rect("Unlockables", parent, false);
             rect.gameObject.AddComponent<CanvasGroup>();
@@ -181,13 +193,6 @@ namespace Start
                 .Set("anomalyLevelPanelUnlockables", DifficultyUnlocked("AnomalyLevelUnlocked", rect, "DifficultyLevels/AnomalyLevel"))
                 .Set("astreaLevelPanelUnlockables", DifficultyUnlocked("AstreaLevelUnlocked", rect, "DifficultyLevels/AstreaLevel"));
             SceneParts.MakeButton("UnlockablesContinue", rect, "Battle_Continue", unlockables.ContinueButtonPressed);
-            // After a difficulty unlock the character unlock follows; after a character unlock,
-            // the buttons.
-            ((UnityEngine.Events.UnityEvent)SceneKit.Get(unlockables, "onContinueButtonPressed")).AddListener(() =>
-            {
-                if (unlockables.transform.Find("CharacterUnlocked").gameObject.activeSelf) scorePanel.AfterScoreXPAndCharacterUnlockedAnimationShowButtonsAndResetStartRun();
-                else scorePanel.ScoreAndXPAnimationsEndedCheckCharacterUnlocked();
-            });
             return unlockables;
         }
 

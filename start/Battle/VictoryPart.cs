@@ -21,6 +21,15 @@ namespace Start
             victoryPanel.GetComponent<BattleVictoryPanel>()
                 .Set("astreasGatePrefab", AstreasGatePrefab(endOfBattle))
                 .Set("delayToFadeOutToGate", 0.5f);
+
+            // Astrea's Heart: the boss's bursts and charging, and the darkness between its two
+            // phases (their art aside).
+            SceneKit.Asset<AstreaFirstPhaseSplittingHandler>("Battle/AstreaFirstPhaseSplittingHandler")
+                .Set("astreaChargingVFX", EngineHost.CreatePrefab("AstreaChargingVFX"))
+                .Set("astreaBurstingVFX", EngineHost.CreatePrefab("AstreaBurstingVFX"));
+            SceneKit.Asset<AstreaFirstPhaseToSecondPhaseHandler>("Battle/AstreaFirstPhaseToSecondPhaseHandler")
+                .Set("astreaFirstPhaseToSecondPhaseVFXPrefab", EngineHost.CreatePrefab("AstreaDarknessClose"))
+                .Set("astreaFirstPhaseToSecondPhaseNonVFXBlackPrefab", EngineHost.CreatePrefab("AstreaDarknessBlack"));
         }
 
         static GameObject AstreasGatePrefab(EndOfBattleState endOfBattle)
@@ -63,10 +72,66 @@ namespace Start
                 .Set("delayToBlockedOrionSlotUnlockingAnimation", 1f)
                 .Set("openGateButtonGameObject", openGate.gameObject)
                 .Set("openGateRuneCharacterIconsDoTweenAnimation", Tween(SceneKit.Make("OpenGateRunes", root.transform), 1f, gate.EnterAstreasHeart))
+                .Set("orionUnlockCutscenePrefab", OrionUnlockCutscenePrefab())
                 .Set("timeToFadeOutToOrionUnlockCutscene", 0.5f)
                 .Set("endOfBattleState", endOfBattle)
                 .Set("continueButtonGameObject", next.gameObject)
                 .Set("transitionFadeCanvasGroup", transition.gameObject.AddComponent<FadeCanvasGroup>());
+            SceneKit.WirePrefab(root);
+            return root;
+        }
+
+        // Orion's unlock: crystallized Orion speaks three sequences; the first ends with his crystal
+        // removed, the second with the last karmic orb sent to him, the third with him shown
+        // unlocked, whose continue button hands back to the gate.
+        static GameObject OrionUnlockCutscenePrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("OrionUnlockCutscene");
+            root.AddComponent<RectTransform>();
+            OrionUnlockCutscene cutscene = root.AddComponent<OrionUnlockCutscene>();
+            GameObject orion = SceneKit.Make("Orion", root.transform);
+            // His lines show in the speech bubbles the enemies use.
+            UnitDialogue enemy = ((GameObject)SceneKit.Get(Object.FindObjectOfType<CorruptedAnimalsPopulator>(true), "corruptedAnimalPrefab")).GetComponent<UnitDialogue>();
+            UnitDialogue orionDialogue = orion.AddComponent<UnitDialogue>()
+                .Set("dialogueBoxPrefab", SceneKit.Get(enemy, "dialogueBoxPrefab"))
+                .Set("dialogueBoxPosition", SceneKit.Make("DialogueBoxPosition", orion.transform).transform)
+                .Set("purifyCorruptFeedbackCanvasTransformReference", SceneKit.Get(enemy, "purifyCorruptFeedbackCanvasTransformReference"));
+            UnitDialogueGetter speaker = orion.AddComponent<SelfTransformUnitDialogueGetter>();
+            Transform karmicOrb = SceneKit.Make("KarmicOrb", orion.transform).transform;
+
+            DialogueHandler dialogueHandler = root.AddComponent<DialogueHandler>()
+                .Set("playFirstDialogueOnStart", true)
+                .Set("delayToPlayFirstDialogue", 1f);
+            SceneParts.MakeButton("DialogueInput", root.transform, null, dialogueHandler.OnDialogueInputPressed);
+            UnityAction[] sequenceEnded = { cutscene.StartOrionCrystalRemoveAnimation, cutscene.FirstDialogueSequenceEnded, cutscene.SecondDialogueSequenceEnded };
+            dialogueHandler.Set("dialogues", sequenceEnded.Select((ended, i) =>
+            {
+                UnityEvent onEnded = new UnityEvent();
+                onEnded.AddListener(ended);
+                return new Dialogue()
+                    .Set("unitDialogueGetter", speaker)
+                    .Set("dialogueData", SceneKit.Asset<DialogueData>("Characters/Dialogue/OrionUnlock" + (i + 1)))
+                    .Set("endOfDialogueSequence", true)
+                    .Set("OnDialogueSequenceEnded", onEnded);
+            }).ToArray());
+
+            UnlockablesPanel unlockables = EndRunPart.Unlockables(root.transform);
+            ((UnityEvent)SceneKit.Get(unlockables, "onContinueButtonPressed")).AddListener(() => Object.FindObjectOfType<AstreasGate>().OnOrionUnlockCutsceneUnlockablesPanelContinueButtonPressed());
+            cutscene
+                .Set("fadeInCircleDuration", 1f)
+                .Set("orionSpineMeshRenderer", orion.AddComponent<MeshRenderer>())
+                .Set("shadowSpriteRenderer", SceneKit.Make<SpriteRenderer>("Shadow", orion.transform))
+                .Set("circleSpriteRenderers", new[] { SceneKit.Make<SpriteRenderer>("RunicCircle", root.transform) })
+                .Set("castCircle", SceneKit.Make<SpriteRenderer>("CastCircle", root.transform))
+                .Set("crystallizedOrion", SceneKit.Make<SpriteRenderer>("Crystal", orion.transform))
+                .Set("orionUnitDialogue", orionDialogue)
+                .Set("orionDecrystallyzingVFX", SceneKit.Make("DecrystallizingVFX", root.transform, false))
+                .Set("karmicOrbTransform", karmicOrb)
+                .Set("orbsHolder", SceneKit.Make("Orbs", root.transform).transform)
+                .Set("unlockablesPanel", unlockables)
+                .Set("orionCharacter", SceneKit.Asset<Character>("Characters/Orion"))
+                .Set("dialogueHandler", dialogueHandler)
+                .Set("karmicOrbInstanceMoveToOrion", Tween(karmicOrb.gameObject, 1f, dialogueHandler.UnlockAndPlayNextDialogue));
             SceneKit.WirePrefab(root);
             return root;
         }
