@@ -37,6 +37,32 @@ namespace Start
             return button;
         }
 
+        // A dialogue box on the object: its frames and the typed line.
+        public static DialogueBox DialogueBox(GameObject box)
+        {
+            Transform holder = Rect("Holder", box.transform);
+            Transform frame = Rect("Frame", holder);
+            TextMeshProUGUI line = SceneKit.Make<TextMeshProUGUI>("Line", holder);
+            return box.AddComponent<DialogueBox>()
+                .Set("dialogueBoxHolder", holder)
+                .Set("frameTransform", frame)
+                .Set("defaultFrame", SceneKit.Make("DefaultFrame", frame))
+                .Set("warningFrame", SceneKit.Make("WarningFrame", frame, false))
+                .Set("dialogueText", line)
+                .Set("textAnimatorPlayer", line.Add<Febucci.UI.TextAnimatorPlayer>());
+        }
+
+        // A unit that talks in its own dialogue box.
+        public static GameObject Speaker(string name, Transform parent)
+        {
+            GameObject speaker = SceneKit.Make(name, parent);
+            speaker.AddComponent<UnitDialogue>()
+                .Set("enableDialogueBoxGameObject", true)
+                .Set("dialogueBoxGameObject", DialogueBox(Rect("DialogueBox", speaker.transform, false).gameObject));
+            speaker.AddComponent<SelfTransformUnitDialogueGetter>();
+            return speaker;
+        }
+
         public static RectTransform Rect(string name, Transform parent = null, bool active = true)
         {
             return SceneKit.Make(name, parent, active).AddComponent<RectTransform>();

@@ -56,16 +56,7 @@ namespace Start
         {
             GameObject root = EngineHost.CreatePrefab("SpeechBubble");
             root.AddComponent<RectTransform>();
-            Transform holder = SceneParts.Rect("Holder", root.transform);
-            Transform frame = SceneParts.Rect("Frame", holder);
-            TextMeshProUGUI line = SceneKit.Make<TextMeshProUGUI>("Line", holder);
-            root.AddComponent<DialogueBox>()
-                .Set("dialogueBoxHolder", holder)
-                .Set("frameTransform", frame)
-                .Set("defaultFrame", SceneKit.Make("DefaultFrame", frame))
-                .Set("warningFrame", SceneKit.Make("WarningFrame", frame, false))
-                .Set("dialogueText", line)
-                .Set("textAnimatorPlayer", line.Add<Febucci.UI.TextAnimatorPlayer>());
+            SceneParts.DialogueBox(root);
             return root;
         }
     }

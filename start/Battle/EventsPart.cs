@@ -246,17 +246,9 @@ namespace Start
         // A dialogue box over a unit: its frames and the typed line.
         static DialogueBox DialogueBoxOf(Transform parent, out Transform holder)
         {
-            GameObject box = SceneParts.Rect("DialogueBox", parent, false).gameObject;
-            holder = SceneParts.Rect("Holder", box.transform);
-            Transform frame = SceneParts.Rect("Frame", holder);
-            TextMeshProUGUI line = SceneKit.Make<TextMeshProUGUI>("Line", holder);
-            return box.AddComponent<DialogueBox>()
-                .Set("dialogueBoxHolder", holder)
-                .Set("frameTransform", frame)
-                .Set("defaultFrame", SceneKit.Make("DefaultFrame", frame))
-                .Set("warningFrame", SceneKit.Make("WarningFrame", frame, false))
-                .Set("dialogueText", line)
-                .Set("textAnimatorPlayer", line.Add<Febucci.UI.TextAnimatorPlayer>());
+            DialogueBox box = SceneParts.DialogueBox(SceneParts.Rect("DialogueBox", parent, false).gameObject);
+            holder = box.transform.Find("Holder");
+            return box;
         }
 
         // A GameEvent listener of a prefab. Its responses are methods of the prefab's own

@@ -106,11 +106,11 @@ namespace Start
             Transform finalPosition = SceneKit.Make("AntiquarianFinalPosition", root.transform).transform;
             finalPosition.localPosition = new Vector3(3f, 0f, 0f);
 
-            GameObject antiquarian = Speaker("Antiquarian", root.transform);
+            GameObject antiquarian = SceneParts.Speaker("Antiquarian", root.transform);
             DOTweenAnimation comingOutOfHole = antiquarian.AddComponent<DOTweenAnimation>();
             comingOutOfHole.duration = 1f;
             comingOutOfHole.onComplete.AddListener(props.ComingOutOfHoleAnimationEnded);
-            GameObject saiph = Speaker("Saiph", root.transform);
+            GameObject saiph = SceneParts.Speaker("Saiph", root.transform);
 
             props.Set("nonAstreasHeartDelayToGoToMap", 1f)
                 .Set("astreasHeartDelayToGoToMap", 1f)
@@ -145,17 +145,6 @@ namespace Start
             return root;
         }
 
-        // A unit that talks in its own dialogue box.
-        static GameObject Speaker(string name, Transform parent)
-        {
-            GameObject speaker = SceneKit.Make(name, parent);
-            speaker.AddComponent<UnitDialogue>()
-                .Set("enableDialogueBoxGameObject", true)
-                .Set("dialogueBoxGameObject", DialogueBoxOf(speaker.transform));
-            speaker.AddComponent<SelfTransformUnitDialogueGetter>();
-            return speaker;
-        }
-
         static DialogueCaller Caller(GameObject speaker, string dialogueData)
         {
             return speaker.AddComponent<DialogueCaller>()
@@ -164,20 +153,7 @@ namespace Start
         }
 
         // A dialogue box: its frames and the typed line.
-        static DialogueBox DialogueBoxOf(Transform parent)
-        {
-            GameObject box = SceneParts.Rect("DialogueBox", parent, false).gameObject;
-            Transform holder = SceneParts.Rect("Holder", box.transform);
-            Transform frame = SceneParts.Rect("Frame", holder);
-            TextMeshProUGUI line = SceneKit.Make<TextMeshProUGUI>("Line", holder);
-            return box.AddComponent<DialogueBox>()
-                .Set("dialogueBoxHolder", holder)
-                .Set("frameTransform", frame)
-                .Set("defaultFrame", SceneKit.Make("DefaultFrame", frame))
-                .Set("warningFrame", SceneKit.Make("WarningFrame", frame, false))
-                .Set("dialogueText", line)
-                .Set("textAnimatorPlayer", line.Add<Febucci.UI.TextAnimatorPlayer>());
-        }
+        static DialogueBox DialogueBoxOf(Transform parent) => SceneParts.DialogueBox(SceneParts.Rect("DialogueBox", parent, false).gameObject);
 
         // ---- Shop panels ----
 
@@ -428,7 +404,7 @@ namespace Start
             switchUpgradeButton.onClick.AddListener(shopkeeper.GetComponent<UnitDialogue>().OnSwitchBetweenSentinelUpgradeAndNewSentinelButtonPressed);
 
             // Saiph's lines of the first visit's tutorial.
-            GameObject saiph = Speaker("Saiph", panel.transform);
+            GameObject saiph = SceneParts.Speaker("Saiph", panel.transform);
             panel.Set("newCompanionRewardInstances", newSentinels)
                 .Set("companionUpgradeRewardInstances", upgrades)
                 .Set("companionReward", SceneKit.Asset<CompanionReward>("Rewards/CompanionReward"))

@@ -89,12 +89,12 @@ namespace Start
                 .Set("delayToPlayFirstDialogue", 1f);
 
             // The bell keeper speaks the lines; after the first sequence it walks to Moonie.
-            GameObject bellKeeper = Speaker("BellKeeper", root.transform);
+            GameObject bellKeeper = SceneParts.Speaker("BellKeeper", root.transform);
             DOTweenAnimation goToMoonie = bellKeeper.AddComponent<DOTweenAnimation>();
             goToMoonie.Set("duration", 1f);
             goToMoonie.onComplete.AddListener(dialogueHandler.UnlockAndPlayNextDialogue);
             // Saiph's warnings during the battles.
-            GameObject saiph = Speaker("Saiph", root.transform);
+            GameObject saiph = SceneParts.Speaker("Saiph", root.transform);
             OnString(saiph, "Events/OnShowThenHideDialogueCustomizedSaiph", saiph.GetComponent<UnitDialogue>().OnShowThenHideDialogueCustomizedSaiph);
 
             UnityAction[] ends = SequenceEnds(tutorial);
@@ -176,28 +176,6 @@ namespace Start
             OnState(root, "EndPlayerTurnState", "OnStateChangeVoid", tutorial.OnStartEndPlayerTurnState);
             SceneKit.WirePrefab(root);
             return root;
-        }
-
-        // A unit that talks in its own dialogue box.
-        static GameObject Speaker(string name, Transform parent)
-        {
-            GameObject speaker = SceneKit.Make(name, parent);
-            GameObject box = SceneParts.Rect("DialogueBox", speaker.transform, false).gameObject;
-            Transform holder = SceneParts.Rect("Holder", box.transform);
-            Transform frame = SceneParts.Rect("Frame", holder);
-            TextMeshProUGUI line = SceneKit.Make<TextMeshProUGUI>("Line", holder);
-            DialogueBox dialogueBox = box.AddComponent<DialogueBox>()
-                .Set("dialogueBoxHolder", holder)
-                .Set("frameTransform", frame)
-                .Set("defaultFrame", SceneKit.Make("DefaultFrame", frame))
-                .Set("warningFrame", SceneKit.Make("WarningFrame", frame, false))
-                .Set("dialogueText", line)
-                .Set("textAnimatorPlayer", line.Add<Febucci.UI.TextAnimatorPlayer>());
-            speaker.AddComponent<UnitDialogue>()
-                .Set("enableDialogueBoxGameObject", true)
-                .Set("dialogueBoxGameObject", dialogueBox);
-            speaker.AddComponent<SelfTransformUnitDialogueGetter>();
-            return speaker;
         }
 
         // The pointer over a virtue the player is to use.
