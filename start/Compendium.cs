@@ -378,12 +378,13 @@ namespace Start
 
         // A 2D face: one action's icon and value, or two in the tier's frame, and the forge mark;
         // hovering it shows the face's description.
-        static DiceFaceInstance2D Face(Transform parent, string name)
+        static DiceFaceInstance2D Face(Transform parent, string name) => Face<DiceFaceInstance2D>(SceneParts.Rect(name, parent).gameObject, true);
+
+        public static T Face<T>(GameObject face, bool tooltip) where T : DiceFaceInstance2D
         {
-            GameObject face = SceneParts.Rect(name, parent).gameObject;
             GameObject oneAction = SceneParts.Rect("OneAction", face.transform).gameObject;
             GameObject doubleAction = SceneParts.Rect("DoubleAction", face.transform, false).gameObject;
-            return Zoomable<DiceFaceInstance2D>(face, true)
+            return Zoomable<T>(face, tooltip)
                 .Set("oneAction", oneAction)
                 .Set("actionFaceInstance", ActionFace(oneAction.transform, "Action"))
                 .Set("doubleAction", doubleAction)

@@ -717,27 +717,7 @@ namespace Start
 
         // A 2D face (DiceFaceInstance2D or a subclass) on owner: one action's icon and value, or
         // two in the tier's frame, and the forge mark.
-        static T Face<T>(GameObject owner) where T : DiceFaceInstance2D
-        {
-            GameObject oneAction = SceneParts.Rect("OneAction", owner.transform).gameObject;
-            GameObject doubleAction = SceneParts.Rect("DoubleAction", owner.transform, false).gameObject;
-            return DiceCards.Zoomable<T>(owner)
-                .Set("oneAction", oneAction)
-                .Set("actionFaceInstance", ActionFace(oneAction.transform, "Action"))
-                .Set("doubleAction", doubleAction)
-                .Set("doubleActionFrame", doubleAction.AddComponent<Image>())
-                .Set("firstActionFaceInstance", ActionFace(doubleAction.transform, "FirstAction"))
-                .Set("secondActionFaceInstance", ActionFace(doubleAction.transform, "SecondAction"))
-                .Set("forgeDiceFace", SceneKit.Make("Forged", owner.transform, false));
-        }
-
-        static ActionFaceInstance2D ActionFace(Transform parent, string name)
-        {
-            RectTransform action = SceneParts.Rect(name, parent);
-            return action.gameObject.AddComponent<ActionFaceInstance2D>()
-                .Set("actionImage", SceneKit.Make<Image>("Icon", action))
-                .Set("actionValue", SceneParts.Rect("Value", action).gameObject.AddComponent<TextMeshProUGUI>());
-        }
+        static T Face<T>(GameObject owner) where T : DiceFaceInstance2D => DiceCards.Face<T>(owner, false);
 
         // A die's card (DicePreview) on owner: name, tier, its six faces (the forge's pool takes
         // faces that choose the face to change) and the spot its 3D die shows at.
