@@ -2,7 +2,8 @@
 // TutorialHandler with its DialogueHandler, the bell keeper who speaks its lines, the dialogue
 // input canvas the player clicks to move them on, the highlight and the purified antiquarian),
 // the single enemy's position, the scene objects the handler looks up by name, and the dice
-// preview card its dice-preview lesson opens (right click on a die in hand).
+// preview card its dice-preview lesson opens (right click on a die in hand); and Sothis's
+// first-battle highlight and tooltip (GameStateManager's prefab).
 using Astrea;
 using Astrea.BattleActions;
 using Astrea.GameStates;
@@ -65,6 +66,25 @@ namespace Start
             SceneParts.OnVoid(preview.gameObject, "Events/OnHideDicePreview", previewCanvas.OnHideDicePreview);
 
             SceneKit.Asset<TutorialSetup>("BattleSceneSetups/TutorialSetup").Set("tutorialHandlerPrefab", HandlerPrefab());
+            Object.FindObjectOfType<GameStateManager>(true).Set("sothisTutorialHandlerPrefab", SothisTutorialPrefab());
+        }
+
+        // Sothis's first battle: a highlight opens on the soul heat gauge, then its tooltip, whose
+        // close button starts the battle.
+        static GameObject SothisTutorialPrefab()
+        {
+            GameObject root = EngineHost.CreatePrefab("SothisTutorialHandler");
+            SothisTutorialHandler tutorial = root.AddComponent<SothisTutorialHandler>();
+            RectTransform tooltip = SceneParts.Rect("SothisTutorialTooltip", root.transform, false);
+            SceneParts.MakeButton("CloseTooltip", tooltip, null, tutorial.OnCloseTooltipButtonPressed);
+            tutorial
+                .Set("highlightSpriteRenderer", SceneKit.Make<SpriteRenderer>("Highlight", root.transform))
+                .Set("highlightDurationReference", SceneKit.Asset<FloatReference>("Variables/ZoomDurationReference"))
+                .Set("highlightCurveReference", SceneKit.Asset<AnimationCurveReference>("Variables/ZoomCurveReference"))
+                .Set("tooltipGameObject", tooltip.gameObject)
+                .Set("tooltipText", SceneKit.Make<TextMeshProUGUI>("Text", tooltip))
+                .Set("tooltipID", "SothisTutorial_D");
+            return root;
         }
 
         // The sequences of the tutorial's dialogue, each ended by the handler's step (null: the

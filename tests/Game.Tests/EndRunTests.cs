@@ -11,7 +11,8 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
     // Issue 18: a run lost by ending turns shows its score, XP and level, saves the progression
-    // (XP, Cellarius unlocked by Moonie's first run) and Try Again starts a new run. A run won
+    // (XP, Cellarius unlocked by Moonie's first run) and Try Again starts a new run, which opens
+    // with a star blessing to choose now that level 1 is reached. A run won
     // through the last area's boss shows Astrea's Gate, the final victory, the score and the credits.
     public class EndRunTests
     {
@@ -49,6 +50,10 @@ namespace Game.Tests
             Assert.Same(moonie, playerData.CurrentCharacter);
             Assert.Equal(3, playerData.CurrentPlayerHearts);
             Assert.NotNull(GameObject.Find("Node_0_0"));
+
+            // Level 1 reached: the new run opens with a star blessing to choose.
+            TestGame.Type("click Node_0_0");
+            Assert.NotNull(GameObject.Find("BlessingReward1"));
         }
 
         [Fact]

@@ -72,5 +72,28 @@ namespace Game.Tests
             Assert.Null(Object.FindObjectOfType<TutorialHandler>());
             Assert.Same(gameStateManager.MapState, gameStateManager.CurrentState);
         }
+
+        // A new Sothis run's first battle waits on the soul heat highlight and its tooltip; closing
+        // the tooltip starts the battle with Sothis's dice in hand.
+        [Fact]
+        public void SothisFirstBattleShowsItsTooltipThenPlaysOn()
+        {
+            TestGame.Start();
+            TestGame.Type("click Yes", "click Skip");
+            SceneParts.SaveSystem.SetPlayedTutorial();
+            Resources.Load<PlayerProgressionData>("Player/PlayerProgressionData").UnlockCharacter(Resources.Load<Character>("Characters/Sothis"));
+            TestGame.Type("click Title", "click NewGame", "click Sothis", "click Play", "click Node_0_0");
+
+            GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
+            Assert.Same(gameStateManager.NoInteractionState, gameStateManager.CurrentState);
+            Assert.Equal("SothisTutorial_D", Commands.Find("SothisTutorialTooltip/Text").GetComponent<TMP_Text>().text);
+
+            TestGame.Type("click CloseTooltip");
+            Assert.Null(Object.FindObjectOfType<SothisTutorialHandler>());
+            Assert.Same(gameStateManager.ChooseActionState, gameStateManager.CurrentState);
+            var hand = ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand();
+            Assert.NotEmpty(hand);
+            Assert.All(hand, die => Assert.Contains(die.Dice.DiceName, new[] { "Sun", "Sand" }));
+        }
     }
 }
