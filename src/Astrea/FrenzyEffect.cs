@@ -26,8 +26,8 @@ namespace Astrea
 
             // Removal happens before adding the active marker so the unit never holds both.
             unitEffects.IsEffectActiveRemoveEffect(this, false);
-            // Added with no value, since the marker carries no amount.
-            unitEffects.AddEffect(playerEffectsList.FrenzyActiveEffect, EffectsValues.NO_VALUE, effectFeedback: true, callEffectsCallbacks: true);
+            // Added with no value and no feedback, since the marker carries no amount.
+            unitEffects.AddEffect(playerEffectsList.FrenzyActiveEffect, EffectsValues.NO_VALUE, effectFeedback: false, callEffectsCallbacks: true);
 
             yield return new WaitForSeconds(0.6f);
         }

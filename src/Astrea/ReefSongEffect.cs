@@ -37,7 +37,7 @@ namespace Astrea
             {
                 PlayerEffects playerEffects = effectOwner.GetComponent<PlayerEffects>();
                 // The rune modifier is toggled only when the purify empower effect is not active.
-                if (!playerEffects.IsEffectActiveWithActivation(purifyEmpowerEffect, activateFeedback: false, updateAmount: true))
+                if (!playerEffects.IsEffectActiveWithActivation(purifyEmpowerEffect, activateFeedback: true, updateAmount: true))
                 {
                     ToggleActionValueModifierOnRunes(new ActionValueModifier(increaseVirtuesPurificationAmount, BattleActionInteractionEnum.PURIFY), playerEffects.RunesPanelReference.value.GetComponent<BattleActions.RunesPanel>());
                 }
