@@ -38,6 +38,23 @@ namespace Game.Tests
             Assert.Equal(2, Resources.Load<PlayerCurrentOmens>("Player/PlayerCurrentOmens").RuntimeOmens.Count);
         }
 
+        // A sentinel bought in a shop (Beacon, of the shops' common tier) is still there after Continue.
+        [Fact]
+        public void ABoughtSentinelIsKeptByContinue()
+        {
+            string dataPath = TestGame.Start();
+            TestGame.Type("click Yes", "click Skip");
+            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
+            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
+            Resources.Load<CurrentCompanions>("Player/CurrentCompanions").AddCompanion(new RuntimeCompanion(Resources.Load<CompanionData>("Companions/Beacon"), 1));
+            Resources.Load<SaveSystem>("Save/SaveSystem").SaveDiceInventoryCompanionOmenPlayerRun();
+
+            TestGame.Start(dataPath);
+            TestGame.Type("click Title", "click Continue");
+
+            Assert.Contains(Resources.Load<CurrentCompanions>("Player/CurrentCompanions").RuntimeCompanions, c => c.CompanionData.name == "Beacon");
+        }
+
         static string MapNames() => string.Join(",", Resources.Load<MapHandler>("Map/MapHandler").Map.MapLevels.SelectMany(l => l.NodeDatas).Select(n => n.NodeEnum + n.BattlePackage + n.Event + n.Reward));
 
         static string PoolNames() => string.Join(",", Resources.Load<PlayerDiceInventoryData>("Player/DicePool").InventoryItems.Select(i => i.dice.name + "x" + i.amount));
