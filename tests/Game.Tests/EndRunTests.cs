@@ -21,11 +21,8 @@ namespace Game.Tests
         [Fact]
         public void ALostRunShowsScoreAndXPSavesProgressionAndTriesAgain()
         {
-            TestGame.Start();
-            RandomUtilities.RNGSingleton = new System.Random(7);
-            TestGame.Type("click Yes", "click Skip");
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play", "click Node_0_0");
+            TestGame.StartRun(7);
+            TestGame.Type("click Node_0_0");
             // The run's score so far: ten battles won.
             PlayerScoreXPData score = Resources.Load<PlayerScoreXPData>("Player/PlayerScoreXPData");
             for (int i = 0; i < 10; i++) score.NonAstreaBattleWonAddScoreXPItemData();

@@ -11,11 +11,8 @@ namespace Game.Tests
     {
         static void StartFirstBattle()
         {
-            TestGame.Start();
-            RandomUtilities.RNGSingleton = new System.Random(7);
-            TestGame.Type("click Yes", "click Skip");
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play", "click Node_0_0");
+            TestGame.StartRun(7);
+            TestGame.Type("click Node_0_0");
         }
 
         static GameObject Player => ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject;

@@ -10,10 +10,7 @@ namespace Game.Tests
         [Fact]
         public void PressingAReachableNodeMovesThePlayerThereAndOpensItsSetup()
         {
-            TestGame.Start();
-            TestGame.Type("click Yes", "click Skip");
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
+            TestGame.StartRun();
             MapHandler mapHandler = Resources.Load<MapHandler>("Map/MapHandler");
 
             // Only the first level can be entered at the start of an area.

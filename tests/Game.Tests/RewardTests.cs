@@ -14,11 +14,8 @@ namespace Game.Tests
         [Fact]
         public void ADicePickedFromTheRewardGoesIntoThePoolAndTheMapComesBack()
         {
-            TestGame.Start();
-            RandomUtilities.RNGSingleton = new System.Random(7);
-            TestGame.Type("click Yes", "click Skip");
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play", "click Node_0_0");
+            TestGame.StartRun(7);
+            TestGame.Type("click Node_0_0");
 
             // Every purifying die of the hand on the first enemy still corrupted, turn after turn.
             GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;

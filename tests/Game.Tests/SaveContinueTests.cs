@@ -11,10 +11,8 @@ namespace Game.Tests
         [Fact]
         public void ContinueAfterARestartResumesTheSavedRunInItsBattle()
         {
-            string dataPath = TestGame.Start();
-            TestGame.Type("click Yes", "click Skip");
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play", "click Node_0_1");
+            string dataPath = TestGame.StartRun();
+            TestGame.Type("click Node_0_1");
             PlayerData playerData = Resources.Load<PlayerData>("Player/PlayerData");
             playerData.CurrentGold = 37;
             playerData.CurrentPlayerHearts = 2;
@@ -42,10 +40,7 @@ namespace Game.Tests
         [Fact]
         public void ABoughtSentinelIsKeptByContinue()
         {
-            string dataPath = TestGame.Start();
-            TestGame.Type("click Yes", "click Skip");
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
+            string dataPath = TestGame.StartRun();
             Resources.Load<CurrentCompanions>("Player/CurrentCompanions").AddCompanion(new RuntimeCompanion(Resources.Load<CompanionData>("Companions/Beacon"), 1));
             Resources.Load<SaveSystem>("Save/SaveSystem").SaveDiceInventoryCompanionOmenPlayerRun();
 

@@ -57,10 +57,8 @@ namespace Game.Tests
         public void MainMenuFromPauseKeepsTheRunContinuable()
         {
             FreshProcess();
-            TestGame.Start();
-            TestGame.Type("click Yes", "click Skip");
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play", "click Node_0_0", "click Pause");
+            TestGame.StartRun();
+            TestGame.Type("click Node_0_0", "click Pause");
             Assert.False(InputManager.Instance.IsBattleInputEnabled);
 
             TestGame.Type("click MainMenu", "click Yes", "wait 3", "click Title", "click Continue", "wait 5");

@@ -53,10 +53,7 @@ namespace Game.Tests
         // on the map with 150 gold to spend.
         static PlayerData AtTheForge()
         {
-            TestGame.Start();
-            TestGame.Type("click Yes", "click Skip");
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
+            TestGame.StartRun();
             MapHandler mapHandler = Resources.Load<MapHandler>("Map/MapHandler");
             mapHandler.ResetMapToNewArea();
             mapHandler.ResetMapToNewArea();

@@ -16,11 +16,7 @@ namespace Game.Tests
         // Starts a run with Moonie on a new profile past the tutorial; returns its save folder.
         static string StartARun(int seed = 1)
         {
-            string dataPath = TestGame.Start();
-            RandomUtilities.RNGSingleton = new System.Random(seed);
-            TestGame.Type("click Yes", "click Skip");
-            SceneParts.SaveSystem.SetPlayedTutorial();
-            TestGame.Type("click Title", "click NewGame", "click Moonie", "click Play");
+            string dataPath = TestGame.StartRun(seed);
             Assert.Equal(GameScenesUtils.BATTLE_SCENE, TestGame.SceneIndex);
             return dataPath;
         }

@@ -25,6 +25,18 @@ namespace Game.Tests
             return dataPath;
         }
 
+        // A first launch past the consent and the intro, the tutorial marked played, and New Game
+        // with Moonie: the run's map. A seed makes the run's rolls repeat.
+        public static string StartRun(int? seed = null)
+        {
+            string dataPath = Start();
+            if (seed != null) RandomUtilities.RNGSingleton = new System.Random(seed.Value);
+            Type("click Yes", "click Skip");
+            SceneParts.SaveSystem.SetPlayedTutorial();
+            Type("click Title", "click NewGame", "click Moonie", "click Play");
+            return dataPath;
+        }
+
         public static void Type(params string[] commands)
         {
             foreach (string command in commands) Commands.Execute(command, TextWriter.Null);
