@@ -63,6 +63,18 @@ namespace Start
             return speaker;
         }
 
+        // A panel prefab's root: its canvas (the code that shows it gives it the camera), hidden
+        // until its fade shows it.
+        public static GameObject PanelRoot(string name)
+        {
+            GameObject root = EngineHost.CreatePrefab(name);
+            root.AddComponent<RectTransform>();
+            root.AddComponent<Canvas>();
+            root.AddComponent<CanvasGroup>().alpha = 0f;
+            root.AddComponent<FadeCanvasGroup>();
+            return root;
+        }
+
         public static RectTransform Rect(string name, Transform parent = null, bool active = true)
         {
             return SceneKit.Make(name, parent, active).AddComponent<RectTransform>();

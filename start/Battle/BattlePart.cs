@@ -394,7 +394,6 @@ namespace Start
                 .Set("hearts", Enumerable.Range(1, 6).Select(i => SceneKit.Make<Image>("Heart" + i, hearts)).ToArray())
                 .Set("runesPanel", hud.Find("Virtues"))
                 .Set("loseHeartVFXPrefab", LoseHeartVfxPrefab())
-                .Set("playerLosePanelPrefab", DefeatPanelPrefab())
                 .Set("shakeDuration", 0.5f)
                 .Set("shakePower", 0.2f);
             SceneParts.OnVoid(hearts.gameObject, "Events/OnPlayerLoseHeart", playerHearts.OnPlayerLoseHeart);
@@ -448,23 +447,6 @@ namespace Start
             // collected: it fades back in when it shows the next victory.
             SceneParts.OnVoid(root, "Events/OnPlayerVictory", () => panel.OnFadeVictoryPanel(true));
             SceneParts.OnVoid(root, "Events/OnEnteredMap", panel.OnGoToMap);
-            SceneKit.WirePrefab(root);
-            return root;
-        }
-
-        // The screen of a lost run (the run's end takes it from its continue button).
-        static GameObject DefeatPanelPrefab()
-        {
-            GameObject root = EngineHost.CreatePrefab("PlayerLosePanel");
-            root.AddComponent<RectTransform>();
-            root.AddComponent<CanvasGroup>();
-            PlayerLoseVictoryPanel panel = root.AddComponent<PlayerLoseVictoryPanel>();
-            SceneParts.Label("Defeat", root.transform, "Battle_Defeat");
-            RectTransform score = SceneParts.Rect("Score", root.transform, false);
-            panel
-                .Set("fadeCanvasGroup", root.AddComponent<FadeCanvasGroup>())
-                .Set("continueButton", SceneParts.MakeButton("Continue", root.transform, "Battle_Continue", panel.ContinueButtonPressed).gameObject)
-                .Set("victoryDefeatScorePanel", score.gameObject.AddComponent<VictoryDefeatScorePanel>().Set("cellarius", SceneKit.Asset<Character>("Characters/Cellarius")));
             SceneKit.WirePrefab(root);
             return root;
         }

@@ -73,11 +73,8 @@ namespace Start
         // The events panel: the event's title, description and picture, and its choice buttons.
         static GameObject EventsPanelPrefab()
         {
-            GameObject root = EngineHost.CreatePrefab("EventsPanel");
-            root.AddComponent<RectTransform>();
-            root.AddComponent<Canvas>();
-            root.AddComponent<CanvasGroup>().alpha = 0f;
-            FadeCanvasGroup fade = root.AddComponent<FadeCanvasGroup>();
+            GameObject root = SceneParts.PanelRoot("EventsPanel");
+            FadeCanvasGroup fade = root.GetComponent<FadeCanvasGroup>();
             EventsPanel panel = root.AddComponent<EventsPanel>();
 
             EventSpritesSkeleton picture = SceneParts.Rect("EventPicture", root.transform).gameObject.AddComponent<EventSpritesSkeleton>();

@@ -48,7 +48,7 @@ namespace Start
 
         static GameObject DiceRewardPanelPrefab()
         {
-            GameObject root = PanelRoot("DiceRewardPanel");
+            GameObject root = SceneParts.PanelRoot("DiceRewardPanel");
             DiceRewardPanel panel = root.AddComponent<DiceRewardPanel>();
             Transform cards = SceneParts.Rect("DiceRewards", root.transform);
             DiceRewardInstance[] instances = new DiceRewardInstance[Cards];
@@ -84,7 +84,7 @@ namespace Start
 
         static GameObject OmenRewardPanelPrefab()
         {
-            GameObject root = PanelRoot("BlessingRewardPanel");
+            GameObject root = SceneParts.PanelRoot("BlessingRewardPanel");
             OmenRewardPanel panel = root.AddComponent<OmenRewardPanel>();
             Transform cards = SceneParts.Rect("BlessingRewards", root.transform);
             OmenRewardInstance[] instances = new OmenRewardInstance[Cards];
@@ -134,16 +134,6 @@ namespace Start
 
         // ---- Pieces ----
 
-        // A reward panel's root: its canvas (the reward gives it the camera) and its fade.
-        static GameObject PanelRoot(string name)
-        {
-            GameObject root = EngineHost.CreatePrefab(name);
-            root.AddComponent<RectTransform>();
-            root.AddComponent<Canvas>();
-            root.AddComponent<CanvasGroup>().alpha = 0f;
-            root.AddComponent<FadeCanvasGroup>();
-            return root;
-        }
 
         static SkipRewardButton SkipButton(Transform parent)
         {

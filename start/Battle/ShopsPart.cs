@@ -162,11 +162,9 @@ namespace Start
         // Buy and Leave to them.
         static T PanelRoot<T>(string name, string titleKey, out DialogueAntiquarianShopUI shopkeeper) where T : ShopPanel
         {
-            GameObject root = EngineHost.CreatePrefab(name);
-            root.AddComponent<RectTransform>();
-            Canvas canvas = root.AddComponent<Canvas>();
-            root.AddComponent<CanvasGroup>().alpha = 0f;
-            FadeCanvasGroup fade = root.AddComponent<FadeCanvasGroup>();
+            GameObject root = SceneParts.PanelRoot(name);
+            Canvas canvas = root.GetComponent<Canvas>();
+            FadeCanvasGroup fade = root.GetComponent<FadeCanvasGroup>();
             T panel = root.AddComponent<T>();
             panel.Set("fadeCanvasGroup", fade)
                 .Set("shopNameText", SceneParts.Label("ShopName", root.transform, titleKey))
@@ -514,11 +512,7 @@ namespace Start
         // the face to forge on top, Back, and the confirm canvas the chosen face opens.
         static GameObject ForgeDicePoolCanvasPrefab(PoolHandler pool)
         {
-            GameObject root = EngineHost.CreatePrefab("ForgeDicePoolCanvas");
-            root.AddComponent<RectTransform>();
-            root.AddComponent<Canvas>();
-            root.AddComponent<CanvasGroup>().alpha = 0f;
-            root.AddComponent<FadeCanvasGroup>();
+            GameObject root = SceneParts.PanelRoot("ForgeDicePoolCanvas");
             ForgeDicePoolCanvas canvas = root.AddComponent<ForgeDicePoolCanvas>();
 
             GameObject panelObject = SceneParts.Rect("ForgeDicePanel", root.transform).gameObject;
@@ -609,11 +603,8 @@ namespace Start
         // The forge's confirm: the new face over the chosen one, ConfirmForge and CancelForge.
         static GameObject ConfirmForgeDiceCanvasPrefab()
         {
-            GameObject root = EngineHost.CreatePrefab("ConfirmForgeDiceCanvas");
-            root.AddComponent<RectTransform>();
-            root.AddComponent<Canvas>();
-            root.AddComponent<CanvasGroup>().alpha = 0f;
-            FadeCanvasGroup fade = root.AddComponent<FadeCanvasGroup>();
+            GameObject root = SceneParts.PanelRoot("ConfirmForgeDiceCanvas");
+            FadeCanvasGroup fade = root.GetComponent<FadeCanvasGroup>();
             ConfirmForgeDiceCanvas confirm = root.AddComponent<ConfirmForgeDiceCanvas>();
             RectTransform panel = SceneParts.Rect("ConfirmForgePanel", root.transform);
             GameObject newFace = SceneParts.Rect("NewFace", panel).gameObject;
@@ -638,11 +629,7 @@ namespace Start
         // confirm hands the die to the reward.
         static GameObject DicePoolCanvasPrefab(string kind, GameObject cardPrefab, UnityAction onBack, UnityAction<Dice> onConfirm)
         {
-            GameObject root = EngineHost.CreatePrefab(kind + "DicePoolCanvas");
-            root.AddComponent<RectTransform>();
-            root.AddComponent<Canvas>();
-            root.AddComponent<CanvasGroup>().alpha = 0f;
-            root.AddComponent<FadeCanvasGroup>();
+            GameObject root = SceneParts.PanelRoot(kind + "DicePoolCanvas");
             GameObject panelObject = SceneParts.Rect(kind + "DicePanel", root.transform).gameObject;
             Transform holders = SceneParts.Rect("DicePreviewHolders", panelObject.transform);
             for (int i = 0; i < 6; i++)
@@ -684,11 +671,8 @@ namespace Start
         // The picked die shown big, Confirm and Cancel.
         static GameObject ConfirmDiceCanvasPrefab(string kind, UnityAction<Dice> onConfirm)
         {
-            GameObject root = EngineHost.CreatePrefab("Confirm" + kind + "DiceCanvas");
-            root.AddComponent<RectTransform>();
-            root.AddComponent<Canvas>();
-            root.AddComponent<CanvasGroup>().alpha = 0f;
-            FadeCanvasGroup fade = root.AddComponent<FadeCanvasGroup>();
+            GameObject root = SceneParts.PanelRoot("Confirm" + kind + "DiceCanvas");
+            FadeCanvasGroup fade = root.GetComponent<FadeCanvasGroup>();
             ConfirmDiceCanvas confirm = root.AddComponent<ConfirmDiceCanvas>();
             GameObject die = SceneParts.Rect("Die", root.transform).gameObject;
             DieCard<DicePreviewConfirmDice>(die, false);
