@@ -106,6 +106,23 @@ namespace Start
             return listener;
         }
 
+        public static StringListener OnString(GameObject owner, string eventPath, UnityAction<string> response)
+        {
+            StringListener listener = owner.AddComponent<StringListener>();
+            listener.Set("_GameEvent", SceneKit.Asset<StringEvent>(eventPath));
+            ((UnityStringEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(response);
+            return listener;
+        }
+
+        // A GameEvent listener on owner; its response is returned for the methods it calls (on
+        // a prefab, methods of the prefab's own tree, so each copy calls its own).
+        public static R Listen<L, R>(GameObject owner, string eventPath) where L : Component where R : class
+        {
+            L listener = owner.AddComponent<L>();
+            listener.Set("_GameEvent", SceneKit.Asset<ScriptableObject>(eventPath));
+            return (R)SceneKit.Get(listener, "_UnityEventResponse");
+        }
+
         public static GameController GameController => SceneKit.Asset<GameController>("Handlers/GameController");
         public static SaveSystem SaveSystem => SceneKit.Asset<SaveSystem>("Save/SaveSystem");
         public static BoolReference IsJoystickBeingUsed => SceneKit.Asset<BoolReference>("Variables/IsJoystickBeingUsed");

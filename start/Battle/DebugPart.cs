@@ -32,7 +32,7 @@ namespace Start
             RectTransform states = SceneParts.Rect("DebugState", root, false);
             DebugLog log = states.gameObject.AddComponent<DebugLog>().Set("textArea", states.gameObject.AddComponent<TextMeshProUGUI>());
             SceneParts.OnBool(root.gameObject, "Events/OnToggleDebugState", states.gameObject.SetActive);
-            Listen<StringListener, UnityStringEvent>(root.gameObject, "Events/OnGameStateChange").AddListener(log.OnDebugLogEvent);
+            SceneParts.Listen<StringListener, UnityStringEvent>(root.gameObject, "Events/OnGameStateChange").AddListener(log.OnDebugLogEvent);
 
             // The Graphy overlay is a plug-in not here: its object only follows the event.
             GameObject graphy = SceneKit.Make("Graphy", root, false);
@@ -99,7 +99,7 @@ namespace Start
             SceneParts.MakeButton("Close", panel, null, () => panel.gameObject.SetActive(false));
             SceneParts.MakeButton("GainChant", canvas, null, () => panel.gameObject.SetActive(true), gainChant.Initialize);
 
-            UnityOmenDataEvent chosen = Listen<OmenDataListener, UnityOmenDataEvent>(canvas.parent.gameObject, "Events/OnDebugOmenRewardChosen");
+            UnityOmenDataEvent chosen = SceneParts.Listen<OmenDataListener, UnityOmenDataEvent>(canvas.parent.gameObject, "Events/OnDebugOmenRewardChosen");
             chosen.AddListener(gainChant.OnDebugOmenRewardChosen);
             OmensPanel omensPanel = Object.FindObjectOfType<OmensPanel>(true);
             if (omensPanel != null) chosen.AddListener(omensPanel.OnDebugOmenRewardChosen);
@@ -210,7 +210,7 @@ namespace Start
             TMP_Dropdown level = Dropdown("SentinelLevelDropdown", canvas);
             level.AddOptions(new List<string> { "Level 1", "Level 2", "Level 3" });
             level.onValueChanged.AddListener(sentinels.SentinelLevelDropdownValueChanged);
-            Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(canvas.parent.gameObject, "Events/OnRuntimeCompanionRewardChosen")
+            SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(canvas.parent.gameObject, "Events/OnRuntimeCompanionRewardChosen")
                 .AddListener(SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions").AddCompanion);
         }
 
@@ -231,13 +231,5 @@ namespace Start
 
         // A card of the gain-dice panel clicked: the panel takes its die.
         static void GainDie(this DicePreview card) => card.GetComponentInParent<GainDiceDebugPanel>().OnDiceChosen(card.ShownDie());
-
-        // A GameEvent listener on owner; its response is returned for the methods it calls.
-        static R Listen<L, R>(GameObject owner, string eventPath) where L : Component where R : class
-        {
-            L listener = owner.AddComponent<L>();
-            listener.Set("_GameEvent", SceneKit.Asset<ScriptableObject>(eventPath));
-            return (R)SceneKit.Get(listener, "_UnityEventResponse");
-        }
     }
 }

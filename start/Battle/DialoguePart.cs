@@ -23,7 +23,7 @@ namespace Start
             Speaks(player, bubble)
                 .Set("enableOverrideTimeToHideDialogueBox", true)
                 .Set("overrideTimeToHideDialogueBox", 3f);
-            TutorialPart.OnString(player.gameObject, "Events/OnShowThenHideDialogueCustomizedPlayer", player.OnShowThenHideDialogueCustomizedPlayer);
+            SceneParts.OnString(player.gameObject, "Events/OnShowThenHideDialogueCustomizedPlayer", player.OnShowThenHideDialogueCustomizedPlayer);
 
             // What makes the player speak: the hand's size at each choice, and End Turn hovered.
             BattleHandler battleHandler = Object.FindObjectOfType<BattleHandler>(true);

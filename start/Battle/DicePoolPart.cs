@@ -31,7 +31,7 @@ namespace Start
                 .Set("OnShowPoolAllDiceCanvas", onShowPool)
                 .Set("purifyOmensHandler", SceneKit.Asset<PurifyOmensHandler>("Battle/Omens/PurifyOmensHandler"));
             allDice.onClick.AddListener(allDiceButton.ShowAllDiceButtonPressed);
-            OnString(allDice.gameObject, "Events/OnDicePoolChange", _ => allDiceButton.OnPlayerAllDiceChange());
+            SceneParts.OnString(allDice.gameObject, "Events/OnDicePoolChange", _ => allDiceButton.OnPlayerAllDiceChange());
             BagOrDiscard("DrawPool", buttons, SceneKit.Asset<PlayerDiceInventoryData>("Player/DiceBag"), "Events/OnDrawPoolChange", onShowPool);
             BagOrDiscard("DiscardPool", buttons, SceneKit.Asset<PlayerDiceInventoryData>("Player/Discard"), "Events/OnDiscardPoolChange", onShowPool);
 
@@ -129,7 +129,7 @@ namespace Start
                 .Set("dicePool", dice)
                 .Set("counterText", counter.gameObject);
             button.onClick.AddListener(() => onShowPool.Raise(dice));
-            OnString(button.gameObject, changeEvent, value =>
+            SceneParts.OnString(button.gameObject, changeEvent, value =>
             {
                 counter.text = value;
                 bagOrDiscard.DisableIfNoDiceOrNotOnBattle();
@@ -145,12 +145,6 @@ namespace Start
             VoidListener listener = owner.AddComponent<VoidListener>().Set("_GameEvent", SceneKit.Asset<GameState>("Battle/States/" + state).OnStateChangeVoidEvent);
             UnityVoidEvent unityEvent = (UnityVoidEvent)SceneKit.Get(listener, "_UnityEventResponse");
             foreach (UnityAction response in responses) unityEvent.AddListener(_ => response());
-        }
-
-        static void OnString(GameObject owner, string eventPath, UnityAction<string> response)
-        {
-            StringListener listener = owner.AddComponent<StringListener>().Set("_GameEvent", SceneKit.Asset<StringEvent>(eventPath));
-            ((UnityStringEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(response);
         }
     }
 }

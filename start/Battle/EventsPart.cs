@@ -93,10 +93,10 @@ namespace Start
                 .Set("leaveEventButtonData", new EventButtonData { ButtonTextID = "Leave", EventAction = SceneKit.Asset<EventAction>("MapEvents/EventActions/LeaveEventShrineAction") });
 
             // The scene's events the panel answers while it is shown.
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnAfterRewardFadeInCanvasAndUpdateEventsPanel").AddListener(panel.AfterRewardFadeIn);
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(panel.StoreOnEnteredMap);
-            Listen<BoolActionListener, UnityBoolActionEvent>(root, "Events/OnFadeEventsPanelWithAction").AddListener(panel.OnFadeEventsPanelWithAction);
-            Listen<BoolActionListener, UnityBoolActionEvent>(root, "Events/OnFadeEventsPanelWithActionIgnoreDisableRewardsAnimation").AddListener(panel.OnFadeEventsPanelWithAction);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnAfterRewardFadeInCanvasAndUpdateEventsPanel").AddListener(panel.AfterRewardFadeIn);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(panel.StoreOnEnteredMap);
+            SceneParts.Listen<BoolActionListener, UnityBoolActionEvent>(root, "Events/OnFadeEventsPanelWithAction").AddListener(panel.OnFadeEventsPanelWithAction);
+            SceneParts.Listen<BoolActionListener, UnityBoolActionEvent>(root, "Events/OnFadeEventsPanelWithActionIgnoreDisableRewardsAnimation").AddListener(panel.OnFadeEventsPanelWithAction);
             return root;
         }
 
@@ -132,7 +132,7 @@ namespace Start
                 .Set("playerGameObjectReference", SceneKit.Asset<GameObjectReference>("Variables/PlayerGameObjectReference"))
                 .Set("OnHideHeartIcon", SceneKit.Asset<VoidEvent>("Events/OnHideHeartIcon"))
                 .Set("OnPlayShrineBGM", SceneKit.Asset<VoidEvent>("Events/OnPlayShrineBGM"));
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(shrine.GoToMap);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(shrine.GoToMap);
             return root;
         }
 
@@ -181,7 +181,7 @@ namespace Start
                 .Set("playerPurifiedMeissaVictoryDialogue", new[] { Lines(meissa, "MeissaBattlePlayerPurifiedMeissa", handler.ThirdDialogueSequenceEndedPlayerPurifiedMeissa) })
                 .Set("meissaOrSaiphPurifiedMeissaVictoryDialogue", new[] { Lines(meissa, "MeissaBattleMeissaOrSaiphPurifiedMeissa", handler.ThirdDialogueSequenceEndedPlayerNonPurifiedMeissa) })
                 .Set("playerLeaveDialogue", new[] { Lines(meissa, "MeissaBattlePlayerLeave", handler.ThirdDialogueSequenceEndedLeaveButton) });
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(handler.EnteredMap);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(handler.EnteredMap);
             SceneParts.OnVoid(root, "Events/OnCorruptedAntiquarianPurified", handler.OnCorruptedAntiquarianPurified);
             SceneParts.OnBool(root, "Events/OnMeissaPurifiedByPlayer", handler.OnMeissaPurifiedByPlayer);
             SceneParts.OnVoid(root, "Events/OnMeissaBattleEnded", handler.OnMeissaBattleEnded);
@@ -205,8 +205,8 @@ namespace Start
                 .Set("chestRewardPropPrefab", chest)
                 .Set("corruptedChestBattleCorruptedAnimals", SceneKit.Asset<BattleCorruptedAnimals>("BattlePackages/CorruptedChest"))
                 .Set("corruptedChestVictoryClearingReward", SceneKit.Asset<ClearingReward>("Rewards/ChestReward"));
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(handler.EnteredMap);
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnCorruptedChestPurified").AddListener(handler.ChestPurified);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(handler.EnteredMap);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnCorruptedChestPurified").AddListener(handler.ChestPurified);
             SceneKit.WirePrefab(root);
             return root;
         }
@@ -224,7 +224,7 @@ namespace Start
                 .Set("normalChestsPositioning", SceneKit.Make("NormalChestPosition", root.transform).transform)
                 .Set("goldenChestPositioning", SceneKit.Make("GoldenChestPosition", root.transform).transform)
                 .Set("shadow", SceneKit.Make("Shadow", root.transform));
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(chest.StoreOnEnteredMap);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(chest.StoreOnEnteredMap);
             return root;
         }
 
@@ -246,15 +246,6 @@ namespace Start
             DialogueBox box = SceneParts.DialogueBox(SceneParts.Rect("DialogueBox", parent, false).gameObject);
             holder = box.transform.Find("Holder");
             return box;
-        }
-
-        // A GameEvent listener of a prefab. Its responses are methods of the prefab's own
-        // components (the extension methods below, bound to them), so an instance calls its own.
-        static R Listen<L, R>(GameObject owner, string eventPath) where L : Component where R : class
-        {
-            L listener = owner.AddComponent<L>();
-            listener.Set("_GameEvent", SceneKit.Asset<ScriptableObject>(eventPath));
-            return (R)SceneKit.Get(listener, "_UnityEventResponse");
         }
 
         // The responses a scene wires to a listener's void event: the component's method, without

@@ -71,9 +71,9 @@ namespace Start
                 .Set("playerAllDice", SceneKit.Asset<PlayerDiceInventoryData>("Player/DicePool"))
                 .Set("diceRewardPanelReference", SceneKit.Asset<GameObjectReference>("Variables/DiceRewardPanelReference"));
 
-            Listen<ListDiceListener, UnityListDiceEvent>(root, "Events/OnDiceRewardsGenerated").AddListener(panel.OnDiceRewardsGenerated);
-            Listen<DiceListener, UnityDiceEvent>(root, "Events/OnDiceRewardChosen").AddListener(panel.OnDiceRewardChosen);
-            UnityVoidEvent skipped = Listen<VoidListener, UnityVoidEvent>(root, "Events/OnSkipRewardButtonPressed");
+            SceneParts.Listen<ListDiceListener, UnityListDiceEvent>(root, "Events/OnDiceRewardsGenerated").AddListener(panel.OnDiceRewardsGenerated);
+            SceneParts.Listen<DiceListener, UnityDiceEvent>(root, "Events/OnDiceRewardChosen").AddListener(panel.OnDiceRewardChosen);
+            UnityVoidEvent skipped = SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnSkipRewardButtonPressed");
             skipped.AddListener(panel.Skip);
             foreach (DiceRewardInstance instance in instances) skipped.AddListener(instance.Skip);
             SceneKit.WirePrefab(root);
@@ -109,10 +109,10 @@ namespace Start
                 .Set("skipButton", skip.gameObject)
                 .Set("omenRewardPanelReference", SceneKit.Asset<GameObjectReference>("Variables/OmenRewardPanelReference"));
 
-            Listen<ListOmenDataListener, UnityListOmenDataEvent>(root, "Events/OnOmenRewardsGenerated").AddListener(panel.OnOmenRewardsGenerated);
-            Listen<OmenDataListener, UnityOmenDataEvent>(root, "Events/OnOmenRewardChosen").AddListener(panel.OnOmenRewardChosen);
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnNonSkippableOmen").AddListener(panel.NonSkippable);
-            UnityVoidEvent skipped = Listen<VoidListener, UnityVoidEvent>(root, "Events/OnSkipRewardButtonPressed");
+            SceneParts.Listen<ListOmenDataListener, UnityListOmenDataEvent>(root, "Events/OnOmenRewardsGenerated").AddListener(panel.OnOmenRewardsGenerated);
+            SceneParts.Listen<OmenDataListener, UnityOmenDataEvent>(root, "Events/OnOmenRewardChosen").AddListener(panel.OnOmenRewardChosen);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnNonSkippableOmen").AddListener(panel.NonSkippable);
+            UnityVoidEvent skipped = SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnSkipRewardButtonPressed");
             skipped.AddListener(panel.Skip);
             foreach (OmenRewardInstance instance in instances) skipped.AddListener(instance.Skip);
             SceneKit.WirePrefab(root);
@@ -134,7 +134,6 @@ namespace Start
 
         // ---- Pieces ----
 
-
         static SkipRewardButton SkipButton(Transform parent)
         {
             Button button = SceneParts.MakeButton("SkipReward", parent, "Reward_Skip");
@@ -143,15 +142,6 @@ namespace Start
                 .Set("OnSkipRewardButtonPressed", SceneKit.Asset<VoidEvent>("Events/OnSkipRewardButtonPressed"));
             button.onClick.AddListener(skip.SkipRewardButtonPressed);
             return skip;
-        }
-
-        // A GameEvent listener on owner; its responses are methods of owner's own tree, so the
-        // panel's copy calls its own.
-        static R Listen<L, R>(GameObject owner, string eventPath) where L : Component where R : class
-        {
-            L listener = owner.AddComponent<L>();
-            listener.Set("_GameEvent", SceneKit.Asset<ScriptableObject>(eventPath));
-            return (R)SceneKit.Get(listener, "_UnityEventResponse");
         }
 
         // ---- The responses a scene wires, bound to the component so a copy calls its own. ----

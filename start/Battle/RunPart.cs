@@ -72,11 +72,11 @@ namespace Start
 
             // The pool's size, as the pool raises it.
             TextMeshProUGUI dicePool = SceneKit.Make<TextMeshProUGUI>("DicePool", info);
-            OnString(dicePool.gameObject, "Events/OnDicePoolChange", value => dicePool.text = value);
+            SceneParts.OnString(dicePool.gameObject, "Events/OnDicePoolChange", value => dicePool.text = value);
 
             // The run's star shards (gold), as PlayerData raises them.
             TextMeshProUGUI gold = SceneKit.Make<TextMeshProUGUI>("Gold", info);
-            OnString(gold.gameObject, "Events/OnModifyGold", value => gold.text = value);
+            SceneParts.OnString(gold.gameObject, "Events/OnModifyGold", value => gold.text = value);
         }
 
         // The map: one row per level (the boss row first), a button per node; the nodes the
@@ -151,7 +151,7 @@ namespace Start
                 .Set("currentChapterFadeCanvasGroup", chapter.gameObject.AddComponent<FadeCanvasGroup>())
                 .Set("doTweenAnimation", SceneKit.Make<DG.Tweening.DOTweenAnimation>("In", chapter))
                 .Set("doTweenAnimationBackwards", SceneKit.Make<DG.Tweening.DOTweenAnimation>("Out", chapter));
-            OnString(chapter.gameObject, "Events/OnAreaTextChange", currentArea.OnAreaTextChange);
+            SceneParts.OnString(chapter.gameObject, "Events/OnAreaTextChange", currentArea.OnAreaTextChange);
             SceneParts.OnVoid(chapter.gameObject, "Events/OnStartChapterAnimation", currentArea.OnStartChapterAnimation);
             SceneParts.OnVoid(chapter.gameObject, "Events/OnMapScrollTopBottomAnimationEnded", currentArea.OnMapScrollTopBottomAnimationEnded);
 
@@ -209,12 +209,6 @@ namespace Start
                 .Set("currentHighlight", SceneParts.Label("Current", node.transform, "Map_Current", false).gameObject)
                 .Set("pathInstance", pathInstance);
             return node;
-        }
-
-        static void OnString(GameObject owner, string eventPath, UnityEngine.Events.UnityAction<string> response)
-        {
-            StringListener listener = owner.AddComponent<StringListener>().Set("_GameEvent", SceneKit.Asset<StringEvent>(eventPath));
-            ((UnityStringEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(response);
         }
 
         static VoidEvent Event(string name) => SceneKit.Asset<VoidEvent>("Events/" + name);

@@ -87,7 +87,7 @@ namespace Start
             if (omensPanel != null)
             {
                 omensPanel.Set("OnFadeEpicShopCanvas", SceneKit.Asset<BoolEvent>("Events/OnFadeEpicShopCanvas"));
-                Listen<OmenDataListener, UnityOmenDataEvent>(omensPanel.gameObject, "Events/OnOmenRewardChosenShop").AddListener(omensPanel.OnOmenRewardChosenShop);
+                SceneParts.Listen<OmenDataListener, UnityOmenDataEvent>(omensPanel.gameObject, "Events/OnOmenRewardChosenShop").AddListener(omensPanel.OnOmenRewardChosenShop);
             }
         }
 
@@ -140,8 +140,8 @@ namespace Start
 
             // Leave (on the pooled panel) closes the scenery too; it goes back to the pool once the
             // map shows.
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnCloseShopButtonPressed").AddListener(props.CloseShop);
-            Listen<BoolListener, UnityBoolEvent>(root, "Events/OnToggleMap").AddListener(props.StoreOnMap);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnCloseShopButtonPressed").AddListener(props.CloseShop);
+            SceneParts.Listen<BoolListener, UnityBoolEvent>(root, "Events/OnToggleMap").AddListener(props.StoreOnMap);
             return root;
         }
 
@@ -213,7 +213,7 @@ namespace Start
             ZoomableInstance leave = SceneParts.Zoomable<ZoomableInstance>("LeaveShop", root, "Shop_Leave", closes.ToArray());
 
             panel.Set("leaveButtonZoomableInstance", leave).Set("confirmButtonZoomableInstance", buy);
-            Listen<VoidListener, UnityVoidEvent>(root.gameObject, "Events/OnShuffleRandomShopItems").AddListener(panel.Shuffle);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root.gameObject, "Events/OnShuffleRandomShopItems").AddListener(panel.Shuffle);
             SceneKit.WirePrefab(root.gameObject);
         }
 
@@ -233,7 +233,7 @@ namespace Start
                 .Set("iconAndTextRectTransform", fixedItem ? (RectTransform)priceTag.transform : null);
             Button button = item.GetComponent<Button>() ?? item.Add<Button>();
             button.onClick.AddListener(item.ShowPriceLine);
-            Listen<VoidListener, UnityVoidEvent>(item.gameObject, "Events/OnUpdateCosts").AddListener(item.UpdateCosts);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(item.gameObject, "Events/OnUpdateCosts").AddListener(item.UpdateCosts);
             return item;
         }
 
@@ -349,8 +349,8 @@ namespace Start
                 .Set("fixedShopItems", new[] { shuffle })
                 .Set("shuffleButtonTransform", shuffle.shopItemInstance.transform)
                 .Set("shuffleShopItemInstance", shuffle.shopItemInstance);
-            Listen<DiceListener, UnityDiceEvent>(panel.gameObject, "Events/OnEpicDiceRewardChosen").AddListener(panel.OnEpicDiceBought);
-            Listen<BoolListener, UnityBoolEvent>(panel.gameObject, "Events/OnFadeEpicShopCanvas").AddListener(panel.OnFadeEpicShopCanvas);
+            SceneParts.Listen<DiceListener, UnityDiceEvent>(panel.gameObject, "Events/OnEpicDiceRewardChosen").AddListener(panel.OnEpicDiceBought);
+            SceneParts.Listen<BoolListener, UnityBoolEvent>(panel.gameObject, "Events/OnFadeEpicShopCanvas").AddListener(panel.OnFadeEpicShopCanvas);
             FinishPanel(panel, shopkeeper);
             return panel.gameObject;
         }
@@ -421,16 +421,16 @@ namespace Start
             // A bought sentinel joins the player's (the last one is replaced when both slots are
             // taken); an upgraded one is shown again at its new price.
             CurrentCompanions currentCompanions = SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions");
-            Listen<ActionListener, UnityActionEvent>(panel.gameObject, "Events/OnSetBuyingSentinel").AddListener(panel.BuySentinel);
-            Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionBought").AddListener(currentCompanions.AddCompanion);
-            Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionUpgraded").AddListener(panel.CompanionUpgraded);
+            SceneParts.Listen<ActionListener, UnityActionEvent>(panel.gameObject, "Events/OnSetBuyingSentinel").AddListener(panel.BuySentinel);
+            SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionBought").AddListener(currentCompanions.AddCompanion);
+            SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionUpgraded").AddListener(panel.CompanionUpgraded);
             foreach (CompanionRewardInstance card in newSentinels.Concat(upgrades))
             {
-                Listen<BoolListener, UnityBoolEvent>(card.gameObject, "Events/OnShowSentinels").AddListener(card.ShowSentinel);
+                SceneParts.Listen<BoolListener, UnityBoolEvent>(card.gameObject, "Events/OnShowSentinels").AddListener(card.ShowSentinel);
             }
             foreach (CompanionRewardInstance card in upgrades)
             {
-                Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(card.gameObject, "Events/OnSentinelShopCompanionUpgraded").AddListener(card.GetComponent<SentinelUpgradeShopItemInstance>().UpgradedPrice);
+                SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(card.gameObject, "Events/OnSentinelShopCompanionUpgraded").AddListener(card.GetComponent<SentinelUpgradeShopItemInstance>().UpgradedPrice);
             }
             FinishPanel(panel, shopkeeper);
             return panel.gameObject;
@@ -561,13 +561,13 @@ namespace Start
                 .Set("OnUpdateCosts", SceneKit.Asset<VoidEvent>("Events/OnUpdateCosts"));
             canvas.Set("forgeDicePanel", panel);
 
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnForgeDiceReward").AddListener(panel.ForgeDiceReward);
-            Listen<PlayerDiceInventoryDataListener, UnityPlayerDiceInventoryDataEvent>(root, "Events/OnShowForgeDiceOnPoolCanvas").AddListener(panel.OnShowPoolCanvas);
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnHideForgeDiceOnPoolCanvas").AddListener(panel.HideAllDicePanel);
-            Listen<ListDiceListener, UnityListDiceEvent>(root, "Events/OnDiceFaceToForgeChosen").AddListener(panel.OnDiceFaceToForgeChosen);
-            Listen<ListDiceListener, UnityListDiceEvent>(root, "Events/OnDiceFaceToForgeConfirm").AddListener(panel.OnDiceFaceToForgeConfirm);
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnCancelForge").AddListener(panel.CancelForge);
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEscapePress").AddListener(panel.EscapePress);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnForgeDiceReward").AddListener(panel.ForgeDiceReward);
+            SceneParts.Listen<PlayerDiceInventoryDataListener, UnityPlayerDiceInventoryDataEvent>(root, "Events/OnShowForgeDiceOnPoolCanvas").AddListener(panel.OnShowPoolCanvas);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnHideForgeDiceOnPoolCanvas").AddListener(panel.HideAllDicePanel);
+            SceneParts.Listen<ListDiceListener, UnityListDiceEvent>(root, "Events/OnDiceFaceToForgeChosen").AddListener(panel.OnDiceFaceToForgeChosen);
+            SceneParts.Listen<ListDiceListener, UnityListDiceEvent>(root, "Events/OnDiceFaceToForgeConfirm").AddListener(panel.OnDiceFaceToForgeConfirm);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnCancelForge").AddListener(panel.CancelForge);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEscapePress").AddListener(panel.EscapePress);
             return root;
         }
 
@@ -593,10 +593,10 @@ namespace Start
                 .Set("forgeVFXPrefab", forgeVFX)
                 .Set("delayToVFX", 0.2f);
             owner.AddComponent<Button>().onClick.AddListener(face.OnDiceFaceChosen);
-            Listen<ListDiceListener, UnityListDiceEvent>(owner, "Events/OnDiceFaceToForgeChosen").AddListener(face.OnDiceFaceToForgeChosenListener);
-            Listen<ListDiceListener, UnityListDiceEvent>(owner, "Events/OnDiceFaceToForgeConfirm").AddListener(face.OnDiceFaceToForgeConfirm);
-            Listen<VoidListener, UnityVoidEvent>(owner, "Events/OnHideForgeDiceOnPoolCanvas").AddListener(face.HideForgeDicePoolCanvas);
-            Listen<VoidListener, UnityVoidEvent>(owner, "Events/OnCancelForge").AddListener(face.CancelForge);
+            SceneParts.Listen<ListDiceListener, UnityListDiceEvent>(owner, "Events/OnDiceFaceToForgeChosen").AddListener(face.OnDiceFaceToForgeChosenListener);
+            SceneParts.Listen<ListDiceListener, UnityListDiceEvent>(owner, "Events/OnDiceFaceToForgeConfirm").AddListener(face.OnDiceFaceToForgeConfirm);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(owner, "Events/OnHideForgeDiceOnPoolCanvas").AddListener(face.HideForgeDicePoolCanvas);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(owner, "Events/OnCancelForge").AddListener(face.CancelForge);
             return face;
         }
 
@@ -618,7 +618,7 @@ namespace Start
                 .Set("transformPanel", panel)
                 .Set("selectedTransformReference", SceneKit.Asset<TransformReference>("Variables/SelectedForgeFaceTransformReference"))
                 .Set("delayToHideDicePanel", SceneKit.Asset<FloatReference>("Variables/DelayToHideDicePanel"));
-            Listen<ListDiceListener, UnityListDiceEvent>(root, "Events/OnDiceFaceToForgeChosen").AddListener(confirm.OnDiceFaceToForgeChosen);
+            SceneParts.Listen<ListDiceListener, UnityListDiceEvent>(root, "Events/OnDiceFaceToForgeChosen").AddListener(confirm.OnDiceFaceToForgeChosen);
             return root;
         }
 
@@ -662,9 +662,9 @@ namespace Start
                 .Set("dicePreviews", new DicePreview[0])
                 .Set("zoomableDicePreviews", new ZoomableDicePreview[0]);
 
-            Listen<PlayerDiceInventoryDataListener, UnityPlayerDiceInventoryDataEvent>(root, "Events/OnShow" + kind + "DiceOnPoolCanvas").AddListener(panel.OnShowPoolCanvas);
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnHide" + kind + "DiceOnPoolCanvas").AddListener(panel.HideAllDicePanel);
-            Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEscapePress").AddListener(panel.EscapePress);
+            SceneParts.Listen<PlayerDiceInventoryDataListener, UnityPlayerDiceInventoryDataEvent>(root, "Events/OnShow" + kind + "DiceOnPoolCanvas").AddListener(panel.OnShowPoolCanvas);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnHide" + kind + "DiceOnPoolCanvas").AddListener(panel.HideAllDicePanel);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEscapePress").AddListener(panel.EscapePress);
             return root;
         }
 
@@ -682,7 +682,7 @@ namespace Start
                 .Set("dicePreviewConfirmDice", die.GetComponent<DicePreviewConfirmDice>())
                 .Set("backgroundImage", root.AddComponent<Image>())
                 .Set("OnDiceConfirm", SceneKit.Asset<DiceEvent>("Events/On" + kind + "DiceConfirm"));
-            Listen<DiceListener, UnityDiceEvent>(root, "Events/On" + kind + "DiceConfirm").AddListener(onConfirm);
+            SceneParts.Listen<DiceListener, UnityDiceEvent>(root, "Events/On" + kind + "DiceConfirm").AddListener(onConfirm);
             return root;
         }
 
@@ -731,15 +731,6 @@ namespace Start
         }
 
         static T Zoomable<T>(GameObject owner) where T : ZoomableInstance => DiceCards.Zoomable<T>(owner);
-
-        // A GameEvent listener on owner; its responses are methods of owner's own tree (or of
-        // assets), so a pooled instance calls its own.
-        static R Listen<L, R>(GameObject owner, string eventPath) where L : Component where R : class
-        {
-            L listener = owner.AddComponent<L>();
-            listener.Set("_GameEvent", SceneKit.Asset<ScriptableObject>(eventPath));
-            return (R)SceneKit.Get(listener, "_UnityEventResponse");
-        }
 
         // ---- The responses a scene wires: a component's method with the event's argument left
         // out or a fixed one added, bound to the component so a pooled copy calls its own. ----

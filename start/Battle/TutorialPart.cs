@@ -115,7 +115,7 @@ namespace Start
             goToMoonie.onComplete.AddListener(dialogueHandler.UnlockAndPlayNextDialogue);
             // Saiph's warnings during the battles.
             GameObject saiph = SceneParts.Speaker("Saiph", root.transform);
-            OnString(saiph, "Events/OnShowThenHideDialogueCustomizedSaiph", saiph.GetComponent<UnitDialogue>().OnShowThenHideDialogueCustomizedSaiph);
+            SceneParts.OnString(saiph, "Events/OnShowThenHideDialogueCustomizedSaiph", saiph.GetComponent<UnitDialogue>().OnShowThenHideDialogueCustomizedSaiph);
 
             UnityAction[] ends = SequenceEnds(tutorial);
             Dialogue[] dialogues = new Dialogue[ends.Length];
@@ -214,12 +214,6 @@ namespace Start
         {
             VoidListener listener = owner.AddComponent<VoidListener>().Set("_GameEvent", (VoidEvent)SceneKit.Get(SceneKit.Asset<GameState>("Battle/States/" + state), field));
             ((UnityVoidEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(_ => response());
-        }
-
-        internal static void OnString(GameObject owner, string eventPath, UnityAction<string> response)
-        {
-            StringListener listener = owner.AddComponent<StringListener>().Set("_GameEvent", SceneKit.Asset<StringEvent>(eventPath));
-            ((UnityStringEvent)SceneKit.Get(listener, "_UnityEventResponse")).AddListener(response);
         }
     }
 }
