@@ -103,8 +103,7 @@ namespace Astrea
             chestRewardProp.SetAfterAnimationAction(() =>
             {
                 ReferenceSingleton<GameStateManager>.Instance.EndOfBattleState.EventBattleVictory = true;
-
-                corruptedChestVictoryClearingReward.ResetRewardsCounter();
+                // SetClearingReward resets the reward's counter.
                 mapHandler.SetClearingReward(corruptedChestVictoryClearingReward, true);
             });
             chestRewardProp.StartChestRewardCoroutine(false);

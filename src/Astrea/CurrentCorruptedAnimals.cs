@@ -46,7 +46,12 @@ namespace Astrea
 		{
 			// Astrea's balls (infinity corruption) and a defeated Astrea that stays listed while it
 			// turns into a ball are not active.
-			return activeCorruptedAnimals.Exists(enemy => enemy != null && !enemy.GetComponent<CorruptedAnimalCorruptionStats>().IsDefeated() && !enemy.GetComponent<CorruptedAnimalCorruptionStats>().InfinityCorruption);
+			return activeCorruptedAnimals.Exists(enemy =>
+			{
+				if (enemy == null) return false;
+				CorruptedAnimalCorruptionStats corruptionStats = enemy.GetComponent<CorruptedAnimalCorruptionStats>();
+				return !corruptionStats.IsDefeated() && !corruptionStats.InfinityCorruption;
+			});
 		}
 
 		#region Corruption Source
