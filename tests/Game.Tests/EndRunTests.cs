@@ -69,18 +69,7 @@ namespace Game.Tests
                 Commands.Click(Object.FindObjectsOfType<BattlePackageDebugPanel>().Single(p => SceneKit.Get(p, "battleCorruptedAnimals") == boss).gameObject);
                 TestGame.Type("wait 3");
 
-                GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
-                for (int turn = 0; turn < 10 && gameStateManager.CurrentState != gameStateManager.EndOfBattleState; turn++)
-                {
-                    DiceInstance die = ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().FirstOrDefault(d => d.ActionFace.BattleAction is PurifyAction);
-                    GameObject enemy = Resources.Load<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals").activeCorruptedAnimals.FirstOrDefault(e => e != null && e.activeInHierarchy);
-                    if (die != null && enemy != null && gameStateManager.CurrentState == gameStateManager.ChooseActionState)
-                    {
-                        Commands.Click(die.gameObject);
-                        TestGame.Type("click " + enemy.name + "/Target");
-                    }
-                    if (gameStateManager.CurrentState == gameStateManager.ChooseActionState) TestGame.Type("click EndTurn");
-                }
+                TestGame.WinBattle(10);
                 Assert.Equal(2, Resources.Load<MapHandler>("Map/MapHandler").CurrentAreaIndex);
 
                 TestGame.Type("click BattleVictory/Continue");

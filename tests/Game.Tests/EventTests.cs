@@ -56,17 +56,7 @@ namespace Game.Tests
             GameStateManager gameStateManager = GameStateManager.Instance;
             CorruptionStats chest = SceneKit.Asset<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals").activeCorruptedAnimals.Single().GetComponent<CorruptionStats>();
             Assert.Equal("CorruptedChest", chest.name);
-            for (int turn = 0; turn < 15 && chest.CurrentCorruption > 0; turn++)
-            {
-                foreach (DiceInstance die in ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().Where(d => d.ActionFace.BattleAction is PurifyAction).ToList())
-                {
-                    if (chest.CurrentCorruption == 0 || gameStateManager.CurrentState != gameStateManager.ChooseActionState) break;
-                    Commands.Click(die.gameObject);
-                    EngineHost.RunUntilIdle();
-                    TestGame.Type("click CorruptedChest/Target");
-                }
-                if (gameStateManager.CurrentState == gameStateManager.ChooseActionState) TestGame.Type("click EndTurn");
-            }
+            TestGame.WinBattle();
 
             PlayerCurrentOmens blessings = SceneKit.Asset<PlayerCurrentOmens>("Player/PlayerCurrentOmens");
             int before = blessings.RuntimeOmens.Count;

@@ -17,21 +17,8 @@ namespace Game.Tests
             TestGame.StartRun(7);
             TestGame.Type("click Node_0_0");
 
-            // Every purifying die of the hand on the first enemy still corrupted, turn after turn.
             GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
-            CurrentCorruptedAnimals enemies = Resources.Load<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals");
-            for (int turn = 0; turn < 15 && gameStateManager.CurrentState != gameStateManager.EndOfBattleState; turn++)
-            {
-                foreach (DiceInstance die in ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().Where(d => d.ActionFace.BattleAction is PurifyAction).ToList())
-                {
-                    GameObject enemy = enemies.activeCorruptedAnimals.FirstOrDefault(e => e != null && e.activeInHierarchy && e.GetComponent<CorruptionStats>().CurrentCorruption > 0);
-                    if (enemy == null || gameStateManager.CurrentState != gameStateManager.ChooseActionState) break;
-                    Commands.Click(die.gameObject);
-                    EngineHost.RunUntilIdle();
-                    TestGame.Type("click " + enemy.name + "/Target");
-                }
-                if (gameStateManager.CurrentState == gameStateManager.ChooseActionState) TestGame.Type("click EndTurn");
-            }
+            TestGame.WinBattle();
             Assert.Same(gameStateManager.EndOfBattleState, gameStateManager.CurrentState);
 
             TestGame.Type("click CollectRewards");

@@ -78,18 +78,7 @@ namespace Game.Tests
             string dataPath = StartARun(7);
             TestGame.Type("click Node_0_0");
             // The first battle, won by playing the hand's purify dice on the enemies.
-            CurrentCorruptedAnimals enemies = SceneKit.Asset<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals");
-            for (int turn = 0; turn < 5 && enemies.activeCorruptedAnimals.Count > 0; turn++)
-            {
-                foreach (DiceInstance die in ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().Where(d => d.ActionFace.BattleAction is PurifyAction).ToList())
-                {
-                    if (enemies.activeCorruptedAnimals.Count == 0) break;
-                    Commands.Click(die.gameObject);
-                    EngineHost.RunUntilIdle();
-                    TestGame.Type("click " + enemies.activeCorruptedAnimals[0].name + "/Target");
-                }
-                if (enemies.activeCorruptedAnimals.Count > 0) TestGame.Type("click EndTurn");
-            }
+            TestGame.WinBattle(5);
             Assert.True(SceneKit.Asset<AchievementData>("Achievements/PurificationPioneerAchievementData").IsUnlocked());
 
             TestGame.Start(dataPath);

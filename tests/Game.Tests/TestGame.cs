@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using Astrea;
+using Astrea.BattleActions;
 using Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -35,6 +38,32 @@ namespace Game.Tests
             SceneParts.SaveSystem.SetPlayedTutorial();
             Type("click Title", "click NewGame", "click Moonie", "click Play");
             return dataPath;
+        }
+
+        // Plays each purifying die of the hand on the first enemy still corrupted, while the player may choose.
+        public static void PlayPurifyDice()
+        {
+            GameStateManager states = ReferenceSingleton<GameStateManager>.Instance;
+            CurrentCorruptedAnimals enemies = SceneKit.Asset<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals");
+            foreach (DiceInstance die in ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().Where(d => d.ActionFace.BattleAction is PurifyAction).ToList())
+            {
+                GameObject enemy = enemies.activeCorruptedAnimals.FirstOrDefault(e => e != null && e.activeInHierarchy && e.GetComponent<CorruptionStats>().CurrentCorruption > 0);
+                if (enemy == null || states.CurrentState != states.ChooseActionState) break;
+                Commands.Click(die.gameObject);
+                EngineHost.RunUntilIdle();
+                Type("click " + enemy.name + "/Target");
+            }
+        }
+
+        // Turn after turn the purifying dice, then End Turn, until the battle is won or the turns run out.
+        public static void WinBattle(int turns = 15)
+        {
+            GameStateManager states = ReferenceSingleton<GameStateManager>.Instance;
+            for (int turn = 0; turn < turns && states.CurrentState != states.EndOfBattleState; turn++)
+            {
+                PlayPurifyDice();
+                if (states.CurrentState == states.ChooseActionState) Type("click EndTurn");
+            }
         }
 
         public static void Type(params string[] commands)

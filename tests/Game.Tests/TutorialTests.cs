@@ -46,13 +46,7 @@ namespace Game.Tests
                 }
                 else if (gameStateManager.CurrentState == gameStateManager.ChooseActionState && Commands.Find("EndTurn") != null)
                 {
-                    foreach (DiceInstance die in ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand().Where(d => d.ActionFace.BattleAction is PurifyAction).ToList())
-                    {
-                        if (enemies.activeCorruptedAnimals.Count == 0) break;
-                        Commands.Click(die.gameObject);
-                        EngineHost.RunUntilIdle();
-                        TestGame.Type("click CorruptedAntiquarian/Target");
-                    }
+                    TestGame.PlayPurifyDice();
                     if (enemies.activeCorruptedAnimals.Count > 0) TestGame.Type("click EndTurn", "wait 1");
                 }
                 else TestGame.Type("click DialogueInput", "wait 1");
