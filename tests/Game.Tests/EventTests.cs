@@ -65,5 +65,27 @@ namespace Game.Tests
             Assert.Same(gameStateManager.MapState, gameStateManager.CurrentState);
             Assert.True(Object.FindObjectOfType<CorruptedChestBattleHandler>() == null);
         }
+
+        // Reef Ruins: opening a vessel shows what lies inside and a take choice; taking it costs a
+        // heart and gives its star shards, then the panel comes back with the leave choice.
+        [Fact]
+        public void ReefRuinsVesselCostsAHeartForItsStarShards()
+        {
+            TestGame.StartRun();
+            PlayerData playerData = SceneKit.Asset<PlayerData>("Player/PlayerData");
+            int hearts = playerData.CurrentPlayerHearts, gold = playerData.CurrentGold;
+            SceneKit.Asset<MapHandler>("Map/MapHandler").SetEventDebug(SceneKit.Asset<CustomEventSetup>("MapEvents/ReefRuinsButtonCustomEventSetup"));
+            TestGame.Type("click Node_0_0", "click ReefRuins_Vessel2");
+            EventsPanel panel = Object.FindObjectOfType<EventsPanel>();
+            Assert.Equal(hearts, playerData.CurrentPlayerHearts);
+
+            TestGame.Type("click ReefRuins_Take", "wait 3");
+            Assert.Equal(hearts - 1, playerData.CurrentPlayerHearts);
+            Assert.Equal(gold + 60, playerData.CurrentGold);
+            Assert.Equal("Leave", panel.EventButtons.Single(b => b.gameObject.activeSelf).GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            TestGame.Type("click Leave", "wait 3");
+            Assert.Same(GameStateManager.Instance.MapState, GameStateManager.Instance.CurrentState);
+        }
     }
 }
