@@ -1,18 +1,25 @@
 using System;
 using System.Collections.Generic;
-using Random = UnityEngine.Random;
 
 /// <summary>
-/// List and array helpers. Every random pick reads the seeded UnityEngine.Random, so a run that
-/// starts from the same seed repeats the same picks.
+/// List and array helpers. A random pick or shuffle reads the seeded UnityEngine.Random when the
+/// caller passes useSeededRandom (a run that starts from the same seed repeats those picks), else
+/// the unseeded RandomUtilities.RNGSingleton, which leaves the seeded stream alone.
 /// </summary>
 public static class ListExtensions
 {
     #region Random
 
     /// <summary>
-    /// One random element, left in the list; default (null) when the list is empty. The flag is
-    /// accepted from the callers that pass it: picks are always seeded.
+    /// A random index in [0, count), from the seeded or the unseeded generator.
+    /// </summary>
+    private static int RandomIndex(int count, bool useSeededRandom)
+    {
+        return useSeededRandom ? RandomUtilities.RandomIntWithSeed(count) : RandomUtilities.RandomInt(count);
+    }
+
+    /// <summary>
+    /// One random element, left in the list; default (null) when the list is empty.
     /// </summary>
     public static T PickRandom<T>(this List<T> list, bool useSeededRandom = false)
     {
@@ -21,7 +28,7 @@ public static class ListExtensions
             return default;
         }
 
-        return list[Random.Range(0, list.Count)];
+        return list[RandomIndex(list.Count, useSeededRandom)];
     }
 
     /// <summary>
@@ -43,7 +50,7 @@ public static class ListExtensions
             return default;
         }
 
-        int index = Random.Range(0, list.Count);
+        int index = RandomIndex(list.Count, useSeededRandom);
         T item = list[index];
         list.RemoveAt(index);
         return item;
@@ -72,7 +79,7 @@ public static class ListExtensions
     {
         for (int i = list.Count - 1; i > 0; i--)
         {
-            int j = Random.Range(0, i + 1);
+            int j = RandomIndex(i + 1, useSeededRandom);
             T temp = list[i];
             list[i] = list[j];
             list[j] = temp;

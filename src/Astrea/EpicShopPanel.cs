@@ -70,7 +70,7 @@ namespace Astrea
                 epicDice.RemoveAll(dice => justShuffledEpicDice.Contains(dice));
             }
 
-            List<Dice> epicDiceOffered = epicDice.PopRandom(Mathf.Min(epicDiceRewardInstances.Length, epicDice.Count));
+            List<Dice> epicDiceOffered = epicDice.PopRandom(Mathf.Min(epicDiceRewardInstances.Length, epicDice.Count), true);
             dicesRewardsListsList.DiceDiscovered(epicDiceOffered, false);
             justShuffledEpicDice.AddRange(epicDiceOffered);
 
