@@ -8,7 +8,8 @@ namespace Astrea
 {
     /// <summary>
     /// Announces what the run unlocked: a character, or new difficulty levels. The continue button
-    /// hides it and hands on to whatever follows.
+    /// hides it and hands on to what follows the unlock it showed: onContinueButtonPressed after a
+    /// character, onDifficultyUnlockedContinueButtonPressed after difficulty levels.
     /// </summary>
     public class UnlockablesPanel : MonoBehaviour
     {
@@ -28,6 +29,7 @@ namespace Astrea
 
         [Header("Continue")]
         [SerializeField] private UnityEvent onContinueButtonPressed;
+        [SerializeField] private UnityEvent onDifficultyUnlockedContinueButtonPressed;
 
         public void InitializeCharacterUnlockedOnly(Character character)
         {
@@ -59,10 +61,11 @@ namespace Astrea
 
         public void ContinueButtonPressed()
         {
+            UnityEvent next = characterUnlockedGameObject.activeSelf ? onContinueButtonPressed : onDifficultyUnlockedContinueButtonPressed;
             fadeCanvasGroup.Fade(false, () =>
             {
                 gameObject.SetActive(false);
-                onContinueButtonPressed?.Invoke();
+                next?.Invoke();
             });
         }
 

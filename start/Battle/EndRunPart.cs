@@ -170,11 +170,8 @@ namespace Start
         static UnlockablesPanel Unlockables(Transform parent, VictoryDefeatScorePanel scorePanel)
         {
             UnlockablesPanel unlockables = Unlockables(parent);
-            ((UnityEngine.Events.UnityEvent)SceneKit.Get(unlockables, "onContinueButtonPressed")).AddListener(() =>
-            {
-                if (unlockables.transform.Find("CharacterUnlocked").gameObject.activeSelf) scorePanel.AfterScoreXPAndCharacterUnlockedAnimationShowButtonsAndResetStartRun();
-                else scorePanel.ScoreAndXPAnimationsEndedCheckCharacterUnlocked();
-            });
+            ((UnityEngine.Events.UnityEvent)SceneKit.Get(unlockables, "onContinueButtonPressed")).AddListener(scorePanel.AfterScoreXPAndCharacterUnlockedAnimationShowButtonsAndResetStartRun);
+            ((UnityEngine.Events.UnityEvent)SceneKit.Get(unlockables, "onDifficultyUnlockedContinueButtonPressed")).AddListener(scorePanel.ScoreAndXPAnimationsEndedCheckCharacterUnlocked);
             return unlockables;
         }
 
