@@ -142,15 +142,7 @@ namespace Start
             RectTransform tab = SceneParts.Rect("BlessingsCanvas", root);
 
             // A blessing's icon: its description shows on hover; the counter stays hidden here.
-            GameObject prefab = EngineHost.CreatePrefab("CompendiumOmenInstance");
-            prefab.AddComponent<RectTransform>();
-            Image image = SceneKit.Make<Image>("Image", prefab.transform);
-            OmenInstance omenInstance = DiceCards.Zoomable<OmenInstance>(prefab, true)
-                .Set("omenImage", image)
-                .Set("omenGlowImage", SceneKit.Make<Image>("Glow", prefab.transform))
-                .Set("omenCounterText", SceneKit.Make<TextMeshProUGUI>("Counter", prefab.transform))
-                .Set("omenImageDOTween", image.gameObject.AddComponent<DOTweenAnimation>())
-                .Set("backgroundImageDOTween", prefab.AddComponent<DOTweenAnimation>())
+            OmenInstance omenInstance = SceneParts.BlessingIcon("CompendiumOmenInstance")
                 .Set("compendium", true)
                 .Set("upAlignment", true);
 

@@ -75,6 +75,55 @@ namespace Start
             return root;
         }
 
+        // A held blessing's icon (a prefab): its image, glow and counter; hovered, its description.
+        public static OmenInstance BlessingIcon(string name)
+        {
+            GameObject prefab = EngineHost.CreatePrefab(name);
+            prefab.AddComponent<RectTransform>();
+            Image icon = SceneKit.Make<Image>("Icon", prefab.transform);
+            OmenInstance omenInstance = DiceCards.Zoomable<OmenInstance>(prefab, true)
+                .Set("omenImage", icon)
+                .Set("omenGlowImage", SceneKit.Make<Image>("Glow", prefab.transform))
+                .Set("omenCounterText", SceneKit.Make<TextMeshProUGUI>("Counter", prefab.transform))
+                .Set("omenImageDOTween", icon.Add<DG.Tweening.DOTweenAnimation>())
+                .Set("backgroundImageDOTween", SceneKit.Make<DG.Tweening.DOTweenAnimation>("Background", prefab.transform));
+            SceneKit.WirePrefab(prefab);
+            return omenInstance;
+        }
+
+        // A blessing reward's card on the object: its image, glow, outline and slot arrow; chosen, it
+        // raises the given event.
+        public static OmenRewardInstance BlessingRewardCard(GameObject card, string chosenEvent)
+        {
+            return card.AddComponent<OmenRewardInstance>()
+                .Set("outlineImage", SceneKit.Make<Image>("Outline", card.transform))
+                .Set("OnOmenRewardChosen", SceneKit.Asset<OmenDataEvent>(chosenEvent))
+                .Set("omenImage", SceneKit.Make<Image>("Blessing", card.transform))
+                .Set("glowImage", SceneKit.Make<Image>("Glow", card.transform))
+                .Set("omenClicker", SceneKit.Make("OmenClicker", card.transform, false))
+                .Set("omenSlotArrow", SceneKit.Make("SlotArrow", card.transform).transform)
+                .Set("dOTweenAnimations", new DG.Tweening.DOTweenAnimation[0])
+                .Set("yoyoArrowDOTweenAnimation", card.AddComponent<DG.Tweening.DOTweenAnimation>())
+                .Set("gameObjectsToHideWhenBought", new GameObject[0]);
+        }
+
+        // A dice pool canvas's panel: the six holders its cards are shown at (returned) and the
+        // tier counts.
+        public static Transform DicePoolHolders(Transform panel)
+        {
+            Transform holders = Rect("DicePreviewHolders", panel);
+            for (int i = 0; i < 6; i++)
+            {
+                SceneKit.Make("Holder" + (i + 1), holders).transform.localPosition = new Vector3(i * 300f, 0f, 0f);
+            }
+            RectTransform tierAmount = Rect("DiceTierAmount", panel);
+            tierAmount.gameObject.AddComponent<DiceTierAmountPanel>()
+                .Set("poolDiceTierAmountHolderRectTransform", tierAmount)
+                .Set("diceTiers", new DiceTier[0])
+                .Set("diceTierAmountInstances", new DiceTierAmountInstance[0]);
+            return holders;
+        }
+
         public static RectTransform Rect(string name, Transform parent = null, bool active = true)
         {
             return SceneKit.Make(name, parent, active).AddComponent<RectTransform>();

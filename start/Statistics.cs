@@ -196,7 +196,7 @@ namespace Start
             diceGrid.constraintCount = 4;
 
             GameObject pathItem = RunPathItem();
-            GameObject blessingItem = RunBlessingItem();
+            GameObject blessingItem = SceneParts.BlessingIcon("RunBlessingItem").gameObject;
             GameObject sentinelItem = RunSentinelItem();
             GameObject diceItem = RunDiceItem();
             pool.AddPool(sentinelItem);
@@ -302,21 +302,6 @@ namespace Start
             GameObject item = EngineHost.CreatePrefab("RunPathItem");
             item.AddComponent<RectTransform>();
             DiceCards.Zoomable<PathInstance>(item, true).Set("pathImage", SceneKit.Make<Image>("Icon", item.transform));
-            return item;
-        }
-
-        // A blessing of the run: its icon; hovered, its description.
-        static GameObject RunBlessingItem()
-        {
-            GameObject item = EngineHost.CreatePrefab("RunBlessingItem");
-            item.AddComponent<RectTransform>();
-            Image icon = SceneKit.Make<Image>("Icon", item.transform);
-            DiceCards.Zoomable<OmenInstance>(item, true)
-                .Set("omenImage", icon)
-                .Set("omenGlowImage", SceneKit.Make<Image>("Glow", item.transform))
-                .Set("omenCounterText", SceneKit.Make<TextMeshProUGUI>("Counter", item.transform, false))
-                .Set("omenImageDOTween", icon.Add<DG.Tweening.DOTweenAnimation>())
-                .Set("backgroundImageDOTween", SceneKit.Make<DG.Tweening.DOTweenAnimation>("Background", item.transform));
             return item;
         }
 

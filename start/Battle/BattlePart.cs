@@ -324,7 +324,7 @@ namespace Start
             RectTransform panel = SceneParts.Rect("Blessings", hud);
             OmensPanel omensPanel = panel.gameObject.AddComponent<OmensPanel>()
                 .Set("resettableOmensHandlers", SceneKit.AssetPaths(typeof(OmensHandler)).Where(p => p.StartsWith("Battle/Omens/")).Select(p => SceneKit.Asset<OmensHandler>(p)).ToArray())
-                .Set("omenInstancePrefab", Pooled(BlessingPrefab()))
+                .Set("omenInstancePrefab", Pooled(SceneParts.BlessingIcon("Blessing").gameObject))
                 .Set("flexibleGridLayout", panel.gameObject.AddComponent<FlexibleGridLayout>());
             SceneParts.OnVoid(panel.gameObject, "Events/OnInitializeOmensPanel", omensPanel.OnInitializeOmensPanel);
             SceneParts.OnVoid(panel.gameObject, "Events/OnEndOfBattleInitialize", omensPanel.OnEndOfBattleInitialize);
@@ -721,21 +721,6 @@ namespace Start
                 .Set("actionInstanceReference", SceneKit.Asset<ActionInstanceReference>("Variables/ActionInstanceReference"));
             SceneParts.OnVoid(root, "Events/OnStoreDiceTargetCastSpaceInstance", slot.OnStoreDiceTargetCastSpaceInstance);
             SceneParts.OnVoid(root, "Events/OnCancelDiceTargetCastSpaceInstance", slot.OnCancelDiceTargetCastSpaceInstance);
-            SceneKit.WirePrefab(root);
-            return root;
-        }
-
-        // A held blessing: its icon, glow and counter; hovered, its description.
-        static GameObject BlessingPrefab()
-        {
-            GameObject root = EngineHost.CreatePrefab("Blessing");
-            root.AddComponent<RectTransform>();
-            DiceCards.Zoomable<OmenInstance>(root, true)
-                .Set("omenImage", root.AddComponent<Image>())
-                .Set("omenGlowImage", SceneKit.Make<Image>("Glow", root.transform))
-                .Set("omenCounterText", SceneKit.Make<TextMeshProUGUI>("Counter", root.transform))
-                .Set("omenImageDOTween", root.AddComponent<DG.Tweening.DOTweenAnimation>())
-                .Set("backgroundImageDOTween", SceneKit.Make<DG.Tweening.DOTweenAnimation>("Background", root.transform));
             SceneKit.WirePrefab(root);
             return root;
         }

@@ -74,15 +74,9 @@ namespace Start
             OmenDataEvent onChosen = SceneKit.Asset<OmenDataEvent>("Events/OnDebugOmenRewardChosen");
             PlayerCurrentOmens playerCurrentOmens = SceneKit.Asset<PlayerCurrentOmens>("Player/PlayerCurrentOmens");
 
-            GameObject prefab = EngineHost.CreatePrefab("OmenInstanceDebug");
-            prefab.AddComponent<RectTransform>();
+            OmenInstance omenInstance = SceneParts.BlessingIcon("OmenInstanceDebug");
+            GameObject prefab = omenInstance.gameObject;
             Button button = prefab.AddComponent<Button>();
-            OmenInstance omenInstance = DiceCards.Zoomable<OmenInstance>(prefab, true)
-                .Set("omenImage", prefab.AddComponent<Image>())
-                .Set("omenGlowImage", SceneKit.Make<Image>("Glow", prefab.transform))
-                .Set("omenCounterText", SceneKit.Make<TextMeshProUGUI>("Counter", prefab.transform))
-                .Set("omenImageDOTween", prefab.AddComponent<DG.Tweening.DOTweenAnimation>())
-                .Set("backgroundImageDOTween", SceneKit.Make<DG.Tweening.DOTweenAnimation>("Background", prefab.transform));
             OmenInstanceDebug omenInstanceDebug = prefab.AddComponent<OmenInstanceDebug>()
                 .Set("playerCurrentOmens", playerCurrentOmens)
                 .Set("OnOmenRewardChosen", onChosen)

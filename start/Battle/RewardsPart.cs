@@ -91,16 +91,7 @@ namespace Start
             for (int i = 0; i < Cards; i++)
             {
                 Button card = SceneParts.MakeButton("BlessingReward" + (i + 1), cards, null);
-                instances[i] = card.Add<OmenRewardInstance>()
-                    .Set("outlineImage", SceneKit.Make<Image>("Outline", card.transform))
-                    .Set("OnOmenRewardChosen", SceneKit.Asset<OmenDataEvent>("Events/OnOmenRewardChosen"))
-                    .Set("omenImage", SceneKit.Make<Image>("Blessing", card.transform))
-                    .Set("glowImage", SceneKit.Make<Image>("Glow", card.transform))
-                    .Set("omenClicker", SceneKit.Make("OmenClicker", card.transform, false))
-                    .Set("omenSlotArrow", SceneKit.Make("SlotArrow", card.transform).transform)
-                    .Set("dOTweenAnimations", new DOTweenAnimation[0])
-                    .Set("yoyoArrowDOTweenAnimation", card.Add<DOTweenAnimation>())
-                    .Set("gameObjectsToHideWhenBought", new GameObject[0]);
+                instances[i] = SceneParts.BlessingRewardCard(card.gameObject, "Events/OnOmenRewardChosen");
                 card.onClick.AddListener(instances[i].OnConfirmRewardButtonPressed);
             }
             SkipRewardButton skip = SkipButton(root.transform);

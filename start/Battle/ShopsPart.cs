@@ -320,19 +320,10 @@ namespace Start
             {
                 GameObject card = SceneParts.Rect("Blessing" + (i + 1), blessingsHolder).gameObject;
                 Zoomable<RewardZoomableInstance>(card);
-                Image omenImage = SceneKit.Make<Image>("Blessing", card.transform);
                 ShopItemInstance item = Card(card.AddComponent<ShopItemInstance>(), false, true, false);
-                blessings[i] = card.AddComponent<OmenRewardInstance>()
-                    .Set("outlineImage", SceneKit.Make<Image>("Outline", card.transform))
-                    .Set("OnOmenRewardChosen", SceneKit.Asset<OmenDataEvent>("Events/OnOmenRewardChosenShop"))
-                    .Set("omenImage", omenImage)
-                    .Set("glowImage", SceneKit.Make<Image>("Glow", card.transform))
-                    .Set("omenClicker", SceneKit.Make("OmenClicker", card.transform, false))
-                    .Set("omenSlotArrow", SceneKit.Make("SlotArrow", card.transform).transform)
-                    .Set("dOTweenAnimations", new DOTweenAnimation[0])
-                    .Set("yoyoArrowDOTweenAnimation", card.AddComponent<DOTweenAnimation>())
+                blessings[i] = SceneParts.BlessingRewardCard(card, "Events/OnOmenRewardChosenShop")
                     .Set("shop", true)
-                    .Set("gameObjectsToHideWhenBought", new[] { item.transform.Find("PriceTag").gameObject, omenImage.gameObject })
+                    .Set("gameObjectsToHideWhenBought", new[] { item.transform.Find("PriceTag").gameObject, card.transform.Find("Blessing").gameObject })
                     .Set("shopItemInstance", item);
             }
 
@@ -516,16 +507,7 @@ namespace Start
             ForgeDicePoolCanvas canvas = root.AddComponent<ForgeDicePoolCanvas>();
 
             GameObject panelObject = SceneParts.Rect("ForgeDicePanel", root.transform).gameObject;
-            Transform holders = SceneParts.Rect("DicePreviewHolders", panelObject.transform);
-            for (int i = 0; i < 6; i++)
-            {
-                SceneKit.Make("Holder" + (i + 1), holders).transform.localPosition = new Vector3(i * 300f, 0f, 0f);
-            }
-            RectTransform tierAmount = SceneParts.Rect("DiceTierAmount", panelObject.transform);
-            tierAmount.gameObject.AddComponent<DiceTierAmountPanel>()
-                .Set("poolDiceTierAmountHolderRectTransform", tierAmount)
-                .Set("diceTiers", new DiceTier[0])
-                .Set("diceTierAmountInstances", new DiceTierAmountInstance[0]);
+            Transform holders = SceneParts.DicePoolHolders(panelObject.transform);
             GameObject faceToForge = SceneParts.Rect("FaceToForge", panelObject.transform).gameObject;
             GameObject cardPrefab = ForgeDicePreviewPrefab();
             pool.AddPool(cardPrefab);
@@ -631,16 +613,7 @@ namespace Start
         {
             GameObject root = SceneParts.PanelRoot(kind + "DicePoolCanvas");
             GameObject panelObject = SceneParts.Rect(kind + "DicePanel", root.transform).gameObject;
-            Transform holders = SceneParts.Rect("DicePreviewHolders", panelObject.transform);
-            for (int i = 0; i < 6; i++)
-            {
-                SceneKit.Make("Holder" + (i + 1), holders).transform.localPosition = new Vector3(i * 300f, 0f, 0f);
-            }
-            RectTransform tierAmount = SceneParts.Rect("DiceTierAmount", panelObject.transform);
-            tierAmount.gameObject.AddComponent<DiceTierAmountPanel>()
-                .Set("poolDiceTierAmountHolderRectTransform", tierAmount)
-                .Set("diceTiers", new DiceTier[0])
-                .Set("diceTierAmountInstances", new DiceTierAmountInstance[0]);
+            Transform holders = SceneParts.DicePoolHolders(panelObject.transform);
 
             DicePoolPanel panel = panelObject.AddComponent<DicePoolPanel>();
             Button previous = SceneParts.MakeButton("Previous", panelObject.transform, "DicePool_Previous", panel.GoToPreviousPage);
