@@ -1,6 +1,5 @@
 using System.Linq;
 using Astrea;
-using Astrea.BattleActions;
 using Start;
 using TMPro;
 using UnityEngine;
@@ -10,29 +9,9 @@ using Xunit;
 namespace Game.Tests
 {
     // Issue 19: a run's statistics, its entry in the run history and an achievement, shown by the
-    // main menu's Statistics screen.
+    // main menu's Statistics screen, from a run that wins its first battle and loses the next one.
     public class StatisticsTests
     {
-        // Starts a run with Moonie on a new profile past the tutorial; returns its save folder.
-        static string StartARun(int seed = 1)
-        {
-            string dataPath = TestGame.StartRun(seed);
-            Assert.Equal(GameScenesUtils.BATTLE_SCENE, TestGame.SceneIndex);
-            return dataPath;
-        }
-
-        // Loses the run's first battle by ending turns, goes through the end of the run (its
-        // saving) to the main menu, and opens the Statistics screen.
-        static void LoseTheRunAndOpenStatistics()
-        {
-            TestGame.Type("click Node_0_0");
-            for (int turn = 0; turn < 60 && GameObject.Find("PlayerLosePanel(Clone)") == null; turn++) TestGame.Type("click EndTurn");
-            TestGame.Type("wait 5", "click Continue", "wait 10", "click LevelUpButton", "wait 5", "click UnlockContinue", "wait 3",
-                "click UnlockablesContinue", "wait 3", "click MainMenu", "wait 5");
-            Assert.Equal(GameScenesUtils.MAIN_MENU, TestGame.SceneIndex);
-            TestGame.Type("click Title", "click Statistics");
-        }
-
         static string Text(Component row, string child) => row.transform.Find(child).GetComponent<TMP_Text>().text;
 
         // The value a panel of the Statistics tab shows for a statistic.
@@ -44,49 +23,40 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADefeatCountsInTheCharactersAndTheOverallStatistics()
+        public void ARunWonOnceThenLostShowsInTheStatisticsTheRunHistoryAndTheAchievements()
         {
-            StartARun();
-            LoseTheRunAndOpenStatistics();
+            string dataPath = TestGame.StartRun(7);
+            TestGame.Type("click Node_0_0");
+            TestGame.WinBattle();
+            // Its reward's die, past the sentinel shop, to the next level's battle, lost.
+            TestGame.Type("click CollectRewards", "click DiceReward1", "click Node_1_1", "click LeaveShop", "click Node_2_0");
+            int poolSize = SceneKit.Asset<PlayerDiceInventoryData>("Player/DicePool").GetDicesAmount();
+            for (int turn = 0; turn < 60 && GameObject.Find("PlayerLosePanel(Clone)") == null; turn++) TestGame.Type("click EndTurn");
+            TestGame.Type("wait 5", "click Continue", "wait 10", "click LevelUpButton", "wait 5", "click UnlockContinue", "wait 3",
+                "click UnlockablesContinue", "wait 3", "click MainMenu", "wait 5");
 
+            // After a restart: the defeat in the character's and the overall statistics.
+            TestGame.Start(dataPath);
+            TestGame.Type("click Title", "click Statistics");
             Assert.Equal("1", Value("Moonie_N", "TotalDeaths"));
             Assert.Equal("1", Value("OverallStats", "TotalDeaths"));
             Assert.Equal("0", Value("Moonie_N", "TotalVictory"));
-        }
 
-        [Fact]
-        public void TheRunHistoryShowsTheEndedRunWithItsDice()
-        {
-            StartARun();
-            int poolSize = SceneKit.Asset<PlayerDiceInventoryData>("Player/DicePool").GetDicesAmount();
-            LoseTheRunAndOpenStatistics();
+            // The first battle won unlocked its achievement.
+            TestGame.Type("click AchievementsTab");
+            AchievementInstance row = Object.FindObjectsOfType<AchievementInstance>().Single(a => Text(a, "Name") == "PurificationPioneer_N");
+            Assert.Null(row.transform.Find("Icon").GetComponent<Image>().sprite);
+            Assert.StartsWith("1/", Commands.Find("AchievementsCanvas/Unlocked").GetComponent<TMP_Text>().text);
+
+            // The ended run, with its dice (the reward's die among them).
             TestGame.Type("click RunHistoryTab");
-
             Assert.Equal("GotCorrupted", Commands.Find("RunStatsCanvas/Run/Result").GetComponent<TMP_Text>().text);
             DiceItem[] dice = Object.FindObjectsOfType<DiceItem>().Where(item => item.name == "RunDiceItem").ToArray();
-            Assert.NotEmpty(dice);
             Assert.Equal(poolSize, dice.Sum(item => int.Parse(Text(item, "Name").Split('x')[0])));
 
             // The gamepad's cancel closes the screen.
             TestGame.Type("press UICancel");
             Assert.Null(Commands.Find("StatisticsPanel"));
-        }
-
-        [Fact]
-        public void TheFirstBattleWonUnlocksAnAchievementThatStaysUnlockedAfterARestart()
-        {
-            string dataPath = StartARun(7);
-            TestGame.Type("click Node_0_0");
-            // The first battle, won by playing the hand's purify dice on the enemies.
-            TestGame.WinBattle(5);
-            Assert.True(SceneKit.Asset<AchievementData>("Achievements/PurificationPioneerAchievementData").IsUnlocked());
-
-            TestGame.Start(dataPath);
-            TestGame.Type("click Title", "click Statistics", "click AchievementsTab");
-
-            AchievementInstance row = Object.FindObjectsOfType<AchievementInstance>().Single(a => Text(a, "Name") == "PurificationPioneer_N");
-            Assert.Null(row.transform.Find("Icon").GetComponent<Image>().sprite);
-            Assert.StartsWith("1/", Commands.Find("AchievementsCanvas/Unlocked").GetComponent<TMP_Text>().text);
         }
     }
 }
