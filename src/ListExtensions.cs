@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// List and array helpers. A random pick or shuffle reads the seeded UnityEngine.Random when the
-/// caller passes useSeededRandom (a run that starts from the same seed repeats those picks), else
-/// the unseeded RandomUtilities.RNGSingleton, which leaves the seeded stream alone.
+/// List and array helpers. A random pick or shuffle reads the seeded UnityEngine.Random unless the
+/// caller passes useSeededRandom false (the map, shops and rewards seed that generator before their
+/// picks, so a run that starts from the same seed repeats them); with false it reads the unseeded
+/// RandomUtilities.RNGSingleton, which leaves the seeded stream alone.
 /// </summary>
 public static class ListExtensions
 {
@@ -21,7 +22,7 @@ public static class ListExtensions
     /// <summary>
     /// One random element, left in the list; default (null) when the list is empty.
     /// </summary>
-    public static T PickRandom<T>(this List<T> list, bool useSeededRandom = false)
+    public static T PickRandom<T>(this List<T> list, bool useSeededRandom = true)
     {
         if (list.Count == 0)
         {
@@ -35,7 +36,7 @@ public static class ListExtensions
     /// Up to amount different elements (by position) in random order, left in the list. Fewer
     /// are returned when the list is shorter.
     /// </summary>
-    public static List<T> PickRandom<T>(this List<T> list, int amount, bool useSeededRandom = false)
+    public static List<T> PickRandom<T>(this List<T> list, int amount, bool useSeededRandom = true)
     {
         return PopRandom(Duplicate(list), amount, useSeededRandom);
     }
@@ -43,7 +44,7 @@ public static class ListExtensions
     /// <summary>
     /// Removes one random element and returns it; default (null) when the list is empty.
     /// </summary>
-    public static T PopRandom<T>(this List<T> list, bool useSeededRandom = false)
+    public static T PopRandom<T>(this List<T> list, bool useSeededRandom = true)
     {
         if (list.Count == 0)
         {
@@ -60,7 +61,7 @@ public static class ListExtensions
     /// Removes up to amount random elements and returns them in the order drawn. Fewer are
     /// returned when the list runs out.
     /// </summary>
-    public static List<T> PopRandom<T>(this List<T> list, int amount, bool useSeededRandom = false)
+    public static List<T> PopRandom<T>(this List<T> list, int amount, bool useSeededRandom = true)
     {
         List<T> output = new List<T>();
 
@@ -75,7 +76,7 @@ public static class ListExtensions
     /// <summary>
     /// Shuffles the list or array in place.
     /// </summary>
-    public static void Shuffle<T>(this IList<T> list, bool useSeededRandom = false)
+    public static void Shuffle<T>(this IList<T> list, bool useSeededRandom = true)
     {
         for (int i = list.Count - 1; i > 0; i--)
         {

@@ -139,7 +139,7 @@ namespace Astrea
             // The exclusions are used up here; GetReward fills the list again with the new picks.
             JustShuffledCompanionData.Clear();
 
-            return companionsDatasList.PickRandom(amount, true);
+            return companionsDatasList.PickRandom(amount);
         }
 
         public int GetCompanionRewardLevelAndUpdateCompanionLevelRewardIntReference(bool higherLevelCompanion)

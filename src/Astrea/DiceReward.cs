@@ -77,7 +77,7 @@ namespace Astrea
 
                 if (diceToPickFrom.Count > 0)
                 {
-                    diceRewards.Add(diceToPickFrom.PickRandom(true));
+                    diceRewards.Add(diceToPickFrom.PickRandom());
                 }
             }
 

@@ -70,7 +70,7 @@ namespace Astrea
                 epicDice.RemoveAll(dice => justShuffledEpicDice.Contains(dice));
             }
 
-            List<Dice> epicDiceOffered = epicDice.PopRandom(Mathf.Min(epicDiceRewardInstances.Length, epicDice.Count), true);
+            List<Dice> epicDiceOffered = epicDice.PopRandom(Mathf.Min(epicDiceRewardInstances.Length, epicDice.Count));
             dicesRewardsListsList.DiceDiscovered(epicDiceOffered, false);
             justShuffledEpicDice.AddRange(epicDiceOffered);
 

@@ -124,7 +124,7 @@ namespace Astrea
             });
 
             // Popping from the largest list of reward for forge, which is tier 3 in this case, so we have better room to delete a maximum and still have valid draws
-            List<ShopItem> forgeDiceRewardsTierThreePool = forgeDiceRewardsTierThree.PopRandom(forgeActionNeutralTierThreeAmount, true);
+            List<ShopItem> forgeDiceRewardsTierThreePool = forgeDiceRewardsTierThree.PopRandom(forgeActionNeutralTierThreeAmount);
 
             int characterSpecificDiceRewardsTierThreCounter = 0;
             // Walks backwards so RemoveAt does not shift the items still to be checked.
@@ -149,14 +149,14 @@ namespace Astrea
             if (forgeDiceRewardsTierThreePool.Count < forgeActionNeutralTierThreeAmount)
             {
                 forgeDiceRewardsTierThree.RemoveAll((item) => ((ForgeDiceReward)item.Reward).EnableCharacter);
-                forgeDiceRewardsTierThreePool.AddRange(forgeDiceRewardsTierThree.PopRandom(forgeActionNeutralTierThreeAmount - forgeDiceRewardsTierThreePool.Count, true));
+                forgeDiceRewardsTierThreePool.AddRange(forgeDiceRewardsTierThree.PopRandom(forgeActionNeutralTierThreeAmount - forgeDiceRewardsTierThreePool.Count));
             }
 
             // This aliases the tier three pool list, so the tier two and tier one picks are
             // appended to it. With default amounts the list has 3 + 1 + 1 = 5 entries.
             List<ShopItem> forgeDiceRewardsToShow = forgeDiceRewardsTierThreePool;
-            forgeDiceRewardsToShow.AddRange(forgeDiceRewardsTierTwo.PickRandom(forgeActionTierTwoAmount, true));
-            forgeDiceRewardsToShow.AddRange(forgeDiceRewardsTierOne.PickRandom(forgeActionTierOneAmount, true));
+            forgeDiceRewardsToShow.AddRange(forgeDiceRewardsTierTwo.PickRandom(forgeActionTierTwoAmount));
+            forgeDiceRewardsToShow.AddRange(forgeDiceRewardsTierOne.PickRandom(forgeActionTierOneAmount));
 
             justShuffledForgeDiceRewards.AddRange(forgeDiceRewardsToShow);
 

@@ -339,7 +339,7 @@ namespace Astrea
                     }
                 }
                 List<Location> randomLocations = currentAreaLevel.Locations.DuplicateAsList();
-                randomLocations.Shuffle(true);
+                randomLocations.Shuffle();
 
                 // Used to avoid repeating random locations
                 List<Location> locationsAlreadyPicked = new List<Location>();
@@ -386,10 +386,10 @@ namespace Astrea
 
                         // PopRandom removes what it returns, so re-rolls skip used names. The pool
                         // must still hold an unused name, or popping from an empty list fails.
-                        string pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom(true).name;
+                        string pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom().name;
                         while (battlePackageNamesAlreadyPicked.Contains(pickedCorruptedAnimal))
                         {
-                            pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom(true).name;
+                            pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom().name;
                         }
                         battlePackageNamesAlreadyPicked.Add(pickedCorruptedAnimal);
 
@@ -420,10 +420,10 @@ namespace Astrea
             {
                 // Names picked anywhere in this area are shared through
                 // battlePackageNamesAlreadyPicked, so no battle package repeats within the area.
-                string pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom(true).name;
+                string pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom().name;
                 while (battlePackageNamesAlreadyPicked.Contains(pickedCorruptedAnimal))
                 {
-                    pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom(true).name;
+                    pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom().name;
                 }
                 battlePackageNamesAlreadyPicked.Add(pickedCorruptedAnimal);
 
@@ -445,14 +445,14 @@ namespace Astrea
             List<BattleCorruptedAnimals> ShuffleCorruptedAnimalsToUseTemp = CurrentArea.ShuffleHardBattleCorruptedAnimals.Duplicate();
             for (int i = 0; i < currentAreaLevel.BattleHardAmount; i++)
             {
-                string pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom(true).name;
+                string pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom().name;
                 while (battlePackageNamesAlreadyPicked.Contains(pickedCorruptedAnimal))
                 {
-                    pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom(true).name;
+                    pickedCorruptedAnimal = ShuffleCorruptedAnimalsToUseTemp.PopRandom().name;
                 }
                 battlePackageNamesAlreadyPicked.Add(pickedCorruptedAnimal);
 
-                var nodeData = nodeDatas.PopRandom(true);
+                var nodeData = nodeDatas.PopRandom();
 
                 
                 if (currentAreaLevel.CorruptedOracleBattle)
@@ -480,14 +480,14 @@ namespace Astrea
             // The first and second boss both pop from the same copy, so the double boss rule needs
             // at least two boss packages in the last area level.
             List<BattleCorruptedAnimals> corruptedAnimals = CurrentArea.AreaLevels.Last().BattleCorruptedAnimals.Duplicate();
-            string firstBossPackageName = corruptedAnimals.PopRandom(true).name;
+            string firstBossPackageName = corruptedAnimals.PopRandom().name;
             nodeData.BattlePackage = firstBossPackageName;
 
             // The second boss is stored on the player data and saved instead of in the map, and it
             // is never set on Astrea's Heart.
             if (!IsOnAstreasHeart && anomalyLevel.IsDoubleBossDifficultyLevelActive())
             {
-                string secondBossPackageName = corruptedAnimals.PopRandom(true).name;
+                string secondBossPackageName = corruptedAnimals.PopRandom().name;
                 playerData.HiddenAnomalyLevelSecondBossPackageName = secondBossPackageName;
                 saveSystem.SaveHiddenAnomalyLevelSecondBossPackageName(false);
             }

@@ -204,15 +204,15 @@ namespace Astrea {
             drawDieOmens.Add(omenDatas[i]);
           }
         }
-        OmenData drawDieOmen = drawDieOmens.PickRandom(true); // Pick one random Omen that draws a die
+        OmenData drawDieOmen = drawDieOmens.PickRandom(); // Pick one random Omen that draws a die
         omenDatas.Remove(drawDieOmen); // Remove it so it doesn't appear twice
         newOmenDatas.Add(drawDieOmen);
         // The die-drawing omen always comes first, followed by 2 random ones.
-        newOmenDatas.AddRange(omenDatas.PopRandom(omensAmount - 1, true)); // Goes back to the original way to popping Omens randomly
+        newOmenDatas.AddRange(omenDatas.PopRandom(omensAmount - 1)); // Goes back to the original way to popping Omens randomly
         return newOmenDatas;
       }
       else {
-        return omenDatas.PopRandom(omensAmount, true);
+        return omenDatas.PopRandom(omensAmount);
       }
     }
   }

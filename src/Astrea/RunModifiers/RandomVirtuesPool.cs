@@ -137,7 +137,7 @@ namespace Astrea.RunModifiers
             List<int> possibleSlots = new List<int>{1, 2, 3, 4, 5, 6 };
             possibleSlots.Remove(moveSlotIndex);
 
-            List<int> allRandomSlotIndexes = possibleSlots.PickRandom(amountOfSlotsToAddVirtue, true);
+            List<int> allRandomSlotIndexes = possibleSlots.PickRandom(amountOfSlotsToAddVirtue);
             allRandomSlotIndexes.Add(moveSlotIndex);
             // Slot 0 is always filled too, so at least two of the seven slots hold a virtue.
             allRandomSlotIndexes.Add(0);
@@ -154,12 +154,12 @@ namespace Astrea.RunModifiers
                     List<RandomVirtuesRune> chosenCharacterRunes = new List<RandomVirtuesRune>();
                     chosenCharacterRunes.AddRange(GetDailyRunVirtuesPoolSlotIndex(playerCharacterRuneSelections, i).RandomVirtuesRunes);
                     chosenCharacterRunes.AddRange(GetDailyRunVirtuesPoolSlotIndex(anyCharacterRuneSelections, i).RandomVirtuesRunes);
-                    RandomVirtuesRune rune = chosenCharacterRunes.PickRandom(true);
+                    RandomVirtuesRune rune = chosenCharacterRunes.PickRandom();
                     // Redraws until the rule holds: no repeat for a CantRepeat rune, and no action
                     // three times. If every candidate breaks the rule, this never ends.
                     while ((rune.CantRepeat && pickedBattleActions.Contains(rune.Rune.BattleAction)) || ContainsTwoOfTheSameBattleActions(pickedBattleActions, rune.Rune.BattleAction))
                     {
-                        rune = chosenCharacterRunes.PickRandom(true);
+                        rune = chosenCharacterRunes.PickRandom();
                     }
                     pickedBattleActions.Add(rune.Rune.BattleAction);
                     runes[i] = rune.Rune;
