@@ -419,10 +419,14 @@ namespace Start
                 .Set("shuffleShopItemInstance", shuffle.shopItemInstance);
 
             // A bought sentinel joins the player's (the last one is replaced when both slots are
-            // taken); an upgraded one is shown again at its new price.
+            // taken) and the sentinels beside the player are spawned again from the run's list; an
+            // upgraded one is shown again at its new price.
             CurrentCompanions currentCompanions = SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions");
             SceneParts.Listen<ActionListener, UnityActionEvent>(panel.gameObject, "Events/OnSetBuyingSentinel").AddListener(panel.BuySentinel);
-            SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionBought").AddListener(currentCompanions.AddCompanion);
+            UnityRuntimeCompanionEvent bought = SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionBought");
+            bought.AddListener(currentCompanions.AddCompanion);
+            bought.AddListener(currentCompanions.StoreSentinels);
+            bought.AddListener(Object.FindObjectOfType<CompanionPanel>(true).SpawnSentinels);
             SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionUpgraded").AddListener(panel.CompanionUpgraded);
             foreach (CompanionRewardInstance card in newSentinels.Concat(upgrades))
             {
@@ -749,6 +753,8 @@ namespace Start
         static void ShowSentinel(this CompanionRewardInstance card, bool showSentinel) => card.ToggleDiceAndCompanion(showSentinel, CompendiumItemState.Discovered);
         static void CompanionUpgraded(this SentinelShopPanel panel, RuntimeCompanion _) => panel.OnCompanionUpgraded();
         static void UpgradedPrice(this SentinelUpgradeShopItemInstance item, RuntimeCompanion _) => item.CompanionUpgradedUpdateValue();
+        static void StoreSentinels(this CurrentCompanions sentinels, RuntimeCompanion _) => sentinels.StoreAllCompanions();
+        static void SpawnSentinels(this CompanionPanel panel, RuntimeCompanion _) => panel.OnInitializeCompanions();
 
         // The buying of a sentinel when both slots are taken goes on at once.
         static void BuySentinel(this SentinelShopPanel panel, Action buy) => buy();
