@@ -449,7 +449,7 @@ namespace Start
             GameObject sentinel = SceneKit.Make("Sentinel", card.transform);
             DicePreview preview = DieCard(SceneParts.Rect("Die", card.transform).gameObject, false);
             GameObject noCurrentLevelShadow = SceneKit.Make("NoCurrentLevelShadow", card.transform, false);
-            T item = Card(card.AddComponent<T>(), false, false, false).Set("noCurrentLevelShadow", noCurrentLevelShadow);
+            T item = Card(card.AddComponent<T>(), false, !upgrade, false).Set("noCurrentLevelShadow", noCurrentLevelShadow);
             CompanionRewardInstance instance = card.AddComponent<CompanionRewardInstance>()
                 .Set("companionRewardInstanceType", upgrade ? CompanionRewardInstanceType.COMPANIONUPGRADESHOP : CompanionRewardInstanceType.NEWCOMPANIONSHOP)
                 .Set("companionGameObject", sentinel)
