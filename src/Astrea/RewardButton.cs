@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -14,6 +15,8 @@ namespace Astrea
         [Header("Reward Button")]
         [SerializeField] protected Image outlineImage;
         [SerializeField] private float selectedOutlineBrightness = 1f;
+        [Tooltip("The answer to a press that selects the card (in a shop, the shopkeeper's price line).")]
+        [SerializeField] private UnityEvent onRewardButtonPressed = new UnityEvent();
 
         protected bool selected;
 
@@ -22,9 +25,16 @@ namespace Astrea
         /// <summary>
         /// Selects this card and clears every other selected card, hidden ones too (a card of the
         /// sentinel shop's other view would otherwise be bought again by the next confirm).
+        /// A sold shop card, whose price tag is hidden, takes no press.
         /// </summary>
         public virtual void OnPointerDown(PointerEventData eventData)
         {
+            ShopItemInstance shopItemInstance = GetComponent<ShopItemInstance>();
+            if (shopItemInstance && !shopItemInstance.IsShopItemInstanceActive)
+            {
+                return;
+            }
+
             RewardButton[] rewardButtons = FindObjectsOfType<RewardButton>(true);
             for (int i = 0; i < rewardButtons.Length; i++)
             {
@@ -37,6 +47,7 @@ namespace Astrea
 
             selected = true;
             SetOutlineBrightness(selectedOutlineBrightness);
+            onRewardButtonPressed.Invoke();
         }
 
         /// <summary>

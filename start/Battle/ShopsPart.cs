@@ -201,6 +201,8 @@ namespace Start
             List<UnityAction> closes = new List<UnityAction> { panel.OnCloseShopButtonPressed, shopkeeper.OnCloseShopButtonPressed };
             foreach (RewardButton card in root.GetComponentsInChildren<RewardButton>(true))
             {
+                // The shopkeeper answers the press that picks the card.
+                ((UnityEvent)SceneKit.Get(card, "onRewardButtonPressed")).AddListener(card.GetComponent<ShopItemInstance>().ShowPriceLine);
                 switch (card)
                 {
                     case ShopItemRewardButton b: closes.Add(b.OnCloseShopButtonPressed); break;
@@ -217,9 +219,9 @@ namespace Start
             SceneKit.WirePrefab(root.gameObject);
         }
 
-        // A card the player picks and then buys with Buy: its price tag, and the shopkeeper's line
-        // on the pick (the confirm and Buy when the gold is enough). A sold card shows neither its
-        // price nor what it sold.
+        // A card the player picks and then buys with Buy: its price tag (FinishPanel hands the pick
+        // to the shopkeeper's line: the confirm and Buy when the gold is enough). A sold card shows
+        // neither its price nor what it sold.
         static T Card<T>(T item, bool getReward, bool oneUseOnly, bool fixedItem, params GameObject[] soldVisuals) where T : ShopItemInstance
         {
             GameObject priceTag = SceneParts.Rect("PriceTag", item.transform).gameObject;
@@ -231,8 +233,6 @@ namespace Start
                 .Set("priceTagGameObject", priceTag)
                 .Set("fixedShopItem", fixedItem)
                 .Set("iconAndTextRectTransform", fixedItem ? (RectTransform)priceTag.transform : null);
-            Button button = item.GetComponent<Button>() ?? item.Add<Button>();
-            button.onClick.AddListener(item.ShowPriceLine);
             SceneParts.Listen<VoidListener, UnityVoidEvent>(item.gameObject, "Events/OnUpdateCosts").AddListener(item.UpdateCosts);
             return item;
         }

@@ -49,16 +49,32 @@ namespace Game.Tests
             Assert.Equal(4, pool.InventoryItems.Single(item => item.dice.name == "CrescentDie").amount);
         }
 
+        // Issue 30: a sold card takes no second press. The new sentinel bought at the first
+        // sentinel shop, clicked again, shows no Buy and costs nothing more; it is the sentinel
+        // beside the player in place of the one it replaced.
+        [Fact]
+        public void ASentinelBoughtIsNotSoldTwice()
+        {
+            PlayerData playerData = AtTheShop("SentinelShopReward", 0);
+            while (Commands.Find("DialogueInput") != null) TestGame.Type("click DialogueInput");
+            TestGame.Type("click NewSentinel1", "click Buy", "click NewSentinel1");
+            Assert.Null(Commands.Find("Buy"));
+            Assert.Equal(125, playerData.CurrentGold);
+            CurrentCompanions sentinels = Resources.Load<CurrentCompanions>("Player/CurrentCompanions");
+            Assert.Equal(sentinels.RuntimeCompanions, sentinels.ActiveCompanions.Select(s => s.GetComponent<CompanionInitializer>().RuntimeCompanion));
+        }
+
         // A new run's forge of the third area (the run moved on as after each area's boss), pressed
         // on the map with 150 gold to spend.
-        static PlayerData AtTheForge()
+        static PlayerData AtTheForge() => AtTheShop("ForgeShopReward", 2);
+
+        static PlayerData AtTheShop(string shop, int areasOn)
         {
             TestGame.StartRun();
             MapHandler mapHandler = Resources.Load<MapHandler>("Map/MapHandler");
-            mapHandler.ResetMapToNewArea();
-            mapHandler.ResetMapToNewArea();
-            int level = mapHandler.Map.MapLevels.FindIndex(l => l.NodeDatas.Any(n => n.Reward == "ForgeShopReward"));
-            int node = mapHandler.Map.MapLevels[level].NodeDatas.FindIndex(n => n.Reward == "ForgeShopReward");
+            for (int i = 0; i < areasOn; i++) mapHandler.ResetMapToNewArea();
+            int level = mapHandler.Map.MapLevels.FindIndex(l => l.NodeDatas.Any(n => n.Reward == shop));
+            int node = mapHandler.Map.MapLevels[level].NodeDatas.FindIndex(n => n.Reward == shop);
             PlayerData playerData = Resources.Load<PlayerData>("Player/PlayerData");
             playerData.CurrentGold = 150;
             mapHandler.NodePressed(node, level);
