@@ -201,6 +201,8 @@ namespace Start
             List<UnityAction> closes = new List<UnityAction> { panel.OnCloseShopButtonPressed, shopkeeper.OnCloseShopButtonPressed };
             foreach (RewardButton card in root.GetComponentsInChildren<RewardButton>(true))
             {
+                // The shopkeeper answers the press that picks the card.
+                ((UnityEvent)SceneKit.Get(card, "onRewardButtonPressed")).AddListener(card.GetComponent<ShopItemInstance>().ShowPriceLine);
                 switch (card)
                 {
                     case ShopItemRewardButton b: closes.Add(b.OnCloseShopButtonPressed); break;
@@ -217,9 +219,9 @@ namespace Start
             SceneKit.WirePrefab(root.gameObject);
         }
 
-        // A card the player picks and then buys with Buy: its price tag, and the shopkeeper's line
-        // on the pick (the confirm and Buy when the gold is enough). A sold card shows neither its
-        // price nor what it sold.
+        // A card the player picks and then buys with Buy: its price tag (FinishPanel hands the pick
+        // to the shopkeeper's line: the confirm and Buy when the gold is enough). A sold card shows
+        // neither its price nor what it sold.
         static T Card<T>(T item, bool getReward, bool oneUseOnly, bool fixedItem, params GameObject[] soldVisuals) where T : ShopItemInstance
         {
             GameObject priceTag = SceneParts.Rect("PriceTag", item.transform).gameObject;
@@ -231,8 +233,6 @@ namespace Start
                 .Set("priceTagGameObject", priceTag)
                 .Set("fixedShopItem", fixedItem)
                 .Set("iconAndTextRectTransform", fixedItem ? (RectTransform)priceTag.transform : null);
-            Button button = item.GetComponent<Button>() ?? item.Add<Button>();
-            button.onClick.AddListener(item.ShowPriceLine);
             SceneParts.Listen<VoidListener, UnityVoidEvent>(item.gameObject, "Events/OnUpdateCosts").AddListener(item.UpdateCosts);
             return item;
         }
@@ -410,10 +410,14 @@ namespace Start
                 .Set("shuffleShopItemInstance", shuffle.shopItemInstance);
 
             // A bought sentinel joins the player's (the last one is replaced when both slots are
-            // taken); an upgraded one is shown again at its new price.
+            // taken) and the sentinels beside the player are spawned again from the run's list; an
+            // upgraded one is shown again at its new price.
             CurrentCompanions currentCompanions = SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions");
             SceneParts.Listen<ActionListener, UnityActionEvent>(panel.gameObject, "Events/OnSetBuyingSentinel").AddListener(panel.BuySentinel);
-            SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionBought").AddListener(currentCompanions.AddCompanion);
+            UnityRuntimeCompanionEvent bought = SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionBought");
+            bought.AddListener(currentCompanions.AddCompanion);
+            bought.AddListener(currentCompanions.StoreSentinels);
+            bought.AddListener(Object.FindObjectOfType<CompanionPanel>(true).SpawnSentinels);
             SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionUpgraded").AddListener(panel.CompanionUpgraded);
             foreach (CompanionRewardInstance card in newSentinels.Concat(upgrades))
             {
@@ -436,7 +440,7 @@ namespace Start
             GameObject sentinel = SceneKit.Make("Sentinel", card.transform);
             DicePreview preview = DieCard(SceneParts.Rect("Die", card.transform).gameObject, false);
             GameObject noCurrentLevelShadow = SceneKit.Make("NoCurrentLevelShadow", card.transform, false);
-            T item = Card(card.AddComponent<T>(), false, false, false).Set("noCurrentLevelShadow", noCurrentLevelShadow);
+            T item = Card(card.AddComponent<T>(), false, !upgrade, false).Set("noCurrentLevelShadow", noCurrentLevelShadow);
             CompanionRewardInstance instance = card.AddComponent<CompanionRewardInstance>()
                 .Set("companionRewardInstanceType", upgrade ? CompanionRewardInstanceType.COMPANIONUPGRADESHOP : CompanionRewardInstanceType.NEWCOMPANIONSHOP)
                 .Set("companionGameObject", sentinel)
@@ -722,6 +726,8 @@ namespace Start
         static void ShowSentinel(this CompanionRewardInstance card, bool showSentinel) => card.ToggleDiceAndCompanion(showSentinel, CompendiumItemState.Discovered);
         static void CompanionUpgraded(this SentinelShopPanel panel, RuntimeCompanion _) => panel.OnCompanionUpgraded();
         static void UpgradedPrice(this SentinelUpgradeShopItemInstance item, RuntimeCompanion _) => item.CompanionUpgradedUpdateValue();
+        static void StoreSentinels(this CurrentCompanions sentinels, RuntimeCompanion _) => sentinels.StoreAllCompanions();
+        static void SpawnSentinels(this CompanionPanel panel, RuntimeCompanion _) => panel.OnInitializeCompanions();
 
         // The buying of a sentinel when both slots are taken goes on at once.
         static void BuySentinel(this SentinelShopPanel panel, Action buy) => buy();
