@@ -153,6 +153,13 @@ namespace Start
                 .Set("backgroundImageDOTween", prefab.AddComponent<DOTweenAnimation>())
                 .Set("compendium", true)
                 .Set("upAlignment", true);
+            // Its discovery state, as a die's entry shows it: the name (or "??????"), the locked icon
+            // and the tooltips of a blessing not met yet.
+            omenInstance
+                .Set("omenNameText", SceneKit.Make<TextMeshProUGUI>("Name", prefab.transform))
+                .Set("lockedIcon", SceneKit.Make("LockedIcon", prefab.transform))
+                .Set("lockedButtonDescriptionData", SceneKit.Asset<ButtonDescriptionData>("Compendium/CompendiumLockedDescription"))
+                .Set("undiscoveredButtonDescriptionData", SceneKit.Asset<ButtonDescriptionData>("Compendium/CompendiumUndiscoveredDescription"));
 
             return tab.gameObject.AddComponent<BlessingsCanvas>()
                 .Set("blessingsCanvasCanvas", tab.gameObject.AddComponent<Canvas>())

@@ -13,7 +13,8 @@ namespace Astrea
     /// On-screen icon for one blessing: its sprite, its counter, the feedback played each time the
     /// blessing acts (queued so that quick activations play one after the other), its blinking
     /// while it is about to act, and its removal. The same prefab also shows blessings in the
-    /// compendium and run stats, where the blessing's counter is left alone.
+    /// compendium and run stats, where the blessing's counter is left alone. In the compendium it
+    /// shows the blessing's discovery state as the dice tab's entries do.
     /// </summary>
     public class OmenInstance : ZoomableInstance
     {
@@ -26,6 +27,10 @@ namespace Astrea
 
         [Header("Compendium")]
         [SerializeField] private bool compendium;
+        [SerializeField] private TextMeshProUGUI omenNameText;
+        [SerializeField] private GameObject lockedIcon;
+        [SerializeField] private ButtonDescriptionData lockedButtonDescriptionData;
+        [SerializeField] private ButtonDescriptionData undiscoveredButtonDescriptionData;
 
         [Header("Action Description Panel")]
         [SerializeField] private bool upAlignment;
@@ -43,13 +48,15 @@ namespace Astrea
         private OmenData omenData;
         private readonly Queue<Action> feedbacksQueue = new Queue<Action>();
         private Coroutine feedbacksCoroutine;
+        private CompendiumItemState compendiumItemState;
 
         public OmenData OmenData => omenData;
         public bool Compendium => compendium;
 
         /// <summary>
         /// Shows the blessing. Outside the compendium the blessing takes the given counter, such as
-        /// the one saved with the run.
+        /// the one saved with the run. In the compendium an undiscovered or locked blessing hides its
+        /// icon and name, a locked one shows the locked icon, and its tooltip tells its state.
         /// </summary>
         public void Initialize(OmenData omenData, int omenCounter = 0)
         {
@@ -60,7 +67,10 @@ namespace Astrea
             StopBlinkingFeedback();
             ResetScale();
 
-            omenImage.sprite = omenData.OmenSprite;
+            compendiumItemState = compendium ? omenData.CompendiumItemState : CompendiumItemState.Discovered;
+            bool discovered = compendiumItemState == CompendiumItemState.Discovered;
+
+            omenImage.sprite = discovered ? omenData.OmenSprite : null;
             omenImage.material = omenData.EnableColorMask ? omenData.omenSpriteColorMask : null;
             Color glowColor = omenData.OmenTier.OmenGlowColor;
             glowColor.a = 0;
@@ -70,6 +80,11 @@ namespace Astrea
             {
                 omenData.SetCounter(omenCounter);
             }
+            else
+            {
+                omenNameText.text = discovered ? omenData.GetOmenName() : "??????";
+                lockedIcon.SetActive(compendiumItemState == CompendiumItemState.Locked);
+            }
 
             ToggleOmenCounter(!compendium && omenData.EnableOmenCounter && !omenData.DisableOmenCounterText);
             UpdateOmenCounter();
@@ -77,6 +92,12 @@ namespace Astrea
 
         public override void InitializeActionDescriptionPanel()
         {
+            if (compendiumItemState != CompendiumItemState.Discovered)
+            {
+                actionDescriptionPanel.InitializeButtonDescription(compendiumItemState == CompendiumItemState.Locked ? lockedButtonDescriptionData : undiscoveredButtonDescriptionData);
+                return;
+            }
+
             actionDescriptionPanel.InitializeOmenInstance(omenData, upAlignment, false, this);
         }
 

@@ -27,6 +27,21 @@ namespace Game.Tests
             Assert.Equal("Comet", CometItem().GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
         }
 
+        // Issue 33: the blessings tab shows each blessing's state as the dice tab does: a blessing
+        // the run handed over by its name, a locked one hidden behind the locked icon.
+        [Fact]
+        public void BlessingsTabShowsEachBlessingsState()
+        {
+            TestGame.Start(TestGame.StartRun());
+            TestGame.Type("click Title", "click Compendium", "click BlessingsTab");
+            Assert.Equal("MoonDawn_N", Blessing("MoonDawnOmenData").Find("Name").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Transform locked = Blessing("CrescentCharmOmenData");
+            Assert.Equal("??????", locked.Find("Name").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(locked.Find("LockedIcon").gameObject.activeSelf);
+        }
+
+        static Transform Blessing(string name) => Object.FindObjectsOfType<OmenInstance>().Single(item => item.OmenData.name == name).transform;
+
         static DiceItem CometItem() => Object.FindObjectsOfType<DiceItem>().Single(item => item.Dice.name == "CometDie");
     }
 }
