@@ -148,8 +148,8 @@ namespace Start
             // Its discovery state, as a die's entry shows it: the name (or "??????"), the locked icon
             // and the tooltips of a blessing not met yet.
             omenInstance
-                .Set("omenNameText", SceneKit.Make<TextMeshProUGUI>("Name", prefab.transform))
-                .Set("lockedIcon", SceneKit.Make("LockedIcon", prefab.transform))
+                .Set("omenNameText", SceneKit.Make<TextMeshProUGUI>("Name", omenInstance.transform))
+                .Set("lockedIcon", SceneKit.Make("LockedIcon", omenInstance.transform))
                 .Set("lockedButtonDescriptionData", SceneKit.Asset<ButtonDescriptionData>("Compendium/CompendiumLockedDescription"))
                 .Set("undiscoveredButtonDescriptionData", SceneKit.Asset<ButtonDescriptionData>("Compendium/CompendiumUndiscoveredDescription"));
 
