@@ -232,6 +232,8 @@ namespace Astrea
                     {
                         remainingXP -= nextLevelXP - characterCurrentLevelXP;
                         levelUpButton.SetActive(true);
+                        // The button faded out on its last press: fade it back in.
+                        levelUpButton.GetComponent<FadeCanvasGroup>().Fade(true);
                         currentButton = levelUpButton;
                         ReferenceSingleton<InputManager>.Instance.InitializeVictoryDefeatScorePanelJoystickInput(this);
                     }

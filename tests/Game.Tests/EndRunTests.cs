@@ -53,6 +53,28 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find("BlessingReward1"));
         }
 
+        // Issue 32: a lost run with XP for more than six levels levels up one press at a time to
+        // level 6, the cap of the characters' level data, and saves the XP capped there.
+        [Fact]
+        public void ALostRunLevelsUpToTheCapAndSavesTheCappedXP()
+        {
+            TestGame.StartRun(7);
+            TestGame.Type("click Node_0_0");
+            PlayerScoreXPData score = Resources.Load<PlayerScoreXPData>("Player/PlayerScoreXPData");
+            for (int i = 0; i < 65; i++) score.NonAstreaBattleWonAddScoreXPItemData();
+
+            for (int turn = 0; turn < 60 && GameObject.Find("PlayerLosePanel(Clone)") == null; turn++) TestGame.Type("click EndTurn");
+            TestGame.Type("wait 5", "click Continue", "wait 10");
+            for (int level = 1; level <= 6; level++) TestGame.Type("click LevelUpButton", "wait 5");
+            Assert.Equal("6", Text("Level"));
+            TestGame.Type("click UnlockContinue", "wait 3", "click UnlockablesContinue", "wait 3");
+
+            Character moonie = Resources.Load<Character>("Characters/Moonie");
+            Assert.Equal(6, moonie.GetCharacterLevel());
+            Assert.Equal(moonie.CharacterProgression.GetXPSumAmount(), moonie.CharacterProgression.CharacterXP);
+            Assert.NotNull(GameObject.Find("TryAgain"));
+        }
+
         [Fact]
         public void ARunWonThroughTheLastBossShowsTheGateTheFinalVictoryScoreAndCredits()
         {
