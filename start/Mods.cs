@@ -16,7 +16,8 @@ namespace Start
                 {
                     SceneKit.Asset<ModBase>("Mods/DiceModificationMod"),
                     SceneKit.Asset<ModBase>("Mods/DiceAndBlessingsMuteMod"),
-                });
+                })
+                .Set("gameController", SceneParts.GameController);
         }
     }
 }

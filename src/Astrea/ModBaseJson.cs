@@ -113,6 +113,7 @@ namespace Astrea
             if (hasLoadedModInfo)
             {
                 isInitialized = true;
+                modCanvas.GameController.SetModEnabled(true);
                 ModIsLoaded();
             }
         }

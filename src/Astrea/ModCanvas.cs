@@ -12,6 +12,7 @@ namespace Astrea
     {
         [Header("Mods")]
         [SerializeField] private List<ModBase> mods = new List<ModBase>();
+        [SerializeField] private GameController gameController;
 
         /// <summary>
         /// Static, so it survives scene reloads: the files are read once per session, and a
@@ -24,6 +25,7 @@ namespace Astrea
 
         public ModLoader ModLoader => modLoader;
         public LocalWorkshop CurrentWorkshop => currentWorkshop;
+        public GameController GameController => gameController;
 
         private void Awake()
         {

@@ -11,8 +11,8 @@ namespace Game.Tests
     // switched-off mod changes nothing.
     public class ModTests
     {
-        [Fact]
-        public void MainMenuLoadsTheModThatChangesMoonDieAndSkipsTheDisabledOne()
+        // A new save folder holding the test mods, read anew at the next launch.
+        static string DataPathWithTestMods()
         {
             string dataPath = TestGame.NewDataPath();
             foreach (string mod in Directory.GetDirectories(Path.Combine(Resources.DataRoot, "..", "tests", "Mods")))
@@ -24,9 +24,16 @@ namespace Game.Tests
                     File.Copy(file, target);
                 }
             }
-            File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.json"), "{\"DisabledMods\": \"QuietFeather\"}");
             // A launch reads the mod files anew (a static, kept between tests).
             typeof(ModCanvas).GetField("modFilesLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            return dataPath;
+        }
+
+        [Fact]
+        public void MainMenuLoadsTheModThatChangesMoonDieAndSkipsTheDisabledOne()
+        {
+            string dataPath = DataPathWithTestMods();
+            File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.json"), "{\"DisabledMods\": \"QuietFeather\"}");
 
             TestGame.Start(dataPath);
             TestGame.Type("click Yes", "click Skip");
@@ -34,6 +41,19 @@ namespace Game.Tests
             Dice moon = Resources.Load<Dice>("Dice/Player/MoonDie");
             Assert.Equal(new[] { 4, 4, 5, 5, 6, 6 }, moon.GetDiceFaces().Select(face => face.ActionValue));
             Assert.False(Resources.Load<OmenData>("Blessings/SilverFeatherOmenData").MuteForMod);
+        }
+
+        // Issue 34: with a mod loaded, winning the first battle unlocks no achievement (without
+        // mods it unlocks PurificationPioneer, see StatisticsTests).
+        [Fact]
+        public void WithAModLoadedTheFirstBattleWonUnlocksNoAchievement()
+        {
+            TestGame.StartRun(7, DataPathWithTestMods());
+            TestGame.Type("click Node_0_0");
+            TestGame.WinBattle(5);
+
+            Assert.NotNull(GameObject.Find("BattleVictory"));
+            Assert.False(Resources.Load<AchievementData>("Achievements/PurificationPioneerAchievementData").IsUnlocked());
         }
     }
 }

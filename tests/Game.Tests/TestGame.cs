@@ -29,10 +29,10 @@ namespace Game.Tests
         }
 
         // A first launch past the consent and the intro, the tutorial marked played, and New Game
-        // with Moonie: the run's map. A seed makes the run's rolls repeat.
-        public static string StartRun(int? seed = null)
+        // with Moonie: the run's map. A seed makes the run's rolls repeat; a save folder may be given.
+        public static string StartRun(int? seed = null, string dataPath = null)
         {
-            string dataPath = Start();
+            dataPath = Start(dataPath);
             if (seed != null) RandomUtilities.RNGSingleton = new System.Random(seed.Value);
             Type("click Yes", "click Skip");
             SceneParts.SaveSystem.SetPlayedTutorial();
