@@ -276,7 +276,7 @@ namespace Astrea
 
         /// <summary>
         /// Every character unlocked at max level, with Astrea's Heart reached and every non-hidden
-        /// difficulty level unlocked.
+        /// difficulty level unlocked; a current level still locked (-1) becomes the first one (0).
         /// </summary>
         [Button]
         public void UnlockAllProgression()
@@ -298,9 +298,13 @@ namespace Astrea
 
                 characterProgression.UnlockedAnomalyLevel = anomalyLevel.MaxNonHiddenLevel;
                 saveSystem.SaveCharacterUnlockedAnomalyLevel(character);
+                characterProgression.CurrentAnomalyLevel = Mathf.Max(characterProgression.CurrentAnomalyLevel, 0);
+                saveSystem.SaveCharacterCurrentAnomalyLevel(character);
 
                 characterProgression.UnlockedAstreaLevel = astreaLevel.MaxNonHiddenLevel;
                 saveSystem.SaveCharacterUnlockedAstreaLevel(character);
+                characterProgression.CurrentAstreaLevel = Mathf.Max(characterProgression.CurrentAstreaLevel, 0);
+                saveSystem.SaveCharacterCurrentAstreaLevel(character);
             }
 
             saveSystem.StoreCachedFile();
