@@ -23,13 +23,14 @@ namespace Start
             SceneParts.OnBool(root.gameObject, "Events/OnToggleInGameDebugConsole", console.SetActive);
             SceneParts.OnBool(root.gameObject, "Events/OnToggleGraphy", graphy.SetActive);
 
+            BattlePart.Icons();
             RectTransform effectsPanel = SceneParts.Rect("EffectsAndActionsDescriptionDebug", root, false);
             effectsPanel.gameObject.AddComponent<PoolHandler>();
             effectsPanel.gameObject.AddComponent<EffectsAndActionsDescriptionDebug>()
                 .Set("effectsHolder", SceneParts.Rect("Effects", effectsPanel))
-                .Set("effectInstancePrefab", Prefab<EffectInstance>("EffectInstanceDebug"))
+                .Set("effectInstancePrefab", BattlePart.EffectInstancePrefab())
                 .Set("battleActionsHolder", SceneParts.Rect("BattleActions", effectsPanel))
-                .Set("diceFaceInstance2DPrefab", Prefab<DiceFaceInstance2D>("DiceFaceInstance2DDebug"));
+                .Set("diceFaceInstance2DPrefab", FacePrefab());
             SceneParts.MakeButton("Close", effectsPanel, null, () => effectsPanel.gameObject.SetActive(false));
 
             RectTransform sfxPanel = SceneParts.Rect("SFXMixingDebug", root, false);
@@ -66,11 +67,12 @@ namespace Start
                 .Set("runModifiersDebugGameObject", runModifiersPanel.gameObject);
         }
 
-        static GameObject Prefab<T>(string name) where T : Component
+        // The die face of the actions' list, as the dice cards show one.
+        static GameObject FacePrefab()
         {
-            GameObject prefab = EngineHost.CreatePrefab(name);
+            GameObject prefab = EngineHost.CreatePrefab("DiceFaceInstance2DDebug");
             prefab.AddComponent<RectTransform>();
-            prefab.AddComponent<T>();
+            DiceCards.Face<DiceFaceInstance2D>(prefab, false);
             return prefab;
         }
     }

@@ -47,23 +47,7 @@ namespace Start
             dice3D = Pooled(DicePrefab());
             GameObject enemy = EnemyPrefab();
             State<DrawDicesState>("DrawDicesState").Set("diceInstance3DPrefab", dice3D);
-            // The icons (their art, named by what they show) of each action, on the dice faces and
-            // virtues, of each effect a unit holds, and of each blessing.
-            foreach (string path in SceneKit.AssetPaths(typeof(BaseBattleActionData)))
-            {
-                BaseBattleActionData data = SceneKit.Asset<BaseBattleActionData>(path);
-                if (data.ActionSprite == null) data.ActionSprite = Icon(data.ActionID);
-            }
-            foreach (string path in SceneKit.AssetPaths(typeof(Effect)))
-            {
-                Effect effect = SceneKit.Asset<Effect>(path);
-                if (effect.EffectSprite == null) effect.EffectSprite = Icon(effect.name.Replace("Effect", ""));
-            }
-            foreach (string path in SceneKit.AssetPaths(typeof(OmenData)))
-            {
-                OmenData omen = SceneKit.Asset<OmenData>(path);
-                if (omen.OmenSprite == null) omen.OmenSprite = Icon(omen.OmenID);
-            }
+            Icons();
             State<EndOfBattleState>("EndOfBattleState").Set("battleVictoryPrefab", Pooled(VictoryPanelPrefab()));
 
             SceneKit.Make<SFXHandler>("SFXHandler");
@@ -788,7 +772,7 @@ namespace Start
         }
 
         // An effect a unit holds, with its stack count.
-        static GameObject EffectInstancePrefab()
+        public static GameObject EffectInstancePrefab()
         {
             GameObject root = EngineHost.CreatePrefab("EffectInstance");
             root.AddComponent<RectTransform>();
@@ -859,6 +843,28 @@ namespace Start
         }
 
         static T Prefab<T>(string name) where T : Component => EngineHost.CreatePrefab(name).AddComponent<T>();
+
+        // The icons (their art, named by what they show) of each action, on the dice faces and
+        // virtues, of each effect a unit holds, and of each blessing; the main menu's debug panel
+        // of effects and actions shows them too.
+        public static void Icons()
+        {
+            foreach (string path in SceneKit.AssetPaths(typeof(BaseBattleActionData)))
+            {
+                BaseBattleActionData data = SceneKit.Asset<BaseBattleActionData>(path);
+                if (data.ActionSprite == null) data.ActionSprite = Icon(data.ActionID);
+            }
+            foreach (string path in SceneKit.AssetPaths(typeof(Effect)))
+            {
+                Effect effect = SceneKit.Asset<Effect>(path);
+                if (effect.EffectSprite == null) effect.EffectSprite = Icon(effect.name.Replace("Effect", ""));
+            }
+            foreach (string path in SceneKit.AssetPaths(typeof(OmenData)))
+            {
+                OmenData omen = SceneKit.Asset<OmenData>(path);
+                if (omen.OmenSprite == null) omen.OmenSprite = Icon(omen.OmenID);
+            }
+        }
 
         static Sprite Icon(string name)
         {
