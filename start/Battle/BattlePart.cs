@@ -126,6 +126,7 @@ namespace Start
             InputManager inputManager = Object.FindObjectOfType<InputManager>(true);
             inputManager
                 .Set("mouseHoldTimeInSeconds", 0.1f)
+                .Set("dicePositioningFactorJoystick", 1.1f)
                 .Set("noTargetSelectionCastStateMouseRange", 1f)
                 .Set("chooseDiceActionInstanceReference", SceneKit.Asset<ActionInstanceReference>("Variables/ActionInstanceReference"))
                 .Set("runesPanelReference", SceneKit.Asset<GameObjectReference>("Variables/RunesPanelGameObjectReference"));
@@ -263,6 +264,8 @@ namespace Start
                 .Set("mustUseOutline", new Material((Shader)null))
                 .Set("mouseOverButtons", endTurn.Add<MouseOverButtons>())
                 .Set("endTurnButtonShader", SceneKit.Make("Shader", endTurn.transform))
+                .Set("endTurnLeftShoulderJoystickGlyph", Glyph(endTurn.transform, "ShoulderLeft"))
+                .Set("endTurnRightShoulderJoystickGlyph", Glyph(endTurn.transform, "ShoulderRight"))
                 .Set("chooseActionState", State<ChooseActionState>("ChooseActionState"));
             endTurn.GetComponent<Button>().interactable = false;
             endTurn.GetComponent<Button>().onClick.AddListener(endTurn.OnEndTurnButtonPressed);
@@ -275,11 +278,31 @@ namespace Start
             SceneParts.OnVoid(endTurn.gameObject, "Events/OnStartPlayerRewardState", endTurn.OnStartPlayerRewardsState);
             SceneParts.OnVoid(endTurn.gameObject, "Events/OnStartMapState", endTurn.OnStartMapState);
             endTurn.gameObject.AddComponent<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/EndTurnButtonZoomableInstanceReference"));
+            // The gamepad's driver of the upper HUD, which the InputManager holds; it knows when
+            // the map is open.
+            UpperHUDJoystickInput upperHUD = SceneKit.Make<UpperHUDJoystickInput>("UpperHUDJoystickInput", hud);
+            SceneParts.OnBool(upperHUD.gameObject, "Events/OnToggleMap", upperHUD.OnToggleMap);
 
             Virtues(hud);
             Hearts(hud);
             Blessings(hud);
             ChooseDiceSlots(hud);
+        }
+
+        // The prompt of an input action on a button: the bound key's or gamepad button's glyph
+        // (no art), faded out while the action is unavailable.
+        static JoystickKeyboardGlyph Glyph(Transform parent, string actionName)
+        {
+            GameObject glyph = SceneKit.Make(actionName + "Glyph", parent);
+            glyph.AddComponent<CanvasGroup>();
+            JoystickKeyboardGlyph keyboardGlyph = glyph.AddComponent<JoystickKeyboardGlyph>()
+                .Set("glyphImage", glyph.AddComponent<Image>())
+                .Set("fadeCanvasGroup", glyph.AddComponent<FadeCanvasGroup>())
+                .Set("keyboardGlyphs", SceneKit.Asset<KeyboardGlyphs>("Input/KeyboardGlyphs"))
+                .Set("joystickGlyphs", SceneKit.Asset<JoystickGlyphs>("Input/JoystickGlyphs"))
+                .Set("actionName", actionName);
+            SceneParts.OnVoid(glyph, "Events/OnUpdateGlyphs", keyboardGlyph.OnUpdateGlyphs);
+            return keyboardGlyph;
         }
 
         // The slots of an action that takes dice (the virtue's reroll): shown while it is cast,
@@ -402,6 +425,8 @@ namespace Start
             Button button = SceneParts.MakeButton("HeartPreview", hud, null);
             button.interactable = false;
             button.Add<CanvasGroup>();
+            button.Add<MouseOverButtons>();
+            button.Add<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/HeartPreviewButtonZoomableInstanceReference"));
             HeartPreviewIcon icon = button.Add<HeartPreviewIcon>()
                 .Set("fadeCanvasGroup", button.Add<FadeCanvasGroup>())
                 .Set("heartButton", button)
@@ -709,6 +734,11 @@ namespace Start
                 .Set("targetEnum", SceneKit.Asset<TargetEnum>("Battle/Targets/" + targetEnum))
                 .Set("targetHighlight", SceneKit.Make("Highlight", target.transform, false));
             target.AddComponent<TargetUnitZoomableInstance>();
+            // Where a die aimed at the unit with the gamepad is held, with its marks (a chosen
+            // self target, a random target's question mark).
+            SceneKit.Make<DicePlacement>("DicePlacement", unit)
+                .Set("dicePlacementImage", SceneKit.Make("Placement", unit, false))
+                .Set("questionMark", SceneKit.Make("QuestionMark", unit, false));
         }
 
         // A slot a chosen die is put on.

@@ -31,6 +31,8 @@ namespace Start
                 .Set("OnShowPoolAllDiceCanvas", onShowPool)
                 .Set("purifyOmensHandler", SceneKit.Asset<PurifyOmensHandler>("Battle/Omens/PurifyOmensHandler"));
             allDice.onClick.AddListener(allDiceButton.ShowAllDiceButtonPressed);
+            allDice.Add<MouseOverButtons>();
+            allDice.Add<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/DicePoolButtonZoomableInstanceReference"));
             SceneParts.OnString(allDice.gameObject, "Events/OnDicePoolChange", _ => allDiceButton.OnPlayerAllDiceChange());
             BagOrDiscard("DrawPool", buttons, SceneKit.Asset<PlayerDiceInventoryData>("Player/DiceBag"), "Events/OnDrawPoolChange", onShowPool);
             BagOrDiscard("DiscardPool", buttons, SceneKit.Asset<PlayerDiceInventoryData>("Player/Discard"), "Events/OnDiscardPoolChange", onShowPool);

@@ -170,6 +170,7 @@ namespace Start
                 .Set("mouseOverButtons", button)
                 .Set("imageMapButton", button.Add<Image>());
             button.GetComponent<Button>().onClick.AddListener(mapButton.OnClickMapButton);
+            button.Add<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/MapButtonZoomableInstanceReference"));
             // The map's fade has ended: shown or hidden.
             SceneParts.OnBool(button.gameObject, "Events/OnToggleMap", shown =>
             {

@@ -109,7 +109,7 @@ namespace Astrea.GameStates
             }
             else
             {
-                inputManager.AddPlayerDiceInstanceToVerticalList(false, false, true);
+                inputManager.AddPlayerDiceInstanceToVerticalList(false, false, !EndTurnInRows);
 
                 if (inputManager.IsOnBattleTutorialOne == false)
                 {
@@ -144,9 +144,12 @@ namespace Astrea.GameStates
                 }
             }
 
-            // Dice bag and discard buttons are added to the rune list before it becomes a row, so
-            // they share that row.
-            inputManager.AddDiceBagDiscardButtons(runeInstancesZoomableInstance);
+            // Dice bag and discard buttons (and end turn, where it is in the rows) are added to the
+            // rune list before it becomes a row, so they share that row.
+            if (EndTurnInRows)
+                inputManager.AddDiceBagDiscardAndEndTurnButtons(runeInstancesZoomableInstance);
+            else
+                inputManager.AddDiceBagDiscardButtons(runeInstancesZoomableInstance);
 
             inputManager.AddToVerticalList(runeInstancesZoomableInstance);
         }
@@ -281,10 +284,9 @@ namespace Astrea.GameStates
                 {
                     ZoomableInstance currentZoomableInstance = inputManager.CurrentZoomableInstance;
                     
-                    // Action instances are not activated from this inspect-only state.
                     if (currentZoomableInstance is ActionInstance)
                     {
-                        return;
+                        ActionInstanceSelected(currentZoomableInstance as ActionInstance);
                     }
                     else if (currentZoomableInstance is MouseOverButtons)
                     {
@@ -396,6 +398,16 @@ namespace Astrea.GameStates
 
             return false;
         }
+
+        /// <summary>
+        /// The end turn button joins the dice and rune rows only where the turn can be ended.
+        /// </summary>
+        protected virtual bool EndTurnInRows => false;
+
+        /// <summary>
+        /// Action instances are not activated from this inspect-only state.
+        /// </summary>
+        protected virtual void ActionInstanceSelected(ActionInstance actionInstance) { }
 
         private void DetailButtonPressed()
         {
