@@ -1,12 +1,15 @@
+using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Astrea
 {
     /// <summary>
-    /// Base of the dice pool panels where the player picks a die to destroy, duplicate or forge.
-    /// While a confirm popup is open, or once the pick is confirmed, escape and back do nothing.
+    /// The dice pool panel where the player picks a die to destroy or duplicate, and the base of
+    /// the forge's. While a confirm popup is open, or once the pick is confirmed, escape and back
+    /// do nothing.
     /// </summary>
-    public abstract class DestroyDuplicateForgeDicePoolPanel : DicePoolPanel
+    public class DestroyDuplicateForgeDicePoolPanel : DicePoolPanel
     {
         /// <summary>
         /// Cleared by a subclass once the pick is confirmed, so the player cannot leave after the
@@ -28,6 +31,15 @@ namespace Astrea
             isAnyOtherPanelOpened = false;
 
             base.OnShowPoolCanvas(playerDiceInventoryData);
+        }
+
+        /// <summary>
+        /// The joystick confirm on a die's card does what a click on it does: the die goes to the
+        /// confirm canvas.
+        /// </summary>
+        protected override Action<DicePreview> GetJoystickConfirmButtonAction()
+        {
+            return (DicePreview dicePreview) => dicePreview.GetComponent<Button>().onClick.Invoke();
         }
 
         public override void OnEscapePress()

@@ -280,7 +280,8 @@ namespace Start
             endTurn.gameObject.AddComponent<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/EndTurnButtonZoomableInstanceReference"));
             // The gamepad's driver of the upper HUD, which the InputManager holds; it knows when
             // the map is open.
-            UpperHUDJoystickInput upperHUD = SceneKit.Make<UpperHUDJoystickInput>("UpperHUDJoystickInput", hud);
+            UpperHUDJoystickInput upperHUD = SceneKit.Make<UpperHUDJoystickInput>("UpperHUDJoystickInput", hud)
+                .Set("onToggleUpperHUDJoystickGlyphEvent", SceneKit.Asset<BoolEvent>("Events/OnToggleUpperHUDJoystickGlyph"));
             SceneParts.OnBool(upperHUD.gameObject, "Events/OnToggleMap", upperHUD.OnToggleMap);
 
             Virtues(hud);

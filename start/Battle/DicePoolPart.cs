@@ -41,6 +41,7 @@ namespace Start
 
             // The gamepad's drivers of the panel and of an opened card, which the InputManager holds.
             SceneKit.Make<AllDicePanelJoystickInput>("AllDicePanelJoystickInput");
+            SceneKit.Make<ConfirmDestroyDuplicateForgeRewardJoystickInput>("ConfirmDestroyDuplicateForgeRewardJoystickInput");
             if (Object.FindObjectOfType<DicePreviewJoystickInput>(true) == null) SceneKit.Make<DicePreviewJoystickInput>("DicePreviewJoystickInput");
         }
 

@@ -642,7 +642,7 @@ namespace Start
                 .Set("diceTiers", new DiceTier[0])
                 .Set("diceTierAmountInstances", new DiceTierAmountInstance[0]);
 
-            DicePoolPanel panel = panelObject.AddComponent<DicePoolPanel>();
+            DicePoolPanel panel = panelObject.AddComponent<DestroyDuplicateForgeDicePoolPanel>();
             Button previous = SceneParts.MakeButton("Previous", panelObject.transform, "DicePool_Previous", panel.GoToPreviousPage);
             Button nextPage = SceneParts.MakeButton("Next", panelObject.transform, "DicePool_Next", panel.GoToNextPage);
             Button back = SceneParts.MakeButton("Back", panelObject.transform, "DicePool_Back", onBack);
@@ -676,8 +676,8 @@ namespace Start
             ConfirmDiceCanvas confirm = root.AddComponent<ConfirmDiceCanvas>();
             GameObject die = SceneParts.Rect("Die", root.transform).gameObject;
             DieCard<DicePreviewConfirmDice>(die, false);
-            SceneParts.MakeButton("Confirm" + kind, root.transform, "Shop_Confirm" + kind, confirm.ConfirmButton);
-            SceneParts.MakeButton("Cancel" + kind, root.transform, "Shop_Cancel" + kind, confirm.CancelButton);
+            SceneParts.Zoomable<MouseOverButtons>("Confirm" + kind, root.transform, "Shop_Confirm" + kind, confirm.ConfirmButton);
+            SceneParts.Zoomable<MouseOverButtons>("Cancel" + kind, root.transform, "Shop_Cancel" + kind, confirm.CancelButton);
             confirm.Set("fadeCanvasGroup", fade)
                 .Set("dicePreviewConfirmDice", die.GetComponent<DicePreviewConfirmDice>())
                 .Set("backgroundImage", root.AddComponent<Image>())
