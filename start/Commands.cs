@@ -101,11 +101,15 @@ namespace Start
             if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1), out int nth))
             {
                 string name = nameOrPath.Substring(0, hash);
-                return EngineHost.AllGameObjects(false).Where(o => o.activeInHierarchy && (o.name == name || PathOf(o).EndsWith("/" + name))).ElementAtOrDefault(nth - 1);
+                return EngineHost.AllGameObjects(false).Where(o => Shown(o) && (o.name == name || PathOf(o).EndsWith("/" + name))).ElementAtOrDefault(nth - 1);
             }
-            return EngineHost.AllGameObjects(false).LastOrDefault(o => o.activeInHierarchy && (o.name == nameOrPath || PathOf(o).EndsWith("/" + nameOrPath)))
-                ?? EngineHost.AllGameObjects(false).LastOrDefault(o => o.GetComponent<TMP_Text>() != null && o.GetComponent<TMP_Text>().text == nameOrPath && o.GetComponentInParent<Selectable>() != null)?.GetComponentInParent<Selectable>().gameObject;
+            return EngineHost.AllGameObjects(false).LastOrDefault(o => Shown(o) && (o.name == nameOrPath || PathOf(o).EndsWith("/" + nameOrPath)))
+                ?? EngineHost.AllGameObjects(false).LastOrDefault(o => Shown(o) && o.GetComponent<TMP_Text>() != null && o.GetComponent<TMP_Text>().text == nameOrPath && o.GetComponentInParent<Selectable>() != null)?.GetComponentInParent<Selectable>().gameObject;
         }
+
+        // Active and under no disabled Canvas: a disabled Canvas draws nothing of its children,
+        // and the UI ray-cast finds none of them.
+        static bool Shown(GameObject o) => o.activeInHierarchy && o.GetComponentsInParent<Canvas>(true).All(c => c.enabled);
 
         // A pointer click as the EventSystem sends it, or a mouse click on a world object.
         public static void Click(GameObject target)
@@ -173,7 +177,7 @@ namespace Start
 
         static void Describe(Transform node, int depth, StringBuilder text)
         {
-            if (!node.gameObject.activeInHierarchy) return;
+            if (!Shown(node.gameObject)) return;
             text.Append(' ', depth * 2).Append(node.name);
             TMP_Text label = node.GetComponent<TMP_Text>();
             // A world-space text is seen only from the front: turned towards the camera, which
