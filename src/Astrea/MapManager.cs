@@ -5,8 +5,8 @@ using UnityEngine.UI;
 namespace Astrea
 {
     /// <summary>
-    /// The map screen: one row per map level with a button per node. Only the nodes of the next
-    /// level that a path reaches from the current node can be pressed; visited nodes and the
+    /// The map screen: one row per map level with a button per node. In the map state, only the
+    /// nodes of the next level that a path reaches from the current node can be pressed; visited nodes and the
     /// current one are highlighted. Pressing a node records the visit and travels there.
     /// </summary>
     public class MapManager : MonoBehaviour
@@ -138,11 +138,19 @@ namespace Astrea
         }
 
         /// <summary>
-        /// At the start of an area only the first level can be entered; later, only the nodes of
-        /// the next level joined to the current node by a path.
+        /// Only the map state lets a node be entered (the map opened from its button during a
+        /// battle, a reward or a shop only shows the way). At the start of an area only the first
+        /// level can be entered; later, only the nodes of the next level joined to the current
+        /// node by a path.
         /// </summary>
         public bool IsNodeReachable(int levelIndex, int nodeIndex)
         {
+            GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
+            if (gameStateManager.CurrentState != gameStateManager.MapState)
+            {
+                return false;
+            }
+
             if (mapHandler.IsStartingNewArea)
             {
                 return levelIndex == 0;
