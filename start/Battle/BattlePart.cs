@@ -283,6 +283,10 @@ namespace Start
             UpperHUDJoystickInput upperHUD = SceneKit.Make<UpperHUDJoystickInput>("UpperHUDJoystickInput", hud)
                 .Set("onToggleUpperHUDJoystickGlyphEvent", SceneKit.Asset<BoolEvent>("Events/OnToggleUpperHUDJoystickGlyph"));
             SceneParts.OnBool(upperHUD.gameObject, "Events/OnToggleMap", upperHUD.OnToggleMap);
+            // The sentinels' button of the upper HUD (the sentinels' preview panel it opens is not
+            // built here).
+            SceneParts.Zoomable<MouseOverButtons>("SentinelsButton", hud, null)
+                .Add<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/CompanionPreviewButtonZoomableInstanceReference"));
 
             Virtues(hud);
             Hearts(hud);

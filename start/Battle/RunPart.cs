@@ -76,6 +76,8 @@ namespace Start
 
             // The run's star shards (gold), as PlayerData raises them.
             TextMeshProUGUI gold = SceneKit.Make<TextMeshProUGUI>("Gold", info);
+            gold.gameObject.AddComponent<ZoomableInstance>();
+            gold.gameObject.AddComponent<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/StarShardsZoomableInstanceReference"));
             SceneParts.OnString(gold.gameObject, "Events/OnModifyGold", value => gold.text = value);
         }
 
