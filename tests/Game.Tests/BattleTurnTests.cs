@@ -33,5 +33,30 @@ namespace Game.Tests
             Assert.DoesNotContain(die, ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand());
             Assert.Same(gameStateManager.ChooseActionState, gameStateManager.CurrentState);
         }
+
+        // Issue 28: in the Keyboard or Joystick controls (set in the main menu's settings), Return
+        // picks the die under the cursor and Return again casts it on the first enemy, which it
+        // purifies by the die's value; the turn can then be ended.
+        [Fact]
+        public void InKeyboardOrJoystickControlsADieIsPlayedWithKeys()
+        {
+            TestGame.Start();
+            RandomUtilities.RNGSingleton = new System.Random(7);
+            TestGame.Type("click Yes", "click Skip");
+            SceneParts.SaveSystem.SetPlayedTutorial();
+            TestGame.Type("click Title", "click Settings", "click ControlsTab", "click ControlsDropdown", "click Item 1: Settings_ControlsKeyboardOrJoystick",
+                "click Apply", "click Back", "click NewGame", "click Moonie", "click Play", "click Node_0_0");
+
+            GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
+            DiceInstance die = (DiceInstance)ReferenceSingleton<InputManager>.Instance.CurrentZoomableInstance;
+            CorruptionStats corruption = Resources.Load<CurrentCorruptedAnimals>("Battle/CurrentCorruptedAnimals").activeCorruptedAnimals[0].GetComponent<CorruptionStats>();
+            float before = corruption.CurrentCorruption;
+            TestGame.Type("key Return", "key Return");
+
+            Assert.Equal(before - die.ActionFace.ModifiedActionValue, corruption.CurrentCorruption);
+            Assert.DoesNotContain(die, ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand());
+            Assert.Same(gameStateManager.ChooseActionState, gameStateManager.CurrentState);
+            Assert.True(Commands.Find("EndTurn").GetComponent<UnityEngine.UI.Button>().interactable);
+        }
     }
 }
