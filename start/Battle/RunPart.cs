@@ -76,6 +76,8 @@ namespace Start
 
             // The run's star shards (gold), as PlayerData raises them.
             TextMeshProUGUI gold = SceneKit.Make<TextMeshProUGUI>("Gold", info);
+            gold.gameObject.AddComponent<ZoomableInstance>();
+            gold.gameObject.AddComponent<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/StarShardsZoomableInstanceReference"));
             SceneParts.OnString(gold.gameObject, "Events/OnModifyGold", value => gold.text = value);
         }
 
@@ -170,6 +172,7 @@ namespace Start
                 .Set("mouseOverButtons", button)
                 .Set("imageMapButton", button.Add<Image>());
             button.GetComponent<Button>().onClick.AddListener(mapButton.OnClickMapButton);
+            button.Add<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/MapButtonZoomableInstanceReference"));
             // The map's fade has ended: shown or hidden.
             SceneParts.OnBool(button.gameObject, "Events/OnToggleMap", shown =>
             {
