@@ -60,6 +60,8 @@ namespace Start
             initialize.AddListener(compendium.OnInitializeGameStatsAndCompendium);
             initialize.AddListener(Show(tabs[0]));
             panel.AddComponent<UnityEventInstance>().Set("Event", initialize).Set("invokeOnStart", true);
+            // Filled with the scene, as CompendiumCanvas.Awake expects; its canvases hide it until opened.
+            panel.SetActive(true);
         }
 
         static DiceCanvas BuildDice(Transform root, PoolHandler pool)

@@ -148,7 +148,12 @@ namespace Start
             return panel;
         }
 
-        static UnityAction Open(GameObject panel) => () => panel.SetActive(true);
+        // A panel opens as its view would: active, and its own Canvas (if it has one) drawn again.
+        static UnityAction Open(GameObject panel) => () =>
+        {
+            panel.SetActive(true);
+            if (panel.TryGetComponent(out Canvas canvas)) canvas.enabled = true;
+        };
 
         // A set-selection button of the lore panel, hidden until the character has sets.
         static ZoomableInstance SetButton(string name, Transform lorePanel)
