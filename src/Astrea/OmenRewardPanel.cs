@@ -18,6 +18,7 @@ namespace Astrea
 
         [Header("References")]
         [SerializeField] private GameObjectReference omenRewardPanelReference;
+        [SerializeField] private PlayerCurrentOmens playerCurrentOmens;
 
         [Header("Animation")]
         [SerializeField] private float delayToGoToEndOfBattleState = 0.25f;
@@ -66,15 +67,17 @@ namespace Astrea
 
         public void OnOmenRewardChosen(OmenData omenData)
         {
-            ClosePanel();
+            // The blessings panel adds the chosen blessing after its gain effect; the end of battle
+            // state, which saves the run on the way to the map, waits until it is there.
+            ClosePanel(() => playerCurrentOmens.RuntimeOmens.Exists(runtimeOmen => runtimeOmen.OmenData == omenData));
         }
 
         public void OnSkipRewardButtonPressed()
         {
-            ClosePanel();
+            ClosePanel(() => true);
         }
 
-        private void ClosePanel()
+        private void ClosePanel(System.Func<bool> rewardGiven)
         {
             if (closing)
             {
@@ -87,7 +90,7 @@ namespace Astrea
                 omenRewardPanelReference.value = null;
                 Destroy(gameObject);
 
-                InvokeAlternatives.Invoke(ReferenceSingleton<GalreNia.CoroutineHandler>.Instance, delayToGoToEndOfBattleState, () =>
+                CoroutineUtility.WaitUntil(ReferenceSingleton<GalreNia.CoroutineHandler>.Instance, rewardGiven, delayToGoToEndOfBattleState, () =>
                 {
                     ReferenceSingleton<GameStateManager>.Instance.SetEndOfBattleStateWithQueueLockFalse();
                 });

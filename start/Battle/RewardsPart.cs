@@ -107,7 +107,8 @@ namespace Start
             panel.Set("fadeCanvasGroup", root.GetComponent<FadeCanvasGroup>())
                 .Set("omenRewardInstances", instances)
                 .Set("skipButton", skip.gameObject)
-                .Set("omenRewardPanelReference", SceneKit.Asset<GameObjectReference>("Variables/OmenRewardPanelReference"));
+                .Set("omenRewardPanelReference", SceneKit.Asset<GameObjectReference>("Variables/OmenRewardPanelReference"))
+                .Set("playerCurrentOmens", SceneKit.Asset<PlayerCurrentOmens>("Player/PlayerCurrentOmens"));
 
             SceneParts.Listen<ListOmenDataListener, UnityListOmenDataEvent>(root, "Events/OnOmenRewardsGenerated").AddListener(panel.OnOmenRewardsGenerated);
             SceneParts.Listen<OmenDataListener, UnityOmenDataEvent>(root, "Events/OnOmenRewardChosen").AddListener(panel.OnOmenRewardChosen);

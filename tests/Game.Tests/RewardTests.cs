@@ -35,5 +35,23 @@ namespace Game.Tests
             Assert.True(panel == null);
             Assert.Same(gameStateManager.MapState, gameStateManager.CurrentState);
         }
+
+        // Issue 29: a blessing picked at the chest, the node's last reward, is in the run saved on
+        // the way back to the map, so it is there after a restart and Continue.
+        [Fact]
+        public void ABlessingPickedAtTheChestIsThereAfterContinue()
+        {
+            string dataPath = TestGame.StartRun(7);
+            TestGame.Type("click Node_0_0");
+            TestGame.WinBattle();
+            TestGame.Type("click CollectRewards", "click DiceReward1", "click Node_1_0");
+            string picked = Object.FindObjectOfType<OmenRewardPanel>().OmenRewardInstances[0].OmenData.name;
+
+            TestGame.Type("click BlessingReward1");
+            TestGame.Start(dataPath);
+            TestGame.Type("click Title", "click Continue");
+
+            Assert.Contains(Resources.Load<PlayerCurrentOmens>("Player/PlayerCurrentOmens").RuntimeOmens, o => o.OmenData.name == picked);
+        }
     }
 }
