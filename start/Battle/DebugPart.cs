@@ -210,8 +210,6 @@ namespace Start
             TMP_Dropdown level = Dropdown("SentinelLevelDropdown", canvas);
             level.AddOptions(new List<string> { "Level 1", "Level 2", "Level 3" });
             level.onValueChanged.AddListener(sentinels.SentinelLevelDropdownValueChanged);
-            SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(canvas.parent.gameObject, "Events/OnRuntimeCompanionRewardChosen")
-                .AddListener(SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions").AddCompanion);
         }
 
         static TMP_Dropdown Dropdown(string name, Transform parent)

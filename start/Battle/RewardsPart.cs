@@ -1,6 +1,6 @@
 // The battle scene's reward panels of a won battle (issue 14): the dice reward (three die cards and
 // Skip), the blessing reward (three blessings and Skip) and the sentinel reward (three sentinels
-// and Skip). Each reward asset instantiates its panel from the prefab set here, as the asset's
+// and Skip; the sentinel taken joins the run's, issue 29). Each reward asset instantiates its panel from the prefab set here, as the asset's
 // prefab field would hold it; a card clicked is picked (pointer down) and confirmed (its onClick).
 using System.Collections.Generic;
 using Astrea;
@@ -42,6 +42,12 @@ namespace Start
             GameObject blessingPanel = OmenRewardPanelPrefab();
             foreach (string path in SceneKit.AssetPaths(typeof(OmenReward)))
                 SceneKit.Asset<OmenReward>(path).Set("omenRewardPanelPrefab", blessingPanel);
+            GameObject sentinelPanel = CompanionRewardPanelPrefab();
+            foreach (string path in SceneKit.AssetPaths(typeof(CompanionReward)))
+                SceneKit.Asset<CompanionReward>(path).Set("companionRewardPanelPrefab", sentinelPanel);
+            // A sentinel taken from a reward (or from the debug tools) joins the run's sentinels.
+            SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(pool.gameObject, "Events/OnRuntimeCompanionRewardChosen")
+                .AddListener(SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions").AddCompanion);
         }
 
         // ---- The dice reward: pick one die into the pool, or skip. ----
@@ -120,6 +126,44 @@ namespace Start
             return root;
         }
 
+        // ---- The sentinel reward: take one sentinel (its die shown), or skip. ----
+
+        static GameObject CompanionRewardPanelPrefab()
+        {
+            GameObject root = SceneParts.PanelRoot("SentinelRewardPanel");
+            CompanionRewardPanel panel = root.AddComponent<CompanionRewardPanel>();
+            Transform cards = SceneParts.Rect("SentinelRewards", root.transform);
+            CompanionRewardInstance[] instances = new CompanionRewardInstance[Cards];
+            for (int i = 0; i < Cards; i++)
+            {
+                Button card = SceneParts.MakeButton("SentinelReward" + (i + 1), cards, null);
+                instances[i] = card.Add<CompanionRewardInstance>()
+                    .Set("companionRewardInstanceType", CompanionRewardInstanceType.REWARD)
+                    .Set("dicePreview", DiceCards.FillCard(SceneParts.Rect("Die", card.transform).gameObject, false))
+                    .Set("companionNameText", SceneKit.Make<TextMeshProUGUI>("Name", card.transform))
+                    .Set("companionLevelText", SceneKit.Make<TextMeshProUGUI>("Level", card.transform))
+                    .Set("gameObjectsToHideWhenBought", new GameObject[0])
+                    .Set("OnCompanionRewardChosen", SceneKit.Asset<RuntimeCompanionEvent>("Events/OnRuntimeCompanionRewardChosen"));
+                CompanionRewardButton button = card.Add<CompanionRewardButton>()
+                    .Set("outlineImage", SceneKit.Make<Image>("Outline", card.transform))
+                    .Set("companionRewardInstance", instances[i]);
+                card.onClick.AddListener(button.OnConfirmRewardButtonPressed);
+            }
+            SkipRewardButton skip = SkipButton(root.transform);
+            panel.Set("fadeCanvasGroup", root.GetComponent<FadeCanvasGroup>())
+                .Set("companionRewardInstances", instances)
+                .Set("skipRewardButton", skip)
+                .Set("companionRewardPanelReference", SceneKit.Asset<GameObjectReference>("Variables/CompanionRewardPanelReference"));
+
+            SceneParts.Listen<ListRuntimeCompanionListener, UnityListRuntimeCompanionEvent>(root, "Events/OnRuntimeCompanionRewardsGenerated").AddListener(panel.OnRuntimeCompanionRewardsGenerated);
+            SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(root, "Events/OnRuntimeCompanionRewardChosen").AddListener(panel.OnCompanionRewardChosen);
+            UnityVoidEvent skipped = SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnSkipRewardButtonPressed");
+            skipped.AddListener(panel.Skip);
+            foreach (CompanionRewardInstance instance in instances) skipped.AddListener(instance.GetComponent<CompanionRewardButton>().Skip);
+            SceneKit.WirePrefab(root);
+            return root;
+        }
+
         static GameObject GainingBlessingVfxPrefab()
         {
             GameObject root = EngineHost.CreatePrefab("GainingBlessingVFX");
@@ -152,5 +196,7 @@ namespace Start
         static void Skip(this OmenRewardPanel panel, Void _) => panel.OnSkipRewardButtonPressed();
         static void Skip(this OmenRewardInstance card, Void _) => card.OnSkipRewardButtonPressed();
         static void NonSkippable(this OmenRewardPanel panel, Void _) => panel.OnNonSkippableOmen();
+        static void Skip(this CompanionRewardPanel panel, Void _) => panel.OnSkipRewardButtonPressed();
+        static void Skip(this CompanionRewardButton card, Void _) => card.OnSkipRewardButtonPressed();
     }
 }
