@@ -45,6 +45,11 @@ namespace Start
             GameObject sentinelPanel = CompanionRewardPanelPrefab();
             foreach (string path in SceneKit.AssetPaths(typeof(CompanionReward)))
                 SceneKit.Asset<CompanionReward>(path).Set("companionRewardPanelPrefab", sentinelPanel);
+            // All hearts recovered (the Corrupted Oracle's battle reward), with their particles.
+            SceneKit.Asset<RecoverAllHeartsReward>("Rewards/RecoverAllHeartsReward")
+                .Set("recoverHeartParticlesPrefab", EngineHost.CreatePrefab("RecoverAllHeartsParticles").AddComponent<ParticleSystem>().gameObject);
+            PlayerHearts playerHearts = Object.FindObjectOfType<PlayerHearts>(true);
+            SceneParts.OnVoid(playerHearts.gameObject, "Events/OnRecoverAllHearts", playerHearts.OnRecoverAllHearts);
             // A sentinel taken from a reward (or from the debug tools) joins the run's sentinels.
             SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(pool.gameObject, "Events/OnRuntimeCompanionRewardChosen")
                 .AddListener(SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions").AddCompanion);
