@@ -39,6 +39,7 @@ namespace Start
             OmensPanel omensPanel = Object.FindObjectOfType<OmensPanel>(true);
             if (omensPanel != null && SceneKit.Get(omensPanel, "gainingBlessingVFX") as GameObject == null)
                 omensPanel.Set("gainingBlessingVFX", GainingBlessingVfxPrefab());
+            SceneParts.OnVoid(omensPanel.gameObject, "Events/OnDestroyRandomOmen", omensPanel.OnDestroyRandomOmen);
             GameObject blessingPanel = OmenRewardPanelPrefab();
             foreach (string path in SceneKit.AssetPaths(typeof(OmenReward)))
                 SceneKit.Asset<OmenReward>(path).Set("omenRewardPanelPrefab", blessingPanel);
