@@ -39,6 +39,8 @@ namespace Start
                 if (customEventSetup is MeissaBattleCustomEventSetup) customEventSetup.Set("meissaBattleHandler", meissaBattleHandler);
                 if (customEventSetup is CorruptedChestBattleCustomEventSetup) customEventSetup.Set("corruptedChestBattleHandler", corruptedChestBattleHandler);
             }
+            // The forge reward offers its forges on the same panel.
+            SceneKit.Asset<ForgeReward>("Rewards/ForgeReward").Set("eventsPanel", eventsPanel);
 
             // The particles of a heart recovered at an event.
             SceneKit.Asset<GainHeartReward>("MapEvents/Rewards/EventGainHeartReward")

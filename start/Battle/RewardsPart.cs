@@ -46,6 +46,11 @@ namespace Start
             GameObject sentinelPanel = CompanionRewardPanelPrefab();
             foreach (string path in SceneKit.AssetPaths(typeof(CompanionReward)))
                 SceneKit.Asset<CompanionReward>(path).Set("companionRewardPanelPrefab", sentinelPanel);
+            // The dice gained at random fly to the dice pool.
+            GameObject receiveDie = EngineHost.CreatePrefab("ReceiveDiceAnimation");
+            receiveDie.AddComponent<ReceiveDiceAnimation>();
+            pool.AddPool(receiveDie);
+            SceneKit.Asset<Pririria.GainDiceAnimation>("Rewards/GainDiceAnimation").Set("receiveDiceAnimationPrefab", receiveDie);
             // All hearts recovered (the Corrupted Oracle's battle reward), with their particles.
             SceneKit.Asset<RecoverAllHeartsReward>("Rewards/RecoverAllHeartsReward")
                 .Set("recoverHeartParticlesPrefab", EngineHost.CreatePrefab("RecoverAllHeartsParticles").AddComponent<ParticleSystem>().gameObject);
