@@ -16,9 +16,7 @@ namespace DG.Tweening
         InCirc, OutCirc, InOutCirc,
         InElastic, OutElastic, InOutElastic,
         InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce,
-        Flash, InFlash, OutFlash, InOutFlash,
-        INTERNAL_Zero, INTERNAL_Custom
+        InBounce, OutBounce, InOutBounce
     }
 
     internal static class Easing

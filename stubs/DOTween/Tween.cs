@@ -7,9 +7,9 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast, FastBeyond360 }
 
     public abstract class Tween
     {
@@ -30,7 +30,6 @@ namespace DG.Tweening
 
         public bool IsActive() => active;
         public bool IsPlaying() => active && playing;
-        public bool IsComplete() => completed;
 
         public void Kill(bool complete = false)
         {
@@ -49,21 +48,6 @@ namespace DG.Tweening
             Goto(FullDuration);
             playing = false;
             if (active && autoKill && !nested) Kill();
-        }
-
-        public void Rewind()
-        {
-            if (!active) return;
-            if (started) Reset();
-            elapsed = 0;
-            playing = false;
-        }
-
-        public void Restart()
-        {
-            if (!active) return;
-            Rewind();
-            playing = true;
         }
 
         public CustomYieldInstruction WaitForCompletion() => new TweenWait(this);
@@ -169,10 +153,8 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t) { lastInsert = duration; return Add(duration, t, null); }
         public Sequence Join(Tween t) => Add(lastInsert, t, null);
-        public Sequence Insert(float atPosition, Tween t) { lastInsert = atPosition; return Add(atPosition, t, null); }
         public Sequence AppendInterval(float interval) { lastInsert = duration; duration += interval; return this; }
         public Sequence AppendCallback(TweenCallback callback) => Add(duration, null, callback);
-        public Sequence InsertCallback(float atPosition, TweenCallback callback) => Add(atPosition, null, callback);
 
         internal override void Startup() { }
 
@@ -241,24 +223,15 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; t.curve = null; return t; }
         public static T SetEase<T>(this T t, AnimationCurve animCurve) where T : Tween { t.curve = animCurve; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
         public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
-        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { t.relative = isRelative; return t; }
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { t.onPlay = action; return t; }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { t.onStepComplete = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
     }
 
     public static class TweenExtensions
     {
         public static T Play<T>(this T t) where T : Tween { if (t.active) t.playing = true; return t; }
-        public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
     }
 
     public static class DOTween
@@ -306,9 +279,6 @@ namespace DG.Tweening
         public static Tweener To(Core.DOGetter<Vector3> getter, Core.DOSetter<Vector3> setter, Vector3 endValue, float duration)
             => Tweener.Make(() => getter(), v => setter(v), endValue, duration, Easing.Lerp, Easing.Add);
 
-        public static Tweener To(Core.DOGetter<Color> getter, Core.DOSetter<Color> setter, Color endValue, float duration)
-            => Tweener.Make(() => getter(), v => setter(v), endValue, duration, Easing.Lerp);
-
         public static Tweener To(Core.DOGetter<Quaternion> getter, Core.DOSetter<Quaternion> setter, Vector3 endValue, float duration)
             => Tweener.Make(() => getter().eulerAngles, v => setter(Quaternion.Euler(v)), endValue, duration, Easing.LerpAngles, Easing.Add);
 
@@ -317,13 +287,6 @@ namespace DG.Tweening
             var hit = running.FindAll(t => t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId)));
             foreach (var t in hit) t.Kill(complete);
             return hit.Count;
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            var all = running.ToArray();
-            foreach (var t in all) t.Kill(complete);
-            return all.Length;
         }
     }
 }

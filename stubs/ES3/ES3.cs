@@ -10,7 +10,7 @@ using Newtonsoft.Json.Serialization;
 
 public static class ES3
 {
-    public enum Location { File, PlayerPrefs, InternalMS, Resources, Cache }
+    public enum Location { File, PlayerPrefs, Cache }
 
     // Cached files by full path (Location.Cache), kept until StoreCachedFile writes them.
     static readonly Dictionary<string, JObject> cache = new Dictionary<string, JObject>();
@@ -21,8 +21,6 @@ public static class ES3
         ContractResolver = new UnityResolver(),
         Converters = { new UnityObjectConverter() },
     });
-
-    public static void Save<T>(string key, T value) => Save(key, value, null);
     public static void Save<T>(string key, T value, ES3Settings settings)
     {
         settings ??= ES3Settings.defaultSettings;
@@ -34,8 +32,6 @@ public static class ES3
         };
         Write(settings, store);
     }
-
-    public static T Load<T>(string key) => Load<T>(key, (ES3Settings)null);
     public static T Load<T>(string key, ES3Settings settings)
     {
         settings ??= ES3Settings.defaultSettings;
@@ -45,17 +41,7 @@ public static class ES3
         return token == null ? default : token.ToObject<T>(serializer);
     }
     public static T Load<T>(string key, T defaultValue, ES3Settings settings) => KeyExists(key, settings) ? Load<T>(key, settings) : defaultValue;
-
-    public static bool KeyExists(string key) => KeyExists(key, null);
     public static bool KeyExists(string key, ES3Settings settings) => Read(settings ?? ES3Settings.defaultSettings).ContainsKey(key);
-
-    public static bool FileExists() => FileExists(ES3Settings.defaultSettings);
-    public static bool FileExists(ES3Settings settings) => settings.location switch
-    {
-        Location.Cache => cache.ContainsKey(settings.FullPath),
-        Location.PlayerPrefs => UnityEngine.PlayerPrefs.HasKey(settings.path),
-        _ => File.Exists(settings.FullPath),
-    };
 
     public static void DeleteKey(string key) => DeleteKey(key, null);
     public static void DeleteKey(string key, ES3Settings settings)

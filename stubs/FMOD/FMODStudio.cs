@@ -8,7 +8,7 @@ namespace FMOD
 
 namespace FMOD.Studio
 {
-    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+    public enum PLAYBACK_STATE { PLAYING, STOPPED }
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
 
     // One registry for every handle: events live until stopped after release; buses and VCAs are one per path.
@@ -99,15 +99,6 @@ namespace FMOD.Studio
             s.Parameters[name] = value;
             return RESULT.OK;
         }
-
-        public RESULT getParameterByName(string name, out float value)
-        {
-            var s = State;
-            value = 0f;
-            if (s == null) return RESULT.ERR_INVALID_HANDLE;
-            s.Parameters.TryGetValue(name, out value);
-            return RESULT.OK;
-        }
     }
 
     // A bus holds the events whose path lies under its own ("bus:/SFX" holds "event:/SFX/..."); the master bus ("bus:/") holds all.
@@ -122,12 +113,6 @@ namespace FMOD.Studio
             if (path == null) return RESULT.ERR_INVALID_HANDLE;
             StudioRegistry.Mixer(path).Paused = paused;
             return RESULT.OK;
-        }
-
-        public RESULT getPaused(out bool paused)
-        {
-            paused = path != null && StudioRegistry.Mixer(path).Paused;
-            return path == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
         public RESULT stopAllEvents(STOP_MODE mode)
@@ -153,18 +138,11 @@ namespace FMOD.Studio
             StudioRegistry.Mixer(path).Volume = volume;
             return RESULT.OK;
         }
-
-        public RESULT getVolume(out float volume)
-        {
-            volume = path != null ? StudioRegistry.Mixer(path).Volume : 0f;
-            return path == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
     }
 
     public struct EventDescription
     {
         readonly string path;
-        internal EventDescription(string path) { this.path = path; }
 
         public RESULT getPath(out string path) { path = this.path; return RESULT.OK; }
     }

@@ -9,8 +9,6 @@ namespace FMODUnity
     public struct EventReference : IEquatable<EventReference>
     {
         public string Path;
-
-        public bool IsNull => string.IsNullOrEmpty(Path);
         public bool Equals(EventReference other) => (Path ?? "") == (other.Path ?? "");
         public override bool Equals(object obj) => obj is EventReference other && Equals(other);
         public override int GetHashCode() => (Path ?? "").GetHashCode();
@@ -38,16 +36,11 @@ namespace FMODUnity
         public EventReference EventReference;
         EventInstance instance;
 
-        public EventInstance EventInstance => instance;
-
         public void Play()
         {
             if (!instance.isValid()) instance = RuntimeManager.CreateInstance(EventReference);
             instance.start();
         }
-
-        public void Stop() => instance.stop(STOP_MODE.ALLOWFADEOUT);
-        public bool IsPlaying() => instance.getPlaybackState(out var state) == FMOD.RESULT.OK && state == PLAYBACK_STATE.PLAYING;
     }
 }
 

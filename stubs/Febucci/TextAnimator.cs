@@ -21,8 +21,6 @@ namespace Febucci.UI.Core
 
         Coroutine typing;
 
-        public bool IsTyping => typing != null;
-
         public void ShowText(string text)
         {
             StopShowingText();

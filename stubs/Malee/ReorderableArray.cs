@@ -9,10 +9,6 @@ namespace Malee
     public class ReorderableArray<T>
     {
         [SerializeField] protected List<T> array = new List<T>();
-
-        public T this[int index] { get => array[index]; set => array[index] = value; }
-        public int Count => array.Count;
-        public int Length => array.Count;
         public void Add(T item) => array.Add(item);
     }
 

@@ -3,7 +3,7 @@ using System;
 
 namespace NaughtyAttributes
 {
-    public enum EColor { Clear, White, Black, Gray, Red, Pink, Orange, Yellow, Green, Blue, Indigo, Violet }
+    public enum EColor { Black, Gray, Red, Blue }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class ShowIfAttribute : Attribute { public readonly string condition; public ShowIfAttribute(string condition) { this.condition = condition; } }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Rewired
 {
-    public enum ControllerType { Keyboard, Mouse, Joystick, Custom }
+    public enum ControllerType { Keyboard, Mouse, Joystick }
     public enum Pole { Positive, Negative }
 
     public interface IControllerTemplate { }

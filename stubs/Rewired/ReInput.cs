@@ -1,4 +1,4 @@
-// Stand-in for Rewired's input core (ReInput, Player, actions): one player whose actions are driven by the keys bound in its keyboard maps and by the stand-in-only ReInput.Press/SetAxis, frame by frame.
+// Stand-in for Rewired's input core (ReInput, Player, actions): one player whose actions are driven by the keys bound in its keyboard maps and by the stand-in-only ReInput.Press, frame by frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Rewired
 {
     public enum InputActionType { Axis, Button }
-    public enum UpdateLoopType { Update, FixedUpdate, OnGUI }
+    public enum UpdateLoopType { Update }
 
     public sealed class InputAction
     {
@@ -30,16 +30,6 @@ namespace Rewired
 
     public sealed class ControllerStatusChangedEventArgs : EventArgs
     {
-        public string name { get; }
-        public int controllerId { get; }
-        public ControllerType controllerType { get; }
-
-        internal ControllerStatusChangedEventArgs(string name, int controllerId, ControllerType controllerType)
-        {
-            this.name = name;
-            this.controllerId = controllerId;
-            this.controllerType = controllerType;
-        }
     }
 
     // Keeps the keyboard bindings in PlayerPrefs (element map id and key); Load puts back the saved ones, else the defaults.
@@ -78,15 +68,6 @@ namespace Rewired
         {
             var (action, value) = InputState.Resolve(actionName);
             InputState.Press(action.id, value);
-        }
-
-        public static void Press(int actionId) => InputState.Press(mapping.GetAction(actionId)?.id ?? throw new ArgumentException("No Rewired action " + actionId), 1f);
-
-        // Stand-in only. Holds the axis at value from the next frame on (button held, repeating) until set back to 0.
-        public static void SetAxis(string actionName, float value)
-        {
-            var (action, sign) = InputState.Resolve(actionName);
-            InputState.SetAxis(action.id, value * sign);
         }
 
         public sealed class PlayerHelper
@@ -175,15 +156,6 @@ namespace Rewired
         {
             start[id] = NextFrame;
             end[id] = start[id] + 1;
-            value[id] = v;
-            LastActive = ReInput.players.Players[0].controllers.Keyboard;
-        }
-
-        internal static void SetAxis(int id, float v)
-        {
-            bool holding = end[id] == int.MaxValue;
-            if (v == 0f) { if (holding) end[id] = NextFrame; return; }
-            if (!holding) { start[id] = NextFrame; end[id] = int.MaxValue; }
             value[id] = v;
             LastActive = ReInput.players.Players[0].controllers.Keyboard;
         }
@@ -307,7 +279,6 @@ namespace Rewired
     public struct InputActionSourceData
     {
         public Controller controller { get; }
-        public ControllerType controllerType => controller.type;
 
         internal InputActionSourceData(Controller controller) { this.controller = controller; }
     }

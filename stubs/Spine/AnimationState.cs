@@ -82,17 +82,6 @@ namespace Spine
             return entry;
         }
 
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            var last = GetCurrent(trackIndex);
-            if (last == null) { var e = SetAnimation(trackIndex, animationName, loop); e.Delay = Math.Max(0, delay); return e; }
-            while (last.Next != null) last = last.Next;
-            var entry = NewEntry(trackIndex, animationName, loop);
-            entry.Delay = delay > 0 ? delay : Math.Max(0, last.AnimationEnd + delay);
-            last.Next = entry;
-            return entry;
-        }
-
         public void ClearTracks()
         {
             for (int i = 0; i < tracks.Count; i++) ClearTrack(i);

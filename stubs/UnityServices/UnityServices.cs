@@ -65,8 +65,6 @@ namespace Unity.Services.Analytics
 
         public static IAnalyticsService Instance { get; } = new Service();
         public static bool IsCollecting { get; private set; }
-        public static IReadOnlyList<RecordedAnalyticsEvent> RecordedEvents => recorded;
-        public static IReadOnlyList<RecordedAnalyticsEvent> FlushedEvents => flushed;
 
         sealed class Service : IAnalyticsService
         {
