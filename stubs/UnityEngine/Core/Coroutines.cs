@@ -48,19 +48,11 @@ namespace UnityEngine
         public override bool keepWaiting => !predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal enum Wait { None, Frame, Seconds, EndOfFrame, Fixed, Poll, Other }
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal double startTime;
@@ -73,9 +65,9 @@ namespace UnityEngine
 
         Coroutine() { }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName, startTime = Engine.unscaledTime };
+            var co = new Coroutine { owner = owner, root = routine, startTime = Engine.unscaledTime };
             co.stack.Push(routine);
             owner.coroutines.Add(co);
             Engine.coroutines.Add(co);

@@ -23,7 +23,7 @@ namespace UnityEngine
         {
             get
             {
-                if (Engine.invokes.Count > 0 || SceneManager.HasPendingLoad || Input.HasPendingPress || Engine.StartPending) return false;
+                if (SceneManager.HasPendingLoad || Input.HasPendingPress || Engine.StartPending) return false;
                 foreach (var c in Engine.coroutines)
                     if (!c.done && (c.WaitingOnSeconds || Engine.unscaledTime - c.startTime < 10.0)) return false;
                 foreach (var f in PendingSources.ToArray())
@@ -51,7 +51,7 @@ namespace UnityEngine
             foreach (var g in Engine.gameObjects.ToArray()) if (!g.destroyed && g.transform.parent == null) Engine.DestroyNow(g);
             foreach (var s in Engine.scriptables.ToArray()) Engine.DestroyNow(s);
             Engine.gameObjects.Clear(); Engine.behaviours.Clear(); Engine.scriptables.Clear();
-            Engine.coroutines.Clear(); Engine.invokes.Clear(); Engine.destroys.Clear();
+            Engine.coroutines.Clear(); Engine.destroys.Clear();
             Object.registry.Clear();
             Engine.time = Engine.unscaledTime = 0; Engine.frame = 0; Engine.deferDepth = 0;
             Time.timeScale = 1f;
@@ -78,11 +78,8 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<ScriptableObject> scriptables = new List<ScriptableObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         internal static readonly List<(Object obj, double due)> destroys = new List<(Object, double)>();
         static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
-
-        internal sealed class InvokeEntry { public MonoBehaviour owner; public string method; public double due; public float repeat; }
 
         internal static long NextOrder() => ++orderCounter;
         internal static void RegisterGameObject(GameObject g) => gameObjects.Add(g);
@@ -179,9 +176,6 @@ namespace UnityEngine
             CallMessage(so, "OnEnable");
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat) =>
-            invokes.Add(new InvokeEntry { owner = owner, method = method, due = time + delay, repeat = repeat });
-
         internal static void ScheduleDestroy(Object obj, float t)
         {
             if (obj.destroyScheduled && t <= 0f) return;
@@ -233,7 +227,6 @@ namespace UnityEngine
         static void RemoveBehaviour(MonoBehaviour mb)
         {
             foreach (var co in mb.coroutines.ToArray()) co.Stop();
-            invokes.RemoveAll(i => i.owner == mb);
             if (mb.awoken) CallMessage(mb, "OnDestroy");
             behaviours.Remove(mb);
         }
@@ -301,13 +294,6 @@ namespace UnityEngine
                 try { tick(); } catch (Exception ex) { ReportException(ex); }
                 RunMessage("LateUpdate");
                 RunCoroutines(Coroutine.Wait.EndOfFrame);
-                foreach (var inv in invokes.ToArray())
-                {
-                    if (!invokes.Contains(inv) || time + Epsilon < inv.due) continue;
-                    if (inv.repeat > 0) inv.due += inv.repeat; else invokes.Remove(inv);
-                    if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
-                    CallMessage(inv.owner, inv.method);
-                }
                 foreach (var d in destroys.ToArray())
                     if (time + Epsilon >= d.due) { destroys.Remove(d); DestroyNow(d.obj); }
                 SceneManager.ProcessPending();

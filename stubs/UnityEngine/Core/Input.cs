@@ -49,14 +49,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => Down(mouse, button);
         public static bool GetMouseButtonUp(int button) => Up(mouse, button);
         public static bool anyKey { get { foreach (var f in pressed.Values) if (f == Time.frameCount) return true; foreach (var f in mouse.Values) if (f == Time.frameCount) return true; return false; } }
-        public static bool anyKeyDown => anyKey;
         public static Vector3 mousePosition { get; private set; }
-        public static Vector2 mouseScrollDelta => new Vector2(0f, 0f);
-        public static string inputString => "";
-        public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
     }
 }

@@ -29,7 +29,6 @@ namespace UnityEngine
         internal static void ClearCache() => cache.Clear();
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             path = path.Replace('\\', '/').Trim('/');
@@ -67,17 +66,5 @@ namespace UnityEngine
             Engine.AwakeScriptable(so);
             return so;
         }
-
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            var dir = Path.Combine(DataRoot, path.Trim('/'));
-            if (!Directory.Exists(dir)) return new Object[0];
-            return Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => Load(Path.GetRelativePath(DataRoot, f).Replace('\\', '/'), systemTypeInstance)).Where(o => o != null).ToArray();
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

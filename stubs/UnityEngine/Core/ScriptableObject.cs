@@ -12,9 +12,6 @@ namespace UnityEngine
             Engine.AwakeScriptable(so);
             return so;
         }
-        public static ScriptableObject CreateInstance(string className) =>
-            Engine.FindType(className) is Type t ? CreateInstance(t) : null;
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public void SetDirty() { }
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine.Localization
         [SerializeField] string m_LocaleName;
 
         public LocaleIdentifier Identifier { get => m_Identifier; set => m_Identifier = value; }
-        public string LocaleName { get => m_LocaleName; set => m_LocaleName = value; }
 
         public static Locale CreateLocale(string code)
         {
@@ -43,13 +42,8 @@ namespace UnityEngine.Localization
         public LocalizedString() { }
         public LocalizedString(string tableReference, string entryReference) { m_TableReference = tableReference; m_TableEntryReference = entryReference; }
 
-        public string TableReference { get => m_TableReference; set => m_TableReference = value; }
-        public string TableEntryReference { get => m_TableEntryReference; set => m_TableEntryReference = value; }
-        public bool IsEmpty => string.IsNullOrEmpty(m_TableReference) || string.IsNullOrEmpty(m_TableEntryReference);
-
         // Without arguments the entry comes back as written; with arguments it is formatted by SmartFormat.
         public string GetLocalizedString() => LocalizationSettings.StringDatabase.GetLocalizedString(m_TableReference, m_TableEntryReference);
-        public string GetLocalizedString(params object[] arguments) => LocalizationSettings.StringDatabase.GetLocalizedString(m_TableReference, m_TableEntryReference, arguments);
     }
 
     [Serializable]
@@ -60,8 +54,6 @@ namespace UnityEngine.Localization
 
         public LocalizedStringTable() { }
         public LocalizedStringTable(string tableReference) { m_TableReference = tableReference; }
-
-        public string TableReference { get => m_TableReference; set => m_TableReference = value; }
         public StringTable GetTable() => LocalizationSettings.StringDatabase.GetTable(m_TableReference);
 
         // A new handler gets the current table at once (tables load synchronously), then the new one on each locale change.

@@ -18,7 +18,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
-        public int scaledPixelWidth => Screen.width;
         public int scaledPixelHeight => Screen.height;
         public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
 

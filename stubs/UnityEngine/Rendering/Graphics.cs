@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, BC7 = 25 }
+    public enum TextureFormat { BC7 = 25 }
 
     public class Texture : Object
     {
@@ -15,8 +15,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public TextureFormat format { get; private set; }
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { base.width = width; base.height = height; format = textureFormat; }
 
         // Reads the size from a PNG header; other image data keeps the current size.
@@ -106,19 +104,14 @@ namespace UnityEngine
         public float GetFloat(int nameID) => props.Get(nameID).x;
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public void SetColor(int nameID, Color value) => props.Set(nameID, value);
-        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
         public Color GetColor(int nameID) => props.Get(nameID);
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
         public void SetVector(int nameID, Vector4 value) => props.Set(nameID, value);
-        public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
         public Vector4 GetVector(int nameID) => props.Get(nameID);
     }
 
     public sealed class MaterialPropertyBlock
     {
         internal ShaderValues props = new ShaderValues();
-
-        public bool isEmpty => props.ids.Count == 0;
         public void Clear() => props.Clear();
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => props.Set(nameID, new Vector4(value, 0f, 0f, 0f));
@@ -128,9 +121,5 @@ namespace UnityEngine
         public void SetColor(int nameID, Color value) => props.Set(nameID, value);
         public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
         public Color GetColor(int nameID) => props.Get(nameID);
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
-        public void SetVector(int nameID, Vector4 value) => props.Set(nameID, value);
-        public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
-        public Vector4 GetVector(int nameID) => props.Get(nameID);
     }
 }

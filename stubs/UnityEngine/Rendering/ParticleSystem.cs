@@ -1,9 +1,9 @@
 // Stand-in for UnityEngine.ParticleSystem: play state and module settings are kept (modules write through, as in Unity); no particles.
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
-    public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2 }
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+    public enum ParticleSystemCurveMode { Constant = 0, TwoConstants = 3 }
+    public enum ParticleSystemGradientMode { Color = 0 }
+    public enum ParticleSystemStopBehavior { StopEmitting = 1 }
 
     public class ParticleSystem : Component
     {
@@ -14,13 +14,11 @@ namespace UnityEngine
         MinMaxGradient startColor = Color.white;
 
         public bool isPlaying => playing;
-        public bool isStopped => !playing;
         public void Play() => Play(true);
         public void Play(bool withChildren) { playing = true; }
         public void Stop() => Stop(true);
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting) { playing = false; }
         public void Clear() { }
-        public void Clear(bool withChildren) { }
 
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
@@ -68,7 +66,6 @@ namespace UnityEngine
 
             public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; constantMin = constantMax = constant; curve = null; }
             public MinMaxCurve(float min, float max) { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; curve = null; }
-            public float constant { get => constantMax; set => constantMin = constantMax = value; }
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
@@ -79,8 +76,6 @@ namespace UnityEngine
             public Color colorMin, colorMax;
 
             public MinMaxGradient(Color color) { mode = ParticleSystemGradientMode.Color; colorMin = colorMax = color; }
-            public MinMaxGradient(Color min, Color max) { mode = ParticleSystemGradientMode.TwoColors; colorMin = min; colorMax = max; }
-            public Color color { get => colorMax; set => colorMin = colorMax = value; }
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
     }

@@ -1,13 +1,12 @@
 // Stand-in for Unity's physics (Rigidbody, Collider, MeshCollider, Collision, Physics, ForceMode, CollisionDetectionMode): values kept, no simulation, so bodies never move by themselves.
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
+    public enum CollisionDetectionMode { ContinuousDynamic = 2, ContinuousSpeculative = 3 }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public CollisionDetectionMode collisionDetectionMode { get; set; }
@@ -28,9 +27,6 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider { get; set; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static class Physics

@@ -10,9 +10,6 @@ namespace UnityEngine
         MaterialPropertyBlock block;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
 
         public Material sharedMaterial { get => shared; set { shared = value; ownsMaterial = false; } }
         // Reading material gives this renderer its own copy of the shared material, as in Unity.
@@ -43,8 +40,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -57,7 +52,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Gradient gradient = new Gradient();
-        readonly List<Vector3> positions = new List<Vector3>();
 
         // Returns a copy, as Unity does; assign it back to apply changes.
         public Gradient colorGradient
@@ -65,13 +59,5 @@ namespace UnityEngine
             get { var g = new Gradient(); g.SetKeys(gradient.colorKeys, gradient.alphaKeys); return g; }
             set { gradient = new Gradient(); if (value != null) gradient.SetKeys(value.colorKeys, value.alphaKeys); }
         }
-        public int positionCount
-        {
-            get => positions.Count;
-            set { while (positions.Count < value) positions.Add(Vector3.zero); if (positions.Count > value) positions.RemoveRange(value, positions.Count - value); }
-        }
-        public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
-        public void SetPositions(Vector3[] newPositions) { positions.Clear(); positions.AddRange(newPositions); }
     }
 }

@@ -11,9 +11,7 @@ namespace UnityEngine
         internal bool immediate;
         internal Action perform;
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : allowSceneActivation ? 0f : 0.9f;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal override bool KeepWaiting => !isDone;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
@@ -22,24 +20,16 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene : IEquatable<Scene>
     {
         readonly int handle;
         internal Scene(int handle) { this.handle = handle; }
         public int buildIndex => SceneManager.scenes.ContainsKey(handle) ? handle : -1;
-        public string name => SceneManager.scenes.TryGetValue(handle, out var s) ? s.name : handle == SceneManager.DontDestroyHandle ? "DontDestroyOnLoad" : "";
-        public string path => name;
-        public bool isLoaded => SceneManager.loaded.Contains(handle) || handle == SceneManager.DontDestroyHandle;
-        public bool IsValid() => isLoaded;
-        public int rootCount => GetRootGameObjects().Length;
-        public GameObject[] GetRootGameObjects() { int h = handle; return EngineHost.AllGameObjects(true).Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray(); }
         public bool Equals(Scene other) => handle == other.handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => handle;
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
     }
 
     public static class SceneManager
@@ -56,30 +46,7 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, Scene> activeSceneChanged;
 
         public static void RegisterScene(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
-
-        public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => scenes.Count == 0 ? 0 : scenes.Keys.Max() + 1;
         public static Scene GetActiveScene() => new Scene(ActiveHandle);
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            var old = GetActiveScene();
-            ActiveHandle = scene.buildIndex;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(buildIndex);
-        public static Scene GetSceneByName(string name) => new Scene(IndexOf(name));
-        public static Scene GetSceneAt(int index) => new Scene(loaded.ElementAt(index));
-
-        static int IndexOf(string name)
-        {
-            foreach (var kv in scenes) if (kv.Value.name == name || kv.Value.name.EndsWith("/" + name)) return kv.Key;
-            throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been registered.");
-        }
-
-        public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(IndexOf(sceneName), mode);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
@@ -87,26 +54,11 @@ namespace UnityEngine.SceneManagement
             if (Engine.inStep) Enqueue(sceneBuildIndex, mode).immediate = true;
             else Load(sceneBuildIndex, mode);
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(IndexOf(sceneName), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(IndexOf(sceneName), mode);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
             if (!scenes.ContainsKey(sceneBuildIndex)) { Debug.LogError("Scene with build index " + sceneBuildIndex + " has not been registered."); return null; }
             return Enqueue(sceneBuildIndex, mode);
-        }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
-        {
-            var op = new AsyncOperation();
-            op.perform = () =>
-            {
-                foreach (var g in new Scene(sceneBuildIndex).GetRootGameObjects()) Engine.DestroyNow(g);
-                loaded.Remove(sceneBuildIndex);
-                sceneUnloaded?.Invoke(new Scene(sceneBuildIndex));
-            };
-            op.requestFrame = Engine.frame;
-            pending.Add(op);
-            return op;
         }
 
         static AsyncOperation Enqueue(int index, LoadSceneMode mode)

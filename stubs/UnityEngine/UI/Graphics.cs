@@ -17,7 +17,6 @@ namespace UnityEngine.UI
         public virtual Material defaultMaterial => s_DefaultUI ??= new Material((Shader)null) { name = "Default UI Material" };
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
         public RectTransform rectTransform => transform as RectTransform;
-        public Canvas canvas => GetComponentInParent<Canvas>();
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -74,7 +73,6 @@ namespace UnityEngine.UI
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
     }
 

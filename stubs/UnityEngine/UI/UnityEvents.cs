@@ -7,8 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     // Listeners stand in for the inspector-wired ones too, so Instantiate's copy keeps them (a method of an object inside the copied tree is remapped to the copy's).
     [Serializable]
@@ -19,7 +17,6 @@ namespace UnityEngine.Events
         List<Delegate> Calls => calls ??= new List<Delegate>();
         protected void Add(Delegate call) { if (call != null) Calls.Add(call); }
         protected void Remove(Delegate call) => Calls.RemoveAll(c => c.Equals(call));
-        public void RemoveAllListeners() => Calls.Clear();
 
         // A listener whose target is a destroyed Unity object is skipped, as in Unity.
         protected IEnumerable<T> Live<T>() where T : Delegate
@@ -33,7 +30,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (var c in Live<UnityAction>()) c(); }
     }
 
@@ -49,23 +45,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
         public void Invoke(T0 arg0, T1 arg1) { foreach (var c in Live<UnityAction<T0, T1>>()) c(arg0, arg1); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var c in Live<UnityAction<T0, T1, T2>>()) c(arg0, arg1, arg2); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (var c in Live<UnityAction<T0, T1, T2, T3>>()) c(arg0, arg1, arg2, arg3); }
     }
 }
