@@ -152,7 +152,8 @@ namespace Start
         static UnityAction Open(GameObject panel) => () =>
         {
             panel.SetActive(true);
-            if (panel.TryGetComponent(out Canvas canvas)) canvas.enabled = true;
+            Canvas canvas = panel.GetComponent<Canvas>();
+            if (canvas != null) canvas.enabled = true;
         };
 
         // A set-selection button of the lore panel, hidden until the character has sets.

@@ -97,6 +97,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
         public Component GetComponentInParent(Type type, bool includeInactive) => Parents(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+        public T[] GetComponentsInParent<T>(bool includeInactive) => Parents(includeInactive).SelectMany(g => g.GetComponents(typeof(T))).Cast<T>().ToArray();
 
         IEnumerable<GameObject> Children(bool includeInactive)
         {
