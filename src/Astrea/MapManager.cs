@@ -192,6 +192,9 @@ namespace Astrea
             {
                 if (rows[i])
                 {
+                    // Destroy takes the row at the end of the frame: hidden now, its nodes are
+                    // not among the map's buttons that the gamepad driver lists.
+                    rows[i].SetActive(false);
                     Destroy(rows[i]);
                 }
             }

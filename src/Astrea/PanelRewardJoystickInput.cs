@@ -114,6 +114,7 @@ namespace Astrea
             if (rewardButton)
             {
                 DisableShopRewardJoystickInput();
+                rewardButton.OnPointerDown(null);
                 rewardButton.OnConfirmRewardButtonPressed();
             }
             else if (zoomableInstance.GetComponent<Button>() != null)

@@ -438,8 +438,8 @@ namespace Start
             BattleVictoryPanel panel = root.AddComponent<BattleVictoryPanel>();
             SceneParts.Label("Victory", root.transform, "Battle_Victory");
             Transform holders = SceneParts.Rect("Rewards", root.transform);
-            Button collect = SceneParts.MakeButton("CollectRewards", root.transform, "Battle_CollectRewards", State<EndOfBattleState>("EndOfBattleState").CollectAllRewardsButtonPressed);
-            Button next = SceneParts.MakeButton("Continue", root.transform, "Battle_Continue", panel.ContinueButtonPressed);
+            MouseOverButtons collect = SceneParts.Zoomable<MouseOverButtons>("CollectRewards", root.transform, "Battle_CollectRewards", State<EndOfBattleState>("EndOfBattleState").CollectAllRewardsButtonPressed);
+            MouseOverButtons next = SceneParts.Zoomable<MouseOverButtons>("Continue", root.transform, "Battle_Continue", panel.ContinueButtonPressed);
             RectTransform transition = SceneParts.Rect("TransitionToGate", root.transform, false);
             transition.gameObject.AddComponent<CanvasGroup>();
             GameObject holder = EngineHost.CreatePrefab("RewardHolder");

@@ -59,6 +59,12 @@ namespace Start
             // A sentinel taken from a reward (or from the debug tools) joins the run's sentinels.
             SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(pool.gameObject, "Events/OnRuntimeCompanionRewardChosen")
                 .AddListener(SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions").AddCompanion);
+            // The keyboard or gamepad drivers of the victory panel and the reward panels.
+            Transform joystickInputs = SceneKit.Make("RewardsJoystickInput").transform;
+            SceneKit.Make<BattleVictoryJoystickInput>("BattleVictoryJoystickInput", joystickInputs);
+            SceneKit.Make<DiceRewardJoystickInput>("DiceRewardJoystickInput", joystickInputs);
+            SceneKit.Make<BlessingRewardJoystickInput>("BlessingRewardJoystickInput", joystickInputs);
+            SceneKit.Make<CompanionRewardJoystickInput>("SentinelRewardJoystickInput", joystickInputs);
         }
 
         // ---- The dice reward: pick one die into the pool, or skip. ----
@@ -72,6 +78,7 @@ namespace Start
             for (int i = 0; i < Cards; i++)
             {
                 Button card = SceneParts.MakeButton("DiceReward" + (i + 1), cards, null);
+                RewardCard(card, i);
                 DicePreview preview = DiceCards.FillCard(SceneParts.Rect("Die", card.transform).gameObject, false);
                 instances[i] = card.Add<DiceRewardInstance>()
                     .Set("outlineImage", SceneKit.Make<Image>("Outline", card.transform))
@@ -108,6 +115,7 @@ namespace Start
             for (int i = 0; i < Cards; i++)
             {
                 Button card = SceneParts.MakeButton("BlessingReward" + (i + 1), cards, null);
+                RewardCard(card, i);
                 instances[i] = SceneParts.BlessingRewardCard(card.gameObject, "Events/OnOmenRewardChosen");
                 card.onClick.AddListener(instances[i].OnConfirmRewardButtonPressed);
             }
@@ -139,6 +147,7 @@ namespace Start
             for (int i = 0; i < Cards; i++)
             {
                 Button card = SceneParts.MakeButton("SentinelReward" + (i + 1), cards, null);
+                RewardCard(card, i);
                 instances[i] = card.Add<CompanionRewardInstance>()
                     .Set("companionRewardInstanceType", CompanionRewardInstanceType.REWARD)
                     .Set("dicePreview", DiceCards.FillCard(SceneParts.Rect("Die", card.transform).gameObject, false))
@@ -181,9 +190,17 @@ namespace Start
 
         // ---- Pieces ----
 
+        // A card's zoom, which the keyboard or gamepad driver moves over, in a row left to right.
+        static void RewardCard(Button card, int index)
+        {
+            DiceCards.Zoomable<RewardZoomableInstance>(card.gameObject);
+            card.transform.localPosition = new Vector3(index * 100f, 0f, 0f);
+        }
+
         static SkipRewardButton SkipButton(Transform parent)
         {
-            Button button = SceneParts.MakeButton("SkipReward", parent, "Reward_Skip");
+            Button button = SceneParts.Zoomable<MouseOverButtons>("SkipReward", parent, "Reward_Skip").GetComponent<Button>();
+            button.transform.localPosition = new Vector3(0f, -100f, 0f);
             SkipRewardButton skip = button.Add<SkipRewardButton>()
                 .Set("button", button)
                 .Set("OnSkipRewardButtonPressed", SceneKit.Asset<VoidEvent>("Events/OnSkipRewardButtonPressed"));

@@ -57,6 +57,24 @@ namespace Game.Tests
             Assert.DoesNotContain(die, ReferenceSingleton<PlayerDiceManager>.Instance.GetAllDicesFromHand());
             Assert.Same(gameStateManager.ChooseActionState, gameStateManager.CurrentState);
             Assert.True(Commands.Find("EndTurn").GetComponent<UnityEngine.UI.Button>().interactable);
+
+            // Issue 28: the battle won with keys (Return on each purifying die and its target, or on
+            // End Turn, else the cursor moves right), Return alone collects its rewards (the victory
+            // panel's Collect, then the first die offered); on the map that comes back, Return enters a node.
+            InputManager inputManager = ReferenceSingleton<InputManager>.Instance;
+            for (int i = 0; i < 300 && gameStateManager.CurrentState != gameStateManager.EndOfBattleState; i++)
+            {
+                bool choosing = gameStateManager.CurrentState == gameStateManager.ChooseActionState;
+                ZoomableInstance current = choosing ? inputManager.CurrentZoomableInstance : null;
+                TestGame.Type(!choosing || current.name == "EndTurn" || (current as DiceInstance)?.ActionFace.BattleAction is PurifyAction ? "key Return" : "key RightArrow");
+            }
+            PlayerDiceInventoryData pool = Resources.Load<PlayerDiceInventoryData>("Player/DicePool");
+            int dice = pool.GetDicesAmount();
+            TestGame.Type("key Return", "key Return");
+            Assert.Equal(dice + 1, pool.GetDicesAmount());
+            Assert.Same(gameStateManager.MapState, gameStateManager.CurrentState);
+            TestGame.Type("key Return");
+            Assert.NotSame(gameStateManager.MapState, gameStateManager.CurrentState);
         }
     }
 }
