@@ -198,8 +198,8 @@ namespace Start
             GameObject root = EngineHost.CreatePrefab("CorruptedChestBattleHandler");
             root.AddComponent<RectTransform>();
             CorruptedChestBattleHandler handler = root.AddComponent<CorruptedChestBattleHandler>();
-            Button open = SceneParts.MakeButton("OpenChest", root.transform, "CorruptedChest_Open", handler.OpenChestButtonPressed);
-            Button leave = SceneParts.MakeButton("Leave", root.transform, "CorruptedChest_Leave", handler.LeaveButtonPressed);
+            Button open = SceneParts.Zoomable<ZoomableInstance>("OpenChest", root.transform, "CorruptedChest_Open", handler.OpenChestButtonPressed).GetComponent<Button>();
+            Button leave = SceneParts.Zoomable<ZoomableInstance>("Leave", root.transform, "CorruptedChest_Leave", handler.LeaveButtonPressed).GetComponent<Button>();
             EventButton[] eventButtons = new[] { open, leave }.Select(b => b.Add<EventButton>().Set("button", b).Set("buttonText", b.GetComponent<TextMeshProUGUI>())).ToArray();
             GameObject chest = ChestPropPrefab();
             Object.FindObjectOfType<PoolHandler>(true).AddPool(chest);
