@@ -33,6 +33,14 @@ namespace Astrea
             return shopPanel.ShuffleShopItemInstance && shopPanel.ShuffleShopItemInstance.IsShopItemInstanceActive;
         }
 
+        /// <summary>
+        /// A panel opened over the shop (a reward's dice pool) has the input until it closes.
+        /// </summary>
+        protected override bool DetailButtonInput()
+        {
+            return inputManager.OpenedUICloseItAction != null || base.DetailButtonInput();
+        }
+
         protected override int GetSkipOrLeaveButtonIndex()
         {
             return zoomableInstances.IndexOf(shopPanel.LeaveButtonZoomableInstance);
@@ -51,6 +59,10 @@ namespace Astrea
             RewardButton rewardButton = zoomableInstance.GetComponentInChildren<RewardButton>();
             if (rewardButton)
             {
+                // Select is the card's press and Buy; a sold card takes no press, nor a second Buy.
+                ShopItemInstance shopItemInstance = rewardButton.GetComponent<ShopItemInstance>();
+                if (shopItemInstance && !shopItemInstance.IsShopItemInstanceActive) return;
+                rewardButton.OnPointerDown(null);
                 rewardButton.OnConfirmRewardButtonPressed();
             }
             else if (zoomableInstance.GetComponent<Button>() != null)
