@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using GalreNia.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,7 +8,9 @@ namespace Astrea
 {
     /// <summary>
     /// Panel opened by the sentinel preview button of the HUD: one card for each sentinel the
-    /// player owns, shown on its sentinel side. The back button (or escape) closes it.
+    /// player owns, shown on its sentinel side. The back button (or escape) closes it. Opened for a
+    /// choice (a sentinel bought with both slots taken, a starting effect or a max upgrade to
+    /// give), the card pressed is the sentinel chosen and there is no back button.
     /// </summary>
     public class CompanionPreviewPanel : MonoBehaviour
     {
@@ -18,8 +22,15 @@ namespace Astrea
         [SerializeField] private CompanionRewardInstance[] companionRewardInstances;
         [SerializeField] private Button backButton;
 
+        [Header("Events")]
+        [SerializeField] private VoidEvent OnSentinelStartingEffectAdded;
+
         private readonly List<CompanionRewardInstance> shownCompanionRewardInstances = new List<CompanionRewardInstance>();
         private bool isOpened;
+        private CompanionPreviewType companionPreviewType;
+        private Action afterCompanionChosenAction;
+        private StartingEffect startingEffect;
+        private int replacedCompanionIndex = -1;
 
         /// <summary>
         /// The cards in use, one per sentinel owned, in the owned order.
@@ -33,10 +44,82 @@ namespace Astrea
             backButton.onClick.AddListener(OnHideCompanionPreviewPanel);
         }
 
+        public void OnShowCompanionPreviewPanel()
+        {
+            ShowCompanionPreviewPanel(CompanionPreviewType.PREVIEW, null);
+        }
+
+        /// <summary>
+        /// The sentinel shop with both slots taken: the sentinel pressed is the one the bought
+        /// sentinel replaces, then the purchase goes on.
+        /// </summary>
+        public void OnSetBuyingSentinel(Action buyingSentinelAction)
+        {
+            ShowCompanionPreviewPanel(CompanionPreviewType.CHANGESENTINEL, buyingSentinelAction);
+        }
+
+        public void OnChooseSentinelToAddStartingEffect(StartingEffect startingEffect)
+        {
+            this.startingEffect = startingEffect;
+            ShowCompanionPreviewPanel(CompanionPreviewType.ADDSTARTINGEFFECT, OnSentinelStartingEffectAdded.Raise);
+        }
+
+        public void OnChooseSentinelToMaxUpgrade(Action afterMaxUpgradeAction)
+        {
+            ShowCompanionPreviewPanel(CompanionPreviewType.MAXUPGRADE, afterMaxUpgradeAction);
+        }
+
+        /// <summary>
+        /// A sentinel bought in the shop takes the place of the sentinel chosen, else it joins.
+        /// </summary>
+        public void OnSentinelShopCompanionBought(RuntimeCompanion runtimeCompanion)
+        {
+            if (replacedCompanionIndex < 0)
+            {
+                currentCompanions.AddCompanion(runtimeCompanion);
+            }
+            else
+            {
+                currentCompanions.InsertCompanion(runtimeCompanion, replacedCompanionIndex);
+            }
+            replacedCompanionIndex = -1;
+        }
+
+        /// <summary>
+        /// In a choice, the pressed card's sentinel gets it; the panel closes and the chooser's
+        /// callback goes on.
+        /// </summary>
+        public void OnCompanionRewardInstancePressed(CompanionRewardInstance companionRewardInstance)
+        {
+            if (!isOpened || companionPreviewType == CompanionPreviewType.PREVIEW)
+            {
+                return;
+            }
+
+            RuntimeCompanion runtimeCompanion = companionRewardInstance.RuntimeCompanion;
+            switch (companionPreviewType)
+            {
+                case CompanionPreviewType.CHANGESENTINEL:
+                    replacedCompanionIndex = currentCompanions.GetCompanionIndex(runtimeCompanion);
+                    break;
+                case CompanionPreviewType.ADDSTARTINGEFFECT:
+                    runtimeCompanion.AddStartingEffect(startingEffect);
+                    break;
+                case CompanionPreviewType.MAXUPGRADE:
+                    runtimeCompanion.SetCompanionLevel(companionRewardInstance.GetMaxLevel());
+                    runtimeCompanion.UpdateStartingEffectsCompanionUpgraded(runtimeCompanion.CompanionLevel);
+                    break;
+            }
+
+            Action action = afterCompanionChosenAction;
+            OnHideCompanionPreviewPanel();
+            action?.Invoke();
+        }
+
         /// <summary>
         /// Cards beyond the sentinels owned are hidden; with no sentinel the panel stays closed.
         /// </summary>
-        public void OnShowCompanionPreviewPanel()
+        private void ShowCompanionPreviewPanel(CompanionPreviewType companionPreviewType, Action afterCompanionChosenAction)
         {
             List<RuntimeCompanion> runtimeCompanions = currentCompanions.RuntimeCompanions;
             if (isOpened || runtimeCompanions.Count == 0)
@@ -44,6 +127,10 @@ namespace Astrea
                 return;
             }
 
+            this.companionPreviewType = companionPreviewType;
+            this.afterCompanionChosenAction = afterCompanionChosenAction;
+            gameObject.SetActive(true);
+            backButton.gameObject.SetActive(companionPreviewType == CompanionPreviewType.PREVIEW);
             shownCompanionRewardInstances.Clear();
 
             for (int i = 0; i < companionRewardInstances.Length; i++)
@@ -55,7 +142,7 @@ namespace Astrea
                 if (used)
                 {
                     companionRewardInstance.StoreDice3DSpawned();
-                    companionRewardInstance.InitializeCompanionReward(runtimeCompanions[i], false, false, CompendiumItemState.Discovered, CompanionPreviewType.PREVIEW);
+                    companionRewardInstance.InitializeCompanionReward(runtimeCompanions[i], false, false, CompendiumItemState.Discovered, companionPreviewType);
                     companionRewardInstance.ToggleDiceAndCompanion(false, CompendiumItemState.Discovered);
                     shownCompanionRewardInstances.Add(companionRewardInstance);
                 }
@@ -64,7 +151,7 @@ namespace Astrea
             isOpened = true;
             fadeCanvasGroup.Fade(true);
 
-            ReferenceSingleton<InputManager>.Instance.InitializeAllDicePanelJoystickInput(this, true);
+            ReferenceSingleton<InputManager>.Instance.InitializeAllDicePanelJoystickInput(this, companionPreviewType == CompanionPreviewType.PREVIEW, companionPreviewType != CompanionPreviewType.PREVIEW);
         }
 
         public void OnHideCompanionPreviewPanel()
@@ -80,7 +167,8 @@ namespace Astrea
             }
 
             isOpened = false;
-            fadeCanvasGroup.Fade(false);
+            afterCompanionChosenAction = null;
+            fadeCanvasGroup.Fade(false, () => gameObject.SetActive(false));
         }
 
         public void OnEscapePress()

@@ -28,7 +28,9 @@ namespace Astrea
             if (currentCompanions.RuntimeCompanions.Count == 1)
             {
                 currentCompanions.RuntimeCompanions[0].AddStartingEffect(startingEffectCopy);
-                OnSentinelStartingEffectAdded.Raise();
+                // Raised a frame later: the event action fades the events panel out right after
+                // this, and the listeners bring it back.
+                InvokeAlternatives.InvokeAfterFrame(ReferenceSingleton<GalreNia.CoroutineHandler>.Instance, OnSentinelStartingEffectAdded.Raise);
             }
             else if (currentCompanions.RuntimeCompanions.Count > 1)
             {

@@ -267,15 +267,46 @@ namespace Start
             UpperHUDJoystickInput upperHUD = SceneKit.Make<UpperHUDJoystickInput>("UpperHUDJoystickInput", hud)
                 .Set("onToggleUpperHUDJoystickGlyphEvent", SceneKit.Asset<BoolEvent>("Events/OnToggleUpperHUDJoystickGlyph"));
             SceneParts.OnBool(upperHUD.gameObject, "Events/OnToggleMap", upperHUD.OnToggleMap);
-            // The sentinels' button of the upper HUD (the sentinels' preview panel it opens is not
-            // built here).
-            SceneParts.Zoomable<MouseOverButtons>("SentinelsButton", hud, null)
+            // The sentinels' button of the upper HUD opens the sentinels' preview panel.
+            SceneParts.Zoomable<MouseOverButtons>("SentinelsButton", hud, null, CompanionPreviewPanel().OnShowCompanionPreviewPanel)
                 .Add<AssignZoomableInstance>().Set("zoomableInstanceReference", SceneKit.Asset<ZoomableInstanceReference>("Variables/CompanionPreviewButtonZoomableInstanceReference"));
 
             Virtues(hud);
             Hearts(hud);
             Blessings(hud);
             ChooseDiceSlots(hud);
+        }
+
+        // The sentinels' preview panel, shown while open: a card per sentinel owned, and Back. It
+        // also opens for a choice, a card pressed being the sentinel chosen: the one a sentinel
+        // bought with both slots taken replaces, or the one the Tinkering Lab's starting effect or
+        // max upgrade goes to. Its listeners stay on the holder while the panel is put away.
+        static CompanionPreviewPanel CompanionPreviewPanel()
+        {
+            RectTransform holder = SceneParts.Rect("SentinelsPreview");
+            RectTransform root = SceneParts.Rect("CompanionPreviewPanel", holder, false);
+            root.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            CompanionPreviewPanel panel = root.gameObject.AddComponent<CompanionPreviewPanel>();
+            CompanionRewardInstance[] cards = new CompanionRewardInstance[2];
+            for (int i = 0; i < cards.Length; i++)
+            {
+                ZoomableInstance card = SceneParts.Zoomable<ZoomableInstance>("SentinelPreview" + (i + 1), root, null);
+                CompanionRewardInstance instance = cards[i] = card.Add<CompanionRewardInstance>()
+                    .Set("companionRewardInstanceType", CompanionRewardInstanceType.PREVIEW)
+                    .Set("dicePreview", DiceCards.FillCard(SceneParts.Rect("Die", card.transform).gameObject, false))
+                    .Set("companionNameText", SceneKit.Make<TextMeshProUGUI>("Name", card.transform))
+                    .Set("companionLevelText", SceneKit.Make<TextMeshProUGUI>("Level", card.transform))
+                    .Set("gameObjectsToHideWhenBought", new GameObject[0]);
+                card.GetComponent<Button>().onClick.AddListener(() => panel.OnCompanionRewardInstancePressed(instance));
+            }
+            panel.Set("fadeCanvasGroup", root.gameObject.AddComponent<FadeCanvasGroup>())
+                .Set("companionRewardInstances", cards)
+                .Set("backButton", SceneParts.Zoomable<ZoomableInstance>("SentinelsPreviewBack", root, "DicePool_Back").GetComponent<Button>());
+            SceneParts.Listen<ActionListener, UnityActionEvent>(holder.gameObject, "Events/OnSetBuyingSentinel").AddListener(panel.OnSetBuyingSentinel);
+            SceneParts.Listen<StartingEffectListener, UnityStartingEffectEvent>(holder.gameObject, "Events/OnChooseSentinelToAddStartingEffect").AddListener(panel.OnChooseSentinelToAddStartingEffect);
+            SceneParts.Listen<ActionListener, UnityActionEvent>(holder.gameObject, "Events/OnChooseSentinelToMaxUpgrade").AddListener(panel.OnChooseSentinelToMaxUpgrade);
+            SceneKit.Make<CompanionPreviewPanelJoystickInput>("CompanionPreviewPanelJoystickInput", holder);
+            return panel;
         }
 
         // The prompt of an input action on a button: the bound key's or gamepad button's glyph

@@ -96,6 +96,7 @@ namespace Start
 
             // The scene's events the panel answers while it is shown.
             SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnAfterRewardFadeInCanvasAndUpdateEventsPanel").AddListener(panel.AfterRewardFadeIn);
+            SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnSentinelStartingEffectAdded").AddListener(panel.AfterRewardFadeIn);
             SceneParts.Listen<VoidListener, UnityVoidEvent>(root, "Events/OnEnteredMap").AddListener(panel.StoreOnEnteredMap);
             SceneParts.Listen<BoolActionListener, UnityBoolActionEvent>(root, "Events/OnFadeEventsPanelWithAction").AddListener(panel.OnFadeEventsPanelWithAction);
             SceneParts.Listen<BoolActionListener, UnityBoolActionEvent>(root, "Events/OnFadeEventsPanelWithActionIgnoreDisableRewardsAnimation").AddListener(panel.OnFadeEventsPanelWithAction);

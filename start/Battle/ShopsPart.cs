@@ -409,13 +409,12 @@ namespace Start
                 .Set("shuffleButtonTransform", shuffle.shopItemInstance.transform)
                 .Set("shuffleShopItemInstance", shuffle.shopItemInstance);
 
-            // A bought sentinel joins the player's (the last one is replaced when both slots are
-            // taken) and the sentinels beside the player are spawned again from the run's list; an
-            // upgraded one is shown again at its new price.
+            // A bought sentinel joins the player's (in place of the one chosen in the sentinels'
+            // preview panel when both slots are taken) and the sentinels beside the player are
+            // spawned again from the run's list; an upgraded one is shown again at its new price.
             CurrentCompanions currentCompanions = SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions");
-            SceneParts.Listen<ActionListener, UnityActionEvent>(panel.gameObject, "Events/OnSetBuyingSentinel").AddListener(panel.BuySentinel);
             UnityRuntimeCompanionEvent bought = SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionBought");
-            bought.AddListener(currentCompanions.AddCompanion);
+            bought.AddListener(Object.FindObjectOfType<CompanionPreviewPanel>(true).OnSentinelShopCompanionBought);
             bought.AddListener(currentCompanions.StoreSentinels);
             bought.AddListener(Object.FindObjectOfType<CompanionPanel>(true).SpawnSentinels);
             SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionUpgraded").AddListener(panel.CompanionUpgraded);
@@ -730,7 +729,6 @@ namespace Start
         static void SpawnSentinels(this CompanionPanel panel, RuntimeCompanion _) => panel.OnInitializeCompanions();
 
         // The buying of a sentinel when both slots are taken goes on at once.
-        static void BuySentinel(this SentinelShopPanel panel, Action buy) => buy();
 
         // A pool card picked: the confirm canvas its panel took from the pool shows its die.
         static void ChooseDie(this DicePreview card) => ((GameObject)SceneKit.Get(card.GetComponentInParent<DicePoolPanel>(), "confirmCanvas")).GetComponent<ConfirmDiceCanvas>().OnDiceChosen(card.ShownDie());

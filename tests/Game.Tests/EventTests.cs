@@ -87,5 +87,20 @@ namespace Game.Tests
             TestGame.Type("click Leave", "wait 3");
             Assert.Same(GameStateManager.Instance.MapState, GameStateManager.Instance.CurrentState);
         }
+
+        // Tinkering Lab: its starting effect goes to the sentinel picked in the sentinels' preview
+        // panel (the second here), then the events panel comes back with the leave choice.
+        [Fact]
+        public void TinkeringLabAddsItsStartingEffectToTheSentinelPicked()
+        {
+            TestGame.StartRun();
+            SceneKit.Asset<MapHandler>("Map/MapHandler").SetEventDebug(SceneKit.Asset<CustomEventSetup>("MapEvents/TinkeringLabButtonCustomEventSetup"));
+            TestGame.Type("click Node_0_0", "click TinkeringLab_StartingEffect", "click SentinelPreview2", "wait 3");
+            CurrentCompanions sentinels = SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions");
+            Assert.Empty(sentinels.RuntimeCompanions[0].StartingEffectsAdded);
+            Assert.Equal("ThornEffect", sentinels.RuntimeCompanions[1].StartingEffectsAdded.Single().Effect.name);
+            EventsPanel panel = Object.FindObjectOfType<EventsPanel>();
+            Assert.Equal("Leave", panel.EventButtons.Single(b => b.gameObject.activeSelf).GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        }
     }
 }

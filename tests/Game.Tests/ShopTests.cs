@@ -57,11 +57,29 @@ namespace Game.Tests
         {
             PlayerData playerData = AtTheShop("SentinelShopReward", 0);
             while (Commands.Find("DialogueInput") != null) TestGame.Type("click DialogueInput");
-            TestGame.Type("click NewSentinel1", "click Buy", "click NewSentinel1");
+            TestGame.Type("click NewSentinel1", "click Buy", "click SentinelPreview2", "click NewSentinel1");
             Assert.Null(Commands.Find("Buy"));
             Assert.Equal(125, playerData.CurrentGold);
             CurrentCompanions sentinels = Resources.Load<CurrentCompanions>("Player/CurrentCompanions");
             Assert.Equal(sentinels.RuntimeCompanions, sentinels.ActiveCompanions.Select(s => s.GetComponent<CompanionInitializer>().RuntimeCompanion));
+        }
+
+        // Issue 30: with both sentinel slots taken, Buy asks in the sentinels' preview panel which
+        // sentinel goes; the price is paid once the first is picked, and it is the one replaced.
+        [Fact]
+        public void WithBothSlotsTakenTheSentinelPickedIsTheOneReplaced()
+        {
+            PlayerData playerData = AtTheShop("SentinelShopReward", 0);
+            while (Commands.Find("DialogueInput") != null) TestGame.Type("click DialogueInput");
+            CurrentCompanions sentinels = Resources.Load<CurrentCompanions>("Player/CurrentCompanions");
+            RuntimeCompanion kept = sentinels.RuntimeCompanions[1];
+            TestGame.Type("click NewSentinel1", "click Buy");
+            Assert.Equal(150, playerData.CurrentGold);
+
+            TestGame.Type("click SentinelPreview1");
+            Assert.Equal(125, playerData.CurrentGold);
+            Assert.Same(Commands.Find("NewSentinel1").GetComponent<CompanionRewardInstance>().RuntimeCompanion, sentinels.RuntimeCompanions[0]);
+            Assert.Same(kept, sentinels.RuntimeCompanions[1]);
         }
 
         // A new run's forge of the third area (the run moved on as after each area's boss), pressed
