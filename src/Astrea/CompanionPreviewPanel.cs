@@ -173,7 +173,7 @@ namespace Astrea
 
         public void OnEscapePress()
         {
-            if (ReferenceSingleton<InputManager>.Instance.IsJoystickBeingUsed)
+            if (ReferenceSingleton<InputManager>.Instance.IsJoystickBeingUsed || companionPreviewType != CompanionPreviewType.PREVIEW)
             {
                 return;
             }

@@ -6,7 +6,6 @@
 // canvases of the destroy and duplicate items, the sentinel shop's first-visit tutorial and the
 // shops' joystick drivers. The prefabs are set on the data assets that name them, as their fields
 // would hold in the editor.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Astrea;
@@ -727,8 +726,6 @@ namespace Start
         static void UpgradedPrice(this SentinelUpgradeShopItemInstance item, RuntimeCompanion _) => item.CompanionUpgradedUpdateValue();
         static void StoreSentinels(this CurrentCompanions sentinels, RuntimeCompanion _) => sentinels.StoreAllCompanions();
         static void SpawnSentinels(this CompanionPanel panel, RuntimeCompanion _) => panel.OnInitializeCompanions();
-
-        // The buying of a sentinel when both slots are taken goes on at once.
 
         // A pool card picked: the confirm canvas its panel took from the pool shows its die.
         static void ChooseDie(this DicePreview card) => ((GameObject)SceneKit.Get(card.GetComponentInParent<DicePoolPanel>(), "confirmCanvas")).GetComponent<ConfirmDiceCanvas>().OnDiceChosen(card.ShownDie());
