@@ -34,9 +34,6 @@ namespace Astrea
         private int currentLevelXP;
         private int nextLevelXP;
 
-        public int Level => level;
-        public int CurrentLevelXP => currentLevelXP;
-
         public void Initialize(int level, int currentLevelXP, int nextLevelXP)
         {
             this.level = level;

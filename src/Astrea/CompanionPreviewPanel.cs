@@ -32,13 +32,6 @@ namespace Astrea
         private StartingEffect startingEffect;
         private int replacedCompanionIndex = -1;
 
-        /// <summary>
-        /// The cards in use, one per sentinel owned, in the owned order.
-        /// </summary>
-        public List<CompanionRewardInstance> ShownCompanionRewardInstances => shownCompanionRewardInstances;
-        public Button BackButton => backButton;
-        public bool IsOpened => isOpened;
-
         private void Awake()
         {
             backButton.onClick.AddListener(OnHideCompanionPreviewPanel);

@@ -51,8 +51,6 @@ namespace Astrea
 
         public CompanionInitializer CompanionInitializer => companionInitializer;
         public RuntimeCompanion RuntimeCompanion => runtimeCompanion;
-        public CompanionRewardInstanceType CompanionRewardInstanceType => companionRewardInstanceType;
-        public CompanionPreviewType CompanionPreviewType => companionPreviewType;
         public bool SentinelPicked => sentinelPicked;
         public bool SentinelOnMaxLevel => sentinelOnMaxLevel;
         public bool ShowingCompanion => showingCompanion;

@@ -24,9 +24,6 @@ namespace Astrea
 
         private bool closing;
 
-        public CompanionRewardInstance[] CompanionRewardInstances => companionRewardInstances;
-        public SkipRewardButton SkipRewardButton => skipRewardButton;
-
         public void OnRuntimeCompanionRewardsGenerated(List<RuntimeCompanion> runtimeCompanions)
         {
             closing = false;

@@ -18,8 +18,6 @@ namespace Astrea
         [SerializeField] private StartingEffectEvent OnChooseSentinelToAddStartingEffect;
         [SerializeField] private VoidEvent OnSentinelStartingEffectAdded;
 
-        public StartingEffect StartingEffect => startingEffect;
-
         public override void GetReward()
         {
             // Each grant gets its own copy, so later amount changes never touch the asset.

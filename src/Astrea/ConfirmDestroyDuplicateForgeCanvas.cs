@@ -14,8 +14,6 @@ namespace Astrea
 
         protected InputManager inputManager => ReferenceSingleton<InputManager>.Instance;
 
-        public FadeCanvasGroup FadeCanvasGroup => fadeCanvasGroup;
-
         public void Initialize()
         {
             fadeCanvasGroup.Fade(false, null, 0f);

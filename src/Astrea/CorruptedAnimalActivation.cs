@@ -23,8 +23,6 @@ namespace Astrea
 
         private CorruptedAnimalData corruptedAnimalData;
 
-        public CorruptedAnimalData CorruptedAnimalData => corruptedAnimalData;
-
         public void InitializeCorruptedAnimalData(CorruptedAnimalData corruptedAnimalData)
         {
             this.corruptedAnimalData = corruptedAnimalData;

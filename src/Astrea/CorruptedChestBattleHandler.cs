@@ -32,8 +32,6 @@ namespace Astrea
 
         private ChestRewardProp chestRewardProp;
 
-        public EventButton[] EventButtons => eventButtons;
-
         private void Start()
         {
             for (int i = 0; i < eventButtons.Length; i++)

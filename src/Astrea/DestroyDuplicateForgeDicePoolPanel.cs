@@ -22,9 +22,6 @@ namespace Astrea
         /// </summary>
         protected bool isAnyOtherPanelOpened;
 
-        public bool CanUseBackButton => canUseBackButton;
-        public bool IsAnyOtherPanelOpened => isAnyOtherPanelOpened;
-
         public override void OnShowPoolCanvas(PlayerDiceInventoryData playerDiceInventoryData)
         {
             canUseBackButton = true;

@@ -91,8 +91,6 @@ namespace Astrea
             [SerializeField] private bool enableCustomDialogue;
             [SerializeField] private CustomDialogue customDialogue;
 
-            public string DialogueID => dialogueID;
-
             public string GetDialogue()
             {
                 if (enableCustomDialogue)

@@ -26,7 +26,6 @@ namespace Astrea
         private bool closing;
 
         public DiceRewardInstance[] DiceRewardInstances => diceRewardInstances;
-        public SkipRewardButton SkipRewardButton => skipRewardButton;
 
         public void OnDiceRewardsGenerated(List<Dice> diceRewards)
         {

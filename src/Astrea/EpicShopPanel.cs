@@ -25,9 +25,6 @@ namespace Astrea
 
         private readonly List<Dice> justShuffledEpicDice = new List<Dice>();
 
-        public DiceRewardInstance[] EpicDiceRewardInstances => epicDiceRewardInstances;
-        public OmenRewardInstance[] OmenRewardInstances => omenRewardInstances;
-
         public override void Initialize(GenericShop genericShop)
         {
             // A repeat visit keeps the stock; only input and the fade are redone.

@@ -25,11 +25,7 @@ namespace Astrea
         private int buttonIndex;
 
         public EventsPanel EventsPanel => eventsPanel;
-        public ShrineProp ShrineProp => shrineProp;
-        public EventButtonData EventButtonData => eventButtonData;
-        public Reward Reward => reward;
         public int ButtonIndex => buttonIndex;
-        public Button Button => button;
         public bool IsInteractable => button.interactable;
 
         public void Initialize(EventsPanel eventsPanel, int buttonIndex, EventButtonData eventButtonData)

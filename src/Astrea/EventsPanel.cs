@@ -27,8 +27,6 @@ namespace Astrea
         private ButtonCustomEventSetup currentButtonCustomEventSetup;
 
         public EventButton[] EventButtons => eventButtons;
-        public ButtonCustomEventSetup CurrentButtonCustomEventSetup => currentButtonCustomEventSetup;
-        public EventSpritesSkeleton EventSpritesSkeleton => eventSpritesSkeleton;
 
         /// <summary>
         /// Shows an event with its own choices.

@@ -77,17 +77,6 @@ namespace Astrea
             currentZoomableInstance = null;
         }
 
-        /// <summary>
-        /// Takes the frame away from whatever item it is on.
-        /// </summary>
-        public void FadeHighlight()
-        {
-            if (currentZoomableInstance)
-            {
-                FadeHighlight(currentZoomableInstance);
-            }
-        }
-
         private IEnumerator DelayHighlightRoutine(ZoomableInstance zoomableInstance)
         {
             yield return new WaitForSecondsRealtime(zoomableInstance.DelayHighlight);

@@ -26,8 +26,6 @@ namespace Astrea
         private readonly List<List<GameObject>> nodeViews = new List<List<GameObject>>();
         private bool mapOpened;
 
-        public bool MapOpened => mapOpened;
-
         /// <summary>
         /// Raised when the map opens or closes (BoolEvent OnToggleMap).
         /// </summary>

@@ -54,13 +54,5 @@ namespace Astrea
                 mods[i].Initialize(this, isFirstTime);
             }
         }
-
-        /// <summary>
-        /// Listener of a mod's on/off toggle; the change applies from the next start.
-        /// </summary>
-        public void SetModEnabled(string modId, bool modEnabled)
-        {
-            modLoader.SetModDisabled(modId, !modEnabled);
-        }
     }
 }

@@ -28,20 +28,5 @@ namespace Astrea
         {
             return new List<string>(disabledModIds);
         }
-
-        public void SetModDisabled(string modId, bool disabled)
-        {
-            if (disabled && !disabledModIds.Contains(modId))
-            {
-                disabledModIds.Add(modId);
-            }
-            else if (!disabled)
-            {
-                disabledModIds.Remove(modId);
-            }
-
-            PlayerPrefs.SetString(disabledModsKey, string.Join(separator.ToString(), disabledModIds));
-            PlayerPrefs.Save();
-        }
     }
 }

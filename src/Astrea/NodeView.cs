@@ -18,8 +18,6 @@ namespace Astrea
         private NodeViewData data;
         private int rowIndex;
 
-        public int RowIndex => rowIndex;
-
         public void SetData(NodeViewData data)
         {
             this.data = data;

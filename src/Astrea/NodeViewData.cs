@@ -21,8 +21,6 @@ namespace Astrea
 
         public Sprite Icon => icon;
         public CorruptedAnimalData BossData => bossData;
-        public NodeEnum NodeEnum => nodeEnum;
-        public string MatchName => matchName;
 
         public string ButtonName
         {

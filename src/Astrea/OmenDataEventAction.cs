@@ -11,7 +11,5 @@ namespace Astrea
         [Header("Omen Data Event Action")]
         [SerializeField] protected OmenData omenData;
         [SerializeField] protected BoolActionEvent OnFadeEventsPanelWithAction;
-
-        public OmenData OmenData => omenData;
     }
 }

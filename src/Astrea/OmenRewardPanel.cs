@@ -26,7 +26,6 @@ namespace Astrea
         private bool closing;
 
         public OmenRewardInstance[] OmenRewardInstances => omenRewardInstances;
-        public GameObject SkipButton => skipButton;
 
         public void OnOmenRewardsGenerated(List<OmenData> omenDatas)
         {

@@ -19,9 +19,6 @@ namespace Astrea
 
         private bool victory;
 
-        public bool Victory => victory;
-        public GameObject ContinueButton => continueButton;
-
         public void Initialize(bool victory)
         {
             this.victory = victory;

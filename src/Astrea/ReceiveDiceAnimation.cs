@@ -32,9 +32,6 @@ namespace Astrea
         private PlayerDiceInventoryData playerDiceInventoryData;
         private int amount;
 
-        public Dice Dice => dice;
-        public int Amount => amount;
-
         public void Initialize(BagEnum bagEnum, Dice dice, PlayerDiceInventoryData playerDiceInventoryData, int amount, bool diceReward, CompendiumItemState compendiumItemState)
         {
             this.bagEnum = bagEnum;

@@ -20,8 +20,6 @@ namespace Astrea
 
         protected bool selected;
 
-        public bool Selected => selected;
-
         /// <summary>
         /// Selects this card and clears every other selected card, hidden ones too (a card of the
         /// sentinel shop's other view would otherwise be bought again by the next confirm).

@@ -13,8 +13,6 @@ namespace Astrea
         [SerializeField] private string scoreXPItemNameID;
         [SerializeField] private int scoreXP;
 
-        public int ScoreXP => scoreXP;
-
         public string GetLocalizedName()
         {
             return ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString(scoreXPItemNameID);

@@ -11,8 +11,6 @@ namespace Astrea
     {
         [SerializeField] private List<ScoreXPItemData> scoreXPItemDatas = new List<ScoreXPItemData>();
 
-        public List<ScoreXPItemData> ScoreXPItemDatas => scoreXPItemDatas;
-
         public ScoreXPItemData GetScoreXPItemData(string scoreXPItemDataName)
         {
             for (int i = 0; i < scoreXPItemDatas.Count; i++)

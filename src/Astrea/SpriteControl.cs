@@ -45,7 +45,6 @@ namespace Astrea
         #region Getters
         public Transform SkeletonTransform => skeletonTransform;
         public Transform AnimationSkeletonTransform => animationSkeleton.transform;
-        public AnimationData AnimationData => animationData;
         #endregion
 
         /// <summary>

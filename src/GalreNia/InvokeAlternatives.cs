@@ -16,11 +16,6 @@ namespace GalreNia
             return global::InvokeAlternatives.Invoke(host, delay, action);
         }
 
-        public static Coroutine InvokeRealtime(MonoBehaviour host, float delay, UnityAction action)
-        {
-            return global::InvokeAlternatives.InvokeRealtime(host, delay, action);
-        }
-
         public static Coroutine InvokeAfterFrame(MonoBehaviour host, UnityAction action)
         {
             return global::InvokeAlternatives.InvokeAfterFrame(host, action);
