@@ -51,6 +51,8 @@ namespace Start
             SceneParts.MakeButton("SentinelsTab", root, "Sentinels",
                 dice.OtherTabPressed, blessings.OtherTabPressed, Show(tabs[2]), sentinels.SentinelsTabPressed);
 
+            SceneParts.OnVoid(panel, "Events/OnLanguageChanged", blessings.OnLanguageChanged, sentinels.OnLanguageChanged);
+
             // The menu item and the Back button tell the dice tab the compendium opened or closed.
             menuItem.GetComponent<Button>().onClick.AddListener(dice.OnCompendiumButtonPressed);
             root.Find("Back").GetComponent<Button>().onClick.AddListener(dice.OnCompendiumBackButtonPressed);

@@ -53,7 +53,10 @@ namespace Start
             SceneKit.Make<SFXHandler>("SFXHandler");
             SceneKit.Make<GalreNia.VFXHandler>("VFXHandler");
             SceneKit.Make<CursorHandler>("CursorHandler");
-            SceneKit.Make<GameplayHandler>("GameplayHandler");
+            // The gameplay settings changed in the pause menu's settings apply at once.
+            GameplayHandler gameplay = SceneKit.Make<GameplayHandler>("GameplayHandler");
+            SceneParts.OnInt(gameplay.gameObject, "Events/OnBattleSpeedChanged", gameplay.OnBattleSpeedChanged);
+            SceneParts.OnBool(gameplay.gameObject, "Events/OnDisableRewardAnimationsToggle", gameplay.OnDisableRewardAnimationsToggle);
 
             // The dice table: where dice are spawned, lined up and discarded to.
             Transform table = SceneKit.Make("DiceTable").transform;
@@ -305,6 +308,7 @@ namespace Start
             SceneParts.Listen<ActionListener, UnityActionEvent>(holder.gameObject, "Events/OnSetBuyingSentinel").AddListener(panel.OnSetBuyingSentinel);
             SceneParts.Listen<StartingEffectListener, UnityStartingEffectEvent>(holder.gameObject, "Events/OnChooseSentinelToAddStartingEffect").AddListener(panel.OnChooseSentinelToAddStartingEffect);
             SceneParts.Listen<ActionListener, UnityActionEvent>(holder.gameObject, "Events/OnChooseSentinelToMaxUpgrade").AddListener(panel.OnChooseSentinelToMaxUpgrade);
+            SceneParts.OnVoid(holder.gameObject, "Events/OnEscapePress", panel.OnEscapePress);
             SceneKit.Make<CompanionPreviewPanelJoystickInput>("CompanionPreviewPanelJoystickInput", holder);
             return panel;
         }
