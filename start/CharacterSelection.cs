@@ -12,7 +12,7 @@ namespace Start
 {
     public static class CharacterSelection
     {
-        // Spacing of the slots, in the local units of the planets row.
+        // Spacing of the slots, in the local units of the planets grid.
         const float SlotSpacing = 200f;
 
         // Fills the selection that the main menu made: its slots under planets, the lore panel and
@@ -54,13 +54,18 @@ namespace Start
                 .Set("OnInitializeCharacterLorePanel", SceneKit.Asset<GalreNia.Events.VoidEvent>("Events/OnInitializeCharacterLorePanel"))
                 .Set("OnCharSelectFXSequencerPlay", SceneKit.Asset<GalreNia.Events.VoidEvent>("Events/OnCharSelectFXSequencerPlay"));
 
+            // The lore panel's opening animation, played by each slot's button.
+            DG.Tweening.DOTweenAnimation lorePanelOpening = lorePanel.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
+            lorePanelOpening.duration = 0.3f;
+            lorePanelOpening.onComplete.AddListener(mainMenu.OnOpeningLorePanelAnimationEnded);
+
             // A slot per playable character: the button of an unlocked one opens its lore panel,
             // a locked one shows why it is locked.
             List<CharacterAvatarSlot> slots = new List<CharacterAvatarSlot>();
             foreach (Character character in SceneKit.Asset<CharactersList>("Characters/CharactersList").charactersList)
             {
                 if (character.CharacterEnum) continue;
-                slots.Add(Slot(character, planets, slots.Count, lorePanel, mainMenu));
+                slots.Add(Slot(character, planets, slots.Count, lorePanel, lorePanelOpening));
             }
             screen.Set("characterAvatarSlots", slots.ToArray());
 
@@ -74,16 +79,18 @@ namespace Start
             ModSets.Build(characterSelection, mainMenu, setButtons[1]);
         }
 
-        static CharacterAvatarSlot Slot(Character character, Transform planets, int index, RectTransform lorePanel, MainMenuPlatformSpecific mainMenu)
+        // The slots fill a grid two wide, row by row, as MainMenuPlatformSpecific's joystick
+        // navigation expects (each edge column holds two slots).
+        static CharacterAvatarSlot Slot(Character character, Transform planets, int index, RectTransform lorePanel, DG.Tweening.DOTweenAnimation lorePanelOpening)
         {
             RectTransform slot = SceneParts.Rect(character.name + "Slot", planets);
-            slot.localPosition = new Vector3((index - 1) * SlotSpacing, 0f, 0f);
+            slot.localPosition = new Vector3(index % 2 * SlotSpacing, -(index / 2) * SlotSpacing, 0f);
 
             MouseOverButtons unlocked = SceneParts.Zoomable<MouseOverButtons>(character.name, slot, character.name + "_N");
             ChooseCharacterButton chooseCharacterButton = unlocked.Add<ChooseCharacterButton>();
             unlocked.GetComponent<Button>().onClick.AddListener(() => lorePanel.gameObject.SetActive(true));
             unlocked.GetComponent<Button>().onClick.AddListener(chooseCharacterButton.ChooseCharacterButtonPressed);
-            unlocked.GetComponent<Button>().onClick.AddListener(mainMenu.OnOpeningLorePanelAnimationEnded);
+            unlocked.GetComponent<Button>().onClick.AddListener(lorePanelOpening.DORestart);
 
             MouseOverButtons locked = SceneParts.Zoomable<MouseOverButtons>(character.name + "Locked", slot, character.name + "_N")
                 .Set("buttonDescriptionData", SceneKit.Asset<ButtonDescriptionData>("UI/" + character.name + "LockedButtonDescription"));

@@ -36,7 +36,10 @@ namespace Game.Tests
 
         // Issue 28: in the Keyboard or Joystick controls (set in the main menu's settings), Return
         // picks the die under the cursor and Return again casts it on the first enemy, which it
-        // purifies by the die's value; the turn can then be ended.
+        // purifies by the die's value; the turn can then be ended. Issue 38: the run is started
+        // with keys: a first Return takes the input back from the mouse (the click on Back), Return
+        // on New Game and on Moonie, RightArrow to the slot beside it and on into the lore panel's
+        // Play, Return on Play, then Return on the map's node.
         [Fact]
         public void InKeyboardOrJoystickControlsADieIsPlayedWithKeys()
         {
@@ -45,7 +48,7 @@ namespace Game.Tests
             TestGame.Type("click Yes", "click Skip");
             SceneParts.SaveSystem.SetPlayedTutorial();
             TestGame.Type("click Title", "click Settings", "click ControlsTab", "click ControlsDropdown", "click Item 1: Settings_ControlsKeyboardOrJoystick",
-                "click Apply", "click Back", "click NewGame", "click Moonie", "click Play", "click Node_0_0");
+                "click Apply", "click Back", "key Return", "key Return", "key Return", "key RightArrow", "key RightArrow", "key Return", "key Return");
 
             GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
             DiceInstance die = (DiceInstance)ReferenceSingleton<InputManager>.Instance.CurrentZoomableInstance;
