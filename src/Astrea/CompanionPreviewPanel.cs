@@ -57,8 +57,21 @@ namespace Astrea
             ShowCompanionPreviewPanel(CompanionPreviewType.ADDSTARTINGEFFECT, OnSentinelStartingEffectAdded.Raise);
         }
 
+        /// <summary>
+        /// The one sentinel below max level (the other at max, or the only one) gets it without
+        /// the panel.
+        /// </summary>
         public void OnChooseSentinelToMaxUpgrade(Action afterMaxUpgradeAction)
         {
+            GameObject otherCompanion = currentCompanions.IsOneCompanionAlreadyOnMaxLevelGetTheOtherCompanion();
+            if (otherCompanion)
+            {
+                RuntimeCompanion runtimeCompanion = otherCompanion.GetComponent<CompanionInitializer>().RuntimeCompanion;
+                runtimeCompanion.SetCompanionLevel(runtimeCompanion.CompanionData.GetCompanionLevels().Length - 1);
+                runtimeCompanion.UpdateStartingEffectsCompanionUpgraded(runtimeCompanion.CompanionLevel);
+                afterMaxUpgradeAction?.Invoke();
+                return;
+            }
             ShowCompanionPreviewPanel(CompanionPreviewType.MAXUPGRADE, afterMaxUpgradeAction);
         }
 

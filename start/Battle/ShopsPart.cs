@@ -410,16 +410,19 @@ namespace Start
 
             // A bought sentinel joins the player's (in place of the one chosen in the sentinels'
             // preview panel when both slots are taken) and the sentinels beside the player are
-            // spawned again from the run's list; an upgraded one is shown again at its new price.
+            // spawned again from the run's list, and the cards' prices are shown again for the gold
+            // left (the choice comes after Buy's refresh); an upgraded one is shown at its new price.
             CurrentCompanions currentCompanions = SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions");
             UnityRuntimeCompanionEvent bought = SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionBought");
             bought.AddListener(Object.FindObjectOfType<CompanionPreviewPanel>(true).OnSentinelShopCompanionBought);
             bought.AddListener(currentCompanions.StoreSentinels);
             bought.AddListener(Object.FindObjectOfType<CompanionPanel>(true).SpawnSentinels);
+            bought.AddListener(shuffle.shopItemInstance.UpdateCosts);
             SceneParts.Listen<RuntimeCompanionListener, UnityRuntimeCompanionEvent>(panel.gameObject, "Events/OnSentinelShopCompanionUpgraded").AddListener(panel.CompanionUpgraded);
             foreach (CompanionRewardInstance card in newSentinels.Concat(upgrades))
             {
                 SceneParts.Listen<BoolListener, UnityBoolEvent>(card.gameObject, "Events/OnShowSentinels").AddListener(card.ShowSentinel);
+                bought.AddListener(card.GetComponent<CompanionRewardButton>().SentinelChosen);
             }
             foreach (CompanionRewardInstance card in upgrades)
             {
@@ -726,6 +729,8 @@ namespace Start
         static void UpgradedPrice(this SentinelUpgradeShopItemInstance item, RuntimeCompanion _) => item.CompanionUpgradedUpdateValue();
         static void StoreSentinels(this CurrentCompanions sentinels, RuntimeCompanion _) => sentinels.StoreAllCompanions();
         static void SpawnSentinels(this CompanionPanel panel, RuntimeCompanion _) => panel.OnInitializeCompanions();
+        static void SentinelChosen(this CompanionRewardButton card, RuntimeCompanion _) => card.OnConfirmCompanionPreviewButtonPressed();
+        static void UpdateCosts(this ShopItemInstance item, RuntimeCompanion _) => item.OnUpdateCosts();
 
         // A pool card picked: the confirm canvas its panel took from the pool shows its die.
         static void ChooseDie(this DicePreview card) => ((GameObject)SceneKit.Get(card.GetComponentInParent<DicePoolPanel>(), "confirmCanvas")).GetComponent<ConfirmDiceCanvas>().OnDiceChosen(card.ShownDie());

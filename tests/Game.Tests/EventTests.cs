@@ -102,5 +102,21 @@ namespace Game.Tests
             EventsPanel panel = Object.FindObjectOfType<EventsPanel>();
             Assert.Equal("Leave", panel.EventButtons.Single(b => b.gameObject.activeSelf).GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
         }
+
+        // Tinkering Lab's max upgrade: with both sentinels below max level the one picked gets it;
+        // at the next visit the other, the only one left below, gets it with no chooser.
+        [Fact]
+        public void TinkeringLabMaxUpgradesTheOnlySentinelBelowMaxLevelWithoutAsking()
+        {
+            TestGame.StartRun();
+            SceneKit.Asset<MapHandler>("Map/MapHandler").SetEventDebug(SceneKit.Asset<CustomEventSetup>("MapEvents/TinkeringLabButtonCustomEventSetup"));
+            TestGame.Type("click Node_0_0", "click TinkeringLab_MaxUpgrade", "click SentinelPreview1", "wait 3", "click Leave", "wait 3");
+            CurrentCompanions sentinels = SceneKit.Asset<CurrentCompanions>("Player/CurrentCompanions");
+            Assert.Equal(new[] { 4, 0 }, sentinels.RuntimeCompanions.Select(s => s.CompanionLevel));
+
+            TestGame.Type("click Node_1_0", "click TinkeringLab_MaxUpgrade", "wait 3");
+            Assert.Null(Commands.Find("SentinelPreview1"));
+            Assert.Equal(new[] { 4, 4 }, sentinels.RuntimeCompanions.Select(s => s.CompanionLevel));
+        }
     }
 }
