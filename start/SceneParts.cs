@@ -183,7 +183,8 @@ namespace Start
         {
             SceneKit.Make<AssetsReference>("AssetsReference")
                 .Set("gameController", GameController)
-                .Set("playerData", SceneKit.Asset<PlayerData>("Player/PlayerData"));
+                .Set("playerData", SceneKit.Asset<PlayerData>("Player/PlayerData"))
+                .Set("diceReward", SceneKit.Asset<DiceReward>("Rewards/BattleDiceReward"));
             SceneKit.Make<CoroutineHandler>("CoroutineHandler");
             SceneKit.Make<EventSystem>("EventSystem").Add<RewiredStandaloneInputModule>();
 

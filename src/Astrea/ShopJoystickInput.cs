@@ -59,10 +59,12 @@ namespace Astrea
             RewardButton rewardButton = zoomableInstance.GetComponentInChildren<RewardButton>();
             if (rewardButton)
             {
-                // Select is the card's press and Buy; a sold card takes no press, nor a second Buy.
+                // Select is the card's press and Buy; a sold card takes no press, nor a second Buy,
+                // and a card above the gold only its press (the shopkeeper shows it no Buy).
                 ShopItemInstance shopItemInstance = rewardButton.GetComponent<ShopItemInstance>();
                 if (shopItemInstance && !shopItemInstance.IsShopItemInstanceActive) return;
                 rewardButton.OnPointerDown(null);
+                if (shopItemInstance && shopItemInstance.GetCost() > ReferenceSingleton<AssetsReference>.Instance.PlayerData.CurrentGold) return;
                 rewardButton.OnConfirmRewardButtonPressed();
             }
             else if (zoomableInstance.GetComponent<Button>() != null)

@@ -212,6 +212,8 @@ namespace Start
             }
             closes.Add(SceneKit.Asset<VoidEvent>("Events/OnCloseShopButtonPressed").Raise);
             ZoomableInstance leave = SceneParts.Zoomable<ZoomableInstance>("LeaveShop", root, "Shop_Leave", closes.ToArray());
+            // The cards sit in rows 100 apart, where the keys find them by their places; Leave below.
+            leave.transform.localPosition = new Vector3(0f, -300f, 0f);
 
             panel.Set("leaveButtonZoomableInstance", leave).Set("confirmButtonZoomableInstance", buy);
             SceneParts.Listen<VoidListener, UnityVoidEvent>(root.gameObject, "Events/OnShuffleRandomShopItems").AddListener(panel.Shuffle);
@@ -250,6 +252,7 @@ namespace Start
         static FixedShopItem FixedItem(string name, Transform parent, string key, string shopItem, bool oneUseOnly)
         {
             ZoomableInstance card = Zoomable<RewardZoomableInstance>(SceneParts.Rect(name, parent).gameObject);
+            card.transform.localPosition = new Vector3((parent.childCount - 1) * 100f, 0f, 0f);
             TextMeshProUGUI label = SceneParts.Label("Name", card.transform, key);
             return new FixedShopItem
             {
@@ -268,11 +271,14 @@ namespace Start
             for (int i = 0; i < faces.Length; i++)
             {
                 GameObject card = SceneParts.Rect("ForgeOffer" + (i + 1), offers).gameObject;
+                card.transform.localPosition = new Vector3(i * 100f, 0f, 0f);
                 faces[i] = Face<DiceFaceInstance2DForgeShop>(card);
+                Zoomable<RewardZoomableInstance>(card);
                 ItemCard(card, true, true, false, card.transform.Find("OneAction").gameObject, card.transform.Find("DoubleAction").gameObject);
             }
 
             Transform fixedItems = SceneParts.Rect("FixedItems", panel.transform);
+            fixedItems.localPosition = new Vector3(0f, -100f, 0f);
             FixedShopItem destroy = FixedItem("DestroyDie", fixedItems, "Shop_DestroyDie", "Shops/DestroyDiceShopItem", true);
             FixedShopItem duplicate = FixedItem("DuplicateDie", fixedItems, "Shop_DuplicateDie", "Shops/DuplicateDiceShopItem", true);
             FixedShopItem shuffle = FixedItem("Reroll", fixedItems, "Shop_Reroll", "Shops/ShuffleShopItem", false);
@@ -298,6 +304,7 @@ namespace Start
             for (int i = 0; i < dice.Length; i++)
             {
                 GameObject card = SceneParts.Rect("EpicDie" + (i + 1), diceHolder).gameObject;
+                card.transform.localPosition = new Vector3(i * 100f, 0f, 0f);
                 RewardZoomableInstance zoomable = Zoomable<RewardZoomableInstance>(card);
                 DicePreview preview = DieCard(SceneParts.Rect("Die", card.transform).gameObject, false);
                 GameObject clicker = SceneKit.Make("DiceClicker", card.transform);
@@ -314,10 +321,12 @@ namespace Start
             }
 
             Transform blessingsHolder = SceneParts.Rect("Blessings", panel.transform);
+            blessingsHolder.localPosition = new Vector3(0f, -100f, 0f);
             OmenRewardInstance[] blessings = new OmenRewardInstance[Blessings];
             for (int i = 0; i < blessings.Length; i++)
             {
                 GameObject card = SceneParts.Rect("Blessing" + (i + 1), blessingsHolder).gameObject;
+                card.transform.localPosition = new Vector3(i * 100f, 0f, 0f);
                 Zoomable<RewardZoomableInstance>(card);
                 ShopItemInstance item = Card(card.AddComponent<ShopItemInstance>(), false, true, false);
                 blessings[i] = SceneParts.BlessingRewardCard(card, "Events/OnOmenRewardChosenShop")
@@ -327,6 +336,7 @@ namespace Start
             }
 
             Transform fixedItems = SceneParts.Rect("FixedItems", panel.transform);
+            fixedItems.localPosition = new Vector3(0f, -200f, 0f);
             FixedShopItem shuffle = FixedItem("Reroll", fixedItems, "Shop_Reroll", "Shops/ShuffleShopItem", false);
             panel.Set("epicDiceRewardInstances", dice)
                 .Set("epicDiceShopItem", SceneKit.Asset<ShopItem>("Shops/EpicDiceShopItem"))
@@ -365,10 +375,12 @@ namespace Start
             }
 
             Transform fixedItems = SceneParts.Rect("FixedItems", panel.transform);
+            fixedItems.localPosition = new Vector3(0f, -100f, 0f);
             FixedShopItem shuffle = FixedItem("Reroll", fixedItems, "Shop_Reroll", "Shops/ShuffleShopItem", false);
 
             // Show the sentinels' dice or the sentinels, and switch between new sentinels and upgrades.
             MouseOverButtons showDice = Zoomable<MouseOverButtons>(SceneParts.Rect("ShowDice", panel.transform).gameObject);
+            showDice.transform.localPosition = new Vector3(100f, -100f, 0f);
             Button showDiceButton = showDice.Add<Button>();
             SwitchBetweenDiceCompanionButton diceOrSentinel = showDice.Add<SwitchBetweenDiceCompanionButton>()
                 .Set("showDiceID", "Shop_ShowDice")
@@ -379,6 +391,7 @@ namespace Start
                 .Set("mouseOverButtons", showDice)
                 .Set("OnShowSentinelsEvent", SceneKit.Asset<BoolEvent>("Events/OnShowSentinels"));
             MouseOverButtons switchUpgrade = Zoomable<MouseOverButtons>(SceneParts.Rect("Upgrades", panel.transform).gameObject);
+            switchUpgrade.transform.localPosition = new Vector3(200f, -100f, 0f);
             SwitchBetweenSentinelUpgradeAndNewSentinelButton upgradeOrNew = switchUpgrade.Add<SwitchBetweenSentinelUpgradeAndNewSentinelButton>()
                 .Set("newSentinelID", "Shop_NewSentinels")
                 .Set("sentinelUpgradeID", "Shop_SentinelUpgrades")
@@ -390,6 +403,8 @@ namespace Start
             switchUpgradeButton.onClick.AddListener(panel.OnSwitchBetweenSentinelUpgradeAndNewSentinelButtonPressed);
             switchUpgradeButton.onClick.AddListener(upgradeOrNew.Pressed);
             switchUpgradeButton.onClick.AddListener(shopkeeper.GetComponent<UnitDialogue>().OnSwitchBetweenSentinelUpgradeAndNewSentinelButtonPressed);
+            // The keys move over the cards of the view now shown.
+            switchUpgradeButton.onClick.AddListener(panel.KeysOnShownCards);
 
             // Saiph's lines of the first visit's tutorial.
             GameObject saiph = SceneParts.Speaker("Saiph", panel.transform);
@@ -434,6 +449,7 @@ namespace Start
         static CompanionRewardInstance SentinelCard<T>(string name, Transform parent, bool upgrade) where T : ShopItemInstance
         {
             GameObject card = SceneParts.Rect(name, parent).gameObject;
+            card.transform.localPosition = new Vector3((parent.childCount - 1) * 100f, 0f, 0f);
             RewardZoomableInstance zoomable = Zoomable<RewardZoomableInstance>(card);
             GameObject sentinel = SceneKit.Make("Sentinel", card.transform);
             DicePreview preview = DieCard(SceneParts.Rect("Die", card.transform).gameObject, false);
@@ -592,8 +608,8 @@ namespace Start
             ConfirmForgeDiceCanvas confirm = root.AddComponent<ConfirmForgeDiceCanvas>();
             RectTransform panel = SceneParts.Rect("ConfirmForgePanel", root.transform);
             GameObject newFace = SceneParts.Rect("NewFace", panel).gameObject;
-            SceneParts.MakeButton("ConfirmForge", panel, "Shop_ConfirmForge", confirm.ConfirmButton);
-            SceneParts.MakeButton("CancelForge", panel, "Shop_CancelForge", confirm.CancelButton);
+            SceneParts.Zoomable<MouseOverButtons>("ConfirmForge", panel, "Shop_ConfirmForge", confirm.ConfirmButton);
+            SceneParts.Zoomable<MouseOverButtons>("CancelForge", panel, "Shop_CancelForge", confirm.CancelButton);
             confirm.Set("fadeCanvasGroup", fade)
                 .Set("OnCancelForge", SceneKit.Asset<VoidEvent>("Events/OnCancelForge"))
                 .Set("OnDiceFaceToForgeConfirm", SceneKit.Asset<ListDiceEvent>("Events/OnDiceFaceToForgeConfirm"))
@@ -723,6 +739,7 @@ namespace Start
         static void Pressed(this SwitchBetweenSentinelUpgradeAndNewSentinelButton button) => button.SwitchBetweenDiceCompanionButtonPressed(false);
         static void ShowSentinel(this CompanionRewardInstance card, bool showSentinel) => card.ToggleDiceAndCompanion(showSentinel, CompendiumItemState.Discovered);
         static void CompanionUpgraded(this SentinelShopPanel panel, RuntimeCompanion _) => panel.OnCompanionUpgraded();
+        static void KeysOnShownCards(this SentinelShopPanel panel) => ReferenceSingleton<InputManager>.Instance.InitializeSentinelShopJoystickInput(panel);
         static void UpgradedPrice(this SentinelUpgradeShopItemInstance item, RuntimeCompanion _) => item.CompanionUpgradedUpdateValue();
         static void StoreSentinels(this CurrentCompanions sentinels, RuntimeCompanion _) => sentinels.StoreAllCompanions();
         static void SpawnSentinels(this CompanionPanel panel, RuntimeCompanion _) => panel.OnInitializeCompanions();

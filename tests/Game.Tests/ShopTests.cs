@@ -82,13 +82,28 @@ namespace Game.Tests
             Assert.Same(kept, sentinels.RuntimeCompanions[1]);
         }
 
+        // Issue 38: in the Keyboard or Joystick controls the arrows move over the forge's cards, four
+        // to the right is the offer of 100, and Return buys it and forges it (the first die's first
+        // face, confirmed) as a click does.
+        [Fact]
+        public void InKeyboardOrJoystickControlsAForgeOfferReachedWithTheArrowsIsBought()
+        {
+            PlayerData playerData = AtTheShop("ForgeShopReward", 2, keys: true);
+            TestGame.Type("key RightArrow", "key RightArrow", "key RightArrow", "key RightArrow", "key Return", "key Return", "key Return", "key Return");
+            Assert.Equal(50, playerData.CurrentGold);
+            PlayerDiceInventoryData pool = Resources.Load<PlayerDiceInventoryData>("Player/DicePool");
+            Assert.Single(pool.InventoryItems, item => item.dice.GetDiceFaces(false)[0].KeepChanges);
+        }
+
         // A new run's forge of the third area (the run moved on as after each area's boss), pressed
         // on the map with 150 gold to spend.
         static PlayerData AtTheForge() => AtTheShop("ForgeShopReward", 2);
 
-        static PlayerData AtTheShop(string shop, int areasOn)
+        static PlayerData AtTheShop(string shop, int areasOn, bool keys = false)
         {
             TestGame.StartRun();
+            // The Controls setting's Keyboard or Joystick.
+            if (keys) ReferenceSingleton<InputManager>.Instance.ChangeToKeyboardOrJoystick();
             MapHandler mapHandler = Resources.Load<MapHandler>("Map/MapHandler");
             for (int i = 0; i < areasOn; i++) mapHandler.ResetMapToNewArea();
             int level = mapHandler.Map.MapLevels.FindIndex(l => l.NodeDatas.Any(n => n.Reward == shop));
