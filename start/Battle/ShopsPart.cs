@@ -36,6 +36,9 @@ namespace Start
             SceneKit.Make<ForgeShopJoystickInput>("ForgeShopJoystickInput", joystickInputs);
             SceneKit.Make<EpicShopJoystickInput>("EpicShopJoystickInput", joystickInputs);
             SceneKit.Make<SentinelShopJoystickInput>("SentinelShopJoystickInput", joystickInputs);
+            // A shop left with a click turns its driver off, as Leave by key does before its click.
+            foreach (ShopJoystickInput driver in joystickInputs.GetComponentsInChildren<ShopJoystickInput>(true))
+                SceneParts.Listen<VoidListener, UnityVoidEvent>(driver.gameObject, "Events/OnCloseShopButtonPressed").AddListener(_ => { if (driver.enabled) driver.DisableShopRewardJoystickInput(); });
             SceneKit.Make<ShopRewardDicePreviewJoystickInput>("ShopRewardDicePreviewJoystickInput", joystickInputs);
             SceneKit.Make<ShopRewardCompanionPreviewJoystickInput>("ShopRewardCompanionPreviewJoystickInput", joystickInputs);
 

@@ -95,6 +95,20 @@ namespace Game.Tests
             Assert.Single(pool.InventoryItems, item => item.dice.GetDiceFaces(false)[0].KeepChanges);
         }
 
+        // Issue 43: in the Keyboard or Joystick controls, the sentinel shop left with a click on
+        // Leave turns its key driver off, as Leave by key does.
+        [Fact]
+        public void InKeyboardOrJoystickControlsAShopLeftWithAClickTurnsItsKeysOff()
+        {
+            AtTheShop("SentinelShopReward", 0, keys: true);
+            while (Commands.Find("DialogueInput") != null) TestGame.Type("click DialogueInput");
+            SentinelShopJoystickInput driver = ReferenceSingleton<InputManager>.Instance.SentinelShopJoystickInput;
+            Assert.True(driver.enabled);
+
+            TestGame.Type("click LeaveShop");
+            Assert.False(driver.enabled);
+        }
+
         // A new run's forge of the third area (the run moved on as after each area's boss), pressed
         // on the map with 150 gold to spend.
         static PlayerData AtTheForge() => AtTheShop("ForgeShopReward", 2);
