@@ -14,11 +14,7 @@ namespace Game.Tests
         [Fact]
         public void TheDailyRunSetUpAsOrionChangesThePoolWithinItsRanges()
         {
-            TestGame.Start();
-            TestGame.Type("click Yes", "click Skip");
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            Resources.Load<PlayerProgressionData>("Player/PlayerProgressionData").UnlockCharacter(Resources.Load<Character>("Characters/Orion"));
-            TestGame.Type("click Title", "click NewGame", "click Orion", "click Play");
+            TestGame.StartRun(character: "Orion");
 
             // Seeded, the draws repeat from run to run.
             UnityEngine.Random.InitState(1);

@@ -11,13 +11,8 @@ namespace Game.Tests
         [Fact]
         public void PlayStartsANewRunWithTheChosenCharactersDiceInThePool()
         {
-            TestGame.Start();
-            TestGame.Type("click Yes", "click Skip");
             // A profile past the tutorial, with a second character unlocked.
-            Resources.Load<SaveSystem>("Save/SaveSystem").SetPlayedTutorial();
-            Resources.Load<PlayerProgressionData>("Player/PlayerProgressionData").UnlockCharacter(Resources.Load<Character>("Characters/Cellarius"));
-
-            TestGame.Type("click Title", "click NewGame", "click Cellarius", "click Play");
+            TestGame.StartRun(character: "Cellarius");
 
             Assert.Equal(GameScenesUtils.BATTLE_SCENE, TestGame.SceneIndex);
             PlayerDiceInventoryData pool = Resources.Load<PlayerDiceInventoryData>("Player/DicePool");

@@ -29,14 +29,16 @@ namespace Game.Tests
         }
 
         // A first launch past the consent and the intro, the tutorial marked played, and New Game
-        // with Moonie: the run's map. A seed makes the run's rolls repeat; a save folder may be given.
-        public static string StartRun(int? seed = null, string dataPath = null)
+        // with the character (Moonie, else unlocked first): the run's map. A seed makes the run's
+        // rolls repeat; a save folder may be given.
+        public static string StartRun(int? seed = null, string dataPath = null, string character = "Moonie")
         {
             dataPath = Start(dataPath);
             if (seed != null) RandomUtilities.RNGSingleton = new System.Random(seed.Value);
             Type("click Yes", "click Skip");
             SceneParts.SaveSystem.SetPlayedTutorial();
-            Type("click Title", "click NewGame", "click Moonie", "click Play");
+            Resources.Load<PlayerProgressionData>("Player/PlayerProgressionData").UnlockCharacter(Resources.Load<Character>("Characters/" + character));
+            Type("click Title", "click NewGame", "click " + character, "click Play");
             return dataPath;
         }
 

@@ -72,11 +72,8 @@ namespace Game.Tests
         [Fact]
         public void SothisFirstBattleShowsItsTooltipThenPlaysOn()
         {
-            TestGame.Start();
-            TestGame.Type("click Yes", "click Skip");
-            SceneParts.SaveSystem.SetPlayedTutorial();
-            Resources.Load<PlayerProgressionData>("Player/PlayerProgressionData").UnlockCharacter(Resources.Load<Character>("Characters/Sothis"));
-            TestGame.Type("click Title", "click NewGame", "click Sothis", "click Play", "click Node_0_0");
+            TestGame.StartRun(character: "Sothis");
+            TestGame.Type("click Node_0_0");
 
             GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
             Assert.Same(gameStateManager.NoInteractionState, gameStateManager.CurrentState);
