@@ -11,11 +11,13 @@ namespace Game.Tests
         [Fact]
         public void ContinueAfterARestartResumesTheSavedRunInItsBattle()
         {
-            string dataPath = TestGame.StartRun();
+            string dataPath = TestGame.StartRun(character: "Orion");
             TestGame.Type("click Node_0_1");
             PlayerData playerData = Resources.Load<PlayerData>("Player/PlayerData");
             playerData.CurrentGold = 37;
             playerData.CurrentPlayerHearts = 2;
+            // Orion starts with no blessing: the run is handed one of his, as a reward would.
+            Resources.Load<PlayerCurrentOmens>("Player/PlayerCurrentOmens").RuntimeOmens.Add(new RuntimeOmenData(Resources.Load<OmenData>("Blessings/StarMapOmenData"), 0));
             Resources.Load<SaveSystem>("Save/SaveSystem").SaveDiceInventoryCompanionOmenPlayerRun();
             string map = MapNames();
             string pool = PoolNames();
@@ -33,7 +35,7 @@ namespace Game.Tests
             playerData = Resources.Load<PlayerData>("Player/PlayerData");
             Assert.Equal(37, playerData.CurrentGold);
             Assert.Equal(2, playerData.CurrentPlayerHearts);
-            Assert.Equal(2, Resources.Load<PlayerCurrentOmens>("Player/PlayerCurrentOmens").RuntimeOmens.Count);
+            Assert.Equal("StarMapOmenData", Resources.Load<PlayerCurrentOmens>("Player/PlayerCurrentOmens").RuntimeOmens.Single().OmenData.name);
         }
 
         // A sentinel bought in a shop (Beacon, of the shops' common tier) is still there after Continue.
