@@ -84,12 +84,12 @@ namespace Astrea.BattleActions
                     // rather than being scheduled here.
                     if (enableVFXDelay && !chooseDice)
                     {
+                        int index = i;
                         InvokeAlternatives.Invoke(CoroutineHandler.Instance, vfxDelay, () =>
                         {
-                            // The lambda captures the loop variable i. A for-loop variable is
-                            // shared across iterations, so a delayed call reads its final value,
-                            // diceList.Count, and not this die's index.
-                            SpawnVFXAndUpdateDiceInstance(goBackToDiceTray, i, diceInstance);
+                            // The lambda captures index, a copy made for this iteration, so a
+                            // delayed call reads this die's own index.
+                            SpawnVFXAndUpdateDiceInstance(goBackToDiceTray, index, diceInstance);
                         });
                     }
                     else
