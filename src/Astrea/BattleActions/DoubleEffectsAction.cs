@@ -60,8 +60,8 @@ namespace Astrea.BattleActions
 
                 for (int i = 0; i < actionDoubleEffects.Length; i++)
                 {
-                    // Every entry is checked, but the amount found is always added to the first
-                    // effect in the array, not to the effect that was checked.
+                    // Every entry is checked, and the amount found is added to the effect that
+                    // was checked.
                     int effectAmount = unitEffects.IsEffectActiveGetAmount(actionDoubleEffects[i], false);
 
                     if (effectAmount > 0)
@@ -73,9 +73,9 @@ namespace Astrea.BattleActions
                         // When gain VFX/SFX is disabled, the unit's own gain feedback plays only
                         // if the global VFX is off, so it never doubles up with the spawned VFX.
                         if (disableGainingEffectVFXAndSFX)
-                            unitEffects.AddEffect(actionDoubleEffects.First(), effectAmount, true, true, null, !vfxEnabled);
+                            unitEffects.AddEffect(actionDoubleEffects[i], effectAmount, true, true, null, !vfxEnabled);
                         else
-                            unitEffects.AddEffect(actionDoubleEffects.First(), effectAmount, true, true, null);
+                            unitEffects.AddEffect(actionDoubleEffects[i], effectAmount, true, true, null);
                         if(fortify)
                             unitEffects.AddEffect(fortifyEffect, fortifyAmount, true, true, null);
                         if(enableScreenShake)
@@ -120,9 +120,9 @@ namespace Astrea.BattleActions
                     SpawnVFX(GetVFXOwnerPosition(target), 4f);
                     yield return new WaitForSeconds(vfxDelay);
                     if (disableGainingEffectVFXAndSFX)
-                        unitEffects.AddEffect(actionDoubleEffects.First(), effectAmount, true, true, null, !vfxEnabled);
+                        unitEffects.AddEffect(actionDoubleEffects[i], effectAmount, true, true, null, !vfxEnabled);
                     else
-                        unitEffects.AddEffect(actionDoubleEffects.First(), effectAmount, true, true, null);
+                        unitEffects.AddEffect(actionDoubleEffects[i], effectAmount, true, true, null);
                     if (fortify)
                         unitEffects.AddEffect(fortifyEffect, fortifyAmount, true, true, null);
                     if(enableScreenShake)
