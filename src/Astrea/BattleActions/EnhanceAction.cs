@@ -35,6 +35,8 @@ namespace Astrea.BattleActions
         [ShowIf("enableEnhanceDelay")]
         [SerializeField] private float enhanceDelay;
 
+        private int amplifyInsightPendingCount;
+
         [Header("Achievement")]
         [SerializeField] private bool enablePrestidigitationAchievementData;
         [ShowIf("enablePrestidigitationAchievementData")]
@@ -256,11 +258,11 @@ namespace Astrea.BattleActions
                     {
                         if (enableEnhanceDelay && brightEnhancement == false)
                         {
-                            // The callback captures the loop variable i, so every delayed call
-                            // sees its value after the loop ends.
+                            // The callback captures a per-iteration copy of the loop index.
+                            int index = i;
                             InvokeAlternatives.Invoke(CoroutineHandler.Instance, enhanceDelay, () =>
                             {
-                                SpawnVFXAndUpdateDiceInstance(goBackToDiceTray, i, diceInstance, diceRefinedAmount, diceEnhancedList);
+                                SpawnVFXAndUpdateDiceInstance(goBackToDiceTray, index, diceInstance, diceRefinedAmount, diceEnhancedList);
                             });
                         }
                         else
@@ -320,7 +322,7 @@ namespace Astrea.BattleActions
                 {
                     // The amplifyInsight delayed path ends the action from its own callback in
                     // SpawnVFXAndUpdateDiceInstance.
-                    if (amplifyInsight && amplifyInsightVFXDelay > 0)
+                    if (amplifyInsight && amplifyInsightVFXDelay > 0 && amplifyInsightPendingCount > 0)
                     {
                         ReferenceSingleton<PlayerDiceManager>.Instance.UpdateDiceInHandPosition(null);
                     }
@@ -357,18 +359,21 @@ namespace Astrea.BattleActions
                     }
                     else if (amplifyInsight && amplifyInsightVFXDelay > 0)
                     {
+                        amplifyInsightPendingCount++;
                         SetDiceInstanceGoBackToOriginalPositionAnimation(goBackToDiceTray, i, diceInstance, () =>
                         {
                             GetVFX(4f).GetComponent<ParticleFollower>().Initialize(diceInstance);
                             InvokeAlternatives.Invoke(CoroutineHandler.Instance, amplifyInsightVFXDelay, () =>
                             {
-                                // Redraws every chosen die, and this callback runs once per die,
-                                // so each die's own delay ends the action again.
+                                // Redraws every chosen die; this callback runs once per die, and
+                                // only the last pending one ends the action.
                                 for (int i = 0; i < diceList.Count; i++)
                                 {
                                     diceList[i].UpdateDiceFace(true);
                                 }
-                                EndOfActionActivateEffectsOmensAndReset(false, diceRefinedAmount, diceEnhancedList);
+                                amplifyInsightPendingCount--;
+                                if (amplifyInsightPendingCount == 0)
+                                    EndOfActionActivateEffectsOmensAndReset(false, diceRefinedAmount, diceEnhancedList);
                             });
                         }, true);
                     }
