@@ -70,7 +70,9 @@ namespace Astrea.BattleActions
                 modifiedDiceScriptableObject.GetDiceFaces()[i].KeepChangesForBattle = true;
             }
 
+            modifiedDiceScriptableObject.RemoveAfterBattle = true;
             invokeAction.Spawn3DDice(modifiedDiceScriptableObject, amount, true);
+            ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject.GetComponent<PlayerEffects>().DecreaseEffect(playerEffectsList.AstriumEffect, decreaseAstriumAmount);
             CheckCancelAutoOnDiceCastedOnRuneCasted(source);
         }
 
@@ -98,8 +100,8 @@ namespace Astrea.BattleActions
                 modifiedDiceScriptableObjectDiceFace[i].NewSecondActionValue = modifiedDiceScriptableObject.GetDiceFaces()[i].SecondActionValue;
             }
 
-            // Only this path marks the copy for removal after battle and decreases astrium. The
-            // path without VFX does neither.
+            // This path, like the one without VFX, marks the copy for removal after battle and
+            // decreases astrium.
             modifiedDiceScriptableObject.RemoveAfterBattle = true;
             invokeAction.Spawn3DDice(modifiedDiceScriptableObject, amount, true);
             ReferenceSingleton<BattleHandler>.Instance.PlayerGameObject.GetComponent<PlayerEffects>().DecreaseEffect(playerEffectsList.AstriumEffect, decreaseAstriumAmount);
