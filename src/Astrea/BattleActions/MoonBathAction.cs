@@ -46,11 +46,16 @@ namespace Astrea.BattleActions {
         }
 
         /// <summary>
-        /// Expects at least one chosen die, since First() on an empty list throws.
+        /// Destroys every chosen die, then purifies; extra purifies apply if any chosen die is the paralyzed hex die.
         /// </summary>
         public override void CastAmount(int amount, GameObject source) {
             // Check if this instance to destroy is a paralyzed hex die
-            bool isParalyzedHexDie = diceList.First().Dice.DiceName == paralyzedHexDie.DiceName;
+            bool isParalyzedHexDie = false;
+            for (int i = 0; i < diceList.Count; i++) {
+                if (diceList[i].Dice.DiceName == paralyzedHexDie.DiceName) {
+                    isParalyzedHexDie = true;
+                }
+            }
 
             // Destroy all hex dice
             for (int i = 0; i < diceList.Count; i++) {
