@@ -226,7 +226,7 @@ namespace Astrea.BattleActions
             // multiplication after the other modifiers. With a multiplier of 2, amounts of 1 and 3
             // become 2 and 6. Because it is applied after the critical check, it works differently
             // here than in GetModifiedPurifyAmount.
-            int blazarDiskModifier = purifyOmensHandler.OnPlayerDealPurifyBlazarDiskModifier(1);
+            int blazarDiskModifier = battleHandler.IsSourcePlayer(source) ? purifyOmensHandler.OnPlayerDealPurifyBlazarDiskModifier(1) : 1;
 
             List<int> modifiedPurifyAmounts = new List<int>();
             for (int i = 0; i < purifyAmounts.Count; i++)
