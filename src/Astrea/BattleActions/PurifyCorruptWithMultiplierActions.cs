@@ -138,9 +138,9 @@ namespace Astrea.BattleActions
 
         public override void CastTarget(GameObject target, GameObject source)
         {
-            // CastTargetAmount recomputes PurifyAmount on its argument, so the already-computed
-            // amount becomes the multiplier unless the multiplier is fixed.
-            CastTargetAmount(target, PurifyAmount(0), source);
+            // CastTargetAmount computes PurifyAmount on its argument, so the raw multiplier of 0
+            // is passed, as in Cast.
+            CastTargetAmount(target, 0, source);
         }
 
         public override void AreaCastTargetAmount(List<GameObject> targets, int amount, GameObject source)
@@ -169,7 +169,7 @@ namespace Astrea.BattleActions
 
         public override void AreaCastTarget(List<GameObject> targets, GameObject source)
         {
-            AreaCastTargetAmount(targets, PurifyAmount(0), source);
+            AreaCastTargetAmount(targets, 0, source);
         }
 
         public override void Cast(GameObject source)
