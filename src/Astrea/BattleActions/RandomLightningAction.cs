@@ -195,11 +195,12 @@ namespace Astrea.BattleActions
                     purifyAction.CastTargetAmountXTime(target, purifyCorruptAmount, source);
                 }
 
-                // The early flag only delays effects here when VFX are off, because the VFX-on
-                // branch above already waited. In that case the SFX and VFX follow the purify.
+                // The early flag only delays effects here when VFX are off or when purifying,
+                // because the VFX-on corrupt branch above already waited. In that case the SFX
+                // and VFX follow the purify.
                 if (spawnVFXAndDelayBetweenPurifyCorruptEarly)
                 {
-                    if (!IsVFXEnabled())
+                    if (!IsVFXEnabled() || !corrupt)
                     {
                         PlaySFX();
                         SpawnVFX(GetVFXOwnerPosition(target), 3);
