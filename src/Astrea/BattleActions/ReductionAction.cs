@@ -74,14 +74,15 @@ namespace Astrea.BattleActions
             {
                 bool activate = false;
                 bool secondActionActivate = false;
+                int differenceBefore = corruptDifference;
 
                 DiceInstance diceInstance = this.diceList[i];     
                 
                 // Try to change battle action.
-                if (diceInstance.ActionFace.BattleAction is CorruptAction && diceInstance.ActionFace.ActionValue >= 0)
+                if (diceInstance.ActionFace.BattleAction is CorruptAction && diceInstance.ActionFace.ActionValue >= 0 && diceInstance.ActionFace.ModifiedActionValue >= this.finalValue)
                 {
                     // Uses the modified value, so removed modifiers count too, e.g. modified 7 and
-                    // finalValue 2 adds 5; a value below finalValue subtracts.
+                    // finalValue 2 adds 5; a value below finalValue is left as is.
                     corruptDifference += diceInstance.ActionFace.ModifiedActionValue - this.finalValue;
                     diceInstance.ActionFace.SetActionModifierLock(false);
                     diceInstance.ActionFace.ActionValue = this.finalValue;
@@ -89,7 +90,7 @@ namespace Astrea.BattleActions
                 }
                
                 // Try to change second battle action.
-                if (diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.SecondBattleAction is CorruptAction && diceInstance.ActionFace.ActionValue >= 0)
+                if (diceInstance.ActionFace.EnableSecondAction && diceInstance.ActionFace.SecondBattleAction is CorruptAction && diceInstance.ActionFace.ActionValue >= 0 && diceInstance.ActionFace.SecondModifiedActionValue >= this.finalValue)
                 {
                     corruptDifference += diceInstance.ActionFace.SecondModifiedActionValue - this.finalValue;
                     diceInstance.ActionFace.SetSecondActionModifierLock(false);
@@ -123,11 +124,10 @@ namespace Astrea.BattleActions
                     SetDiceInstanceGoBackToOriginalPositionAnimation(goBackToDiceTray, i, diceInstance);
                 }
 
-                // Per-die purification passes the running total, so earlier dice's differences are
-                // purified again at each later die.
+                // Per-die purification passes only this die's difference.
                 if (this.purificationToPickedDice)
                 {
-                    CheckPurification(corruptDifference, source, diceList[i].ActionOwner);
+                    CheckPurification(corruptDifference - differenceBefore, source, diceList[i].ActionOwner);
                 }
             }
 
@@ -150,7 +150,7 @@ namespace Astrea.BattleActions
 
         private void CheckPurification(int corruptDifference, GameObject source, GameObject target = null)
         {
-            // Zero or negative totals, when dice were already under finalValue, purify nothing.
+            // Zero totals, when dice were already at or under finalValue, purify nothing.
             if (corruptDifference > 0)
             {
                 this.targetToPurifyLogic.ActivateOmen(this.purifyAction, corruptDifference * this.purificationMultiplier, target, source);
