@@ -43,6 +43,14 @@ namespace Astrea.BattleActions
 
         public override void AreaCastTargetAmount(List<GameObject> targets, int amount, GameObject source)
         {
+            if (restorePreviousEffects)
+            {
+                foreach (GameObject target in targets)
+                {
+                    GetAliveCompanion(target).GetComponent<CompanionEffects>().SetNextTimeRepairedRestorePreviousEffects(true);
+                }
+            }
+
             AreaCastTarget(targets, source);
 
             // Delayed four frames so it runs after the repair's three-frame dice spawn. The amount
