@@ -240,7 +240,7 @@ namespace Astrea.BattleActions
         /// </summary>
         public void OnToggleActionButton(bool toggle)
         {
-            if (actionEnabled == toggle)
+            if (actionEnabled == toggle && movementCoroutine == null)
             {
                 return;
             }
