@@ -38,7 +38,10 @@ namespace Astrea.BattleActions
             }
 
             if (BattleHandler.Instance.CurrentCorruptedAnimals.IsAnyEnemyActive() == false)
+            {
+                ReturnToPoolLastPlayedDiceIfVoidSeek();
                 return false;
+            }
 
             return true;
         }
