@@ -41,9 +41,8 @@ namespace Astrea.BattleActions
 
         public override bool CheckConditionToBeCasted(bool playerHand, DiceOwnerEnum diceOwnerEnum)
         {
-            // The castability check always reads normal soul heat, even when isEvilSoulHeatBased
-            // is set, so soulHeat is still used here.
-            return soulHeat.SoulHeatCounter > 0;
+            // The castability check reads the soul heat counter this action is based on.
+            return GetAmount(1) > 0;
         }
 
         public int GetAmount(int amount)
