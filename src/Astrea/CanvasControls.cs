@@ -138,6 +138,7 @@ namespace Astrea
             controlMapperManager.Save();
             currentControlsIndex = cacheControlsIndex;
             saveSystem.SaveControls(currentControlsIndex);
+            ReferenceSingleton<CoroutineHandler>.Instance.Run(ChangeControlRoutine(currentControlsIndex));
         }
 
         public void ResetSettings()

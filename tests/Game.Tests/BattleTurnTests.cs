@@ -48,7 +48,10 @@ namespace Game.Tests
             TestGame.Type("click Yes", "click Skip");
             SceneParts.SaveSystem.SetPlayedTutorial();
             TestGame.Type("click Title", "click Settings", "click ControlsTab", "click ControlsDropdown", "click Item 1: Settings_ControlsKeyboardOrJoystick",
-                "click Apply", "click Back", "key Return", "key Return", "key Return", "key RightArrow", "key RightArrow", "key Return", "key Return");
+                "click Apply");
+            // The controls applied take over at once.
+            Assert.True(ReferenceSingleton<InputManager>.Instance.IsJoystickBeingUsed);
+            TestGame.Type("click Back", "key Return", "key Return", "key Return", "key RightArrow", "key RightArrow", "key Return", "key Return");
 
             GameStateManager gameStateManager = ReferenceSingleton<GameStateManager>.Instance;
             DiceInstance die = (DiceInstance)ReferenceSingleton<InputManager>.Instance.CurrentZoomableInstance;
