@@ -887,6 +887,7 @@ namespace Astrea
 
                 InitializeCharacterDropdown(false);
                 FilterRunStats();
+                InitializeDropDown(dateDropdown, runs.Select(a => a.playedDate).ToArray(), false);
                 LoadCurrentRun();
             }
         }
