@@ -138,15 +138,19 @@ namespace Astrea
                 oldPlanetCharSelectionScreen.GetComponent<RectTransform>().DOLocalRotate(new Vector3(0f, 0f, leavingRotation), planetMovementDuration, RotateMode.FastBeyond360).SetAs(tweenParams);
                 oldPlanetCharSelectionScreen.GetComponent<PlanetCharSelectionScreen>().PlanetPivotRectTransform.DOLocalRotate(new Vector3(0f, 0f, -leavingRotation), planetMovementDuration, RotateMode.Fast).SetAs(tweenParams);
                 
-                // The mist is taken whenever a planet exists. If a reselection happens before the
-                // delayed mist spawns, this still points at the previous mist.
+                // The mist is taken whenever a planet exists and the field is cleared, so a mist
+                // that has not spawned yet, or was already sent away, is skipped.
                 var oldPlanetMist = currentPlanetMist;
-                TweenParams tweenParams2 = new TweenParams().SetEase(planetLeavingTweenEase).OnComplete(() =>
+                currentPlanetMist = null;
+                if (oldPlanetMist != null)
                 {
-                    ReferenceSingleton<PoolHandler>.Instance.StoreObject(oldPlanetMist);
-                });
+                    TweenParams tweenParams2 = new TweenParams().SetEase(planetLeavingTweenEase).OnComplete(() =>
+                    {
+                        ReferenceSingleton<PoolHandler>.Instance.StoreObject(oldPlanetMist);
+                    });
 
-                oldPlanetMist.GetComponent<PlanetMist>().MistImage.DOFade(0f, mistFadeOutDuration).SetAs(tweenParams2);
+                    oldPlanetMist.GetComponent<PlanetMist>().MistImage.DOFade(0f, mistFadeOutDuration).SetAs(tweenParams2);
+                }
             }
         }
 
