@@ -90,6 +90,7 @@ namespace Astrea
 
         public void OnBackForgeDicePanelButtonPressed()
         {
+            canChoose = true;
             PoolHandler.Instance.StoreObject(gameObject);
         }
     }
