@@ -155,9 +155,18 @@ namespace Astrea
 
             DebugExtensions.DebugLogIfVerbose("EnemiesActivations: " + enemiesActivations.Count, verbose);
 
-            // If no enemies are active, the queue stays empty and this call would pop from an
-            // empty list.
-            ActivateNextEnemyActivation();
+            // If no enemies are active, the queue stays empty and the turn advances silently
+            // instead.
+            if (enemiesActivations.Count > 0)
+            {
+                ActivateNextEnemyActivation();
+            }
+            else
+            {
+                TurnManager.Instance.StartNextTurnWithNoActivations();
+                GameStateManager.Instance.TryEnterEndPlayerTurnStateIfNotEndOfBattleStateAlreadyCalled(false);
+                isInit = false;
+            }
 
             yield break;
         }
