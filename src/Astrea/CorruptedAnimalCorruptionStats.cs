@@ -110,8 +110,10 @@ namespace Astrea
                         var corruptionValueDiference = startingCorruptionValueInclusive.maxValue - startingCorruptionValueInclusive.minValue;
                         // The expression reduces to min + (index / (count - 1)) * (max - min).
                         // Example: 5 battles, index 2, range 10 to 30 gives 20. A single battle
-                        // makes the divisor zero, which gives NaN.
-                        startingCorruption = ((currentBattleIndex - battleIndexesCount) / battleIndexesCount + 1) * corruptionValueDiference + startingCorruptionValueInclusive.minValue;
+                        // makes the divisor zero, so the minimum is used.
+                        startingCorruption = battleIndexesCount > 0
+                            ? ((currentBattleIndex - battleIndexesCount) / battleIndexesCount + 1) * corruptionValueDiference + startingCorruptionValueInclusive.minValue
+                            : startingCorruptionValueInclusive.minValue;
                     }
                     else
                     {
@@ -128,7 +130,7 @@ namespace Astrea
                     startingCorruption += Mathf.CeilToInt(startingCorruption * difficultyLevelIncreaseCorruptionMaxPercentageValue);
                 }
 
-                if (ReferenceSingleton<RunModifiersManager>.Instance.IncreaseEnemiesMaxCorruptionRunModifierAmount > 0)
+                if (ReferenceSingleton<RunModifiersManager>.Instance.IncreaseEnemiesMaxCorruptionRunModifierAmount > 0 && startingCorruption != INFINITY_CORRUPTION_VALUE)
                 {
                     // Each increase is rounded up on its own. Example: 20 corruption with +10%
                     // becomes 22, and then +25% gives 22 + 6 = 28.
