@@ -213,7 +213,7 @@ namespace Astrea
 
 				for (int i = 0; i < DecayedCompanions.Count; i++)
 				{
-					CompanionInitializer companionInitializer = DecayedCompanions[i].GetComponentInChildren<CompanionInitializer>();
+					CompanionInitializer companionInitializer = DecayedCompanions[i].GetComponentInChildren<CompanionInitializer>(true);
 					ActiveCompanions[companionInitializer.PositioningIndex] = DecayedCompanions[i];
 					companionInitializer.EndOfBattleInitialize();
 				}
