@@ -118,7 +118,12 @@ namespace Astrea
             {
                 DiceInstance diceInstance = diceDiscardList[i];
 
-                UpdateDicePools(diceInstance, toDrawPool, endOfTurn);
+                bool leavesForBattle = !withoutExhaust && ReferenceSingleton<GameStateManager>.Instance.CurrentState != ReferenceSingleton<GameStateManager>.Instance.EndPlayerTurnState && diceInstance.ActionFace.BattleAction.OncePerBattle;
+
+                if (!leavesForBattle)
+                {
+                    UpdateDicePools(diceInstance, toDrawPool, endOfTurn);
+                }
                 
                 ReferenceSingleton<PlayerDiceManager>.Instance.RemoveDiceInstanceFromHand(diceInstance);
                 ReferenceSingleton<PlayerDiceManager>.Instance.PlayerDiceHolder.RemoveDiceRerolledFromRerolledDiceInstances(diceInstance);
@@ -127,7 +132,7 @@ namespace Astrea
                 // Once-per-battle dice leave play for the battle instead of being discarded,
                 // unless this is a no-exhaust discard or the end-of-turn state; they are stored
                 // with no animation and do not count toward Sea Requiem.
-                if (!withoutExhaust && ReferenceSingleton<GameStateManager>.Instance.CurrentState != ReferenceSingleton<GameStateManager>.Instance.EndPlayerTurnState && diceInstance.ActionFace.BattleAction.OncePerBattle)
+                if (leavesForBattle)
                 {
                     diceInstance.ActionFace.BattleAction.OncePerBattleDice.IncreaseDiceAmount(diceInstance.Dice, 1, false, true);
 
