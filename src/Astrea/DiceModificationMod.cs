@@ -80,7 +80,13 @@ namespace Astrea
                 var dice = allDicesList.GetDice(diceModification.DieName + "die");
                 if (dice != null)
                 {
-                    SetDiceFacesModded(dice, diceModification);
+                    try
+                    {
+                        SetDiceFacesModded(dice, diceModification);
+                    }
+                    catch
+                    {
+                    }
                 }
                 else
                 {
@@ -154,24 +160,25 @@ namespace Astrea
         void SetDiceFacesModded(Dice diceScriptable, DiceModification diceModification)
         {
             // There are always exactly 6 faces. A file with fewer than 6 DieFaces throws here.
-            diceScriptable.DiceFacesModded = new DiceFace[6];
-            for (int indexDiceFace = 0; indexDiceFace < diceScriptable.DiceFacesModded.Length; indexDiceFace++)
+            var diceFaces = new DiceFace[6];
+            for (int indexDiceFace = 0; indexDiceFace < diceFaces.Length; indexDiceFace++)
             {
                 var diceFace = diceModification.DieFaces[indexDiceFace];
                 // With one action name the face has one action. Otherwise only the first two
                 // entries are used, and ActionNumber needs at least as many entries.
                 if (diceFace.ActionName.Length == 1)
                 {
-                    diceScriptable.DiceFacesModded[indexDiceFace] =
+                    diceFaces[indexDiceFace] =
                         new DiceFace(diceFace.ActionName[0], GetActionValueParsed(diceFace.ActionNumber[0]), battleActionsList.GetBattleAction(diceFace.ActionName[0]));
                 }
                 else
                 {
-                    diceScriptable.DiceFacesModded[indexDiceFace] =
+                    diceFaces[indexDiceFace] =
                         new DiceFace(diceFace.ActionName[0], GetActionValueParsed(diceFace.ActionNumber[0]), battleActionsList.GetBattleAction(diceFace.ActionName[0]),
                             GetActionValueParsed(diceFace.ActionNumber[1]), battleActionsList.GetBattleAction(diceFace.ActionName[1]));
                 }
             }
+            diceScriptable.DiceFacesModded = diceFaces;
         }
 
         protected override void ModIsLoaded()
