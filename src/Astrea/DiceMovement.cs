@@ -216,11 +216,11 @@ namespace Astrea
 
         /// <summary>
         /// This coroutine is not stored, so StopAnimationCoroutine cannot cancel it. It starts from
-        /// the world rotation but writes localRotation.
+        /// and writes localRotation.
         /// </summary>
         public void RotateToNewDiceFace(float animationDuration, AnimationCurve animCurve)
         {
-            Quaternion diceModelHolderStartRotation = diceModelHolder.rotation;
+            Quaternion diceModelHolderStartRotation = diceModelHolder.localRotation;
             Quaternion diceModelHolderEndRotation = Quaternion.Euler(onHandDiceRotation);
 
             CoroutineHandler.Instance.StartCoroutine(CoroutineUtility.CurveRoutine(animationDuration, animCurve, (float t, float v) =>
