@@ -110,6 +110,7 @@ namespace Astrea
                 // because cards are reused across pages.
                 if(cardDetailInstance != null)
                     ReferenceSingleton<PoolHandler>.Instance.StoreObject(cardDetailInstance);
+                cardDetailInstance = null;
 
                 if (dice.DiceTier.EnableCardDetailPrefab)
                     cardDetailInstance = ReferenceSingleton<PoolHandler>.Instance.GetObject(dice.DiceTier.CardDetailPrefab.name, cardDetailHolder);
