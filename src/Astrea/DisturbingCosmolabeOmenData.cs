@@ -48,8 +48,8 @@ namespace Astrea
             
             
 
-            // If the enemy is defeated, alreadyActivated stays true for the rest of the omen's
-            // life.
+            // If the enemy is defeated, no reroll happens and alreadyActivated is cleared at
+            // once.
             if (!target.GetComponent<CorruptionStats>().IsDefeated())
             {
 
@@ -67,6 +67,10 @@ namespace Astrea
 
                 // Cleared only after a short delay, so a corruption during the reroll does not
                 // trigger it again.
+                alreadyActivated = false;
+            }
+            else
+            {
                 alreadyActivated = false;
             }
         }
