@@ -35,8 +35,7 @@ namespace Astrea
 
             this.effect = effect;
             this.effectAmount = effectAmount;
-            // Clamped before the callbacks below, but effect.Initialize still receives the
-            // unclamped parameter, not the stored value.
+            // Clamped before the callbacks below, so effect.Initialize receives the stored value.
             ClampEffectAmount();
             this.effectOwner = effectOwner;
             
@@ -48,7 +47,7 @@ namespace Astrea
             if (callEffectsCallbacks)
             {
                 effect.InitializeVFX(effectOwner, gainingEffectVFXAndSFX);
-                effect.Initialize(effectAmount, effectOwner, source);
+                effect.Initialize(this.effectAmount, effectOwner, source);
             }
             
             if (effect.HideEffectValue)
