@@ -347,7 +347,7 @@ namespace Astrea.GameStates
                     }
                     else
                     {
-                        diceDrawList = riskyTierDice.PickRandom(drawAmount).Duplicate();
+                        diceDrawList.AddRange(riskyTierDice.PickRandom(drawAmount).Duplicate());
                     }
                 }
                 else
@@ -379,10 +379,10 @@ namespace Astrea.GameStates
                 yield return reshuffleDiscardedDicesHandler.ReshuffleDices();
                 shufflingDice = false;
 
-                // tempDicePool still holds the old pool's leftovers, so its count is how many dice
+                // dicesLeftOnPlayerPool is the old pool's leftover count, so it is how many dice
                 // were already taken before the reshuffle. Example: draw 5 with 2 left means 3 are
                 // picked from the reshuffled pool.
-                int dicesMovedToNewPool = tempDicePool.Count;
+                int dicesMovedToNewPool = dicesLeftOnPlayerPool;
 
                 tempDicePool = playerDicePool.GetAllDices();
                 List<Dice> dicesToMove = tempDicePool.PickRandom(drawAmount - dicesMovedToNewPool);
@@ -470,7 +470,7 @@ namespace Astrea.GameStates
                 // position.
                 if (drawFromDiscardList.Count > 0)
                 {
-                    if (drawFromDiscardList[i])
+                    if (i < drawFromDiscardList.Count && drawFromDiscardList[i])
                     {
                         diceInstance.transform.position = dice3DDiscardSpawnPosition.value.position;
                     }
