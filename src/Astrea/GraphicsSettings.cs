@@ -47,7 +47,7 @@ namespace Astrea
                 /// </summary>
                 Resolution GetCurrentResolution()
                 {
-                        if (Screen.fullScreenMode == FullScreenMode.ExclusiveFullScreen || Screen.fullScreenMode == FullScreenMode.FullScreenWindow)
+                        if (Screen.fullScreenMode == FullScreenMode.ExclusiveFullScreen)
                         {
                                 return Screen.currentResolution;
                         }
@@ -336,6 +336,7 @@ namespace Astrea
                                         //loading from file? if so then dont overwrite it yet 
                                         if (Screen.fullScreenMode == FullScreenMode.FullScreenWindow)
                                         {
+                                                fullScreenMode = FullScreenMode.FullScreenWindow;
                                                 return;
                                         }
                                         fullScreenMode = FullScreenMode.FullScreenWindow;
