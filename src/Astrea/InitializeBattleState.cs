@@ -65,6 +65,15 @@ namespace Astrea
 
                     GameplayHandler.Instance.SetTimeScaleSpeedBasedOnBattleSpeed();
 
+                    if (mapHandler.BossBattle)
+                    {
+                        OnPlayBossBattleBGM.Raise();
+                    }
+                    else
+                    {
+                        OnPlayBattleBGM.Raise();
+                    }
+
                     yield return new WaitForSeconds(0.4f);
                 }
                 else
