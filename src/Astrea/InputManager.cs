@@ -424,6 +424,10 @@ namespace Astrea
         {
             ReInput.ControllerConnectedEvent -= OnControllerConnected;
             ReInput.ControllerDisconnectedEvent -= OnControllerDisconnected;
+            if (player != null && onInputTypeChanged != null)
+            {
+                player.RemoveInputEventDelegate(onInputTypeChanged);
+            }
         }
 
         private void OnControllerDisconnected(ControllerStatusChangedEventArgs obj) => SetupJoystickMaps();
@@ -512,11 +516,13 @@ namespace Astrea
 
         #region InputType
         
+        private Action<InputActionEventData> onInputTypeChanged;
+
         private void SetupOnInputTypeChangedSystem()
         {
             // A single delegate on every input event both detects a device change and refreshes
             // glyphs when the pad model changes.
-            Action<InputActionEventData> onInputTypeChanged = (updateLoop) =>
+            onInputTypeChanged = (updateLoop) =>
             {
                 VerifyIfNeedsToChangeController(updateLoop);
 
@@ -1393,8 +1399,8 @@ namespace Astrea
                 // null here.
                 DiceInstance diceInstance = ReferenceSingleton<BattleHandler>.Instance.CurrentActionInstance as DiceInstance;
                 
-                diceInstance.SetDragging(false);
-                diceInstance.GoBackToOriginalPositionAnimation(true);
+                diceInstance?.SetDragging(false);
+                diceInstance?.GoBackToOriginalPositionAnimation(true);
                 CursorHandler.Instance.ToggleCursor(true);
             }
             

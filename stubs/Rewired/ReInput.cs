@@ -215,15 +215,16 @@ namespace Rewired
             return false;
         }
 
-        // The delegate hears every action each frame (after Update); delegates of destroyed objects are dropped.
+        // The delegate hears every action each frame (after Update) until it is removed.
         public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop)
         {
             if (updateLoop == UpdateLoopType.Update) inputDelegates.Add(callback);
         }
 
+        public void RemoveInputEventDelegate(Action<InputActionEventData> callback) => inputDelegates.Remove(callback);
+
         internal void RaiseInputEvents()
         {
-            inputDelegates.RemoveAll(d => d.Target is UnityEngine.Object o && o == null);
             foreach (var callback in inputDelegates.ToArray())
                 for (int i = 0; i < InputState.Actions.Count; i++)
                 {
