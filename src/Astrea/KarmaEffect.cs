@@ -116,7 +116,7 @@ namespace Astrea
         public override void EffectIncreased(int effectAmount, GameObject effectOwner, GameObject source)
         {
             // The guilt-lowered threshold must stay above 0, or the division below breaks.
-            int amountToTriggerKarmaModified = amountToTriggerKarma - GetGuiltEffectAmount(false);
+            int amountToTriggerKarmaModified = Mathf.Max(1, amountToTriggerKarma - GetGuiltEffectAmount(false));
             if (effectAmount >= amountToTriggerKarmaModified)
             {
                 // For example, 7 stacks with threshold 3 trigger twice and spend 6 stacks, leaving
