@@ -700,10 +700,9 @@ namespace Astrea
 
         private string GetIndexesConcatenated()
         {
-            // While the indexes are -1, the "-1" text ends up in the middle of the string and
-            // int.Parse throws. This happens for example in a new area whose level is -1 and whose
-            // area index is above 0.
-            return $"" + (CurrentAreaIndex * 100).ToString() + CurrentAreaLevelIndex.ToString() + CurrentNodeIndex.ToString();
+            // While the area level index is -1, as in a new area before a node is pressed, it
+            // falls back to 0 the same way CurrentNodeIndex does, so the string stays all digits.
+            return $"" + (CurrentAreaIndex * 100).ToString() + Mathf.Max(CurrentAreaLevelIndex, 0).ToString() + CurrentNodeIndex.ToString();
         }
 
         /// <summary>
