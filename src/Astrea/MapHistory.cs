@@ -27,7 +27,8 @@ namespace Astrea
         {
             // A level already recorded as the last entry is not added again, unless this is
             // Astrea's second phase.
-            if (VisitedArea[currentAreaIndex].visitedNodes.Count - 1 == levelIndex && !isAstreaSecondPhase)
+            List<NodeHistoryData> nodes = VisitedArea[currentAreaIndex].visitedNodes;
+            if (nodes.Count > 0 && nodes[nodes.Count - 1].levelIndex == levelIndex && !isAstreaSecondPhase)
             {
                 return;
             }
