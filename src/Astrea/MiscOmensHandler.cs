@@ -204,8 +204,7 @@ namespace Astrea
         }
 
         /// <summary>
-        /// NewRuneOmenActions and ShuffleRunesOmenAction are not cleared here, so they stay
-        /// registered across resets.
+        /// NewRuneOmenActions and ShuffleRunesOmenAction are cleared here along with every other hook.
         /// </summary>
         public override void ResetSO()
         {
@@ -219,6 +218,8 @@ namespace Astrea
             OnPlayerCorruptOmenActions.Clear();
             OnEnemyOverCorruptedOmenActions.Clear();
             BottledAuroraOmenAction = null;
+            NewRuneOmenActions.Clear();
+            ShuffleRunesOmenAction = null;
             OnStatusDiceDrawnOmenActions.Clear();
             StarChartAction = null;
             SingularitySextantAction = null;
