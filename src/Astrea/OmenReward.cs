@@ -194,7 +194,7 @@ namespace Astrea {
       // this draw.
       JustShuffledOmenData.Clear();
 
-      // Forces Boss Battles to always have at least one that draws a die
+      // Forces Boss Battles to have at least one that draws a die whenever one is available
       if (omenTier.Boss && omensAmount == 3) {
         List<OmenData> newOmenDatas = new();
 
@@ -203,6 +203,9 @@ namespace Astrea {
           if (omenDatas[i].DrawAdditionalDieOmen) {
             drawDieOmens.Add(omenDatas[i]);
           }
+        }
+        if (drawDieOmens.Count == 0) {
+          return omenDatas.PopRandom(omensAmount);
         }
         OmenData drawDieOmen = drawDieOmens.PickRandom(); // Pick one random Omen that draws a die
         omenDatas.Remove(drawDieOmen); // Remove it so it doesn't appear twice
