@@ -73,25 +73,33 @@ namespace Astrea
                 // below.
                 if (loseRune)
                 {
-                    // If no rune matches, the index is -1 and the Runes lookup fails.
+                    // If no rune matches, the index is -1 and nothing is cleared.
                     int specificIndex = GetSpecificRuneIndex();
+                    oldRuneLoseRune = null;
 
-                    Rune specificRune = runesPanelInitializer.Runes[specificIndex];
+                    if (specificIndex >= 0)
+                    {
+                        Rune specificRune = runesPanelInitializer.Runes[specificIndex];
 
-                    // A copy is taken before the slot is cleared, because clearing may change the
-                    // live rune.
-                    oldRuneLoseRune = new Rune(specificRune.FaceName, specificRune.ActionValue, specificRune.BattleAction,
-                        specificRune.index);
+                        // A copy is taken before the slot is cleared, because clearing may change the
+                        // live rune.
+                        oldRuneLoseRune = new Rune(specificRune.FaceName, specificRune.ActionValue, specificRune.BattleAction,
+                            specificRune.index);
 
-                    runesPanelInitializer.ReplaceRuneWithNewRune(null,0, specificIndex);
+                        runesPanelInitializer.ReplaceRuneWithNewRune(null,0, specificIndex);
+                    }
 
                 }
                 // If no slot is empty, the index is -1.
                 emptyIndex = GetEmptyIndex();
+                oldRune = null;
 
-                SetOldRune(runesPanelInitializer.Runes[emptyIndex]);
+                if (emptyIndex >= 0)
+                {
+                    SetOldRune(runesPanelInitializer.Runes[emptyIndex]);
 
-                runesPanelInitializer.AddNewRune(BattleAction, ActionValue, emptyIndex);
+                    runesPanelInitializer.AddNewRune(BattleAction, ActionValue, emptyIndex);
+                }
 
 
 
@@ -99,11 +107,15 @@ namespace Astrea
             else if(newRuneType == NewRuneType.ReplaceSpecificRune)
             {
                 int specificIndex = GetSpecificRuneIndex();
+                oldRune = null;
 
-                // The new action is recorded so removal can locate the rune even if it has moved.
-                SetOldRune(runesPanelInitializer.Runes[specificIndex], BattleAction);
+                if (specificIndex >= 0)
+                {
+                    // The new action is recorded so removal can locate the rune even if it has moved.
+                    SetOldRune(runesPanelInitializer.Runes[specificIndex], BattleAction);
 
-                runesPanelInitializer.ReplaceRuneWithNewRune(BattleAction,ActionValue, specificIndex);
+                    runesPanelInitializer.ReplaceRuneWithNewRune(BattleAction,ActionValue, specificIndex);
+                }
             }
             else if (newRuneType == NewRuneType.ReplaceAllRunes)
             {
@@ -147,7 +159,7 @@ namespace Astrea
                     runesPanelInitializer.GoBackToOldRune(oldRunes[i]);
                 }
             }
-            else
+            else if (oldRune != null)
             {
 
                 // The rune may have moved, so its current index is found by the action that
@@ -171,7 +183,7 @@ namespace Astrea
 
 
             // The rune cleared for AddRune is put back after the added rune has been undone.
-            if(AddRune && loseRune)
+            if(AddRune && loseRune && oldRuneLoseRune != null)
             {
                 runesPanelInitializer.GoBackToOldRune(oldRuneLoseRune);
             }
