@@ -20,8 +20,9 @@ namespace Astrea
 
         public override void OmenRemoved()
         {
-            // Does not call base, so the end-of-turn check delegate remains registered with the
+            // Calls base so the end-of-turn check delegate is unregistered from the
             // handler.
+            base.OmenRemoved();
             startBattleStartEndTurnOmensHandler.PerpetualClockOmenAction = null;
         }
 
