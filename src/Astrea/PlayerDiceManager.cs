@@ -17,6 +17,10 @@ namespace Astrea
         /// raised its event.
         /// </summary>
         private List<DiceInstance> diceToBeDiscardedFromHandLimit = new List<DiceInstance>();
+        /// <summary>
+        /// True while a delayed hand-limit disposal is waiting or running.
+        /// </summary>
+        private bool disposingHandLimitDices;
         
         [Header("Dice In Hand Position")]
         [SerializeField] float diceDistanceHorizontal = 1.25f;
@@ -139,7 +143,8 @@ namespace Astrea
                 // the layout.
                 if (i >= handLimit)
                 {
-                    diceToBeDiscardedFromHandLimit.Add(diceList[i]);
+                    if (!diceToBeDiscardedFromHandLimit.Contains(diceList[i]))
+                        diceToBeDiscardedFromHandLimit.Add(diceList[i]);
 
                     continue;
                 }
@@ -252,6 +257,10 @@ namespace Astrea
                 return;
             }
 
+            if (disposingHandLimitDices)
+                return;
+
+            disposingHandLimitDices = true;
             StartCoroutine(DisposeHandLimitDices(afterPositionedAction));
         }
 
@@ -307,6 +316,7 @@ namespace Astrea
 
             diceToBeDiscardedFromHandLimit.Clear();
 
+            disposingHandLimitDices = false;
         }
 
         public void CheckIfAnyDiceIsBeingDraggedAndCancelDrag()
