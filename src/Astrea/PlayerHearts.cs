@@ -343,7 +343,7 @@ namespace Astrea
         {
             // Shrinking the maximum clamps the current hearts down to the new value. Growing it
             // leaves the current hearts unchanged.
-            if(amount < playerData.CurrentPlayerMaxHearts)
+            if(amount < playerData.CurrentPlayerHearts)
             {
                 playerData.CurrentPlayerHearts = amount;
             }
