@@ -154,10 +154,17 @@ namespace Astrea.RunModifiers
                     List<RandomVirtuesRune> chosenCharacterRunes = new List<RandomVirtuesRune>();
                     chosenCharacterRunes.AddRange(GetDailyRunVirtuesPoolSlotIndex(playerCharacterRuneSelections, i).RandomVirtuesRunes);
                     chosenCharacterRunes.AddRange(GetDailyRunVirtuesPoolSlotIndex(anyCharacterRuneSelections, i).RandomVirtuesRunes);
+                    bool Rejected(RandomVirtuesRune candidate) => (candidate.CantRepeat && pickedBattleActions.Contains(candidate.Rune.BattleAction)) || ContainsTwoOfTheSameBattleActions(pickedBattleActions, candidate.Rune.BattleAction);
+                    // If every candidate breaks the rule below, the slot stays empty.
+                    if (!chosenCharacterRunes.Exists(candidate => !Rejected(candidate)))
+                    {
+                        runes[i] = new Rune("", 0, null, i);
+                        continue;
+                    }
                     RandomVirtuesRune rune = chosenCharacterRunes.PickRandom();
                     // Redraws until the rule holds: no repeat for a CantRepeat rune, and no action
-                    // three times. If every candidate breaks the rule, this never ends.
-                    while ((rune.CantRepeat && pickedBattleActions.Contains(rune.Rune.BattleAction)) || ContainsTwoOfTheSameBattleActions(pickedBattleActions, rune.Rune.BattleAction))
+                    // three times.
+                    while (Rejected(rune))
                     {
                         rune = chosenCharacterRunes.PickRandom();
                     }
