@@ -65,8 +65,7 @@ namespace Astrea
                 return;
 
             // While inspecting, the shop input consumes all input. When it stops reporting
-            // handled, the hover and glyphs come back and the same frame goes on to the buttons
-            // below.
+            // handled, the hover and glyphs come back and the frame ends there.
             if(isInspecting)
             {
                 if(shopRewardCompanionPreviewJoystickInput.DetailButtonInput(zoomableInstances.First(), runStatsCompanionPreviewCanvas.CompanionReward.ShowingCompanion, true))
@@ -76,6 +75,7 @@ namespace Astrea
                     isInspecting = false;
                     CurrentZoomableInstanceOnMouseOverExit(true);
                     OnToggleRunStatsCompanionPreviewInstanceJoystickGlyphs.Raise(true);
+                    return;
                 }
             }
             if (inputManager.GetPlayButtonUp())
