@@ -323,7 +323,7 @@ namespace Astrea
 
                 if (listZoomableInstances != null && listZoomableInstances.Count > 0)
                     listZoomableInstances[lineIndex][elementIndex].OnMouseOver();
-                else
+                else if (enabled)
                     Disable();
             }
         }
@@ -355,7 +355,9 @@ namespace Astrea
                     Disable();
                     return true;
                 case State.NoneUp:
-                    Disable();
+                    // GetUpState may already have closed the screen for this move.
+                    if (enabled)
+                        Disable();
                     return true;
                 case State.None:
                     if(lastZoomable)
