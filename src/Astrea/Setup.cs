@@ -126,7 +126,7 @@ namespace Astrea
             {
                 for (int i = 0; i < enableGameObjectsForAgreement.Length; i++)
                 {
-                    enableGameObjectsForAgreement.SetActive(true);
+                    enableGameObjectsForAgreement[i].SetActive(true);
                 }
                 
                 OnEnterAnalyticsAgreementPanel.Raise();
