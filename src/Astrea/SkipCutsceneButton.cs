@@ -15,10 +15,17 @@ namespace Astrea
             // the button's size.
             LayoutRebuilder.ForceRebuildLayoutImmediate(rectTransform);
 
-            ReferenceSingleton<LocalizationManager>.Instance.OnLanguageChanged += () => 
-            {
-                LayoutRebuilder.ForceRebuildLayoutImmediate(rectTransform);
-            };
+            ReferenceSingleton<LocalizationManager>.Instance.OnLanguageChanged += HandleLanguageChanged;
+        }
+
+        private void HandleLanguageChanged()
+        {
+            LayoutRebuilder.ForceRebuildLayoutImmediate(rectTransform);
+        }
+
+        private void OnDestroy()
+        {
+            ReferenceSingleton<LocalizationManager>.Instance.OnLanguageChanged -= HandleLanguageChanged;
         }
     }
 }
