@@ -55,9 +55,9 @@ namespace Astrea
                 // alone; for example "CorruptionSourceCorrupt2" becomes
                 // "CorruptionSourceConfuse2".
                 newBattleActionString = battleAction.name.Replace("CorruptionSource", "");
-                // This checks the original name, which always contains "Corrupt" through the
-                // prefix, so on this branch only the Corrupt replacement is ever applied.
-                if (battleAction.name.Contains("Corrupt"))
+                // This checks the name without the prefix, so both Corrupt and Purify
+                // replacements can be applied on this branch.
+                if (newBattleActionString.Contains("Corrupt"))
                 {
                     newBattleActionString = newBattleActionString.Replace("Corrupt", "Confuse");
                 }
