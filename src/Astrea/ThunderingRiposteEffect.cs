@@ -148,6 +148,7 @@ namespace Astrea
             {
                 constantVFXGameObjectDuringThunderingRiposte.GetComponent<ParticleEmissionController>().SetActive(false);
                 ReferenceSingleton<PoolHandler>.Instance.StoreObject(constantVFXGameObjectDuringThunderingRiposte, 5);
+                constantVFXGameObjectDuringThunderingRiposte = null;
             }
         }
         #endregion
