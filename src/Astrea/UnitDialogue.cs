@@ -314,7 +314,8 @@ namespace Astrea
                 // Runs on the shared coroutine handler, so the flag still resets if this object is
                 // disabled.
                 InvokeAlternatives.Invoke(ReferenceSingleton<GalreNia.CoroutineHandler>.Instance,
-                    enableOverrideTimeToHideDialogueBox ? overrideTimeToHideDialogueBox : dialogueBox.TimeToHideDialogueBox,
+                    enableOverrideTimeToHideDialogueBox ? overrideTimeToHideDialogueBox
+                        : (enableDialogueBoxGameObject ? dialogueBox : dialogueBoxPrefab.GetComponent<DialogueBox>()).TimeToHideDialogueBox,
                     () => showingDialogueBox = false);
             }
         }
