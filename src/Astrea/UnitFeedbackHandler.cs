@@ -193,9 +193,23 @@ namespace Astrea
 
         public void EnqueueStartFeedbacksCoroutineActionsQueueState()
         {
-            // Runs the coroutine through the actions queue without the running guards, so it can
-            // overlap one started by StartFeedbacksCoroutine.
-            ReferenceSingleton<GameStateManager>.Instance.ActionsQueueState.EnqueueAction(FeedbacksCoroutine());
+            // Runs the coroutine through the actions queue. It waits for one started by
+            // StartFeedbacksCoroutine to finish first.
+            ReferenceSingleton<GameStateManager>.Instance.ActionsQueueState.EnqueueAction(QueuedFeedbacksCoroutine());
+        }
+
+        private IEnumerator QueuedFeedbacksCoroutine()
+        {
+            while (spawnFeedbackCoroutineRunning)
+            {
+                yield return null;
+            }
+
+            IEnumerator feedbacks = FeedbacksCoroutine();
+            while (feedbacks.MoveNext())
+            {
+                yield return feedbacks.Current;
+            }
         }
 
         public void ClearFeedbacksActionList()
