@@ -158,7 +158,7 @@ namespace Astrea
 				ReferenceSingleton<BattleHandler>.Instance.FramesToWaitToUpdateCorruption + 2, 
 				() =>
 				{
-					if (corruptedAnimalCorruptionStats.IsDefeated())
+					if (!defeatAlreadyComputed && corruptedAnimalCorruptionStats.IsDefeated())
 					{
 						defeatAlreadyComputed = true;
 						OnMeissaPurifiedByPlayer.Raise(source == null || ReferenceSingleton<BattleHandler>.Instance.IsSourcePlayer(source) ||
