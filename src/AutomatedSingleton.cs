@@ -60,7 +60,7 @@ public class AutomatedSingleton<T> : MonoBehaviour
     protected virtual void Awake()
     {
         // Duplicates are deactivated, not destroyed, and stay in the scene.
-        if (instance != null)
+        if (instance != null && instance != this)
         {
             gameObject.SetActive(false);
             return;
