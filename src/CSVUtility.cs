@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public static class CSVUtility
@@ -30,9 +31,9 @@ public static class CSVUtility
         output = new float[splitString.Length];
         for (int i = 0; i < splitString.Length; i++)
         {
-            // There is no "null" substitution here. The parse uses the current culture, and a
+            // There is no "null" substitution here. The parse uses the invariant culture, and a
             // failure gives 0.
-            float.TryParse(splitString[i], out output[i]);
+            float.TryParse(splitString[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out output[i]);
         }
     }
     static string[] SplitMultipleValuesCell(string input, bool noSpace)
