@@ -28,11 +28,11 @@ public class ComponentFXPlayer<TComponent, TVFX> : BaseFXPlayer<TComponent, TVFX
 
         if (temp)
         {
-            // A new list replaces targets. Clearing tempList afterwards would also empty targets,
-            // since both refer to the same list.
+            // A new list replaces targets. Clearing tempList afterwards leaves targets intact,
+            // since targets receives its own copy.
             var tempList = new List<TComponent>(targets);
             tempList.Add(temp);
-            targets = tempList;
+            targets = new List<TComponent>(tempList);
             tempList.Clear();
         }
     }
@@ -49,7 +49,7 @@ public class ComponentFXPlayer<TComponent, TVFX> : BaseFXPlayer<TComponent, TVFX
         {
             var tempList = new List<TComponent>(targets);
             tempList.AddRange(tempArr);
-            targets = tempList;
+            targets = new List<TComponent>(tempList);
             tempList.Clear();
         }
     }
