@@ -347,11 +347,11 @@ public class DiceCanvas : MonoBehaviour
 
             // The first item is selected and previewed as if it were clicked, with its description
             // flags overridden. The saved flags are restored 30 frames later.
-            if (isFirstChunk)
+            if (isFirstChunk && currentDiceList.Count > 0)
             {
                 isFirstChunk = false;
 
-                DiceItem firstDiceItem = content.GetChild(0).GetComponent<DiceItem>();
+                DiceItem firstDiceItem = currentDiceItems[0];
                 bool disableButtonDescriptionData = firstDiceItem.DisableButtonDescriptionData;
                 bool enableActionDescriptionPanel = firstDiceItem.EnableActionDescriptionPanel;
 

@@ -25,6 +25,11 @@ namespace Game.Tests
             TestGame.Type("click Title", "click Compendium");
             Assert.Equal(CompendiumItemState.Discovered, CometItem().CompendiumItemState);
             Assert.Equal("Comet", CometItem().GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            // A tier that holds none of the character's dice shows an empty list, done populating.
+            TestGame.Type("click TierFilter", "click Item 1: Safe");
+            Assert.Empty(Object.FindObjectsOfType<DiceItem>());
+            Assert.True(Object.FindObjectOfType<DiceCanvas>().IsDiceListPopulated());
         }
 
         // Issue 33: the blessings tab shows each blessing's state as the dice tab does: a blessing
