@@ -11,7 +11,7 @@ public class ExtRandom
         // sign.
         if (divisor == 0) { divisor = 1; }
         Random.InitState(Math.Abs(((int)(DateTime.Now.Ticks % 2147483648L) - (int)(Time.realtimeSinceStartup + 2000f)) / divisor));
-        Random.InitState(Math.Abs((int)(Random.value * DateTime.Now.Ticks * Random.Range(0, 2) + Random.value * Time.realtimeSinceStartup * Random.Range(1f, 3f)) + 1));
+        Random.InitState(Math.Abs((int)((Random.value * (double)DateTime.Now.Ticks * Random.Range(0, 2) + Random.value * Time.realtimeSinceStartup * Random.Range(1f, 3f)) % int.MaxValue) + 1));
     }
 
     public static bool SplitChance()
