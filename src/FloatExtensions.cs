@@ -16,7 +16,7 @@ public static class FloatExtensions
 
         if (min < 10) { displayMin = "0" + displayMin; }
         if (f % 60 == 0) { displaySec = "00"; }
-        if (sec < 10) { displaySec = "0" + displaySec; }
+        else if (sec < 10) { displaySec = "0" + displaySec; }
 
         return displayMin + ":" + displaySec;
     }
