@@ -69,7 +69,10 @@ namespace GalreNia
         {
             // Selection is cleared before control returns to the dropdown's ZoomableInstance.
             EventSystem.current.SetSelectedGameObject(null);
-            inputManager.MoveToNextZoomableInstance(tmpDropdown.GetComponent<ZoomableInstance>());
+            if(tmpDropdown)
+            {
+                inputManager.MoveToNextZoomableInstance(tmpDropdown.GetComponent<ZoomableInstance>());
+            }
             this.enabled = false;
         }
 
