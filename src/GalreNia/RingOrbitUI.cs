@@ -59,6 +59,9 @@ namespace GalreNia
 
         private Transform tr;
         private Camera cam;
+
+        private Vector2 ownCenter;
+        private bool ownCenterSet;
         #endregion
 
         #region Public Properties
@@ -126,6 +129,12 @@ namespace GalreNia
             SwitchTargetToShortestPath();
         }
 
+        private void OnDisable()
+        {
+            // Disabling stops the Move coroutine, so the flag must not stay set.
+            isMoving = false;
+        }
+
         private void UpdatePosition()
         {
             GetTransform().position = GetPosition(cursorAngleRadians);
@@ -135,12 +144,17 @@ namespace GalreNia
         {
             if (Center != null)
             {
-                // With no Center set, the ring centres on this object itself.
+                // With no Center set, the ring centres on where this object first stood.
                 return Center.position;
             }
             else
             {
-                return GetTransform().position;
+                if (!ownCenterSet)
+                {
+                    ownCenter = GetTransform().position;
+                    ownCenterSet = true;
+                }
+                return ownCenter;
             }
         }
 
