@@ -103,7 +103,7 @@ internal class MapScroll : MonoBehaviour
         
         // Jumps to the top (nudged 10 units up before clamping) and then tweens down to the bottom
         // limit; the end event is raised before the caller's callback.
-        AnimateScrollToPosition(GetScrollPosition(topLimit.position) + Vector2.up * 10, GetScrollPosition(bottomLimit.position), scrollDuration, topBottomScrollDelay, () => {
+        AnimateScrollToPosition(bottomLimit.position, (Vector2)topLimit.position + Vector2.up * 10, scrollDuration, topBottomScrollDelay, () => {
             OnMapScrollTopBottomAnimationEnded.Raise();
             onScrollCompleteAction();
         });
@@ -206,6 +206,7 @@ internal class MapScroll : MonoBehaviour
         {
             DOTween.To(() => contentPanel.anchoredPosition, v => { contentPanel.anchoredPosition = v; }, finalTarget, duration)
                 .SetAs(new TweenParams().SetLoops(1).SetEase(ease).SetDelay(delay))
+                .SetTarget(this)
                 .OnComplete(() => {
                     // Layout is refreshed before the ScrollRect is turned back on, so it starts
                     // from the final content position.
