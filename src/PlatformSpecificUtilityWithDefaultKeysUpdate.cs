@@ -84,8 +84,9 @@ public class PlatformSpecificUtilityWithDefaultKeysUpdate : PlatformSpecificUtil
 
         if (waitNextFrame)
         {
-            // Cleared one frame later, which needs ReferenceSingleton<CoroutineHandler>.Instance
-            // to be set.
+            // Set by the previous frame's checks, so it is cleared here; the deferred clear below
+            // needs ReferenceSingleton<CoroutineHandler>.Instance to be set.
+            waitNextFrame = false;
             InvokeAlternatives.InvokeAfterFrame(ReferenceSingleton<CoroutineHandler>.Instance, () =>
             {
                 waitNextFrame = false;
