@@ -26,7 +26,7 @@ public static class Vector2Extensions
 		return new Vector2 (-dir.y, dir.x);
 	}
 
-	public static void Invert (this Vector2 vector)
+	public static void Invert (this ref Vector2 vector)
 	{
 		vector.x = -vector.x;
 		vector.y = -vector.y;
