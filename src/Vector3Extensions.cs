@@ -42,7 +42,7 @@ public static class Vector3Extensions {
 		return new Vector3 (-dir.y, dir.x, 0);
 	}
 
-	public static void Invert (this Vector3 vector)
+	public static void Invert (this ref Vector3 vector)
 	{
 		vector.x = -vector.x;
 		vector.y = -vector.y;
