@@ -1,4 +1,4 @@
-// The main menu's character selection (issue 10): a slot per character of the data (the unlocked
+// The main menu's character selection: a slot per character of the data (the unlocked
 // ones chosen by click, a locked one showing why it is locked), the lore panel of the chosen
 // character with its Anomaly and Astrea difficulty levels, and Play, which starts a new run.
 using System.Collections.Generic;

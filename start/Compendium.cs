@@ -1,4 +1,4 @@
-// The main menu's Compendium screen (issue 22): the CompendiumCanvas in the CompendiumPanel the menu
+// The main menu's Compendium screen: the CompendiumCanvas in the CompendiumPanel the menu
 // item opens, with three tabs: the dice (DiceCanvas: the list filtered by character and by tier or
 // name order, a DiceItem per die, the clicked die's card), the blessings (BlessingsCanvas, an
 // OmenInstance per blessing) and the sentinels (SentinelsCanvas, a SentinelItem per sentinel and the

@@ -1,4 +1,4 @@
-// The main menu's developer tools (issue 24): MainMenuDebugHandler keeps them only in a debug build,
+// The main menu's developer tools: MainMenuDebugHandler keeps them only in a debug build,
 // a release build with debug or the event demo, and answers the Ctrl(+Shift)+F-key hotkeys; the
 // panels it opens (effects and actions descriptions, SFX mixing) and the run modifiers' toggles.
 using Astrea;

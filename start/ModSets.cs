@@ -1,4 +1,4 @@
-// The mod set panels of the character selection (issue 23): the lore panel's StarterDiceSets
+// The mod set panels of the character selection: the lore panel's StarterDiceSets
 // button opens the starter dice sets of the chosen character (the built-in set, then each mod's
 // sets, one row each, pooled); its Back saves the chosen row per character.
 using Astrea;

@@ -1,4 +1,4 @@
-// The mods (issue 23): the main menu's ModCanvas with its mod parts (dice modifications, dice and
+// The mods: the main menu's ModCanvas with its mod parts (dice modifications, dice and
 // blessings mutes). At the menu's start it loads the mod folders that LocalWorkshop lists under
 // <persistentDataPath>/Mods, skipping the ones switched off in ModLoader.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The settings screen (issue 20), built into a panel that has a "Back" button (the main menu's
+// The settings screen, built into a panel that has a "Back" button (the main menu's
 // "SettingsPanel", the pause menu's): the SettingsPanel with its five tabs (audio, graphics,
 // gameplay, controls, accessibility), Apply and Revert, and the erase-save panel behind its
 // confirmation. The keyboard/gamepad navigation of the screen (SettingsMenuPlatformSpecific) and

@@ -1,4 +1,4 @@
-// The main menu's Statistics screen (issue 19): three tabs in the StatisticsPanel the menu item
+// The main menu's Statistics screen: three tabs in the StatisticsPanel the menu item
 // opens: the statistics (CanvasStatistics, one PanelStatistics per character and one overall, each
 // a grid of StatisticsInfo rows), the run history (CanvasRunStats with its filters, previous/next
 // and the run's path, blessings, sentinels and dice) and the achievements (CanvasAchievements, one

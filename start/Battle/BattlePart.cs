@@ -1,4 +1,4 @@
-// The battle scene's battle (issues 12, 13): the state machine (GameStateManager with the state
+// The battle scene's battle: the state machine (GameStateManager with the state
 // assets, TurnManager with the turn assets), BattleHandler and the dice handlers, the player and
 // the enemies, the pooled prefabs (3D dice, enemies, feedbacks), the dice holders and the battle
 // HUD (end turn, cast and cancel buttons, virtues panel with the corruption gauge, hearts,

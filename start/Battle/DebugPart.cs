@@ -1,4 +1,4 @@
-// The battle scene's developer tools (issue 24): DebugHandler keeps them only in a debug build, a
+// The battle scene's developer tools: DebugHandler keeps them only in a debug build, a
 // release build with debug or the event demo. Ctrl+Shift+F1 shows the debug canvas and its panels
 // (blessings, dice, battle packages, events, sentinels, enemies at one HP, the precision die),
 // Ctrl+Shift+F2 the log of the game's states, Ctrl+Shift+F12 the Graphy overlay. The dice rolling

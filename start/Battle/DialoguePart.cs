@@ -1,4 +1,4 @@
-// The battle scene's speech bubbles (issue 21): a unit's line shows in a bubble taken from the
+// The battle scene's speech bubbles: a unit's line shows in a bubble taken from the
 // pool, over the unit, for a few seconds. The enemies say their start-of-battle and
 // over-corruption lines (from their data's dialogue); the player says the warnings the battle
 // raises (a hand about to be full at the start of a choice, virtues left unused when the pointer

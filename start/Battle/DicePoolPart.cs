@@ -1,4 +1,4 @@
-// The battle scene's dice pool viewer (issue 22): the HUD buttons that open it on the whole pool
+// The battle scene's dice pool viewer: the HUD buttons that open it on the whole pool
 // (AllDiceButton), the bag and the discard (DiceBagDiscardButton), and the DicePoolPanel that shows
 // the chosen pool's dice six cards a page with the count per tier; hovering a card's face shows
 // the face's description (ActionDescriptionPanel). With a gamepad or keyboard,

@@ -1,4 +1,4 @@
-// The battle scene's end of a run (issue 18): the panel of a lost run (PlayerLoseVictoryPanel),
+// The battle scene's end of a run: the panel of a lost run (PlayerLoseVictoryPanel),
 // whose continue button opens the score panel (VictoryDefeatScorePanel): the run's score lines and
 // XP (ScoreXPPanel), the character's XP gauge (CharacterXPGaugePanel), one level-up at a time
 // (LevelUpPanel and its button), the unlocks (UnlockablesPanel: a character, or new Anomaly/Astrea

@@ -1,4 +1,4 @@
-// The battle scene's map events and shrines (issue 16): the events panel prefab that the button
+// The battle scene's map events and shrines: the events panel prefab that the button
 // events open (EventsPanel with its EventButtons), the shrine prop prefab of the shrine rewards
 // (ShrineProp), the handler prefabs of Meissa's battle and of the corrupted chest, and the joystick
 // drivers of those choices. The prefabs are set on the data assets that name them, as their fields

@@ -1,4 +1,4 @@
-// The battle scene's pause menu (issue 20): the HUD's pause button (the one the gamepad's start
+// The battle scene's pause menu: the HUD's pause button (the one the gamepad's start
 // presses), the pause menu (PauseMenuPlatformSpecific) with Resume, Settings, Main Menu and Quit,
 // the last two behind their confirmation panels, and the settings screen the menu opens. Pausing
 // (InputManager.OptionsButtonPressed) stops time and the battle's input; Resume brings them back.

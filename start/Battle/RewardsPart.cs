@@ -1,6 +1,6 @@
-// The battle scene's reward panels of a won battle (issue 14): the dice reward (three die cards and
+// The battle scene's reward panels of a won battle: the dice reward (three die cards and
 // Skip), the blessing reward (three blessings and Skip) and the sentinel reward (three sentinels
-// and Skip; the sentinel taken joins the run's, issue 29). Each reward asset instantiates its panel from the prefab set here, as the asset's
+// and Skip; the sentinel taken joins the run's). Each reward asset instantiates its panel from the prefab set here, as the asset's
 // prefab field would hold it; a card clicked is picked (pointer down) and confirmed (its onClick).
 using System.Collections.Generic;
 using Astrea;

@@ -1,4 +1,4 @@
-// The battle scene's run (issues 10, 11): BattleSceneInitializer that starts or resumes the run,
+// The battle scene's run: BattleSceneInitializer that starts or resumes the run,
 // the run modifiers, the chosen character's info, and the map view (MapManager with its rows of
 // node buttons, MapScroll, MapSideDetail, the chapter label, the map button and the gamepad's map
 // input).

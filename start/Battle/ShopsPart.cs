@@ -1,4 +1,4 @@
-// The battle scene's shops (issue 15): a shop node's reward (GenericShop) takes the shop scenery
+// The battle scene's shops: a shop node's reward (GenericShop) takes the shop scenery
 // (ShopScenarioProps, the shopkeeper climbing out of his hole) and then one of the three shop
 // panels from the pool: the sentinel shop, the forge and the epic shop, each with its offer cards,
 // the shopkeeper's price line, the Buy button it shows when the gold is enough, Reroll and Leave.

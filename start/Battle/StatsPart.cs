@@ -1,4 +1,4 @@
-// The battle scene's statistics (issue 19): SaveRunStatsComponent, which the end of a run calls to
+// The battle scene's statistics: SaveRunStatsComponent, which the end of a run calls to
 // count the run's statistics per character and add it to the run history, and the HUD's RunTimer,
 // shown when the gameplay setting turns it on. The run's achievements are data assets that the
 // scene's components hold (filled by SceneKit.Wire from data/Achievements by field name).

@@ -1,4 +1,4 @@
-// The battle scene's tutorial and dialogue (issue 21): the tutorial setup's handler prefab (the
+// The battle scene's tutorial and dialogue: the tutorial setup's handler prefab (the
 // TutorialHandler with its DialogueHandler, the bell keeper who speaks its lines, the dialogue
 // input canvas the player clicks to move them on, the highlight and the purified antiquarian),
 // the single enemy's position, the scene objects the handler looks up by name, and the dice

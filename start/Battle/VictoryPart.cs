@@ -1,4 +1,4 @@
-// The battle scene's way to the end of a won run (issue 18): the last area's boss beaten, the
+// The battle scene's way to the end of a won run: the last area's boss beaten, the
 // battle's victory panel leads to Astrea's Gate (AstreasGate): the characters' runes (the current
 // one lights up), Orion's blocked slot, the open-gate button into Astrea's Heart when it is
 // enabled, and the continue button that hands over to the final victory (EndOfBattleState).

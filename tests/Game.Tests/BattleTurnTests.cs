@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 12: in the first battle of a run, a die clicked and then an enemy purifies the enemy by
+    // In the first battle of a run, a die clicked and then an enemy purifies the enemy by
     // the die's rolled value.
     public class BattleTurnTests
     {
@@ -34,9 +34,9 @@ namespace Game.Tests
             Assert.Same(gameStateManager.ChooseActionState, gameStateManager.CurrentState);
         }
 
-        // Issue 28: in the Keyboard or Joystick controls (set in the main menu's settings), Return
+        // In the Keyboard or Joystick controls (set in the main menu's settings), Return
         // picks the die under the cursor and Return again casts it on the first enemy, which it
-        // purifies by the die's value; the turn can then be ended. Issue 38: the run is started
+        // purifies by the die's value; the turn can then be ended. The run is started
         // with keys: a first Return takes the input back from the mouse (the click on Back), Return
         // on New Game and on Moonie, RightArrow to the slot beside it and on into the lore panel's
         // Play, Return on Play, then Return on the map's node.
@@ -64,7 +64,7 @@ namespace Game.Tests
             Assert.Same(gameStateManager.ChooseActionState, gameStateManager.CurrentState);
             Assert.True(Commands.Find("EndTurn").GetComponent<UnityEngine.UI.Button>().interactable);
 
-            // Issue 28: the battle won with keys (Return on each purifying die and its target, or on
+            // The battle won with keys (Return on each purifying die and its target, or on
             // End Turn, else the cursor moves right), Return alone collects its rewards (the victory
             // panel's Collect, then the first die offered); on the map that comes back, Return enters a node.
             InputManager inputManager = ReferenceSingleton<InputManager>.Instance;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 22: a die met in a run is saved as discovered and the compendium shows it so.
+    // A die met in a run is saved as discovered and the compendium shows it so.
     public class CompendiumTests
     {
         [Fact]
@@ -32,7 +32,7 @@ namespace Game.Tests
             Assert.True(Object.FindObjectOfType<DiceCanvas>().IsDiceListPopulated());
         }
 
-        // Issue 33: the blessings tab shows each blessing's state as the dice tab does: a blessing
+        // The blessings tab shows each blessing's state as the dice tab does: a blessing
         // the run handed over by its name, a locked one hidden behind the locked icon.
         [Fact]
         public void BlessingsTabShowsEachBlessingsState()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 42: the daily run set up as Orion takes one or two of his starting dice out of the pool
+    // The daily run set up as Orion takes one or two of his starting dice out of the pool
     // and adds two to four dice of the daily run's tiers, his own or any character's.
     public class DailyRunTests
     {

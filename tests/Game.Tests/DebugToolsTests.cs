@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 24: a run modifier toggled on in a debug build's main menu changes the next run.
+    // A run modifier toggled on in a debug build's main menu changes the next run.
     public class DebugToolsTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 21: the units speak in bubbles in a run's first battle: the enemy its start-of-battle
+    // The units speak in bubbles in a run's first battle: the enemy its start-of-battle
     // line, and the player a warning when End Turn is hovered with the sentinels' dice and the
     // virtues unused.
     public class DialogueTests

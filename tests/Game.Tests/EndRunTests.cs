@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    // Issue 18: a run lost by ending turns shows its score, XP and level, saves the progression
+    // A run lost by ending turns shows its score, XP and level, saves the progression
     // (XP, Cellarius unlocked by Moonie's first run) and Try Again starts a new run, which opens
     // with a star blessing to choose now that level 1 is reached. A run won
     // through the last area's boss shows Astrea's Gate, the final victory, the score and the credits.
@@ -53,7 +53,7 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find("BlessingReward1"));
         }
 
-        // Issue 32: a lost run with XP for more than six levels levels up one press at a time to
+        // A lost run with XP for more than six levels levels up one press at a time to
         // level 6, the cap of the characters' level data, and saves the XP capped there.
         [Fact]
         public void ALostRunLevelsUpToTheCapAndSavesTheCappedXP()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 13: the enemies' turn corrupts the player's side, and a full corruption costs the
+    // The enemies' turn corrupts the player's side, and a full corruption costs the
     // player a heart while the battle goes on.
     public class EnemyTurnTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 16: an event node shows the event's choices; a disabled one does nothing, a taken one
+    // An event node shows the event's choices; a disabled one does nothing, a taken one
     // applies its rewards and the map comes back. The corrupted chest's battle ends in its reward.
     public class EventTests
     {

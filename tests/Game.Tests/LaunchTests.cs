@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 9: the first launch asks for consent and plays the intro; a later one goes to the menu.
+    // The first launch asks for consent and plays the intro; a later one goes to the menu.
     public class LaunchTests
     {
         [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 11: a reachable node of the map moves the player there and opens what the node is.
+    // A reachable node of the map moves the player there and opens what the node is.
     public class MapTests
     {
         [Fact]

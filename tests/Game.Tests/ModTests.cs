@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 23: the mod folders under <save folder>/Mods are loaded when the main menu starts; a
+    // The mod folders under <save folder>/Mods are loaded when the main menu starts; a
     // switched-off mod changes nothing.
     public class ModTests
     {
@@ -43,7 +43,7 @@ namespace Game.Tests
             Assert.False(Resources.Load<OmenData>("Blessings/SilverFeatherOmenData").MuteForMod);
         }
 
-        // Issue 34: with a mod loaded, winning the first battle unlocks no achievement (without
+        // With a mod loaded, winning the first battle unlocks no achievement (without
         // mods it unlocks PurificationPioneer, see StatisticsTests).
         [Fact]
         public void WithAModLoadedTheFirstBattleWonUnlocksNoAchievement()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 10: the character chosen in the main menu starts a new run with its own dice.
+    // The character chosen in the main menu starts a new run with its own dice.
     public class NewRunTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 14: the first battle won, its rewards are collected: the gold comes in, a die picked
+    // The first battle won, its rewards are collected: the gold comes in, a die picked
     // from the dice reward goes into the pool, and the map comes back.
     public class RewardTests
     {
@@ -36,7 +36,7 @@ namespace Game.Tests
             Assert.Same(gameStateManager.MapState, gameStateManager.CurrentState);
         }
 
-        // Issue 29: a blessing picked at the chest, the node's last reward, is in the run saved on
+        // A blessing picked at the chest, the node's last reward, is in the run saved on
         // the way back to the map, so it is there after a restart and Continue.
         [Fact]
         public void ABlessingPickedAtTheChestIsThereAfterContinue()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 17: a run saved in a battle and continued after a restart is the same run, in that battle.
+    // A run saved in a battle and continued after a restart is the same run, in that battle.
     public class SaveContinueTests
     {
         [Fact]

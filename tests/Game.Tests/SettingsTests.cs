@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 20: settings changed in the main menu and applied come back after a restart.
+    // Settings changed in the main menu and applied come back after a restart.
     public class SettingsTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 15: a forge offer bought in the run's forge charges its price and forges its face on
+    // A forge offer bought in the run's forge charges its price and forges its face on
     // the die the player picks; an offer above the gold can't be bought. The duplicate item copies
     // the die picked in the pool, again at a second pick.
     public class ShopTests
@@ -49,7 +49,7 @@ namespace Game.Tests
             Assert.Equal(4, pool.InventoryItems.Single(item => item.dice.name == "CrescentDie").amount);
         }
 
-        // Issue 30: a sold card takes no second press. The new sentinel bought at the first
+        // A sold card takes no second press. The new sentinel bought at the first
         // sentinel shop, clicked again, shows no Buy and costs nothing more; it is the sentinel
         // beside the player in place of the one it replaced.
         [Fact]
@@ -64,7 +64,7 @@ namespace Game.Tests
             Assert.Equal(sentinels.RuntimeCompanions, sentinels.ActiveCompanions.Select(s => s.GetComponent<CompanionInitializer>().RuntimeCompanion));
         }
 
-        // Issue 30: with both sentinel slots taken, Buy asks in the sentinels' preview panel which
+        // With both sentinel slots taken, Buy asks in the sentinels' preview panel which
         // sentinel goes; the price is paid once the first is picked, and it is the one replaced.
         [Fact]
         public void WithBothSlotsTakenTheSentinelPickedIsTheOneReplaced()
@@ -82,7 +82,7 @@ namespace Game.Tests
             Assert.Same(kept, sentinels.RuntimeCompanions[1]);
         }
 
-        // Issue 38: in the Keyboard or Joystick controls the arrows move over the forge's cards, four
+        // In the Keyboard or Joystick controls the arrows move over the forge's cards, four
         // to the right is the offer of 100, and Return buys it and forges it (the first die's first
         // face, confirmed) as a click does.
         [Fact]
@@ -95,7 +95,7 @@ namespace Game.Tests
             Assert.Single(pool.InventoryItems, item => item.dice.GetDiceFaces(false)[0].KeepChanges);
         }
 
-        // Issue 43: in the Keyboard or Joystick controls, the sentinel shop left with a click on
+        // In the Keyboard or Joystick controls, the sentinel shop left with a click on
         // Leave turns its key driver off, as Leave by key does.
         [Fact]
         public void InKeyboardOrJoystickControlsAShopLeftWithAClickTurnsItsKeysOff()

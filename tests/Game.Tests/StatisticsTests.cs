@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 19: a run's statistics, its entry in the run history and an achievement, shown by the
+    // A run's statistics, its entry in the run history and an achievement, shown by the
     // main menu's Statistics screen, from a run that wins its first battle and loses the next one.
     public class StatisticsTests
     {

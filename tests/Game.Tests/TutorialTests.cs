@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 21: a first New Game goes to the tutorial; its dialogue moves on at the player's
+    // A first New Game goes to the tutorial; its dialogue moves on at the player's
     // press, through its two scripted battles (the dice preview lesson in the first) to the run's
     // map; the tutorial played is saved, so a second New Game goes straight to the map.
     public class TutorialTests
