@@ -38,14 +38,14 @@ namespace  Astrea
 
         protected override List<MuteModInfo> GetModInfoList(List<MuteModInfo> modInfoList, MuteMod deserializedObject, string modId)
         {
-            MuteModInfo tarotModInfo = new MuteModInfo();
-            tarotModInfo.SetId = modId;
-            tarotModInfo.MuteMod = deserializedObject;
+            MuteModInfo muteModInfo = new MuteModInfo();
+            muteModInfo.SetId = modId;
+            muteModInfo.MuteMod = deserializedObject;
             // A set is kept only if both arrays are present. An empty array is allowed, but a
             // missing one drops the whole file.
-            if (tarotModInfo.MuteMod != null && tarotModInfo.MuteMod.DiceMute != null && tarotModInfo.MuteMod.BlessingsMute != null)
+            if (muteModInfo.MuteMod != null && muteModInfo.MuteMod.DiceMute != null && muteModInfo.MuteMod.BlessingsMute != null)
             {
-                modInfoList.Add(tarotModInfo);
+                modInfoList.Add(muteModInfo);
             }
             return modInfoList; 
         }

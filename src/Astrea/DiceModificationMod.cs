@@ -57,12 +57,12 @@ namespace Astrea
 
         protected override List<DiceModificationModInfo> GetModInfoList(List<DiceModificationModInfo> modInfoList, DiceModification deserializedObject, string modId)
         {
-            DiceModificationModInfo tarotModInfo = new DiceModificationModInfo();
-            tarotModInfo.SetId = modId;
-            tarotModInfo.DiceModification = deserializedObject;
-            if (tarotModInfo.DiceModification != null && tarotModInfo.DiceModification.DieFaces != null)
+            DiceModificationModInfo diceModificationModInfo = new DiceModificationModInfo();
+            diceModificationModInfo.SetId = modId;
+            diceModificationModInfo.DiceModification = deserializedObject;
+            if (diceModificationModInfo.DiceModification != null && diceModificationModInfo.DiceModification.DieFaces != null)
             {
-                modInfoList.Add(tarotModInfo);
+                modInfoList.Add(diceModificationModInfo);
             }
             return modInfoList; 
         }
@@ -103,25 +103,25 @@ namespace Astrea
                         {
                             diceCharacter = "Any";
                         }
-                        var ch = charactersList.GetCharacter(diceCharacter);
+                        var character = charactersList.GetCharacter(diceCharacter);
                          
                         // Sentinel tiers produce companion dice, which go into allDicesList. All
                         // other tiers produce player dice, which go into the player list and the
                         // reward pools.
                         if (diceTier.Sentinel)
                         {
-                            var dice2 = new CompanionDice();
-                            SetDice(dice2, diceModification);
-                            dice2.Character = ch;
-                            newCDiceList.Add(dice2);
+                            var companionDice = new CompanionDice();
+                            SetDice(companionDice, diceModification);
+                            companionDice.Character = character;
+                            newCDiceList.Add(companionDice);
                         }
                         else
                         {
-                            var dice2 = new PlayerDice();
-                            SetDice(dice2, diceModification);
-                            dice2.Character = ch;
-                            dice2.SetCompendiumItemState(CompendiumItemState.Discovered);
-                            newPDiceList.Add(dice2);
+                            var playerDice = new PlayerDice();
+                            SetDice(playerDice, diceModification);
+                            playerDice.Character = character;
+                            playerDice.SetCompendiumItemState(CompendiumItemState.Discovered);
+                            newPDiceList.Add(playerDice);
                         }
                     }
                     catch
