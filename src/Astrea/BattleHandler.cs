@@ -639,23 +639,23 @@ namespace Astrea
                 }
             }
 
-            string b = "";
+            string warning = "";
             if (virtueNotUsedWarning && sentinelDiceNotUsedWarning)
             {
-                b = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("SentinelsDieNotUsedWarning") + "\n" + ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("VirtuesNotUsedWarning");
+                warning = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("SentinelsDieNotUsedWarning") + "\n" + ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("VirtuesNotUsedWarning");
             }
             else if (virtueNotUsedWarning)
             {
-                b = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("VirtuesNotUsedWarning");
+                warning = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("VirtuesNotUsedWarning");
             }
             else if (sentinelDiceNotUsedWarning)
             {
-                b = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("SentinelsDieNotUsedWarning");
+                warning = ReferenceSingleton<LocalizationManager>.Instance.GetLocalizedString("SentinelsDieNotUsedWarning");
             }
 
-            if (b != "")
+            if (warning != "")
             {
-                OnShowThenHideDialogueCustomizedPlayer.Raise(b);
+                OnShowThenHideDialogueCustomizedPlayer.Raise(warning);
             }
         }
 

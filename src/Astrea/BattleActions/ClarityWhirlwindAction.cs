@@ -68,16 +68,16 @@ namespace Astrea.BattleActions
                 // The second action is checked on its own, so one die can count and change twice.
                 if (diceInstance.ActionFace.EnableSecondAction)
                 {
-                    BattleAction b = diceInstance.ActionFace.SecondBattleAction;
+                    BattleAction secondBattleAction = diceInstance.ActionFace.SecondBattleAction;
 
-                    if (b.name.Contains("RandomPurify"))
+                    if (secondBattleAction.name.Contains("RandomPurify"))
                     {
                         somethingChanged = true;
                         diceInstance.ActionFace.SecondBattleAction = purifyActionToChange;
                         diceInstance.ActionFace.SetSecondActionModifierLock(false);
                         diceInstance.ActionFace.TurnSecondActionValueIntoModifiedActionValueAndReset();
                     }
-                    else if (b.name.Contains("Purify"))
+                    else if (secondBattleAction.name.Contains("Purify"))
                     {
                         somethingChanged = true;
                         diceInstance.ActionFace.SecondBattleAction = randomPurifyActionToChange;

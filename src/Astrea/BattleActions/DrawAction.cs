@@ -62,9 +62,9 @@ namespace Astrea.BattleActions
             {
                 for (int i = 0; i < diceSpecificTiers.Length; i++)
                 {
-                    List<Dice> a = diceBag.GetAllDiceFromSpecificTier(diceSpecificTiers[i]);
-                    List<Dice> b = discard.GetAllDiceFromSpecificTier(diceSpecificTiers[i]);
-                    if (a.Count > 0 || b.Count > 0)
+                    List<Dice> bagDice = diceBag.GetAllDiceFromSpecificTier(diceSpecificTiers[i]);
+                    List<Dice> discardDice = discard.GetAllDiceFromSpecificTier(diceSpecificTiers[i]);
+                    if (bagDice.Count > 0 || discardDice.Count > 0)
                     {
                         return true;
                     }
@@ -73,15 +73,15 @@ namespace Astrea.BattleActions
             }
             if (drawSpecificTier)
             {
-                List<Dice> a = diceBag.GetAllDiceFromSpecificTier(diceSpecificTier);
-                List<Dice> b = discard.GetAllDiceFromSpecificTier(diceSpecificTier);
-                return a.Count > 0 || b.Count > 0;
+                List<Dice> bagDice = diceBag.GetAllDiceFromSpecificTier(diceSpecificTier);
+                List<Dice> discardDice = discard.GetAllDiceFromSpecificTier(diceSpecificTier);
+                return bagDice.Count > 0 || discardDice.Count > 0;
             }
             if (drawSpecificDice)
             {
-                List<Dice> a = diceBag.GetSpecificDice(specificDiceName);
-                List<Dice> b = discard.GetSpecificDice(specificDiceName);
-                return a.Count > 0 || b.Count > 0;
+                List<Dice> bagDice = diceBag.GetSpecificDice(specificDiceName);
+                List<Dice> discardDice = discard.GetSpecificDice(specificDiceName);
+                return bagDice.Count > 0 || discardDice.Count > 0;
             }
             return diceBag.GetDicesAmount() > 0 || discard.GetDicesAmount() > 0;
         }
@@ -115,9 +115,9 @@ namespace Astrea.BattleActions
                 tiers.Shuffle(true);
                 for (int i = 0; i < tiers.Count; i++)
                 {
-                    List<Dice> a = diceBag.GetAllDiceFromSpecificTier(tiers[i]);
-                    List<Dice> b = discard.GetAllDiceFromSpecificTier(tiers[i]);
-                    if (a.Count > 0 || b.Count > 0)
+                    List<Dice> bagDice = diceBag.GetAllDiceFromSpecificTier(tiers[i]);
+                    List<Dice> discardDice = discard.GetAllDiceFromSpecificTier(tiers[i]);
+                    if (bagDice.Count > 0 || discardDice.Count > 0)
                     {
                         DrawSpecificDiceTier(amount, tiers[i]);
                         break;
@@ -174,9 +174,9 @@ namespace Astrea.BattleActions
                 tiers.Shuffle(true);
                 for (int i = 0; i < tiers.Count; i++)
                 {
-                    List<Dice> a = diceBag.GetAllDiceFromSpecificTier(tiers[i]);
-                    List<Dice> b = discard.GetAllDiceFromSpecificTier(tiers[i]);
-                    if (a.Count > 0 || b.Count > 0)
+                    List<Dice> bagDice = diceBag.GetAllDiceFromSpecificTier(tiers[i]);
+                    List<Dice> discardDice = discard.GetAllDiceFromSpecificTier(tiers[i]);
+                    if (bagDice.Count > 0 || discardDice.Count > 0)
                     {
                         DrawSpecificDiceTier(drawAmount, tiers[i]);
                         break;

@@ -436,23 +436,23 @@ namespace Astrea.GameStates
             DebugExtensions.DebugLogIfVerbose($"DRAW DICE STATE: Player diceDrawList.Count {diceDrawList.Count}", verbose);
             
             //Check for player dazed and player superpositioned
-            PlayerEffects pE = playerGameObjectReference.value.GetComponent<PlayerEffects>();
+            PlayerEffects playerEffects = playerGameObjectReference.value.GetComponent<PlayerEffects>();
             
-            int playerDazedAmount = pE.IsPlayerDazedGetAmount();
+            int playerDazedAmount = playerEffects.IsPlayerDazedGetAmount();
             int playerDazedPicked = 0;
             
-            bool playerDisorienteded = pE.IsDisoriented();
+            bool playerDisorienteded = playerEffects.IsDisoriented();
             
-            int playerSuperpositionedDicesAmount = pE.IsPlayerSuperpositionedEffectGetAmount();
+            int playerSuperpositionedDicesAmount = playerEffects.IsPlayerSuperpositionedEffectGetAmount();
             int playerSuperpositionedDicesPicked = 0;
             
-            int corruptedConvertAmount = pE.IsPlayerCorruptedConvertGetAmount();
+            int corruptedConvertAmount = playerEffects.IsPlayerCorruptedConvertGetAmount();
             int corruptedConvertPicked = 0;
 
             int currentCorruptedConvertAmount =
                 currentCorruptedAnimals.IsAnyWithEnemyDuskyConversionGetAmount();
             
-            int corruptedKnowledgeAmount = pE.IsPlayerCorruptedKnowledgeGetAmount();
+            int corruptedKnowledgeAmount = playerEffects.IsPlayerCorruptedKnowledgeGetAmount();
             int corruptedKnowledgePicked = 0;
 
             miscOmensHandler.ActivateOnStatusDiceDrawnOmens(diceDrawList);
@@ -625,16 +625,16 @@ namespace Astrea.GameStates
             }
 
             if (playerDazedPicked > 0)
-                pE.IsPlayerDazedDecreaseEffect(playerDazedPicked);
+                playerEffects.IsPlayerDazedDecreaseEffect(playerDazedPicked);
 
             if (playerSuperpositionedDicesPicked > 0)
-                pE.IsPlayerSuperpositionedEffectDecreaseEffect(playerSuperpositionedDicesPicked);
+                playerEffects.IsPlayerSuperpositionedEffectDecreaseEffect(playerSuperpositionedDicesPicked);
 
             if (corruptedConvertPicked > 0)
-                pE.IsPlayerCorruptedConvertDecreaseEffect(corruptedConvertPicked);
+                playerEffects.IsPlayerCorruptedConvertDecreaseEffect(corruptedConvertPicked);
 
             if (corruptedKnowledgePicked > 0)
-                pE.IsPlayerCorruptedKnowledgeDecreaseEffect(corruptedKnowledgePicked);
+                playerEffects.IsPlayerCorruptedKnowledgeDecreaseEffect(corruptedKnowledgePicked);
             
             RollDice();
         }
