@@ -28,12 +28,10 @@ public class ComponentFXPlayer<TComponent, TVFX> : BaseFXPlayer<TComponent, TVFX
 
         if (temp)
         {
-            // A new list replaces targets. Clearing tempList afterwards leaves targets intact,
-            // since targets receives its own copy.
+            // A new list replaces targets.
             var tempList = new List<TComponent>(targets);
             tempList.Add(temp);
-            targets = new List<TComponent>(tempList);
-            tempList.Clear();
+            targets = tempList;
         }
     }
 
@@ -49,8 +47,7 @@ public class ComponentFXPlayer<TComponent, TVFX> : BaseFXPlayer<TComponent, TVFX
         {
             var tempList = new List<TComponent>(targets);
             tempList.AddRange(tempArr);
-            targets = new List<TComponent>(tempList);
-            tempList.Clear();
+            targets = tempList;
         }
     }
 }
