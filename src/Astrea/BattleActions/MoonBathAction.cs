@@ -50,12 +50,7 @@ namespace Astrea.BattleActions {
         /// </summary>
         public override void CastAmount(int amount, GameObject source) {
             // Check if this instance to destroy is a paralyzed hex die
-            bool isParalyzedHexDie = false;
-            for (int i = 0; i < diceList.Count; i++) {
-                if (diceList[i].Dice.DiceName == paralyzedHexDie.DiceName) {
-                    isParalyzedHexDie = true;
-                }
-            }
+            bool isParalyzedHexDie = diceList.Exists(diceInstance => diceInstance.Dice.DiceName == paralyzedHexDie.DiceName);
 
             // Destroy all hex dice
             for (int i = 0; i < diceList.Count; i++) {
