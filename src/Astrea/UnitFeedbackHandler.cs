@@ -205,11 +205,7 @@ namespace Astrea
                 yield return null;
             }
 
-            IEnumerator feedbacks = FeedbacksCoroutine();
-            while (feedbacks.MoveNext())
-            {
-                yield return feedbacks.Current;
-            }
+            yield return FeedbacksCoroutine();
         }
 
         public void ClearFeedbacksActionList()
