@@ -64,9 +64,7 @@ namespace Astrea
                             }
                             if (diceInstance.ActionFace.EnableSecondAction)
                             {
-                                // This reads BattleAction again, not a separate second action, so
-                                // the second-action branches repeat the first-action checks.
-                                var secondBattleAction = diceInstance.ActionFace.BattleAction;
+                                var secondBattleAction = diceInstance.ActionFace.SecondBattleAction;
                                 if (secondBattleAction.name.Contains("RandomPurify")
                                 || secondBattleAction.name.Contains("Confuse"))
                                 {
@@ -93,7 +91,7 @@ namespace Astrea
                             }
                             if (!randomPurifies && diceInstance.ActionFace.EnableSecondAction)
                             {
-                                if(diceInstance.ActionFace.BattleAction.name.Contains("RandomPurify"))
+                                if(diceInstance.ActionFace.SecondBattleAction.name.Contains("RandomPurify"))
                                 {
                                     randomPurifies = true;
                                 }
@@ -110,7 +108,7 @@ namespace Astrea
                             }
                             if (!confuses && diceInstance.ActionFace.EnableSecondAction)
                             {
-                                if (diceInstance.ActionFace.BattleAction.name.Contains("Confuse"))
+                                if (diceInstance.ActionFace.SecondBattleAction.name.Contains("Confuse"))
                                 {
                                     confuses = true;
                                 }
@@ -130,7 +128,7 @@ namespace Astrea
                             }
                             if (!randomConfuses && diceInstance.ActionFace.EnableSecondAction)
                             {
-                                if (diceInstance.ActionFace.BattleAction.name.Contains("RandomConfuse"))
+                                if (diceInstance.ActionFace.SecondBattleAction.name.Contains("RandomConfuse"))
                                 {
                                     randomConfuses = true;
                                 }
