@@ -565,11 +565,11 @@ namespace Astrea
 
         public void OnCloseWindowControlMapperManager()
         {
-            // Icons are redrawn one frame later so the ControlMapper can apply the edited binding
-            // first. VerifyDefaultKeys runs at once and reads the maps before that deferred
-            // redraw.
+            // Icons are redrawn and the default keys verified one frame later so the ControlMapper
+            // can apply the edited binding first.
             InvokeAlternatives.InvokeAfterFrame(ReferenceSingleton<CoroutineHandler>.Instance, () =>
             {
+                VerifyDefaultKeys();
                 if (currentCategory == CategoryEnum.Mouse)
                 {
                     UpdateAllIconButtons(currentCategory, true);
@@ -579,8 +579,6 @@ namespace Astrea
                     UpdateAllIconButtons(currentCategory);
                 }
             });
-            
-            VerifyDefaultKeys();
         }
     }
 }
