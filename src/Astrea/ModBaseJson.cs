@@ -28,14 +28,14 @@ namespace Astrea
         }
 
         /// <summary>
-        /// Sprites are cleared on every call, including a reload. Loading happens only on the first
-        /// call, so a reload leaves the sprite list empty.
+        /// Sprites are cleared and loaded again only on the first call. A reload keeps the sprites
+        /// already loaded.
         /// </summary>
         public override void Initialize(bool isFirstTime = true)
         {
-            loadedSprites.Clear();
             if (isFirstTime)
             {
+                loadedSprites.Clear();
                 LoadMod(GetPartModFolder());
             }
             else
