@@ -66,11 +66,9 @@ namespace Astrea
 
             shadow.gameObject.SetActive(!epicDie);
 
-            // A golden chest is reset to full opacity, since its last use faded it to transparent.
-            if (epicDie)
-            {
-                skeletonMeshRenderer.SetRendererColor(mpb, Color.white);
-            }
+            // The chest is reset to full opacity, since a pooled chest last used as golden faded
+            // to transparent.
+            skeletonMeshRenderer.SetRendererColor(mpb, Color.white);
 
             // When no animation plays, the chest stays frozen and is stored only through
             // OnEnteredMap.
