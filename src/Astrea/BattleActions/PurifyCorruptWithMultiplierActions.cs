@@ -145,8 +145,9 @@ namespace Astrea.BattleActions
 
         public override void AreaCastTargetAmount(List<GameObject> targets, int amount, GameObject source)
         {
-            // Unlike the single-target path, BeforePurify never runs here. Damage is applied
-            // before the VFX spawn.
+            // As on the single-target path, BeforePurify runs first. Damage is applied before the
+            // VFX spawn.
+            BeforePurify(source);
             purifyCorruptAction.AreaCastTargetAmount(targets, PurifyAmount(amount), source);
 
             if (vfxOnSource)
